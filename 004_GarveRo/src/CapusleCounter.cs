@@ -1,0 +1,93 @@
+namespace GarveRo
+{
+   /// <summary>
+   /// Kinds of change to a capsule item.
+   /// </summary>
+   public enum CapsuleItemChange
+   {
+      ExpresionRegeneration,
+      ItemRename
+   }
+
+   /// <summary>
+   /// Capsule processing categories.
+   /// </summary>
+   public enum CapsuleProcessingType
+   {
+      Entity,
+      SingularEntity,
+      MainCollection,
+      SubCollection,
+      Action
+   }
+
+   /// <summary>
+   /// Status of a node's causal references.
+   /// </summary>
+   public enum CausalReferencesStatus
+   {
+      Unsafe,
+      Safe,
+      None
+   }
+   public enum NodeTypes
+   {
+      Aggregate,
+      Attribute,
+      Auxiliary,
+      Cloud,
+      Data,
+      Flow,
+      Diagram,
+      Label,
+      Note,
+      Plot,
+      Stock,
+      TableFunction,
+      Reference,
+      Trigger,
+      RichText,
+      Button,
+      Image,
+      Slider,
+      MultiSlider,
+      MultiChart,
+      EntityType,
+      Action,
+      Collection
+   }
+   /// <summary>
+   /// How a cause is linked to its use.
+   /// </summary>
+   public enum CausalType
+   {
+      Information,
+      InFlow,
+      OutFlow,
+      InformationSource
+   }
+
+   public enum LinkTypes
+   {
+      Flow,
+      Information,
+      Unknown,
+      Initial,
+      Documentation,
+      Invalid
+   }
+
+   /// <summary>
+   /// Calculation safety categories.
+   /// </summary>
+   public enum SafeCalculation
+   {
+      Unsafe,
+      Constant,
+      StocksOrRandom,
+      Safe1,
+      Safe2,
+      NoInputs
+   }
+
+}

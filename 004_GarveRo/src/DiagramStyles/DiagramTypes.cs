@@ -1,0 +1,16 @@
+namespace GarveRo.DiagramStyles
+{
+	/// <summary>
+	/// Kind of diagram a style applies to; Other covers anything unlisted.
+	/// </summary>
+	public enum DiagramTypes
+	{
+		Entity,
+		Collection,
+		Action,
+		Palette,
+		Component,
+		Macro,
+		Other
+	}
+}

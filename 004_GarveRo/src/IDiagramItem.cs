@@ -1,0 +1,12 @@
+using GarveRo.Visualization;
+
+namespace GarveRo
+{
+    /// <summary>
+    /// Diagram item identified by PartID.
+    /// </summary>
+    public interface IDiagramItem
+    {
+        int PartID { get; set; }
+    }
+}
