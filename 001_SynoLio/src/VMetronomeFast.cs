@@ -20,6 +20,8 @@ namespace SynoLio
         public double CustomPeriodCount { get; set; }
         public CustomPeriod MyCustomPeriod { get; set; }
         public int StartingDay { get; set; }
+        private readonly DateTime _startAt;
+        private int _periods;
 
         public int CycleLength { get; set; }
         public int CycleCounter { get; set; }
@@ -45,6 +47,7 @@ namespace SynoLio
             this.CustomPeriodCount = customPeriodCount; //i.e., one month, three weeks, etc.
             this.TimeSpanInterval = interval;
             this.StartingDay = startAt.Day;
+            this._startAt = startAt;
             this.FinishAt = finishAfter;
 
             // The small offset stops a count such as 2.9999999 from truncating to 2.
@@ -104,20 +107,13 @@ namespace SynoLio
                      // Monthly or Annual metronome with a fractional count.
                      nextTickTime = currentsimDateTime + TimeSpanInterval;
                     CycleCounter++;
-                    // Every CycleLength-th tick the date moves back to StartingDay in the month
-                    // reached, with the time of day reset to midnight. new DateTime throws if that
-                    // month is shorter than StartingDay, such as day 31 in April.
+                    // Every CycleLength-th tick the date moves to StartingDay of the next calendar
+                    // month or year after the start; AddMonths gives the last day of a shorter month.
                     if (CycleCounter == CycleLength)
                     {
                         CycleCounter = 0;
-                        if (nextTickTime.Month == currentsimDateTime.Month)
-                        {//compare month.   
-                            nextTickTime = new DateTime(nextTickTime.Year, nextTickTime.Month, StartingDay);
-                        }
-                        else
-                        {
-                            nextTickTime = new DateTime(nextTickTime.Year, nextTickTime.Month, StartingDay);
-                        }
+                        _periods++;
+                        nextTickTime = MyCustomPeriod == CustomPeriod.Annual ? _startAt.AddYears(_periods) : _startAt.AddMonths(_periods);
                     }
                     return nextTickTime;
             }

@@ -174,7 +174,7 @@ namespace SynoLio
 
         public double Random_NegativeBinomial(double p, double n)
         {
-            return NegativeBinomial.Sample(randomSource, p, n);
+            return NegativeBinomial.Sample(randomSource, n, p);
         }
 
         /// <summary>

@@ -202,10 +202,11 @@ namespace SynoLio.Results
 
         // Every variable's series is assumed to be as long as the first one and to cover
         // ActiveEnd.
+        // A series holds NumberOfTimeSlices + 1 values, as VariableValues builds them.
         var numberOfTimeSlices = varValues[ 0 ].Length;
         resultOffets = new int[ numberOfVars ];
         historyTypes = new ValueHistoryType[ numberOfVars ];
-        NumberOfTimeSlices = numberOfTimeSlices;
+        NumberOfTimeSlices = numberOfTimeSlices - 1;
         // For example, with ActiveStart 2, ActiveEnd 5 and 3 variables, 4 slices are kept per
         // variable, at offsets 0, 4 and 8.
         var numOfSlices = ( ActiveEnd - ActiveStart ) + 1;

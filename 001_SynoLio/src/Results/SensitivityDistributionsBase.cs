@@ -106,6 +106,8 @@ namespace SynoLio.Results
             return new SensitivityDistributionWeibull();
           case SensitivityDistributionType.Vector:
             return new SensitivityDistributionVector();
+          case SensitivityDistributionType.Factorial:
+            return new SensitivityDistributionFactorial();
           default:
             return null;
         }
@@ -166,6 +168,27 @@ namespace SynoLio.Results
       return "Vector (" + Min + ", " + Increment + ", " + Max + ")"; }
   }
 
+  /// <summary>
+  /// The grid min, min + Increment, ... up to max that a factorial sensitivity run steps through.
+  /// </summary>
+  public class SensitivityDistributionFactorial : SensitivityDistributionVector
+  {
+    public override SensitivityDistributionType Type => SensitivityDistributionType.Factorial;
+
+    public override object Clone()
+    {
+      return new SensitivityDistributionFactorial
+      {
+        Params = Params.ToArray(),
+      };
+    }
+
+    /// <inheritdoc />
+    public override string ToString()
+    {
+      return "Factorial (" + Min + ", " + Increment + ", " + Max + ")"; }
+  }
+
   public class SensitivityDistributionWeibull : SensitivityDistributionBase
   {
     public override SensitivityDistributionType Type => SensitivityDistributionType.Weibull;
@@ -211,10 +234,9 @@ namespace SynoLio.Results
     public override double GetValue(double[] p, VentityRandomServer sensitivityRandomServer)
     {
       {
-        // Slots 2 and 3 are passed to Random_NegativeBinomial.
         var alpha = p[2];
         var beta = p[3];
-        return sensitivityRandomServer.Random_NegativeBinomial(alpha, beta);
+        return sensitivityRandomServer.Random_Beta(alpha, beta);
       }
     }
 
@@ -345,7 +367,7 @@ namespace SynoLio.Results
     /// <inheritdoc />
     public override string ToString()
     {
-      return "Binomial (" + Min + ", " + Max + ", " + Probability + ", " + Trials + ")";
+      return "Negative Binomial (" + Min + ", " + Max + ", " + Probability + ", " + Trials + ")";
     }
   }
   public class SensitivityDistributionExponential : SensitivityDistributionBase

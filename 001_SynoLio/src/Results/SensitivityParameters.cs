@@ -32,13 +32,13 @@ namespace SynoLio.Results
     /// <seealso cref="object.ToString()"/>
     public override string ToString() { return "<Params>"; }
     /// <inheritdoc />
-    public override bool Equals(object obj) { return obj is OptimizationParameters other && Equals(other); }
+    public override bool Equals(object obj) { return obj is SensitivityParameters other && Equals(other); }
 
     /// <summary>
     /// Items are compared pairwise in order, so the same items in a different order compare
     /// unequal.
     /// </summary>
-    protected bool Equals(OptimizationParameters other)
+    protected bool Equals(SensitivityParameters other)
     {
       {
         // Items is initialised by the property and has no setter, so this branch is never taken

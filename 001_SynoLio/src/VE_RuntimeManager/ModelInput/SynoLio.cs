@@ -6,7 +6,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using MathNet.Numerics;
 
-using SynoLio.Equation;
 using SynoLio.Naming;
 using SynoLio.Variables;
 
@@ -584,7 +583,7 @@ namespace SynoLio {
 			if (RelativeTimeStep < 0.9999 || RelativeTimeStep > 1.0001) {
 				// A non-unit step counts slices by walking dates with TickCounter instead of by
 				// calendar arithmetic.
-				NumberOfTimeSlices = TickCounter(CalendarStartTime, CalendarEndTime, CalendarTimeStep);
+				NumberOfTimeSlices = TickCounter(CalendarStartTime, CalendarEndTime, CalendarTimeStep, RelativeTimeStep);
 				// End is pushed one step past the last slice so loops that compare the running
 				// date against it include the final slice.
 				_calendarEndTime = _calendarEndTime.AddTicks(CalendarTimeStep.Ticks); // for equal comparison in loops
@@ -603,11 +602,9 @@ namespace SynoLio {
 						_calendarEndTime = CalendarEndTime.AddYears(1); // For equal comparison in loop
 						break;
 					default:
-						// The tick division is integer division on longs, so the quotient is
-						// already whole before it reaches the double and the fraction test below
-						// never fires; a partial last step is dropped rather than rounded up.
-						// Example: 10 days at a 3-day step gives 10/3 = 3, plus 1, so 4 slices.
-						double numTimeSlicesDouble = (CalendarEndTime.Ticks - CalendarStartTime.Ticks) / CalendarTimeStep.Ticks + 1;
+						// A partial last step is rounded up. Example: 10 days at a 3-day step gives
+						// 10/3 = 3.33, plus 1, rounded up to 5 slices.
+						double numTimeSlicesDouble = (double)(CalendarEndTime.Ticks - CalendarStartTime.Ticks) / CalendarTimeStep.Ticks + 1;
 						if (Math.Abs(numTimeSlicesDouble % 1) > 1e-8) {
 							numTimeSlicesDouble += 1;
 						}
@@ -626,7 +623,7 @@ namespace SynoLio {
 		private void PrepareNumberOfSaveTimeSlices() {
 			// If RelativeSaveTimeStep is not one
 			if (RelativeSaveTimeStep < 0.9999 || RelativeSaveTimeStep > 1.0001) {
-				NumberOfSaveTimeSlices = TickCounter(CalendarSaveStartTime, CalendarSaveEndTime, CalendarSaveTimeStep);
+				NumberOfSaveTimeSlices = TickCounter(CalendarSaveStartTime, CalendarSaveEndTime, CalendarSaveTimeStep, RelativeSaveTimeStep);
 				_calendarSaveEndTime = _calendarSaveEndTime.AddTicks(CalendarSaveTimeStep.Ticks); // for equal comparison in loops
 			} else {
 				switch (CustomPeriod) {
@@ -639,7 +636,7 @@ namespace SynoLio {
 						_calendarSaveEndTime = CalendarSaveEndTime.AddYears(1); // For equal comparison in loop
 						break;
 					default:
-						double numTimeSlicesDouble = (CalendarSaveEndTime.Ticks - CalendarSaveStartTime.Ticks) / CalendarSaveTimeStep.Ticks + 1;
+						double numTimeSlicesDouble = (double)(CalendarSaveEndTime.Ticks - CalendarSaveStartTime.Ticks) / CalendarSaveTimeStep.Ticks + 1;
 						if (Math.Abs(numTimeSlicesDouble % 1) > 1e-8) {
 							numTimeSlicesDouble += 1;
 						}
@@ -733,13 +730,15 @@ namespace SynoLio {
 		/// <param name="stDateTime">Start date time</param>
 		/// <param name="enDateTime">End date time</param>
 		/// <param name="interval">TimeStep by time span</param>
+		/// <param name="relativeStep">The same step in units of time</param>
 		/// <returns></returns>
-		public int TickCounter(DateTime stDateTime, DateTime enDateTime, TimeSpan interval) {
+		public int TickCounter(DateTime stDateTime, DateTime enDateTime, TimeSpan interval, double relativeStep) {
 			// Counter time is the number of time slices per calendar unit; it is used when generating monthly time series over any number of years.
-			int counterTime = (int)(1.0 / RelativeTimeStep);
+			int counterTime = (int)(1.0 / relativeStep);
 			DateTime curTime = stDateTime;
 			int result = 0;
 			int counterCounter = 0;
+			int periods = 0;
 			// Inclusive of the end date, so a range that is an exact multiple of the interval
 			// counts both endpoints.
 			while (curTime <= enDateTime) {
@@ -750,10 +749,10 @@ namespace SynoLio {
 				if (counterCounter == counterTime) {
 					counterCounter = 0;
 					if (CustomPeriod != CustomPeriod.None) {
-						// Snaps back to the start day so a 31-day canonical month does not drift
-						// into the following month. This throws if the start day does not exist in
-						// the landing month, such as day 31 in a 30-day month.
-						curTime = new DateTime(curTime.Year, curTime.Month, stDateTime.Day);
+						// Snaps to the start day of the next calendar period so a 31-day canonical
+						// month does not drift; a start day past the end of a month gives its last day.
+						periods++;
+						curTime = CustomPeriod == CustomPeriod.Annual ? stDateTime.AddYears(periods) : stDateTime.AddMonths(periods);
 					}
 				}
 			}

@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Linq;
+using SynoLio;
+using Xunit;
+
+namespace Tests.SynoLio
+{
+    public class ModelTreeTests
+    {
+        private class Node : IModelTreeNode
+        {
+            private readonly List<IModelTreeNode> _children = new List<IModelTreeNode>();
+
+            public Node(string name, ModelTreeNodeType type, Node parent = null)
+            {
+                Name = name;
+                TargetTreeNodeType = type;
+                Parent = parent;
+                parent?._children.Add(this);
+            }
+
+            public string Name { get; }
+            public IModelTreeNode Parent { get; set; }
+            public IModelTreeNode Root => Parent?.Root ?? this;
+            public IEnumerable<IModelTreeNode> Children => _children;
+            public ModelTreeNodeType TargetTreeNodeType { get; }
+            public IModelTreeNode SecondaryTreeNode => null;
+            public bool IsBuiltIn => false;
+            public VErrorStatus ErrorStatus { get; set; }
+            public string RuntimeName => Name;
+            public string Lineage => this.MyLineage();
+            public IModelTreeNode GetChildNodeByName(string name, NodeUsageType usedIn = NodeUsageType.All) => _children.FirstOrDefault(c => c.Name == name);
+            public IEnumerable<IModelTreeNode> GetChildNodesByName(string name, NodeUsageType nodeUsage = NodeUsageType.All) => _children.Where(c => c.Name == name);
+        }
+
+        [Fact]
+        public void TreeIsWalkedAndErrorsRiseToTheAncestors()
+        {
+            var model = new Node("M", ModelTreeNodeType.Model);
+            var person = new Node("Person", ModelTreeNodeType.EntityType, model);
+            var age = new Node("Age", ModelTreeNodeType.Stock, person);
+            var other = new Node("Other", ModelTreeNodeType.EntityType, model);
+
+            age.UpdateErrorStatus(VErrorStatus.Warning);
+            other.UpdateErrorStatus(VErrorStatus.Error);
+            age.UpdateErrorStatus(VErrorStatus.Inform);
+
+            Assert.Same(model, age.ParentModel());
+            Assert.Same(person, age.ParentEntityType());
+            Assert.Null(model.ParentModel());
+            Assert.Equal(new[] { "Person", "Age", "Other" }, model.GetAllDescendants().Select(n => n.Name).OrderBy(n => n != "Person").ThenBy(n => n != "Age"));
+            Assert.Equal("->(Model)M->(EntityType)Person->(Stock)Age", age.Lineage);
+            Assert.Equal(VErrorStatus.Warning, age.ErrorStatus);
+            Assert.Equal(VErrorStatus.Warning, person.ErrorStatus);
+            Assert.Equal(VErrorStatus.Error, model.ErrorStatus);
+            person.ClearErrorStatus();
+            Assert.Equal(VErrorStatus.None, person.ErrorStatus);
+            Assert.Equal(VErrorStatus.Error, VErrorStatusUtil.MaxStatus(VErrorStatus.ERROR, VErrorStatus.Warn));
+        }
+
+        [Fact]
+        public void NodeKindsAreClassified()
+        {
+            Assert.Equal("Entity Type", ModelTreeNodeType.Capsule.GetDisplayName());
+            Assert.Equal("Chart", ModelTreeNodeType.Chart.GetDisplayName());
+            Assert.Equal("Table Function", ModelTreeNodeType.TableFunctionVariable.GetDisplayName());
+            Assert.True(ModelTreeNodeType.Entity.IsACapsuleType());
+            Assert.True(ModelTreeNodeType.UserMacro.IsACapsuleType());
+            Assert.False(ModelTreeNodeType.Diagram.IsACapsuleType());
+            Assert.True(ModelTreeNodeType.StockVariable.IsAVariableType());
+            Assert.True(ModelTreeNodeType.Image.IsAControlType());
+            Assert.Equal(ObjectIdentifierCategory.Variable, ModelTreeNodeType.Trigger.ToObjectIdentifierType().ToCategory());
+            Assert.Equal(ObjectIdentifierCategory.Function, ModelTreeNodeType.TableFunction.ToObjectIdentifierType().ToCategory());
+            Assert.Equal(ObjectIdentifierCategory.ModelObjects, ObjectIdentifierType.TRIGGER.ToCategory());
+            Assert.Equal(ObjectIdentifierCategory.Other, ModelTreeNodeType.Plot.ToObjectIdentifierType().ToCategory());
+            Assert.Throws<ArgumentOutOfRangeException>(() => ModelTreeNodeType.Comment.ToObjectIdentifierType());
+        }
+
+        [Theory]
+        [InlineData(typeof(ModelTreeNodeType))]
+        [InlineData(typeof(ObjectIdentifierType))]
+        [InlineData(typeof(ObjectIdentifierCategory))]
+        [InlineData(typeof(VErrorStatus))]
+        public void AnAliasedValueShowsItsMainName(Type enumType)
+        {
+            // The main name of each group of aliases, as the display and the lineage show it.
+            var mainNames = new[] { "EntityType", "Action", "Collection", "Reference", "Attribute", "Aggregate", "Auxiliary", "Stock",
+                "Flow", "Data", "TableFunction", "Trigger", "Macro", "Diagram", "Plot", "NotSet", "Variable", "Boolean",
+                "Function", "Collections", "None", "Inform", "Warning", "Error" };
+
+            foreach (var name in Enum.GetNames(enumType).Intersect(mainNames))
+                Assert.Equal(name, Enum.Parse(enumType, name).ToString());
+        }
+
+        [Fact]
+        public void FunctionSpecRepairsAnInvertedArgumentRange()
+        {
+            var spec = new VentityFuncSpecAttribute("MAX", "largest", "MAX(a, b)", ObjectIdentifierType.Numerical, 5, 2);
+
+            Assert.Equal(5, spec.MaximumArguments);
+            Assert.Equal(ObjectIdentifierType.Unknown, new VentityFuncSpecAttribute("F").ObjectIdentifierType);
+        }
+
+        private class Message : VModelError
+        {
+            public Message(VErrorStatus severity) : base(severity) { }
+            public override string SourceDescription => "test";
+            public override string ErrorDescription => Severity.ToString();
+        }
+
+        private class OtherMessage : Message
+        {
+            public OtherMessage() : base(VErrorStatus.Warning) { }
+        }
+
+        [Fact]
+        public void ErrorKeeperKeepsErrorsAndTellsOfChanges()
+        {
+            var keeper = new ModelErrorKeeper();
+            var actions = new List<NotifyCollectionChangedAction>();
+            keeper.CollectionChanged += (s, e) => actions.Add(e.Action);
+            var runtime = new VModelRuntimeError(VErrorStatus.Error, "division by zero", "Person.Age");
+
+            keeper.Add(runtime);
+            keeper.AddRange(new VModelError[] { new OtherMessage(), new Message(VErrorStatus.Inform) });
+            keeper.AddRange(new VModelError[0]);
+            keeper.ClearErrorsOfType<OtherMessage>();
+            keeper.ClearErrorsWhere(e => e.Severity == VErrorStatus.Inform);
+            int extra = 0;
+            keeper.ExtraWarnings += (s, e) => extra++;
+            keeper.CountExtraWarning(EventArgs.Empty);
+
+            Assert.Equal(new[] { runtime }, keeper.AllErrors);
+            Assert.Single(keeper.ErrorsOfType<VModelRuntimeError>());
+            Assert.Empty(keeper.ErrorsOfType<OtherMessage>());
+            Assert.Equal(1, extra);
+            Assert.Equal(new[] { NotifyCollectionChangedAction.Add, NotifyCollectionChangedAction.Add,
+                NotifyCollectionChangedAction.Remove, NotifyCollectionChangedAction.Remove }, actions.ToArray());
+            keeper.Remove(runtime);
+            Assert.Empty(keeper.AllErrors);
+        }
+    }
+}

@@ -1,0 +1,135 @@
+using System;
+using System.Linq;
+using SynoLio;
+using SynoLio.Attributes;
+using SynoLio.Entity;
+using SynoLio.Model;
+using SynoLio.Results;
+using SynoLio.Variables;
+using Xunit;
+
+namespace Tests.SynoLio
+{
+    public class ResultsTests
+    {
+        private class RunningModel : IRuntimeModel
+        {
+            public int RTModel_NumberOfTimeSlices { get; set; }
+        }
+
+        private static ValueLog Log(params (int slice, string value)[] entries)
+        {
+            var log = new ValueLog();
+            foreach (var (slice, value) in entries)
+                log.RLLValues.Add(new ValueLog.RLLValue { startingTimeSlice = slice, attributeValue = value });
+            return log;
+        }
+
+        private static PM_EntityData RunResult(out PM_EntityTypeData type)
+        {
+            var uids = new RuntimeContext().RuntimeUIDManager;
+            type = new PM_EntityTypeData("Person", new[] { "Status", "City" }, new[] { "Age", "Income" });
+            type.HistoryTypes = new[] { ValueHistoryType.Range, ValueHistoryType.Constant };
+            type.GetSavedDataHistoryTypes();
+            var entity = new VE_EntityTypeBase
+            {
+                EntityUID = uids.GetUID("Ann"),
+                MyRuntimeModel = new RunningModel { RTModel_NumberOfTimeSlices = 4 },
+                ActiveStartIndex = 1,
+                ActiveEndIndex = 3,
+                ResultOffsets = new[] { 0, 3 },
+                ResultsValues = new double[] { 10, 11, 12, 500 },
+                AttributeValueLogs = new[] { Log((1, "new"), (3, "old"), (3, "gone")), Log((1, "Oslo"), (2, "Rome")) },
+            };
+            return type.AddEntity(entity, uids);
+        }
+
+        [Fact]
+        public void EntitySeriesComeBackOverTheWholeRun()
+        {
+            var ann = RunResult(out var type);
+
+            Assert.Equal("Ann", ann.UniqueName);
+            Assert.Equal(new double[] { 0, 10, 11, 12, 0 }, ann.GetVariableValues("Age"));
+            Assert.Equal(new double[] { 0, 500, 500, 500, 0 }, ann.VariableValues(1));
+            Assert.Null(ann.GetVariableValues("Height"));
+            Assert.Equal(new[] { "Oslo", "Rome" }, ann.AttributeValues(1));
+            Assert.Equal(new[] { "new", "old", "gone" }, type.AttributeDistinctValues[0]);
+        }
+
+        [Fact]
+        public void StoredSeriesReadBackAtTheirLength()
+        {
+            var type = new PM_EntityTypeData("Person", new string[0], new[] { "Age", "Income" });
+            var entity = new VE_EntityTypeBase { MyRuntimeModel = new RunningModel(), ActiveStartIndex = 1, ActiveEndIndex = 3 };
+            var ann = type.AddEntity(entity, new RuntimeContext().RuntimeUIDManager);
+            var series = new[] { new double[] { 0, 1, 2, 3, 0 }, new double[] { 0, 7, 8, 9, 0 } };
+
+            ann.VarValues = series;
+
+            Assert.Equal(series, ann.VarValues);
+            Assert.Equal(new[] { ValueHistoryType.Range, ValueHistoryType.Range }, type.SavedDataHistoryTypes);
+        }
+
+        [Fact]
+        public void AttributeChangesAreListedInTimeOrder()
+        {
+            var ann = RunResult(out _);
+
+            var changes = ann.ChangesList.ChangesList.Values
+                .Select(c => (c.TimeSlice, c.AttributeIndex, c.AttributeValue)).ToArray();
+
+            Assert.Equal(5, ann.ChangesList.ChangesCount);
+            Assert.Equal(new[] { (1, 0, "new"), (1, 1, "Oslo"), (2, 1, "Rome"), (3, 0, "old"), (3, 0, "gone") }, changes);
+        }
+
+        private class Parameter : IOptimizationParameter
+        {
+            public string EntityType { get; set; }
+            public string EntityID { get; set; }
+            public string Variable { get; set; }
+            public double? Initial { get; set; }
+            public double? Min { get; set; }
+            public double? Max { get; set; }
+            public double? Tolerance { get; set; }
+            public ToleranceType ToleranceType { get; set; }
+        }
+
+        private class Optimizer : IOptimizer, IModelOptimizationConfig
+        {
+            public double AbsoluteTolerance => 0.5;
+            public double FractionalTolerance => 0.01;
+            IOptimizer IModelOptimizationConfig.Optimizer => this;
+        }
+
+        private class Payoff : IOptimizationPayoffItem
+        {
+            public string EntityType { get; set; }
+            public string EntityKey { get; set; }
+            public string Variable { get; set; }
+            public string CompareEntityType { get; set; }
+            public string CompareEntityKey { get; set; }
+            public string CompareVariable { get; set; }
+            public double? Weight { get; set; }
+            public PayoffTransform Transform { get; set; }
+            public PayoffDistribution Distribution { get; set; }
+            public PayoffTiming Timing { get; set; }
+        }
+
+        [Fact]
+        public void OptimizationDescriptorsFillInWhatIsNotGiven()
+        {
+            var optimizer = new Optimizer();
+            var fractional = new OptimizationParameterInfo(new Parameter { EntityType = "Person", ToleranceType = ToleranceType.Fractional, Initial = 3 }, optimizer);
+            var discrete = new OptimizationParameterInfo(new Parameter { EntityType = "Person", ToleranceType = ToleranceType.Discrete }, optimizer, 2, null);
+            var payoff = new PayoffInfo(new Payoff { EntityType = "Person", EntityKey = "Ann", CompareEntityType = "Person", Weight = 2 });
+
+            Assert.Equal(0.01, fractional.ActualTolerance);
+            Assert.Equal(3, fractional.BestValue);
+            Assert.Equal(1, discrete.ActualTolerance);
+            Assert.Equal(DateTime.MinValue, discrete.CalendarTime);
+            Assert.Equal("Ann", payoff.CompareEntityKey);
+            Assert.Equal(payoff.EntityType, payoff.CompareEntityType);
+        }
+    }
+}
