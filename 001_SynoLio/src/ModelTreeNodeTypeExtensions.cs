@@ -43,7 +43,8 @@ namespace SynoLio
         {
             //These were the types whose elaborator does a check for IsInvalid, or Macros which are the same, but weren't checked
             return type == ModelTreeNodeType.EntityType || type == ModelTreeNodeType.Model
-                    || type == ModelTreeNodeType.Collection || type == ModelTreeNodeType.Component || type == ModelTreeNodeType.Macro;
+                    || type == ModelTreeNodeType.Collection || type == ModelTreeNodeType.Component || type == ModelTreeNodeType.Macro
+                    || type == ModelTreeNodeType.Action;
 
             //The following types all are eligible for validity check, but we weren't checking them, since they can't really be invalid. The following were excluded from the original check: Trigger, Slider, Button, Text, Picture, RichText, Picture, VisualizationViewer, MultiSlider, MultiChart, Plot, ModelMap, All Variables Types, VisualizationMapping, VisualizationDefinition
         }

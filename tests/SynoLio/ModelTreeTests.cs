@@ -68,6 +68,7 @@ namespace Tests.SynoLio
             Assert.Equal("Table Function", ModelTreeNodeType.TableFunctionVariable.GetDisplayName());
             Assert.True(ModelTreeNodeType.Entity.IsACapsuleType());
             Assert.True(ModelTreeNodeType.UserMacro.IsACapsuleType());
+            Assert.True(ModelTreeNodeType.Action.IsACapsuleType());
             Assert.False(ModelTreeNodeType.Diagram.IsACapsuleType());
             Assert.True(ModelTreeNodeType.StockVariable.IsAVariableType());
             Assert.True(ModelTreeNodeType.Image.IsAControlType());
