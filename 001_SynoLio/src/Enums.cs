@@ -20,4 +20,16 @@ namespace SynoLio
         Failed,
         Used,
     }
+
+    /// <summary>
+    /// When a triggered action runs; the default, NoSchedule, means it is not scheduled.
+    /// </summary>
+    public enum ActionScheduleTypes
+    {
+        NoSchedule = 0,
+        StartOfPeriod,
+        EndOfPeriod,
+        Occurs,
+        ATTIME,
+    }
 }

@@ -34,31 +34,76 @@ namespace SynoLio
     }
 
     /// <summary>
-    /// The variables a run saves.
+    /// The variables a run saves (implemented by GarveRo.ModelSaveList). Its items tell the list
+    /// through NotifyItemChanged when one of their values changes.
     /// </summary>
     public interface IModelSaveList : ICloneable
     {
+        string Name { get; }
+        string Guid { get; }
+        List<IModelSaveListItem> Items { get; }
+        bool SaveMacroVariables { get; }
+        double SaveStep { get; }
+        void NotifyItemChanged();
     }
 
     /// <summary>
-    /// An analysis attached to a run: optimization or sensitivity.
+    /// One value a save list keeps over time (implemented by GarveRo.ModelSaveListItem).
+    /// FullFieldName is "Entity.Field".
+    /// </summary>
+    public interface IModelSaveListItem : ICloneable
+    {
+        string FieldName { get; }
+        string EntityName { get; }
+        string FullFieldName { get; }
+        bool Enabled { get; }
+        bool FinalTime { get; }
+        int? StartTime { get; }
+        int? EndTime { get; }
+        int? Interval { get; }
+    }
+
+    /// <summary>
+    /// An analysis attached to a run: optimization or sensitivity. Run configs refer to it by Guid.
     /// </summary>
     public interface IModelAnalysisConfig
     {
+        string Guid { get; }
     }
 
     /// <summary>
-    /// A data set a run reads.
+    /// A data set, or a data file, that a run reads. Runs refer to it by UniqueID.
     /// </summary>
     public interface IModelDataNode
     {
+        string Name { get; }
+        string UniqueID { get; }
+        bool IsActive { get; set; }
     }
 
     /// <summary>
-    /// One data file of a data set.
+    /// One data file of a data set (implemented by GarveRo's DefaultDataSetFile, ExternalDataSetFile
+    /// and BuiltinDataSetFile). Mapping is null unless the file carries time-series column
+    /// mappings.
     /// </summary>
-    public interface IModelDataSetFile
+    public interface IModelDataSetFile : IModelDataNode, ICloneable
     {
+        string DisplayName { get; }
+        IModelDataFileMapping Mapping { get; set; }
+    }
+
+    /// <summary>
+    /// The column mappings of one time-series data file (implemented by
+    /// GarveRo.DataEntityTypes.ModelDataFileMapping). WriteData saves it to the given file.
+    /// </summary>
+    public interface IModelDataFileMapping
+    {
+        string Name { get; }
+        string Guid { get; }
+        string TimeSeriesDataDescription { get; }
+        ListOfMappings Mappings { get; }
+        IModelDataSetFile File { get; set; }
+        void WriteData(string filePath);
     }
 
     public interface IModelInputDataManager

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Linq;
 
 using GarveRo.Charting;
+using GarveRo.Calculation;
 using GarveRo.Checking;
 using SynoLio;
 using SynoLio.Naming;

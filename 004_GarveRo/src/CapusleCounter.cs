@@ -6,7 +6,8 @@ namespace GarveRo
    public enum CapsuleItemChange
    {
       ExpresionRegeneration,
-      ItemRename
+      ItemRename,
+      ItemAdd
    }
 
    /// <summary>
@@ -74,7 +75,9 @@ namespace GarveRo
       Unknown,
       Initial,
       Documentation,
-      Invalid
+      Invalid,
+      Association,
+      Error
    }
 
    /// <summary>

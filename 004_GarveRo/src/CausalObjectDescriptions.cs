@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using E = SynoLio.ModelTreeNodeType;
 using SynoLio;
-using SynoLio.Serialization;
 
 namespace GarveRo
 {

@@ -1,6 +1,5 @@
 using GarveRo.Validation;
 using SynoLio;
-using SynoLio.Serialization;
 using SynoLio.Variables;
 
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SynoLio;
-using SynoLio.Serialization;
 namespace GarveRo
 {
     public class Diagram : IModelTreeNode, IHasName, IIncludableFromComponent

@@ -1,8 +1,5 @@
-using GarveRo.Schema;
 using SynoLio;
-using SynoLio.Collections;
 using VentityGlobals;
-using PropertyType = SynoLio.Utils.PropertyType;
 
 namespace GarveRo
 {

@@ -1,11 +1,7 @@
 using GarveRo;
 using SynoLio;
-using SynoLio.AccessPathNaming;
-using SynoLio.IncrementalCompile;
-using SynoLio.IncrementalCompile.Actions;
 using SynoLio.Naming;
 using SynoLio.Utils;
-using VEConstants = SynoLio.VentityConstants;
 
 namespace GarveRo
 {

@@ -1,13 +1,9 @@
 using System.Collections.Generic;
 using SynoLio;
 using SynoLio.Naming;
-using SynoLio.Serialization;
 using SynoLio.Utils;
-using GarveRo.Schema;
 using ModelTreeNodeType = SynoLio.ModelTreeNodeType;
 using NodeUsageType = SynoLio.NodeUsageType;
-using VNote = GarveRo.Schema.VNote;
-using VPlot = GarveRo.Schema.VPlot;
 
 namespace GarveRo
 {

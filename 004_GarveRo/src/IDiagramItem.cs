@@ -1,4 +1,3 @@
-using GarveRo.Visualization;
 
 namespace GarveRo
 {

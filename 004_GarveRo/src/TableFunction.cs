@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using SynoLio;
 using VenUtils;
@@ -74,7 +75,7 @@ public class TableFunction : Variable
                 vals.Add(pt.Y);
             }
 
-            return string.Join(",", vals);
+            return string.Join(",", vals.Select(v => v.ToString("R", CultureInfo.InvariantCulture)));
         }
         set
         {
@@ -89,19 +90,17 @@ public class TableFunction : Variable
                 {
                     if (idx == 0)
                     {
-                        // Parsing uses the current culture, so the text must use the same decimal
-                        // separator as when it was written.
-                        XAxisMin = double.Parse(dataStrs[idx]);
-                        XAxisMax = double.Parse(dataStrs[idx + 1]);
+                        XAxisMin = double.Parse(dataStrs[idx], CultureInfo.InvariantCulture);
+                        XAxisMax = double.Parse(dataStrs[idx + 1], CultureInfo.InvariantCulture);
                     }
                     else if (idx == 2)
                     {
-                        YAxisMin = double.Parse(dataStrs[idx]);
-                        YAxisMax = double.Parse(dataStrs[idx + 1]);
+                        YAxisMin = double.Parse(dataStrs[idx], CultureInfo.InvariantCulture);
+                        YAxisMax = double.Parse(dataStrs[idx + 1], CultureInfo.InvariantCulture);
                     }
                     else
                     {
-                        _dataPoints.Add(new PointD(double.Parse(dataStrs[idx]), double.Parse(dataStrs[idx + 1])));
+                        _dataPoints.Add(new PointD(double.Parse(dataStrs[idx], CultureInfo.InvariantCulture), double.Parse(dataStrs[idx + 1], CultureInfo.InvariantCulture)));
 
                     }
                 }

@@ -296,7 +296,7 @@ namespace GarveRo
 
         public IEnumerable<IModelTreeNode> AllSurrogates
             {
-            get { return this.AllAttributes.Concat(this.AllVariables).Where( item => item.Name.Contains('●') ); }
+            get { return this.AllAttributes.Concat<IModelTreeNode>(this.AllVariables).Where( item => item.Name.Contains('●') ); }
             }
 
 		/// <summary>

@@ -47,7 +47,7 @@ namespace GarveRo
             {
                 _name = value;
                 // RuntimeName is recomputed on every rename so it never lags behind Name.
-                RuntimeName = Naming.VarNameNormalizer.FromUserInputForm(_name, false); // RuleNotationUserForm is not allowed
+                RuntimeName = SynoLio.Naming.VarNameNormalizer.FromUserInputForm(_name, false); // RuleNotationUserForm is not allowed
             }
         }
 

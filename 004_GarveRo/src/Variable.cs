@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DevExpress.XtraCharts;
 using SynoLio;
-using SynoLio.Models;
 using SynoLio.Naming;
 using GarveRo.Adapter;
 using GarveRo.Macros;

@@ -97,8 +97,18 @@ namespace Tests.SynoLio
 
         private class Optimizer : IOptimizer, IModelOptimizationConfig
         {
+            public string Name => "Powell";
             public double AbsoluteTolerance => 0.5;
             public double FractionalTolerance => 0.01;
+            public int MaxIterations => 10;
+            public double ToleranceMultiplier => 1;
+            public double ScaleAbsolute => 1;
+            public int PassLimit => 1;
+            public bool SameSeed => false;
+            public string Guid => "g";
+            public OptimizationType Type => default;
+            public IOptimizationParameters Parameters => null;
+            public IOptimizationPayoff Payoff => null;
             IOptimizer IModelOptimizationConfig.Optimizer => this;
         }
 

@@ -12,9 +12,12 @@ namespace SynoLio.Naming
         /// Trims the name, turns each run of white space into one '_' and, by default, lower-cases it;
         /// all other characters (dots, brackets, operators, digits) are kept. With prependVarKeyword a
         /// result that is a C# keyword gets a leading '_', e.g. "null" becomes "_null"; "true" and
-        /// "false" stay literals. Null or empty input is returned as is.
+        /// "false" stay literals. With allowPeriods false each '.' also becomes '_', so the result
+        /// is one name segment ("Sales.Total" gives "sales_total"). Null or empty input is returned
+        /// as is.
         /// </summary>
-        public static string FromUserInputForm(this string name, bool prependVarKeyword = false, bool convertToLower = true)
+        public static string FromUserInputForm(this string name, bool prependVarKeyword = false, bool convertToLower = true,
+            bool allowPeriods = true)
         {
             if (string.IsNullOrEmpty(name))
             {
@@ -35,7 +38,7 @@ namespace SynoLio.Naming
                     result.Append('_');
                     inWhiteSpace = false;
                 }
-                result.Append(c);
+                result.Append(c == '.' && !allowPeriods ? '_' : c);
             }
 
             string runtimeName = convertToLower ? result.ToString().ToLowerInvariant() : result.ToString();
@@ -54,6 +57,30 @@ namespace SynoLio.Naming
             }
 
             return runtimeName;
+        }
+
+        /// <summary>
+        /// The normalized name (as FromUserInputForm, lower case) with every character that cannot
+        /// be in a C# identifier turned into '_', for use inside generated method names: "Unit
+        /// Cost" gives "unit_cost", "Fleet.Size[1]" gives "fleet_size_1_". Null or empty input is
+        /// returned as is.
+        /// </summary>
+        public static string GeneratedCodeMethodName(string name)
+        {
+            if (string.IsNullOrEmpty(name))
+            {
+                return name;
+            }
+
+            char[] methodName = name.FromUserInputForm(false).ToCharArray();
+            for (int i = 0; i < methodName.Length; i++)
+            {
+                if (!char.IsLetterOrDigit(methodName[i]) && methodName[i] != '_')
+                {
+                    methodName[i] = '_';
+                }
+            }
+            return new string(methodName);
         }
     }
 

@@ -66,15 +66,93 @@ namespace SynoLio.Results
     {
     }
 
+    /// <summary>
+    /// The settings of the optimizer an optimization config uses (implemented by
+    /// GarveRo.PowellOptimizer). The tolerances are the defaults for parameters that give none.
+    /// </summary>
     public interface IOptimizer
     {
+        string Name { get; }
         double AbsoluteTolerance { get; }
         double FractionalTolerance { get; }
+        int MaxIterations { get; }
+        double ToleranceMultiplier { get; }
+        double ScaleAbsolute { get; }
+        int PassLimit { get; }
+        bool SameSeed { get; }
     }
 
+    /// <summary>
+    /// The kind of an optimization. Models store it by name (ToString / Enum.TryParse); no caller
+    /// names a member yet.
+    /// </summary>
+    public enum OptimizationType
+    {
+    }
+
+    /// <summary>
+    /// The parameters an optimization varies.
+    /// </summary>
+    public interface IOptimizationParameters
+    {
+        IList<IOptimizationParameter> Items { get; }
+    }
+
+    /// <summary>
+    /// The terms of an optimization's payoff.
+    /// </summary>
+    public interface IOptimizationPayoff
+    {
+        IList<IOptimizationPayoffItem> Items { get; }
+    }
+
+    /// <summary>
+    /// An optimization run definition (implemented by GarveRo.ModelOptimizationConfig).
+    /// </summary>
     public interface IModelOptimizationConfig : IModelAnalysisConfig
     {
+        string Name { get; }
+        OptimizationType Type { get; }
         IOptimizer Optimizer { get; }
+        IOptimizationParameters Parameters { get; }
+        IOptimizationPayoff Payoff { get; }
+    }
+
+    /// <summary>
+    /// How a sensitivity run draws and combines parameter samples: independent draws (Random),
+    /// one draw per equal slot of the range in shuffled order (LHS), one draw per slot with every
+    /// combination of the parameters' samples run (Stratified), or each parameter varied alone in
+    /// turn (Factorial).
+    /// </summary>
+    public enum SensitivitySamplingType
+    {
+        Random = 0,
+        LHS = 1,
+        Stratified = 2,
+        Factorial = 3,
+    }
+
+    /// <summary>
+    /// The sampling settings of a sensitivity config (implemented by GarveRo.SensitivitySettings).
+    /// A null Seed draws a random one; SameSeed makes every sample run use that seed instead of
+    /// seed + run number.
+    /// </summary>
+    public interface ISensitivitySettings
+    {
+        int? Seed { get; }
+        int MaxSamples { get; }
+        SensitivitySamplingType SamplingType { get; }
+        bool SameSeed { get; }
+    }
+
+    /// <summary>
+    /// A sensitivity run definition (implemented by GarveRo.ModelSensitivityConfig).
+    /// </summary>
+    public interface IModelSensitivityConfig : IModelAnalysisConfig
+    {
+        string Name { get; }
+        ISensitivitySettings Settings { get; }
+        ISensitivityParameters Parameters { get; }
     }
 
     /// <summary>

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;
 using SynoLio;
-using SynoLio.Calc;
 using SynoLio.Naming;
-using SynoLio.Visiting;
 using VentityGlobals;
 
 

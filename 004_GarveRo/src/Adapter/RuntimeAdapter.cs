@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SynoLio;
-using SynoLio.Execution.Model;
-using SynoLio.Integration;
 using SynoLio.Naming;
 using SynoLio.Utils;
 using VentityGlobals;

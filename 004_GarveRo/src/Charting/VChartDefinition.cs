@@ -39,7 +39,7 @@ namespace GarveRo.Charting
                 _mName = value;
                 // RuntimeName is only updated here, so setting Name through this property keeps
                 // the two names in step.
-                RuntimeName = Naming.VarNameNormalizer.FromUserInputForm(_mName, false);
+                RuntimeName = SynoLio.Naming.VarNameNormalizer.FromUserInputForm(_mName, false);
             }
         }
         public string RuntimeName { get; private set; }

@@ -123,7 +123,7 @@ namespace GarveRo.Charting
         /// Only the parts that exist on the given diagram kind are read. The rest stay null: axes
         /// for XYDiagram2D, and nearly everything for SimpleDiagram.
         /// </summary>
-        public VChartDiagram(Diagram chartDiagram)
+        public VChartDiagram(DevExpress.XtraCharts.Diagram chartDiagram)
         {
             // This is tested before XYDiagram2D, so an XYDiagram takes this branch with its axes
             // and Rotated flag.
@@ -169,7 +169,7 @@ namespace GarveRo.Charting
         /// </summary>
         public void SetDiagramProperties(ChartControl chartControl)
         {
-            Diagram diagram = chartControl?.Diagram;
+            DevExpress.XtraCharts.Diagram diagram = chartControl?.Diagram;
 
             if (diagram is XYDiagram xyDiagram)
             {

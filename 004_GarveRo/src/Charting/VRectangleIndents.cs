@@ -94,7 +94,7 @@ namespace GarveRo.Charting
         /// Only XYDiagram, XYDiagram2D and SimpleDiagram are handled; any other diagram type, or
         /// null, leaves the margins unchanged.
         /// </summary>
-        public void SetDiagramMargins(Diagram chartDiagram) 
+        public void SetDiagramMargins(DevExpress.XtraCharts.Diagram chartDiagram) 
         {
             // The XYDiagram check comes before XYDiagram2D; if XYDiagram derives from XYDiagram2D,
             // the first branch takes it and the second handles the other XYDiagram2D types.

@@ -271,7 +271,7 @@ namespace GarveRo.Macros
             // The result variable name is copied as the macro defines it, without the "M$" prefix.
             mt.ResultVarName = userMacro.ValueVarName;
 
-            foreach (SynoLio.Variable v in userMacro.AllVariables)
+            foreach (GarveRo.Variable v in userMacro.AllVariables)
             {
                 mt.AddVariable(MakeSpecForVar(v));
             }
@@ -282,7 +282,7 @@ namespace GarveRo.Macros
         /// This expects the variable's parent to be a VUserMacro, because its input list is read
         /// without a null check.
         /// </summary>
-        private static MacroVariableSpecification MakeSpecForVar(SynoLio.Variable variable)
+        private static MacroVariableSpecification MakeSpecForVar(GarveRo.Variable variable)
         {
             VUserMacro um = variable.Parent as VUserMacro;
             // Input variables get their 1-based position among the macro inputs, and every other
@@ -291,15 +291,15 @@ namespace GarveRo.Macros
             string name = "M$" + variable.Name;
 
             
-            string expr = ExprWithVarPrefixes(variable.EquationText, variable.Parent as SynoLio.Capsule);
+            string expr = ExprWithVarPrefixes(variable.EquationText, variable.Parent as GarveRo.Capsule);
             // Stock links are empty for non-flows. A non-empty link gets the same "M$" prefix as
             // the variable names, so the links still match within the template.
-            string fromStock = (variable as  SynoLio.FlowVariable)?.FromStock ?? "";
+            string fromStock = (variable as  GarveRo.FlowVariable)?.FromStock ?? "";
             if (fromStock != "")
             {
                 fromStock = "M$" + fromStock;
             }
-            string toStock = (variable as SynoLio.FlowVariable)?.ToStock ?? "";
+            string toStock = (variable as GarveRo.FlowVariable)?.ToStock ?? "";
             if (toStock != "")
             {
                 toStock = "M$" + toStock;
@@ -312,7 +312,7 @@ namespace GarveRo.Macros
         /// Prefixes every model-object reference in the equation with "M$". For example, "A + B *
         /// 2" becomes "M$A + M$B * 2".
         /// </summary>
-        private static string ExprWithVarPrefixes(string origExpr, SynoLio.Capsule context)
+        private static string ExprWithVarPrefixes(string origExpr, GarveRo.Capsule context)
         {
             // Null or blank text is returned unchanged without parsing.
             if (string.IsNullOrWhiteSpace(origExpr)) return origExpr;

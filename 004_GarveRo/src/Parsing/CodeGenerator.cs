@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using SynoLio;
 using SynoLio.Naming;
-using VentityGlobals.GlobalMethods;
 using GarveRo.FunctionImports;
 
 
@@ -853,11 +852,11 @@ namespace GarveRo.Parsing
         string textOfToken = null;
         switch (grammarToken.Type)
         {
-          case VentityParser.SPACE:
+          case VentityParser.WS:
               break;
-          case VentityParser.RIGHT_BRACKET:
+          case VentityParser.CLOSEBRACKET:
             break;
-          case VentityParser.LEFT_BRACKET:
+          case VentityParser.OPENBRACKET:
               // Brackets only matter for an occurrence; "Name[]" then restarts the output as the
               // global main collection accessor and goes down into the collection node.
               if (context.IdentifierType != ObjectIdentifierType.OCURRENCE)
@@ -871,7 +870,7 @@ namespace GarveRo.Parsing
                   break;
               }
 
-          case VentityParser.NODENAME:
+          case VentityParser.OBJECT_IDENTIFIER:
               textOfToken = Visit(childToken);
               if (localCapsule != null)
               {
@@ -1247,7 +1246,7 @@ namespace GarveRo.Parsing
             }
 
             grammarToken.ModelTreeContext = localCapsuleNode;
-            if (grammarToken.Type == VentityParser.ENUM)
+            if (grammarToken.Type == VentityLexer.ENUM)
             {
                 // Enum and bracket tokens take on the previous token's state, so they do not break
                 // the chain.
@@ -1257,7 +1256,7 @@ namespace GarveRo.Parsing
             }
             switch (grammarToken.Type)
             {
-                    case VentityParser.SPACE:
+                    case VentityParser.WS:
                         grammarToken.IsRecognized = previousToken.IsRecognized;
                         if (grammarToken.IsRecognized)
                         {
@@ -1265,7 +1264,7 @@ namespace GarveRo.Parsing
                         }
                         isBaseContext = false;
                         break;
-                    case VentityParser.LEFT_BRACKET:
+                    case VentityParser.OPENBRACKET:
                         grammarToken.IsRecognized = previousToken.IsRecognized;
                         if (grammarToken.IsRecognized)
                         {
@@ -1273,7 +1272,7 @@ namespace GarveRo.Parsing
                         }
                         isBaseContext = false;
                         break;
-                    case VentityParser.RIGHT_BRACKET:
+                    case VentityParser.CLOSEBRACKET:
                         grammarToken.IsRecognized = previousToken.IsRecognized;
                         if (grammarToken.IsRecognized)
                         {
@@ -1316,8 +1315,8 @@ namespace GarveRo.Parsing
                                 else
                                 if (entityType!=null &&
                                     childIndex + 2 < number_of_children &&
-                                    tokenArray[childIndex + 1].Type == VentityParser.LEFT_BRACKET &&
-                                    tokenArray[childIndex + 2].Type == VentityParser.RIGHT_BRACKET)
+                                    tokenArray[childIndex + 1].Type == VentityParser.OPENBRACKET &&
+                                    tokenArray[childIndex + 2].Type == VentityParser.CLOSEBRACKET)
                                 {
                                     var collections = entityType.GetChildNodesByName(entityType.RuntimeName + "[]");
                                     if (collections.Any())
@@ -1333,7 +1332,7 @@ namespace GarveRo.Parsing
                         {
                             grammarToken.ModelTreeNode = resultNode;
                             grammarToken.IsRecognized = true;
-                            grammarToken.Type = VentityParser.NODENAME;
+                            grammarToken.Type = VentityParser.OBJECT_IDENTIFIER;
                             if (resultNode.TargetTreeNodeType == ModelTreeNodeType.Reference)
                             {
                                 localCapsuleNode = resultNode.SecondaryTreeNode;
@@ -1362,7 +1361,7 @@ namespace GarveRo.Parsing
                             }
                             grammarToken.ModelTreeNode = null;
                             grammarToken.IsRecognized = false;
-                            grammarToken.Type = VentityParser.NODENAME;
+                            grammarToken.Type = VentityParser.OBJECT_IDENTIFIER;
                             localCapsuleNode = null;
                             grammarToken.ModelTreeContext = null;
                         }
@@ -1398,7 +1397,7 @@ namespace GarveRo.Parsing
             var r = AttributeLiteralNormalizer.Normalize(actual);
             return "MyRuntimeModelGC." + SynoLio.LiteralStringManager.GCVariableName(r) + ".AttributeValue";
       }
-      else if (ruleType == VentityParser.RULE_objectIdentifier)
+      else if (ruleType == VentityParser.RULE_identifier)
       {
         return node.GetText();
       }

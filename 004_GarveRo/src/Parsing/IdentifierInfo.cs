@@ -31,7 +31,7 @@ namespace GarveRo.Parsing
         /// 
         /// <value> The context of the token. </value>
 
-        public ZenratorParser.IdentifierContext IdentifierContext { get; set; }
+        public VentityParser.IdentifierContext IdentifierContext { get; set; }
 
 
         /// <summary>
@@ -185,7 +185,7 @@ namespace GarveRo.Parsing
                     // The start is widened by one character, so a cursor just before the first
                     // character still matches. Dot tokens are skipped, so a position on a dot
                     // matches nothing.
-                    if (token.Type != ZenratorLexer.DOT && token.StartIndex - 1 <= charPosition && token.StopIndex >= charPosition)
+                    if (token.Type != VentityLexer.DOT && token.StartIndex - 1 <= charPosition && token.StopIndex >= charPosition)
                     {
                         return token;
                     }

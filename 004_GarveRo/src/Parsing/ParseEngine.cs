@@ -63,7 +63,7 @@ namespace GarveRo.Parsing
             // refreshed after every insertion.
             for (var psidx = psmax; psidx > 0; psidx--)///find characters
             {
-                if (pstas[psidx].TokenType == ZenratorLexer.POWER)
+                if (pstas[psidx].TokenType == VentityLexer.POW)
                 {
                     var psidz = psidx;
 
@@ -77,7 +77,7 @@ namespace GarveRo.Parsing
                     // A bare exponent, as in a^b or a^f(x), runs to the end of the exponent name,
                     // through any dotted parts or a following call, and stops early at a closing
                     // parenthesis that belongs outside.
-                    if (pstas[psidx + 1].TokenType != ZenratorLexer.L_PAREN)///if no parenthesis, find formula sides
+                    if (pstas[psidx + 1].TokenType != VentityLexer.OPENPAREN)///if no parenthesis, find formula sides
                     {
                         psp1 = pstas[psidx + 1].StopIndex;///exponent stop index is initial value of end of formula
 
@@ -85,7 +85,7 @@ namespace GarveRo.Parsing
 
                         while (ikic < iklx - 2)
                         {
-                            if (pstas[ikic + 1].TokenType == ZenratorLexer.R_PAREN)
+                            if (pstas[ikic + 1].TokenType == VentityLexer.CLOSEPAREN)
                             {
                                 psp1 = pstas[ikic + 1].StopIndex;///closing parenthesis encountered; this end index becomes final end index
 
@@ -99,14 +99,14 @@ namespace GarveRo.Parsing
                                 continue;
                             }
 
-                            if (pstas[ikic + 1].TokenType == ZenratorLexer.DOT)///if dot encountered, local end is after the dotted name, but continue
+                            if (pstas[ikic + 1].TokenType == VentityLexer.DOT)///if dot encountered, local end is after the dotted name, but continue
                             {
                                 psp1 = pstas[ikic + 2].StopIndex;
                                 ikic += 2;
                                 continue;
                             }
 
-                            if (ikic < iklx - 2 && pstas[ikic + 1].TokenType == ZenratorLexer.L_PAREN)///if new parenthesis encountered
+                            if (ikic < iklx - 2 && pstas[ikic + 1].TokenType == VentityLexer.OPENPAREN)///if new parenthesis encountered
                             {
                                 // startIndex is set here for a function-call exponent, but the
                                 // left-side search below always overwrites it.
@@ -120,12 +120,12 @@ namespace GarveRo.Parsing
 
                                 for (; ikic < iklx; ikic++)///look for end of block
                                 {
-                                    if (pstas[ikic].TokenType == ZenratorLexer.L_PAREN)///if start found, increment stack count
+                                    if (pstas[ikic].TokenType == VentityLexer.OPENPAREN)///if start found, increment stack count
                                     {
                                         ikst++;
                                     }
 
-                                    if (pstas[ikic].TokenType == ZenratorLexer.R_PAREN)///if end parenthesis found, decrement stack count
+                                    if (pstas[ikic].TokenType == VentityLexer.CLOSEPAREN)///if end parenthesis found, decrement stack count
                                     {
                                         ikst--;
 
@@ -153,12 +153,12 @@ namespace GarveRo.Parsing
 
                         for (var ikic = psidx + 1; ikic < iklx; ikic++)
                         {
-                            if (pstas[ikic].TokenType == ZenratorLexer.L_PAREN)///if start found, increment stack count
+                            if (pstas[ikic].TokenType == VentityLexer.OPENPAREN)///if start found, increment stack count
                             {
                                 ikss++;
                             }
 
-                            if (pstas[ikic].TokenType == ZenratorLexer.R_PAREN)///if end parenthesis found, decrement stack count
+                            if (pstas[ikic].TokenType == VentityLexer.CLOSEPAREN)///if end parenthesis found, decrement stack count
                             {
                                 ikss--;
 
@@ -175,7 +175,7 @@ namespace GarveRo.Parsing
                     // psidx may have moved to an inner parenthesis while the exponent was scanned,
                     // so it is restored to the power token before the base is searched.
                     psidx = psidz;
-                    if (pstas[psidx - 1].TokenType != ZenratorLexer.R_PAREN)///top level formula; find end token
+                    if (pstas[psidx - 1].TokenType != VentityLexer.CLOSEPAREN)///top level formula; find end token
                     {
                         startIndex = pstas[psidx - 1].StartIndex;
 
@@ -183,7 +183,7 @@ namespace GarveRo.Parsing
                         // brackets the whole a.b.
                         for (var ikic = psidx - 1; ikic > 1; ikic -= 2)
                         {
-                            if (pstas[ikic - 1].TokenType != ZenratorLexer.DOT)///dot encountered?
+                            if (pstas[ikic - 1].TokenType != VentityLexer.DOT)///dot encountered?
                             {
                                 break;///no, stop search
                             }
@@ -197,12 +197,12 @@ namespace GarveRo.Parsing
 
                         for (var ikic = psidx - 2; ikic >= 0; ikic--)
                         {
-                            if (pstas[ikic].TokenType == ZenratorLexer.R_PAREN)///if end parenthesis found, increment stack count
+                            if (pstas[ikic].TokenType == VentityLexer.CLOSEPAREN)///if end parenthesis found, increment stack count
                             {
                                 ikss++;
                             }
 
-                            if (pstas[ikic].TokenType == ZenratorLexer.L_PAREN)///if left parenthesis found, decrement stack count
+                            if (pstas[ikic].TokenType == VentityLexer.OPENPAREN)///if left parenthesis found, decrement stack count
                             {
                                 ikss--;
 
@@ -325,7 +325,7 @@ namespace GarveRo.Parsing
         /// <summary>
         /// Blanks the text of every terminal token, which is used to empty an EOF-only tree.
         /// </summary>
-        private class TerminalNodeEOFStripper : ZenratorBaseVisitor<string>
+        private class TerminalNodeEOFStripper : VentityBaseVisitor<string>
         {
             public override string VisitTerminal(Antlr4.Runtime.Tree.ITerminalNode node)
             {

@@ -69,7 +69,7 @@ namespace GarveRo.Parsing
         ///
         /// <value> The type of the rule. </value>
         
-        public ZenratorRuleType RuleType { get; set;}
+        public VentityRuleType RuleType { get; set;}
 
         /// <summary> Gets or sets the entity that contains the expression that is the source of this error. </summary>
         ///

@@ -97,12 +97,12 @@ namespace GarveRo.Parsing
                 // Null input is parsed as an empty string.
                 text = text ?? "";
                 Errors = new List<IParseError>();
-                var lexer = new ZenratorLexer(new CaseInsensitiveInputStream(text));
+                var lexer = new VentityLexer(new CaseInsensitiveInputStream(text));
                 var tokenFactory = new VTokenFactory();
                 lexer.TokenFactory = tokenFactory;
 
                 m_tokenStream = new CommonTokenStream(lexer);
-                var parser = new ZenratorParser(m_tokenStream);
+                var parser = new VentityParser(m_tokenStream);
                 parser.AddErrorListener(new ErrorListener(Errors));
                 InputText = text;
                 ParserRuleContext tree = null;
@@ -178,8 +178,8 @@ namespace GarveRo.Parsing
 
                 switch (t2.TokenType)
                 {
-                    case ZenratorLexer.KW_DYNAMIC: ContainsDynamicFunction = true; break;
-                    case ZenratorLexer.L_SQUARE:
+                    case VentityLexer.KW_DYNAMIC: ContainsDynamicFunction = true; break;
+                    case VentityLexer.OPENBRACKET:
                         {
                             // A name directly before '[' is a collection or model reference, and
                             // if its capsule is singular the expression is flagged.
@@ -192,7 +192,7 @@ namespace GarveRo.Parsing
 
                             break;
                         }
-                    case ZenratorLexer.L_PAREN:
+                    case VentityLexer.OPENPAREN:
                         {
                             // The i > 0 check means a model reference followed directly by '(' is
                             // marked unrecognized.
@@ -207,7 +207,7 @@ namespace GarveRo.Parsing
 
                 // A capsule reference that is not followed by a dot is taken as an attribute of
                 // its parent capsule, if that capsule has an attribute with this name.
-                if (t1 != null && t1.ObjectIdentifierType == ObjectIdentifierType.CapsuleReferenceTo && t2.TokenType != ZenratorLexer.DOT && i > 0)
+                if (t1 != null && t1.ObjectIdentifierType == ObjectIdentifierType.CapsuleReferenceTo && t2.TokenType != VentityLexer.DOT && i > 0)
                 {
                     var cread = t1?.ModelTreeNode?.Parent as Capsule;
                     var aread = cread?.GetAttribute(t1.ModelTreeNode.Name);   // --- primary ref to attribute in named capsule.
@@ -224,7 +224,7 @@ namespace GarveRo.Parsing
                     ContainsTrigger = true;
                 }
 
-                if (t1 != null && t1.ObjectIdentifierType == ObjectIdentifierType.SecondaryModelReference && t2 != null && t2.TokenType == ZenratorLexer.DOT)
+                if (t1 != null && t1.ObjectIdentifierType == ObjectIdentifierType.SecondaryModelReference && t2 != null && t2.TokenType == VentityLexer.DOT)
                 {
                     ContainsSingletonEntityReference = true;
                 }
@@ -275,7 +275,7 @@ namespace GarveRo.Parsing
 
         private SynoLio.ObjectIdentifierType GetFunctionType(string funcName)
         {
-            var ZenratorFunction = m_funcManager.GetZenratorMethod(funcName);
+            var ZenratorFunction = m_funcManager.GetVentityMethod(funcName);
             // Unknown function names give None.
             return (ZenratorFunction?.ObjectIdentifierType).GetValueOrDefault(ObjectIdentifierType.None);
         }
@@ -339,12 +339,12 @@ namespace GarveRo.Parsing
                     ITokenInfo t1 = t;
 
                     // Have to get "prior" symbol, could be a period '.'.
-                    if (t1.TokenType != ZenratorLexer.DOT && t1.VTokenIndex > 1)
+                    if (t1.TokenType != VentityLexer.DOT && t1.VTokenIndex > 1)
                     {
                         t1 = TokenArray[t1.VTokenIndex - 1];
                     }
 
-                    if (t1.TokenType == ZenratorLexer.DOT)
+                    if (t1.TokenType == VentityLexer.DOT)
                     {
                         // A dotted member resolves against the left-hand side, never against
                         // defaultContext.
@@ -368,8 +368,8 @@ namespace GarveRo.Parsing
                                 // collection registered as "name[]". This needs the model passed
                                 // to the constructor to be a Model.
                                 if (TokenArray[tdindex - 3].ObjectIdentifierType == ObjectIdentifierType.SecondaryModelReference 
-                                    && TokenArray[tdindex - 2].TokenType == ZenratorLexer.L_SQUARE 
-                                    && TokenArray[tdindex - 1].TokenType == ZenratorLexer.R_SQUARE) // vector?
+                                    && TokenArray[tdindex - 2].TokenType == VentityLexer.OPENBRACKET 
+                                    && TokenArray[tdindex - 1].TokenType == VentityLexer.CLOSEBRACKET) // vector?
                                 {
                                     var collection = _model.CollectionByName(TokenArray[tdindex - 3].Text + "[]");
 
@@ -495,7 +495,7 @@ namespace GarveRo.Parsing
 
         /// <summary> Collects the identifiers found while visiting a parse tree. </summary>
 
-        private class IdentifierFinder : ZenratorBaseVisitor<string>
+        private class IdentifierFinder : VentityBaseVisitor<string>
         {
             private List<IdentifierInfo> m_receiver;
             private ITokenInfo[] TokenArray;
@@ -514,7 +514,7 @@ namespace GarveRo.Parsing
                 return base.Visit(parseTree);
             }
 
-            public override string VisitIdentifier(ZenratorParser.IdentifierContext context)
+            public override string VisitIdentifier(VentityParser.IdentifierContext context)
             {
                 // A trailing dot, as in an incomplete "Capsule.", is trimmed off the name.
                 var name = context.GetText().Trim().TrimEnd('.');

@@ -270,7 +270,7 @@ namespace GarveRo.Parsing
         ///
         /// <value> The type of the rule.</value>
         
-        public ZenratorRuleType RuleType
+        public VentityRuleType RuleType
         {
             get
             {
@@ -292,47 +292,47 @@ namespace GarveRo.Parsing
 
                 // The order of checks matters only if a context matches more than one type. The
                 // first match wins.
-                if (prt is ZenratorParser.FunctionContext)
+                if (prt is VentityParser.FunctionContext)
                 {
-                    return ZenratorRuleType.Function;
+                    return VentityRuleType.Function;
                 }
                 
-                if (prt is ZenratorParser.ExprContext)
+                if (prt is VentityParser.ExprContext)
                 {
-                    return ZenratorRuleType.Expression;
+                    return VentityRuleType.Expression;
                 }
                 
-                if (prt is ZenratorParser.LogexprContext)
+                if (prt is VentityParser.LogexprContext)
                 {
-                    return ZenratorRuleType.LogicalExpression;
+                    return VentityRuleType.LogicalExpression;
                 }
                 
-                if (prt is ZenratorParser.IfexprContext)
+                if (prt is VentityParser.IfexprContext)
                 {
-                    return ZenratorRuleType.IfExpression;
+                    return VentityRuleType.IfExpression;
                 }
                 
-                if (prt is ZenratorParser.StatContext)
+                if (prt is VentityParser.StatContext)
                 {
-                    return ZenratorRuleType.Statement;
+                    return VentityRuleType.Statement;
                 }
 
-                if (prt is ZenratorParser.StringContext)
+                if (prt is VentityParser.StringContext)
                 {
-                    return ZenratorRuleType.String;
+                    return VentityRuleType.String;
                 }
 
-                if (prt is ZenratorParser.ProgContext)
+                if (prt is VentityParser.ProgContext)
                 {
-                    return ZenratorRuleType.Program;
+                    return VentityRuleType.Program;
                 }
 
-                if (prt is ZenratorParser.IdentifierContext)
+                if (prt is VentityParser.IdentifierContext)
                 {
-                    return ZenratorRuleType.Identifier;
+                    return VentityRuleType.Identifier;
                 }
 
-                return ZenratorRuleType.Unknown;
+                return VentityRuleType.Unknown;
             }
         }
 
@@ -342,82 +342,85 @@ namespace GarveRo.Parsing
         /// 
         /// <value> Information describing the v token type. </value>
 
-        public ZenratorTokenType VTokenType
+        public VentityTokenType VTokenType
         {
             get
             {
                 var tken = Payload as IToken;
                 if(tken == null)
                 {
-                    return ZenratorTokenType.Default;
+                    return VentityTokenType.Default;
                 }
 
                 switch (tken.Type)
                 {
-                    case ZenratorLexer.ANYNUM:
-                    case ZenratorLexer.INTNUM:
-                        return ZenratorTokenType.Value;
+                    case VentityLexer.DOUBLE:
+                    case VentityLexer.NUMBER:
+                        return VentityTokenType.Value;
 
-                    case ZenratorLexer.KW_DYNAMIC:
-                    case ZenratorLexer.KW_TIME:
-                    case ZenratorLexer.KW_NEW:
-                        return ZenratorTokenType.Keyword;
+                    case VentityLexer.KW_DYNAMIC:
+                    case VentityLexer.KW_TIME:
+                    case VentityLexer.KW_NEW:
+                        return VentityTokenType.Keyword;
 
-                    case ZenratorLexer.KW_IF:
-                    case ZenratorLexer.KW_ELSE:
-                        return ZenratorTokenType.ConditionalOperator;
+                    case VentityLexer.IF2:
+                    case VentityLexer.ELSE2:
+                        return VentityTokenType.ConditionalOperator;
 
-                    case ZenratorLexer.KW_AND:
-                    case ZenratorLexer.KW_OR:
-                    case ZenratorLexer.KW_NOT:
-                    case ZenratorLexer.KW_EQ:
-                    case ZenratorLexer.KW_NEQ:
-                    case ZenratorLexer.KW_XOR:
-                        return ZenratorTokenType.LogicalOperator;
+                    case VentityLexer.AND:
+                    case VentityLexer.OR:
+                    case VentityLexer.NOT:
+                    case VentityLexer.LOGICAL_EQUALS:
+                    case VentityLexer.LOGICAL_NOTEQUALS:
+                    case VentityLexer.KW_XOR:
+                        return VentityTokenType.LogicalOperator;
 
-                    case ZenratorLexer.PLUS:
-                    case ZenratorLexer.MINUS:
-                    case ZenratorLexer.STAR:
-                    case ZenratorLexer.SLASH:
-                    case ZenratorLexer.POWER:
-                    case ZenratorLexer.COMPARE:
-                        return ZenratorTokenType.Operator;
+                    case VentityLexer.PLUS:
+                    case VentityLexer.MINUS:
+                    case VentityLexer.MULT:
+                    case VentityLexer.DIV:
+                    case VentityLexer.POW:
+                    case VentityLexer.LT:
+                    case VentityLexer.LTEQ:
+                    case VentityLexer.GT:
+                    case VentityLexer.GTEQ:
+                        return VentityTokenType.Operator;
 
-                    case ZenratorLexer.L_PAREN:
-                    case ZenratorLexer.R_PAREN:
-                    case ZenratorLexer.ASSIGN:
-                    case ZenratorLexer.COMMA:
-                    case ZenratorLexer.L_SQUARE:
-                    case ZenratorLexer.R_SQUARE:
-                        return ZenratorTokenType.Delimiter;
+                    case VentityLexer.OPENPAREN:
+                    case VentityLexer.CLOSEPAREN:
+                    case VentityLexer.ASSIGN:
+                    case VentityLexer.COMMA:
+                    case VentityLexer.OPENBRACKET:
+                    case VentityLexer.CLOSEBRACKET:
+                        return VentityTokenType.Delimiter;
 
-                    case ZenratorLexer.DOT:
-                    case ZenratorLexer.AT:
-                        return ZenratorTokenType.Operator;
+                    case VentityLexer.DOT:
+                    case VentityLexer.AT:
+                        return VentityTokenType.Operator;
 
-                    case ZenratorLexer.NameEx:
+                    case VentityLexer.OBJECT_IDENTIFIER:
                         {
                             // NameEx tokens are split by the function registry into function names
                             // and object identifiers, whatever the parse context.
-                            return FunctionImportManager.Instance.IsAFunction(tken.Text) ? ZenratorTokenType.Function : ZenratorTokenType.ObjectIdentifier;
+                            return FunctionImportManager.Instance.IsAFunction(tken.Text) ? VentityTokenType.Function : VentityTokenType.ObjectIdentifier;
                         }
 
-                    case ZenratorLexer.BLOCKCOMMENT:
-                    case ZenratorLexer.LINECOMMENT:
-                        return ZenratorTokenType.Comment;
+                    case VentityLexer.COMMENT:
+                    case VentityLexer.LINE_COMMENT:
+                        return VentityTokenType.Comment;
 
-                    case ZenratorLexer.UNRECOGNIZED:
-                        return ZenratorTokenType.Error;
+                    case VentityLexer.ERROR:
+                        return VentityTokenType.Error;
 
-                    case ZenratorLexer.ENUM_VALUE:
-                    case ZenratorLexer.STRING_CONSTANT:
-                        return ZenratorTokenType.Constant;
+                    case VentityLexer.ENUM_VALUE:
+                    case VentityLexer.CSTRING:
+                        return VentityTokenType.Constant;
 
-                    case ZenratorLexer.KW_TRIGGER:
-                        return ZenratorTokenType.Default;
+                    case VentityLexer.KW_TRIGGER:
+                        return VentityTokenType.Default;
 
                     default: 
-                        return ZenratorTokenType.Default;
+                        return VentityTokenType.Default;
                 }
             }
         }

@@ -25,7 +25,7 @@ public class VToken : CommonToken, ITokenInfo
     /// <summary>
     /// Flag indicating whether the current token was identified by the VModel scanner on the same pass,
     /// usually the basic VModel language grammar rule. In some cases (such as <see cref="VToken" /> with
-    /// type either <see cref="ZenraTorParser.IF2" /> or <see cref="ZenraTorParser.ELSE2" />) a
+    /// type either <see cref="VentityParser.IF2" /> or <see cref="VentityParser.ELSE2" />) a
     /// <see cref="VToken" /> will be produced but not recognized, so it will be <see langword="false" />.
     /// </summary>
     public bool IsRecognized { get; set; }
@@ -66,7 +66,7 @@ public class VToken : CommonToken, ITokenInfo
     /// <summary>
     /// This property will be set to true if ModelTreeNode is the current <see cref="VToken" />
     /// context or one of the ancestors of the current <see cref="VToken" /> context, as
-    /// defined by the <see cref="ZenraTorParser" />'s <c>context</c> property
+    /// defined by the <see cref="VentityParser" />'s <c>context</c> property
     /// </summary>
     public Boolean IsBaseContext { get; set; }
 
@@ -124,18 +124,18 @@ public class VToken : CommonToken, ITokenInfo
     {
         switch (tokentype)
         {
-            case ZenraTorParser.IF2: return "IF2";
-            case ZenraTorParser.OPENPAREN: return "OPENPAREN";
-            case ZenraTorParser.CLOSEPAREN: return "CLOSEPAREN";
-            case ZenraTorParser.OPENBRACE: return "OPENBRACE";
-            case ZenraTorParser.CLOSEBRACE: return "CLOSEBRACE";
-            case ZenraTorParser.OPENBRACKET: return "OPENBRACKET";
-            case ZenraTorParser.CLOSEBRACKET: return "CLOSEBRACKET";
-            case ZenraTorParser.DOT: return "DOT";
-            case ZenraTorParser.ELSE2: return "ELSE2";
-            case ZenraTorParser.WS: return "WS";
-            case ZenraTorParser.COMMA: return "COMMA";
-            case ZenraTorParser.DOUBLE: return "DOUBLE";
+            case VentityParser.IF2: return "IF2";
+            case VentityParser.OPENPAREN: return "OPENPAREN";
+            case VentityParser.CLOSEPAREN: return "CLOSEPAREN";
+            case VentityParser.OPENBRACE: return "OPENBRACE";
+            case VentityParser.CLOSEBRACE: return "CLOSEBRACE";
+            case VentityParser.OPENBRACKET: return "OPENBRACKET";
+            case VentityParser.CLOSEBRACKET: return "CLOSEBRACKET";
+            case VentityParser.DOT: return "DOT";
+            case VentityParser.ELSE2: return "ELSE2";
+            case VentityParser.WS: return "WS";
+            case VentityParser.COMMA: return "COMMA";
+            case VentityParser.DOUBLE: return "DOUBLE";
             default:
                 return tokentype.ToString();
         }

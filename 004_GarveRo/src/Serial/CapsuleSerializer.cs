@@ -502,9 +502,9 @@ namespace GarveRo.Serial
             if (elem.Element(Names.AttrIsMappingAttribute_El) != null)
             {
                 attr.IsMappingAttribute = (bool)elem.Element(Names.AttrIsMappingAttribute_El);
-                attr.MapSubcollection = new SynoLio.Variables.VExpressionText((string)elem.Element(Names.AttrMapSubcollection_El));
-                attr.MapFromKeyAttributeName = new SynoLio.Variables.VExpressionText((string)elem.Element(Names.AttrMapFromKeyAttribute_El));
-                attr.MapToAttributeName = new SynoLio.Variables.VExpressionText((string)elem.Element(Names.AttrMapToAttribute_El));
+                attr.MapSubcollection = new GarveRo.VExpressionText((string)elem.Element(Names.AttrMapSubcollection_El));
+                attr.MapFromKeyAttributeName = new GarveRo.VExpressionText((string)elem.Element(Names.AttrMapFromKeyAttribute_El));
+                attr.MapToAttributeName = new GarveRo.VExpressionText((string)elem.Element(Names.AttrMapToAttribute_El));
             }
             return attr;
         }
@@ -822,7 +822,7 @@ namespace GarveRo.Serial
                 foreach (var conditional in condsElem.Elements())
                 {
                     reference.Conditions.Add(conditional.Attribute(Names.Key_At).Value,
-                                             new SynoLio.Variables.VExpressionText(conditional.Attribute(Names.Value_At).Value));
+                                             new GarveRo.VExpressionText(conditional.Attribute(Names.Value_At).Value));
                 }
             }
             return reference;

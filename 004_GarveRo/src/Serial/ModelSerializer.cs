@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -777,6 +778,10 @@ namespace GarveRo.Serial
 						saveMacroParams = listElem.BooleanAttributeDefaultFalse("SaveMacroVariables");
 						var items = new List<IModelSaveListItem>();
                         var list = new ModelSaveList() { Name = name, Guid = guid, Items = items, SaveMacroVariables = saveMacroParams };
+						if (double.TryParse(listElem.Attribute("SaveStep")?.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out double saveStep))
+						{
+							list.SaveStep = saveStep;
+						}
 						foreach (var itemElem in listElem.Elements("Item"))
 						{
 							if (itemElem.Attribute("fieldName") != null)
@@ -1546,6 +1551,8 @@ namespace GarveRo.Serial
 						payElem.Add(new XAttribute("compareEntityKey", item.CompareEntityKey ?? ""));
 						payElem.Add(new XAttribute("compareVariable", item.CompareVariable ?? ""));
 						payElem.Add(new XAttribute("timing", item.Timing));
+						payElem.Add(new XAttribute("transform", item.Transform));
+						payElem.Add(new XAttribute("distribution", item.Distribution));
 
 						if (item.Weight.HasValue)
 						{

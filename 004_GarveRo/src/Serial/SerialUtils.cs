@@ -11,7 +11,7 @@ namespace GarveRo.Serial
 	/// </summary>
 	public static class SerialUtils
 	{
-		public static string ColorToString(Color color)
+		public static string ColorToString(this Color color)
 		{
 			// Only Color.Empty maps to ""; a named Transparent colour is not Empty and would
 			// serialise as its RGB digits.
@@ -24,7 +24,7 @@ namespace GarveRo.Serial
 			return (color.ToArgb() & 0x00ffffff).ToString("X6");
 		}
 
-		public static Color StringToColor(string colorStr)
+		public static Color StringToColor(this string colorStr)
 		{
 			// IsNullOrWhiteSpace already covers the null and empty cases that the second test
 			// checks.

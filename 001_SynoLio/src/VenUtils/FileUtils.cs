@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace VenUtils
+{
+    /// <summary>
+    /// File and path helpers used when a model is saved and when data files are named relative
+    /// to the model folder.
+    /// </summary>
+    public static class FileUtils
+    {
+        // Characters Windows forbids in a file name; model folders are shared between systems,
+        // so these are replaced on every platform.
+        private static readonly HashSet<char> InvalidFileNameChars = new HashSet<char>(
+            "\"<>|:*?\\/".Concat(Enumerable.Range(0, 32).Select(i => (char)i))
+                .Concat(Path.GetInvalidFileNameChars()));
+
+        /// <summary>
+        /// Deletes every file directly in the directory whose extension (given with or without
+        /// the dot) is the given one, ignoring case. A missing directory is left alone.
+        /// </summary>
+        public static void DeleteFilesOfType(string dirPath, string extension)
+        {
+            if (!Directory.Exists(dirPath))
+                return;
+            string ext = "." + extension.TrimStart('.');
+            foreach (string file in Directory.GetFiles(dirPath))
+            {
+                if (string.Equals(Path.GetExtension(file), ext, StringComparison.OrdinalIgnoreCase))
+                    File.Delete(file);
+            }
+        }
+
+        /// <summary>
+        /// Returns the name with every character that is not allowed in a file name replaced
+        /// by '_'; an empty name gives "_".
+        /// </summary>
+        public static string StringToValidFileName(string name)
+        {
+            if (string.IsNullOrEmpty(name))
+                return "_";
+            char[] chars = name.ToCharArray();
+            for (int i = 0; i < chars.Length; i++)
+            {
+                if (InvalidFileNameChars.Contains(chars[i]))
+                    chars[i] = '_';
+            }
+            return new string(chars);
+        }
+
+        /// <summary>
+        /// Returns the path itself when no file exists there, otherwise the first free path
+        /// "name_1.ext", "name_2.ext", ... in the same directory.
+        /// </summary>
+        public static string FilePathToUniqueFilePath(string filePath)
+        {
+            if (!File.Exists(filePath))
+                return filePath;
+            int lastSeparator = Math.Max(filePath.LastIndexOf('/'), filePath.LastIndexOf('\\'));
+            int dot = filePath.LastIndexOf('.');
+            string stem = dot > lastSeparator ? filePath.Substring(0, dot) : filePath;
+            string ext = dot > lastSeparator ? filePath.Substring(dot) : string.Empty;
+            return StringUtils.CreateUniqueName(stem + "_", candidate => !File.Exists(candidate + ext)) + ext;
+        }
+
+        /// <summary>
+        /// Returns the path of the file relative to the base directory in the stored form
+        /// ".\Data\file.xlsx" or "..\Other\file.xlsx" (backslash separators, names compared
+        /// ignoring case). A path that is already relative, or on another root, is returned as
+        /// it is.
+        /// </summary>
+        public static string GetRelativePath(this string filePath, string baseDirPath)
+        {
+            if (string.IsNullOrEmpty(filePath) || string.IsNullOrEmpty(baseDirPath) || !IsRooted(filePath))
+                return filePath;
+            string[] fileParts = SplitPath(filePath);
+            string[] baseParts = SplitPath(baseDirPath);
+            int common = 0;
+            while (common < fileParts.Length && common < baseParts.Length
+                   && string.Equals(fileParts[common], baseParts[common], StringComparison.OrdinalIgnoreCase))
+            {
+                common++;
+            }
+            if (common == 0)
+                return filePath;
+            var parts = new List<string>();
+            if (common == baseParts.Length)
+                parts.Add(".");
+            for (int i = common; i < baseParts.Length; i++)
+                parts.Add("..");
+            for (int i = common; i < fileParts.Length; i++)
+                parts.Add(fileParts[i]);
+            return string.Join("\\", parts);
+        }
+
+        private static bool IsRooted(string path)
+        {
+            return path.StartsWith("/") || path.StartsWith("\\") || (path.Length >= 2 && path[1] == ':');
+        }
+
+        private static string[] SplitPath(string path)
+        {
+            return path.Split(new[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries)
+                .Where(part => part != ".")
+                .ToArray();
+        }
+    }
+}

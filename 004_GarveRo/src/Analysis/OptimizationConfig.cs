@@ -1,0 +1,83 @@
+using System.Collections.Generic;
+using SynoLio.Results;
+
+namespace GarveRo
+{
+    /// <summary>
+    /// An optimization: the parameters the optimizer varies, the payoff it maximizes and the
+    /// optimizer's settings.
+    /// </summary>
+    public class ModelOptimizationConfig : IModelOptimizationConfig
+    {
+        public ModelOptimizationConfig(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; set; }
+        public string Guid { get; set; } = System.Guid.NewGuid().ToString();
+        public OptimizationType Type { get; set; }
+        public IOptimizer Optimizer { get; set; } = new PowellOptimizer();
+        public OptimizationParameters Parameters { get; } = new OptimizationParameters();
+        public OptimizationPayoff Payoff { get; } = new OptimizationPayoff();
+        IOptimizationParameters IModelOptimizationConfig.Parameters => Parameters;
+        IOptimizationPayoff IModelOptimizationConfig.Payoff => Payoff;
+    }
+
+    public class OptimizationParameters : IOptimizationParameters
+    {
+        public IList<IOptimizationParameter> Items { get; } = new List<IOptimizationParameter>();
+    }
+
+    public class OptimizationPayoff : IOptimizationPayoff
+    {
+        public IList<IOptimizationPayoffItem> Items { get; } = new List<IOptimizationPayoffItem>();
+    }
+
+    /// <summary>
+    /// The settings of Powell's direction-set optimizer.
+    /// </summary>
+    public class PowellOptimizer : IOptimizer
+    {
+        public string Name { get; set; } = "Powell";
+        public double AbsoluteTolerance { get; set; }
+        public double FractionalTolerance { get; set; }
+        public int MaxIterations { get; set; }
+        public double ToleranceMultiplier { get; set; }
+        public double ScaleAbsolute { get; set; }
+        public int PassLimit { get; set; }
+        public bool SameSeed { get; set; }
+    }
+
+    /// <summary>
+    /// A model variable the optimizer varies.
+    /// </summary>
+    public class OptimizationParameter : IOptimizationParameter
+    {
+        public string EntityType { get; set; }
+        public string EntityID { get; set; }
+        public string Variable { get; set; }
+        public double? Initial { get; set; }
+        public double? Min { get; set; }
+        public double? Max { get; set; }
+        public double? Tolerance { get; set; }
+        public ToleranceType ToleranceType { get; set; }
+    }
+
+    /// <summary>
+    /// One term of the optimizer's payoff.
+    /// </summary>
+    public class PayoffItem : IOptimizationPayoffItem
+    {
+        public string EntityType { get; set; }
+        public string EntityKey { get; set; }
+        public string Variable { get; set; }
+        public string CompareEntityType { get; set; }
+        public string CompareEntityKey { get; set; }
+        public string CompareVariable { get; set; }
+        public double? Weight { get; set; }
+        public PayoffTransform Transform { get; set; }
+        public PayoffDistribution Distribution { get; set; }
+        public PayoffTiming Timing { get; set; }
+    }
+}

@@ -1,0 +1,461 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+using GarveRo.Charting;
+using GarveRo.Charting.Management;
+using GarveRo.DiagramStyles;
+using GarveRo.Parsing;
+using GarveRo.Rename;
+using GarveRo.TimeSeriesData;
+using GarveRo.Validation;
+using SynoLio;
+using SynoLio.Naming;
+using SynoLio.Results;
+
+namespace GarveRo
+{
+    /// <summary>
+    /// The root of the model tree: entity types, components, macros and model maps, with the
+    /// model's data sets, run settings, styles, charts, units and error list.
+    /// </summary>
+    public class Model : IModelTreeNode
+    {
+        public const string DEFAULT_DATA_SET_NAME = "Default";
+        public const string GLOBAL_DATA_SET_NAME = "Global";
+        public const string DEFAULT_SUFFIX_FOR_ENTITY = "_Default";
+
+        public enum DataSourceMappingUpdateType
+        {
+            RenameAttribute,
+            RenameDataEntityType
+        }
+
+        private readonly List<EntityType> m_entityTypes = new List<EntityType>();
+        private readonly List<VComponent> m_components = new List<VComponent>();
+        private readonly List<VUserMacro> m_macros = new List<VUserMacro>();
+        private readonly List<ModelMap> m_modelMaps = new List<ModelMap>();
+        private readonly List<DiagramStyleSheet> m_diagramStyles = new List<DiagramStyleSheet>();
+        private readonly List<VChartDefinition> m_managedChartDefs = new List<VChartDefinition>();
+        private readonly List<ChartManagerDefinition> m_chartManagers = new List<ChartManagerDefinition>();
+        private readonly List<VUnit> m_units = new List<VUnit>();
+
+        public Model()
+        {
+            Guid = System.Guid.NewGuid().ToString();
+            GlobalDataSet = new GlobalDataSet();
+            GlobalTimeSeriesDataSet = new GlobalTimeSeriesDataSet();
+            ActiveDataSet = DefaultDataSet;
+            ActiveTimeSeriesDataSet = DefaultTimeSeriesDataSet;
+        }
+
+        #region Identity
+
+        public string Name { get; set; }
+        public string UniqueID { get; set; }
+        public string Guid { get; }
+        public string LastModifiedBy { get; set; }
+        public DateTime LastModifiedWhen { get; set; }
+        public Version Version { get; set; } = new Version(1, 0);
+
+        #endregion
+
+        #region Tree
+
+        public IModelTreeNode Parent { get; set; }
+        IModelTreeNode IReadOnlyModelTreeNode.Parent => Parent;
+        public IModelTreeNode Root => this;
+        public string Lineage => this.MyLineage();
+        public ModelTreeNodeType TargetTreeNodeType => ModelTreeNodeType.Model;
+        public IModelTreeNode SecondaryTreeNode => null;
+        public bool IsBuiltIn => false;
+        public VErrorStatus ErrorStatus { get; set; }
+        public string RuntimeName => VarNameNormalizer.FromUserInputForm(Name, false);
+
+        /// <summary>
+        /// The entity types, components, macros and model maps.
+        /// </summary>
+        public IEnumerable<IModelTreeNode> Children =>
+            m_entityTypes.Cast<IModelTreeNode>().Concat(m_components).Concat(m_macros).Concat(m_modelMaps);
+
+        public IModelTreeNode GetChildNodeByName(string name, NodeUsageType usedIn = NodeUsageType.All)
+        {
+            return GetChildNodesByName(name, usedIn).FirstOrDefault();
+        }
+
+        public IEnumerable<IModelTreeNode> GetChildNodesByName(string name, NodeUsageType nodeUsage = NodeUsageType.All)
+        {
+            string runtimeName = VarNameNormalizer.FromUserInputForm(name, false);
+            return AllCapsules.Where(c => c.RuntimeName == runtimeName);
+        }
+
+        /// <summary>
+        /// Every node of the tree below the model.
+        /// </summary>
+        public IEnumerable<IModelTreeNode> AllModelTreeNodes => this.GetAllDescendants();
+
+        #endregion
+
+        #region Capsules
+
+        public IEnumerable<EntityType> EntityTypes => m_entityTypes;
+        public IEnumerable<VComponent> Components => m_components;
+        public IEnumerable<VUserMacro> Macros => m_macros;
+        public IEnumerable<ModelMap> ModelMaps => m_modelMaps;
+
+        public void AddEntityType(EntityType entityType)
+        {
+            entityType.Parent = this;
+            m_entityTypes.Add(entityType);
+        }
+
+        public void DeleteEntityType(EntityType entityType)
+        {
+            if (m_entityTypes.Remove(entityType))
+                entityType.Parent = null;
+        }
+
+        /// <summary>
+        /// Adds the singular entity type "Model" that every model has, unless it is there.
+        /// </summary>
+        public void AddSingularModelEntityType()
+        {
+            if (EntityTypeByName("Model") == null)
+                AddEntityType(new EntityType("Model") { IsSingular = true });
+        }
+
+        public void AddComponent(VComponent component)
+        {
+            component.Parent = this;
+            m_components.Add(component);
+        }
+
+        public void DeleteComponent(VComponent component)
+        {
+            if (m_components.Remove(component))
+                component.Parent = null;
+        }
+
+        public void AddMacro(VUserMacro macro)
+        {
+            macro.Parent = this;
+            m_macros.Add(macro);
+        }
+
+        public void DeleteMacro(VUserMacro macro)
+        {
+            if (m_macros.Remove(macro))
+                macro.Parent = null;
+        }
+
+        public void AddModelMap(ModelMap modelMap)
+        {
+            modelMap.Parent = this;
+            m_modelMaps.Add(modelMap);
+        }
+
+        public void DeleteModelMap(ModelMap modelMap)
+        {
+            if (m_modelMaps.Remove(modelMap))
+                modelMap.Parent = null;
+        }
+
+        public EntityType EntityTypeByName(string name) => ByName(m_entityTypes, name);
+        public VComponent ComponentByName(string name) => ByName(m_components, name);
+        public VUserMacro MacroByName(string name) => ByName(m_macros, name);
+        public ModelMap ModelMapByName(string name) => m_modelMaps.FirstOrDefault(m => m.Name == name);
+
+        private static T ByName<T>(IEnumerable<T> capsules, string name) where T : Capsule
+        {
+            string runtimeName = VarNameNormalizer.FromUserInputForm(name, false);
+            return capsules.FirstOrDefault(c => c.RuntimeName == runtimeName);
+        }
+
+        /// <summary>
+        /// A collection by its name, "Type[Keys]" or "Type[]", searched in every capsule.
+        /// </summary>
+        public VCollection CollectionByName(string name)
+        {
+            string runtimeName = VarNameNormalizer.FromUserInputForm(name, false);
+            return AllCapsules.OfType<VCollection>().FirstOrDefault(c => c.Name == name || c.RuntimeName == runtimeName
+                || VarNameNormalizer.FromUserInputForm(c.Name, false) == runtimeName);
+        }
+
+        public Capsule EntityTypeOrCollection(string name)
+        {
+            return (Capsule)EntityTypeByName(name) ?? CollectionByName(name);
+        }
+
+        /// <summary>
+        /// Entity types, components and macros with their collections and actions, at any depth.
+        /// </summary>
+        public IEnumerable<Capsule> AllCapsules
+        {
+            get
+            {
+                var toVisit = new Stack<Capsule>(m_entityTypes.Cast<Capsule>().Concat(m_components).Concat(m_macros).Reverse());
+                while (toVisit.Count > 0)
+                {
+                    var capsule = toVisit.Pop();
+                    yield return capsule;
+                    foreach (var inner in (capsule.AllActions ?? Enumerable.Empty<VAction>()).Cast<Capsule>()
+                                 .Concat(capsule.AllCollections ?? Enumerable.Empty<VCollection>()).Reverse())
+                        toVisit.Push(inner);
+                }
+            }
+        }
+
+        public IEnumerable<Capsule> AllEntityTypesAndCollections => AllCapsules.Where(c => c is EntityType || c is VCollection);
+
+        /// <summary>
+        /// The capsule a tag names: an entity type, component or macro at the top, or a
+        /// collection or action inside the capsule of the tag's parent.
+        /// </summary>
+        public Capsule CapsuleByTag(CapsuleTag tag)
+        {
+            if (tag == null)
+                return null;
+            switch (tag.TargetType)
+            {
+                case ModelTreeNodeType.EntityType:
+                    return EntityTypeByName(tag.TargetName);
+                case ModelTreeNodeType.Component:
+                    return ComponentByName(tag.TargetName);
+                case ModelTreeNodeType.Macro:
+                    return MacroByName(tag.TargetName);
+                case ModelTreeNodeType.Collection:
+                    return CapsuleByTag(tag.ParentTag)?.GetCollection(tag.TargetName);
+                case ModelTreeNodeType.Action:
+                    return CapsuleByTag(tag.ParentTag)?.GetAction(tag.TargetName);
+                default:
+                    return null;
+            }
+        }
+
+        /// <summary>
+        /// An item of the given type and name: a capsule itself when the type is a capsule type,
+        /// else the child of that name in the tagged capsule; a model map by its name.
+        /// </summary>
+        public IModelTreeNode GetModelItem(CapsuleTag parentTag, ModelTreeNodeType itemType, string itemName)
+        {
+            if (itemType == ModelTreeNodeType.ModelMap)
+                return ModelMapByName(itemName);
+            if (itemType.IsACapsuleType() && itemType != ModelTreeNodeType.Model)
+            {
+                var tag = itemType == ModelTreeNodeType.Collection || itemType == ModelTreeNodeType.Action
+                    ? (itemType == ModelTreeNodeType.Collection ? CapsuleTag.NewForCollection(parentTag, itemName) : CapsuleTag.NewForAction(parentTag, itemName))
+                    : itemType == ModelTreeNodeType.Component ? CapsuleTag.NewForComponent(itemName)
+                    : itemType == ModelTreeNodeType.Macro ? CapsuleTag.NewForMacro(itemName)
+                    : CapsuleTag.NewForEntityType(itemName);
+                return CapsuleByTag(tag);
+            }
+            var parent = CapsuleByTag(parentTag);
+            if (parent == null)
+                return null;
+            var items = parent.GetChildNodesByName(itemName);
+            return items.FirstOrDefault(i => i.TargetTreeNodeType == itemType) ?? items.FirstOrDefault();
+        }
+
+        public IModelTreeNode GetModelItem(CapsuleTag parentTag, NodeTypes nodeType, string itemName)
+        {
+            return GetModelItem(parentTag, nodeType.ToModelItemType(), itemName);
+        }
+
+        /// <summary>
+        /// Splits "reference.item" into the capsule the reference leads to and the item's name; a
+        /// name without a reference stays in the context capsule.
+        /// </summary>
+        public void ResolveReferencedItemName(Capsule context, string name, out Capsule refCapsule, out string idStr)
+        {
+            refCapsule = context;
+            idStr = name;
+            if (string.IsNullOrEmpty(name))
+                return;
+            int dot = name.LastIndexOf('.');
+            if (dot < 0)
+                return;
+            string refName = name.Substring(0, dot);
+            idStr = name.Substring(dot + 1);
+            refCapsule = context?.GetReference(refName)?.SecondaryTreeNode as Capsule
+                         ?? (context?.Parent as Capsule)?.GetReference(refName)?.SecondaryTreeNode as Capsule
+                         ?? EntityTypeOrCollection(refName);
+        }
+
+        /// <summary>
+        /// The variable or attribute a dotted path from an action leads to.
+        /// </summary>
+        public IModelTreeNode GetReferencedVarOrAttribute(VAction action, string path)
+        {
+            ResolveReferencedItemName(action, path, out Capsule capsule, out string name);
+            return (IModelTreeNode)capsule?.GetVariable(name) ?? capsule?.GetAttribute(name);
+        }
+
+        /// <summary>
+        /// The entity type of the members of the collection an action names.
+        /// </summary>
+        public EntityType BaseTypeOfReferencedCollection(VAction action, string collectionRef)
+        {
+            if (string.IsNullOrEmpty(collectionRef))
+                return null;
+            ResolveReferencedItemName(action, collectionRef, out Capsule capsule, out string name);
+            var collection = capsule?.GetCollection(name) ?? (action.Parent as Capsule)?.GetCollection(name) ?? CollectionByName(collectionRef);
+            return collection == null ? null : EntityTypeByName(collection.BaseType);
+        }
+
+        /// <summary>
+        /// Records an element that an action's equations read as one of the action's causes.
+        /// </summary>
+        public void AddToCausesHash(CausesHash causes, ICausalTreeNode causalElement, IParseResults parseResults, bool isInformation)
+        {
+            causes.AddCause(CausalType.Information, (causalElement.Parent as IHasName)?.Name, causalElement as VCausalElement,
+                (causalElement.Parent as Capsule)?.MyTag);
+        }
+
+        #endregion
+
+        #region Data
+
+        public List<IModelDataSet> InputDataSets { get; } = new List<IModelDataSet>();
+        public List<IModelDataSet> TimeSeriesDataSets { get; } = new List<IModelDataSet>();
+        public GlobalDataSet GlobalDataSet { get; set; }
+        public GlobalTimeSeriesDataSet GlobalTimeSeriesDataSet { get; set; }
+        public DefaultModelDataSet DefaultDataSet { get; } = new DefaultModelDataSet();
+        public DefaultTimeSeriesDataSet DefaultTimeSeriesDataSet { get; } = new DefaultTimeSeriesDataSet();
+        public IModelDataSet ActiveDataSet { get; set; }
+        public IModelDataSet ActiveTimeSeriesDataSet { get; set; }
+
+        /// <summary>
+        /// The data sets a run can read: the default one, the global one and the others.
+        /// </summary>
+        public IEnumerable<IModelDataNode> InputDataNodes =>
+            new IModelDataNode[] { DefaultDataSet, GlobalDataSet }.Concat(InputDataSets.Where(d => !ReferenceEquals(d, GlobalDataSet)));
+
+        public IEnumerable<IModelDataNode> TimeSeriesDataNodes =>
+            new IModelDataNode[] { DefaultTimeSeriesDataSet, GlobalTimeSeriesDataSet }.Concat(TimeSeriesDataSets.Where(d => !ReferenceEquals(d, GlobalTimeSeriesDataSet)));
+
+        /// <summary>
+        /// Carries a renamed attribute or data entity type into the entity type mappings of every
+        /// data file.
+        /// </summary>
+        public void UpdateDataSourceMappings(DataSourceMappingUpdateType updateType, RenameDescriptor descriptor)
+        {
+            var files = InputDataSets.Concat(TimeSeriesDataSets).Concat(new IModelDataSet[] { GlobalDataSet, GlobalTimeSeriesDataSet })
+                .Where(d => d != null).SelectMany(d => d.Files).Distinct();
+            foreach (var mapping in files.Where(f => f.Mapping?.Mappings != null).SelectMany(f => f.Mapping.Mappings))
+            {
+                if (updateType == DataSourceMappingUpdateType.RenameDataEntityType)
+                {
+                    if (mapping.DataEntityTypeName == descriptor.OldName)
+                        mapping.DataEntityTypeName = descriptor.NewName;
+                }
+                else if (mapping.MappingDataTable != null && mapping.MappingDataTable.Columns.Contains("dataEntityFieldName")
+                         && mapping.DataEntityTypeName == descriptor.ParentTag?.TargetName)
+                {
+                    foreach (System.Data.DataRow row in mapping.MappingDataTable.Rows)
+                    {
+                        if ((row["dataEntityFieldName"] as string) == descriptor.OldName)
+                            row["dataEntityFieldName"] = descriptor.NewName;
+                    }
+                }
+            }
+        }
+
+        #endregion
+
+        #region Runs
+
+        public List<IModelRunConfig> RunConfigs { get; } = new List<IModelRunConfig>();
+        public List<IModelSaveList> SaveLists { get; } = new List<IModelSaveList>();
+        public List<IModelOptimizationConfig> Optimizations { get; } = new List<IModelOptimizationConfig>();
+        public List<IModelSensitivityConfig> Sensitivities { get; } = new List<IModelSensitivityConfig>();
+        public ModelScenarioRoster ScenarioRoster { get; set; } = new ModelScenarioRoster();
+        public ModelDataStyleCollection DataStyleCollection { get; set; } = new ModelDataStyleCollection();
+        public bool ActionLoggingEnabled { get; set; }
+        public List<string> PreviousModelNamespaces { get; } = new List<string>();
+        public Dictionary<string, object> PreviousInjectorExecutables { get; } = new Dictionary<string, object>();
+
+        #endregion
+
+        #region Styles, charts and visualizations
+
+        public IEnumerable<DiagramStyleSheet> DiagramStyles => m_diagramStyles;
+        public DiagramStyleSheet CurrentStyleSheet { get; private set; }
+
+        public void AddDiagramStyle(DiagramStyleSheet styleSheet)
+        {
+            m_diagramStyles.Add(styleSheet);
+        }
+
+        public void SelectStyleSheet(string name)
+        {
+            CurrentStyleSheet = m_diagramStyles.FirstOrDefault(s => s.Name == name) ?? CurrentStyleSheet;
+        }
+
+        public IEnumerable<VChartDefinition> ManagedChartDefs => m_managedChartDefs;
+        public void AddManagedChartDef(VChartDefinition chartDef) => m_managedChartDefs.Add(chartDef);
+        public IEnumerable<ChartManagerDefinition> ChartManagers => m_chartManagers;
+        public void AddChartManager(ChartManagerDefinition manager) => m_chartManagers.Add(manager);
+
+        public Dictionary<string, VisualizationDefinition> Visualizations { get; } = new Dictionary<string, VisualizationDefinition>();
+
+        public void AddVizualization(VisualizationDefinition visualization)
+        {
+            visualization.Parent = this;
+            Visualizations[visualization.Name] = visualization;
+        }
+
+        #endregion
+
+        #region Units
+
+        public IEnumerable<VUnit> AllUnits => m_units;
+        public bool UnitsCheckingEnabled { get; set; }
+        public VErrorStatus ErrStatusForMissingUnits { get; set; } = VErrorStatus.Warning;
+        public VErrorStatus ErrStatusForDmnlConsts { get; set; } = VErrorStatus.OK;
+
+        public void AddUnit(VUnit unit)
+        {
+            if (m_units.All(u => u.Name != unit.Name))
+                m_units.Add(unit);
+        }
+
+        /// <summary>
+        /// Adds a unit for every unit name a variable uses that the model does not hold yet.
+        /// </summary>
+        public void UpdateModelUnits()
+        {
+            foreach (var units in AllCapsules.SelectMany(c => c.AllVariables).Select(v => v.Units).Where(u => !string.IsNullOrWhiteSpace(u)))
+                AddUnit(new VUnit(units.Trim()));
+        }
+
+        /// <summary>
+        /// Adds the units of time that runs know.
+        /// </summary>
+        public void LoadDefaultUnits()
+        {
+            foreach (var unit in new[] { "Hour", "Day", "Week", "Month", "Year" })
+                AddUnit(new VUnit(unit));
+        }
+
+        /// <summary>
+        /// Makes a unit named only as the base of a synonym a unit of its own.
+        /// </summary>
+        public void InitializeUnitsFromModel()
+        {
+            foreach (var baseName in m_units.Where(u => u.IsSynonym).Select(u => u.SynonymForName).ToList())
+                AddUnit(new VUnit(baseName));
+        }
+
+        #endregion
+
+        #region Checking and code generation
+
+        public ModelErrorKeeper ErrorKeeper { get; } = new ModelErrorKeeper();
+        public ModelChecker MyModelChecker { get; } = new ModelChecker();
+        public LiteralStringManager LiteralStrings { get; } = new LiteralStringManager();
+        public Variable TimeVariable { get; set; }
+        public HashSet<string> ModifiedEntities { get; set; } = new HashSet<string>();
+
+        #endregion
+    }
+}

@@ -1,0 +1,27 @@
+// Stand-in for DevExpress.XtraGrid.Columns.GridColumn (and its column options), written from this program's callers.
+namespace DevExpress.XtraGrid.Columns
+{
+    /// <summary>
+    /// Description of one grid column: what it shows, which data field it binds to, where it sits.
+    /// </summary>
+    public class GridColumn
+    {
+        public string Caption { get; set; } = string.Empty;
+        /// <summary>Name of the data field (e.g. DataTable column) the column binds to.</summary>
+        public string FieldName { get; set; } = string.Empty;
+        public string Name { get; set; } = string.Empty;
+        public bool Visible { get; set; }
+        /// <summary>Position among the visible columns; -1 while the column is not placed.</summary>
+        public int VisibleIndex { get; set; } = -1;
+        public OptionsColumn OptionsColumn { get; } = new OptionsColumn();
+    }
+
+    /// <summary>
+    /// Per-column behaviour options.
+    /// </summary>
+    public class OptionsColumn
+    {
+        /// <summary>Whether the user may edit cells of the column; columns are editable unless told otherwise.</summary>
+        public bool AllowEdit { get; set; } = true;
+    }
+}

@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using System.Linq;
+using GarveRo;
+using GarveRo.Serial;
+using SynoLio;
+using Xunit;
+
+namespace Tests.GarveRo
+{
+    public class ModelSerializerTests : IDisposable
+    {
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "model-" + Guid.NewGuid().ToString("N"));
+
+        public ModelSerializerTests()
+        {
+            Directory.CreateDirectory(_dir);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_dir, true);
+        }
+
+        private static Model TownModel()
+        {
+            var model = new Model { Name = "Town" };
+            var city = new EntityType("City");
+            var person = new EntityType("Person");
+            model.AddEntityType(city);
+            model.AddEntityType(person);
+            person.AddItem(new VAttribute("Id", isKey: true));
+            person.AddItem(new StockVariable("Savings") { EquationText = "100", Units = "Dollar" });
+            person.AddItem(new FlowVariable("Income") { EquationText = "Rate * 10", ToStock = "Savings" });
+            person.AddItem(new AuxiliaryVariable("Rate") { EquationText = "0.5" });
+            person.AddItem(new VReference("Home", city));
+            city.AddItem(new VCollection("People", city.MyTag) { BaseType = "Person" });
+            person.AddItem(new VAction("Move", person.MyTag));
+            var diagram = new Diagram("Main");
+            diagram.AddNode(new Node { PartID = 1, NodeType = NodeTypes.Stock, MemberName = "Savings", OwnerTag = person.MyTag, LocationX = 10, LocationY = 20 });
+            diagram.AddNode(new Node { PartID = 2, NodeType = NodeTypes.Auxiliary, MemberName = "Rate", OwnerTag = person.MyTag, LocationX = 50, LocationY = 20 });
+            diagram.AddLink(new Link { PartID = 3, FromNode = 2, ToNode = 1, LinkType = LinkTypes.Information, Points = "50,20,10,20" });
+            person.AddItem(diagram);
+            model.RunConfigs.Add(new ModelRunConfig { Name = "Base", FinalTime = 50 });
+            var saveList = new ModelSaveList { Name = "Saved", SaveStep = 2 };
+            saveList.Items.Add(new ModelSaveListItem(saveList) { EntityName = "Person", FieldName = "Savings" });
+            model.SaveLists.Add(saveList);
+            return model;
+        }
+
+        [Fact]
+        public void ModelFolderSavesAndLoads()
+        {
+            ModelSerializer.SaveModel(TownModel(), _dir, false);
+
+            var loaded = ModelSerializer.LoadModel(Path.Combine(_dir, "Town.vmdl"), out var missing);
+
+            Assert.Empty(missing);
+            Assert.Equal("Town", loaded.Name);
+            Assert.True(File.Exists(Path.Combine(_dir, "EntityTypes", "Person.vent")));
+            var person = loaded.EntityTypeByName("Person");
+            Assert.Equal("100", person.GetVariable("Savings").EquationText);
+            Assert.Equal("Savings", ((FlowVariable)person.GetVariable("Income")).ToStock);
+            Assert.True(person.GetAttribute("Id").IsKey);
+            Assert.NotNull(person.GetReference("Home"));
+            Assert.NotNull(person.GetAction("Move"));
+            Assert.Equal("Person", loaded.EntityTypeByName("City").GetCollection("People").BaseType);
+            Assert.Equal(2, person.AllDiagrams.Single().AllNodes.Count());
+            Assert.Equal(50, loaded.RunConfigs.Single().FinalTime);
+            Assert.Equal(2, loaded.SaveLists.Single().SaveStep);
+            Assert.Equal("Savings", loaded.SaveLists.Single().Items.Single().FieldName);
+        }
+    }
+}
