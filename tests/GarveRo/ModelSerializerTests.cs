@@ -4,6 +4,7 @@ using System.Linq;
 using GarveRo;
 using GarveRo.Serial;
 using SynoLio;
+using SynoLio.Results;
 using Xunit;
 
 namespace Tests.GarveRo
@@ -45,6 +46,16 @@ namespace Tests.GarveRo
             var saveList = new ModelSaveList { Name = "Saved", SaveStep = 2 };
             saveList.Items.Add(new ModelSaveListItem(saveList) { EntityName = "Person", FieldName = "Savings" });
             model.SaveLists.Add(saveList);
+            var optimization = new ModelOptimizationConfig("Best");
+            optimization.Payoff.Items.Add(new PayoffItem { EntityType = "Person", Variable = "Savings",
+                Transform = (PayoffTransform)1, Distribution = (PayoffDistribution)2 });
+            model.Optimizations.Add(optimization);
+            var growth = new VComponent("Growth");
+            growth.AddItem(new AuxiliaryVariable("Growth Rate") { EquationText = "0.1" });
+            model.AddComponent(growth);
+            var macro = new VUserMacro("Twice");
+            macro.AddItem(new AuxiliaryVariable("Result") { EquationText = "2 * Input" });
+            model.AddMacro(macro);
             return model;
         }
 
@@ -69,6 +80,37 @@ namespace Tests.GarveRo
             Assert.Equal(50, loaded.RunConfigs.Single().FinalTime);
             Assert.Equal(2, loaded.SaveLists.Single().SaveStep);
             Assert.Equal("Savings", loaded.SaveLists.Single().Items.Single().FieldName);
+            var payoff = loaded.Optimizations.Single().Payoff.Items.Single();
+            Assert.Equal((PayoffTransform)1, payoff.Transform);
+            Assert.Equal((PayoffDistribution)2, payoff.Distribution);
+            Assert.Single(person.AllDiagrams.Single().AllLinks);
+            Assert.Equal(new[] { "City.vent", "Person.vent" }, Directory.GetFiles(Path.Combine(_dir, "EntityTypes")).Select(Path.GetFileName).OrderBy(n => n));
+            Assert.Single(Directory.GetFiles(_dir, "*.vmdl"));
+        }
+
+        [Fact]
+        public void ModelNameIsReadFromItsFolder()
+        {
+            ModelSerializer.SaveModel(TownModel(), _dir, false);
+
+            Assert.Equal("Town", ModelSerializer.GetNameFromModel(_dir));
+            Assert.Throws<InvalidOperationException>(() => ModelSerializer.GetNameFromModel(Path.Combine(_dir, "EntityTypes")));
+        }
+
+        [Fact]
+        public void OneEntityTypeComponentOrMacroIsImportedFromItsFile()
+        {
+            ModelSerializer.SaveModel(TownModel(), _dir, false);
+
+            var person = ModelSerializer.LoadEntityTypeFromFile(Path.Combine(_dir, "EntityTypes", "Person.vent"));
+            var growth = ModelSerializer.LoadComponentFromFile(Directory.GetFiles(Path.Combine(_dir, "Components")).Single());
+            var macro = ModelSerializer.LoadMacroFromFile(Directory.GetFiles(Path.Combine(_dir, "Macros")).Single());
+
+            Assert.Equal("Person", person.Name);
+            Assert.Equal("Rate * 10", person.GetVariable("Income").EquationText);
+            Assert.Equal("0.1", growth.GetVariable("Growth Rate").EquationText);
+            Assert.Equal("Twice", macro.Name);
+            Assert.Equal("2 * Input", macro.GetVariable("Result").EquationText);
         }
     }
 }
