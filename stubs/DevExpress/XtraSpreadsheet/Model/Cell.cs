@@ -18,7 +18,7 @@ namespace DevExpress.XtraSpreadsheet.Model
     /// </summary>
     public class Cell : ICell
     {
-        internal Cell(int rowIndex, int columnIndex, object value)
+        public Cell(int rowIndex, int columnIndex, object value)
         {
             RowIndex = rowIndex;
             ColumnIndex = columnIndex;

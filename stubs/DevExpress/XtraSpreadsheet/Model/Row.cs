@@ -8,7 +8,7 @@ namespace DevExpress.XtraSpreadsheet.Model
     /// </summary>
     public class Row
     {
-        internal Row(int index)
+        public Row(int index)
         {
             Cells = new CellCollection(index);
         }

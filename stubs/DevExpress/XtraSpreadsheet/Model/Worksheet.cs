@@ -8,7 +8,7 @@ namespace DevExpress.XtraSpreadsheet.Model
     /// </summary>
     public class Worksheet
     {
-        internal Worksheet(string name)
+        public Worksheet(string name)
         {
             Name = name;
         }
