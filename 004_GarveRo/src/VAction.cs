@@ -347,13 +347,9 @@ namespace GarveRo
 				incomplete = false;
 				checkStuck = false;
 
-				// Set once per pass, not per attribute. After one attribute is found to have a
-				// remaining cause, every later attribute in the same pass is also treated as
-				// caused, so a pass can end without placing anything even when a free attribute
-				// exists further on.
-				bool noAffectors = true;
 				foreach (VAttribute attrib in usedAttributes)
 					{
+					bool noAffectors = true;
 					foreach (Cause cause in attrib.AllCauses)
 						{
 						object causeElement = cause.MyCausalElement;

@@ -29,9 +29,9 @@ namespace GarveRo.Macros
             // These spec objects are passed to more than one template (DELAY3 and DELAY3I), so
             // keep that in mind before editing them. The flow chain runs from outside into Level1,
             // then Level1 to Level2, then Level2 to Level3.
-            MacroVariableSpecification flow1Spec = new MacroVariableSpecification("M$Flow1", ModelTreeNodeType.Auxiliary, 0, "u", "(  M$Input  )", "", "M$Level1", false);
-            MacroVariableSpecification flow2Spec = new MacroVariableSpecification("M$Flow2", ModelTreeNodeType.Auxiliary, 0, "u", "( M$Level1 * M$DelayFactor )", "M$Level1", "M$Level2", false);
-            MacroVariableSpecification flow3Spec = new MacroVariableSpecification("M$Flow3", ModelTreeNodeType.Auxiliary, 0, "u", "( M$Level2 * M$DelayFactor )", "M$Level2", "M$Level3", false);
+            MacroVariableSpecification flow1Spec = new MacroVariableSpecification("M$Flow1", ModelTreeNodeType.Flow, 0, "u", "(  M$Input  )", "", "M$Level1", false);
+            MacroVariableSpecification flow2Spec = new MacroVariableSpecification("M$Flow2", ModelTreeNodeType.Flow, 0, "u", "( M$Level1 * M$DelayFactor )", "M$Level1", "M$Level2", false);
+            MacroVariableSpecification flow3Spec = new MacroVariableSpecification("M$Flow3", ModelTreeNodeType.Flow, 0, "u", "( M$Level2 * M$DelayFactor )", "M$Level2", "M$Level3", false);
             // Each of the three stages drains at 3/DelayTime, so the whole chain averages
             // DelayTime. For example, DelayTime 6 gives a per-stage rate of 0.5.
             MacroVariableSpecification delayFactorSpec = new MacroVariableSpecification("M$DelayFactor", ModelTreeNodeType.Constant, 0, "u", "3.0 / M$DelayTime", isConstant: false);
