@@ -1,0 +1,36 @@
+using System.Linq;
+using GarveRo;
+using GarveRo.FunctionImports;
+using SynoLio;
+using Xunit;
+
+namespace Tests.GarveRo
+{
+    public class FunctionLibraryTests
+    {
+        [Fact]
+        public void CallableFunctionsAndUserMacrosAreListedWithPrototypes()
+        {
+            var functions = FunctionImportManager.Instance;
+            var macro = new VUserMacro("Double It");
+            macro.InputVarNames.Add("x");
+
+            functions.AddUserMacroFuncSpec(macro);
+            try
+            {
+                Assert.Equal("System.Math.Sqrt", functions.GetVentityMethod("Sqrt").CompilableName);
+                Assert.Equal("VentityRuntimeFunctions.TimeFunctions.Step", functions.GetVentityMethod("Step").CompilableName);
+                Assert.Equal(3.0, functions.GetVentityMethod("Step").Invoke(12.0, 3.0, 10.0));
+                Assert.Equal(ObjectIdentifierType.KeywordRandom, functions.GetVentityMethod("Random_Normal").ObjectIdentifierType);
+                Assert.Contains(functions.FunctionAutoComplete, p => p.StartsWith("Max("));
+                Assert.Contains("Double It(x)?" + (int)ObjectIdentifierType.TimeArgValidatedModelObject, functions.FunctionAutoComplete);
+                Assert.Null(functions.GetVentityMethod("NoSuchFunction"));
+            }
+            finally
+            {
+                functions.RemoveUserMacroFuncSpec("Double It");
+            }
+            Assert.False(functions.IsAFunction("Double It"));
+        }
+    }
+}
