@@ -1246,10 +1246,9 @@ namespace GarveRo.Parsing
             }
 
             grammarToken.ModelTreeContext = localCapsuleNode;
-            if (grammarToken.Type == VentityLexer.ENUM)
+            if (grammarToken.Type == VentityLexer.DOT)
             {
-                // Enum and bracket tokens take on the previous token's state, so they do not break
-                // the chain.
+                // A dot takes on the previous token's state, so it does not break the chain.
                 grammarToken.IsRecognized = previousToken.IsRecognized;
                 previousToken = grammarToken;
                 continue;

@@ -178,7 +178,6 @@ namespace GarveRo.Parsing
 
                 switch (t2.TokenType)
                 {
-                    case VentityLexer.KW_DYNAMIC: ContainsDynamicFunction = true; break;
                     case VentityLexer.OPENBRACKET:
                         {
                             // A name directly before '[' is a collection or model reference, and

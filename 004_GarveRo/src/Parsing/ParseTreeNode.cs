@@ -358,11 +358,6 @@ namespace GarveRo.Parsing
                     case VentityLexer.NUMBER:
                         return VentityTokenType.Value;
 
-                    case VentityLexer.KW_DYNAMIC:
-                    case VentityLexer.KW_TIME:
-                    case VentityLexer.KW_NEW:
-                        return VentityTokenType.Keyword;
-
                     case VentityLexer.IF2:
                     case VentityLexer.ELSE2:
                         return VentityTokenType.ConditionalOperator;
@@ -388,7 +383,6 @@ namespace GarveRo.Parsing
 
                     case VentityLexer.OPENPAREN:
                     case VentityLexer.CLOSEPAREN:
-                    case VentityLexer.ASSIGN:
                     case VentityLexer.COMMA:
                     case VentityLexer.OPENBRACKET:
                     case VentityLexer.CLOSEBRACKET:
@@ -412,12 +406,9 @@ namespace GarveRo.Parsing
                     case VentityLexer.ERROR:
                         return VentityTokenType.Error;
 
-                    case VentityLexer.ENUM_VALUE:
+                    case VentityLexer.BOOLEAN:
                     case VentityLexer.CSTRING:
                         return VentityTokenType.Constant;
-
-                    case VentityLexer.KW_TRIGGER:
-                        return VentityTokenType.Default;
 
                     default: 
                         return VentityTokenType.Default;

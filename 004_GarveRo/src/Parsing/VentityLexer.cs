@@ -1,63 +1,64 @@
-// PLACEHOLDER — NOT A WORKING LEXER.
-// This class stands in for the lexer that ANTLR 4.6.6 will generate from Ventity.g4 (the grammar
-// of VentityParser.cs), which comes with the next issue; that generated file replaces this one.
-// Until then it only lets the callers compile: it has the lexer's constructor, the members a
-// Lexer must provide, and the token type constants, which are VentityParser's own (same names,
-// same values), since lexer and parser share one vocabulary. It has no ATN, so it cannot
-// tokenize: NextToken throws.
+// The hand-written part of VentityLexer. The rest of the class, with its 37 token types (the same
+// names and numbers as VentityParser's), is generated at build time from VentityLexer.g4 into
+// obj/ (see GarveRo.csproj and the README's section "Grammar").
 
-using System;
-using Antlr4.Runtime;
+using System.Collections.Generic;
 
 namespace GarveRo.Parsing
 {
-    [System.CLSCompliant(false)]
-    public class VentityLexer : Lexer
+    public partial class VentityLexer
     {
-        public const int
-            DOT = VentityParser.DOT, BOOLEAN = VentityParser.BOOLEAN, DOUBLE = VentityParser.DOUBLE,
-            NUMBER = VentityParser.NUMBER, IF2 = VentityParser.IF2, ELSE2 = VentityParser.ELSE2,
-            ELSEIF2 = VentityParser.ELSEIF2, AND = VentityParser.AND, OR = VentityParser.OR,
-            LOGICAL_EQUALS = VentityParser.LOGICAL_EQUALS, LOGICAL_NOTEQUALS = VentityParser.LOGICAL_NOTEQUALS,
-            LT = VentityParser.LT, LTEQ = VentityParser.LTEQ, GT = VentityParser.GT, GTEQ = VentityParser.GTEQ,
-            PLUS = VentityParser.PLUS, MINUS = VentityParser.MINUS, MULT = VentityParser.MULT,
-            DIV = VentityParser.DIV, POW = VentityParser.POW, NOT = VentityParser.NOT,
-            OPENPAREN = VentityParser.OPENPAREN, CLOSEPAREN = VentityParser.CLOSEPAREN,
-            OPENBRACE = VentityParser.OPENBRACE, CLOSEBRACE = VentityParser.CLOSEBRACE,
-            OPENBRACKET = VentityParser.OPENBRACKET, CLOSEBRACKET = VentityParser.CLOSEBRACKET,
-            COMMA = VentityParser.COMMA, NULL = VentityParser.NULL, CSTRING = VentityParser.CSTRING,
-            OBJECT_IDENTIFIER = VentityParser.OBJECT_IDENTIFIER, WS = VentityParser.WS,
-            CODE_LITERAL = VentityParser.CODE_LITERAL, COMMENT = VentityParser.COMMENT,
-            LINE_COMMENT = VentityParser.LINE_COMMENT, EOF2 = VentityParser.EOF2, ERROR = VentityParser.ERROR;
+        /// <summary>
+        /// Token types the lexer produces beyond the parser's vocabulary (ERROR = 37 is the last of
+        /// that). The rule ERROR gives them (SetUnsupportedTokenType): the word 'xor' becomes
+        /// KW_XOR and '@' becomes AT. The parser has no place for either, so both are reported as
+        /// syntax errors where they stand; ParseTreeNode colours them as a logical operator and an
+        /// operator.
+        /// </summary>
+        public const int KW_XOR = 38, AT = 39;
 
-        // Tokens the callers test for that the parser has no constant for; the grammar gives
-        // them lexer rules of their own.
-        public const int
-            KW_DYNAMIC = 101, KW_TIME = 102, KW_NEW = 103, KW_XOR = 104, KW_TRIGGER = 105,
-            ASSIGN = 106, AT = 107, ENUM_VALUE = 108, ENUM = 109;
-
-        public static readonly string[] modeNames = { "DEFAULT_MODE" };
-
-        /// <summary>The lexer rules; empty until the lexer is generated from the grammar.</summary>
-        public static readonly string[] ruleNames = { };
-
-        public VentityLexer(ICharStream input)
-            : base(input)
+        /// <summary>
+        /// Words that have a token of their own, or that the parser has no place for (xor): a name
+        /// (OBJECT_IDENTIFIER) neither starts with one nor runs on into one across a blank.
+        /// </summary>
+        private static readonly HashSet<string> ReservedWords = new HashSet<string>
         {
+            "if", "else", "elseif", "and", "or", "not", "null", "true", "false", "xor"
+        };
+
+        /// <summary>Whether c may stand in a name (NAME_CHAR in the grammar; c is lower-cased).</summary>
+        private static bool IsNameChar(int c)
+        {
+            return (c >= 'a' && c <= 'z') || (c >= '0' && c <= '9') || c == '_' || c == '$'
+                || (c >= 0x00c0 && c <= 0xfffe);
         }
 
-        public override string GrammarFileName => "Ventity.g4";
-
-        public override string[] RuleNames => ruleNames;
-
-        public override string[] ModeNames => modeNames;
-
-        public override IVocabulary Vocabulary => VentityParser.DefaultVocabulary;
-
-        public override IToken NextToken()
+        /// <summary>
+        /// Whether the characters from the next one on spell a reserved word that ends there.
+        /// Called by the predicates of OBJECT_IDENTIFIER, at the start of a name and after the
+        /// blanks between its words; the input stream hands the characters over lower-cased.
+        /// </summary>
+        private bool ReservedWordAhead()
         {
-            throw new NotSupportedException(
-                "VentityLexer is a placeholder until it is generated from Ventity.g4; it cannot tokenize.");
+            var word = new System.Text.StringBuilder();
+            for (int i = 1; word.Length <= 6; i++)
+            {
+                int c = _input.La(i);
+                if (!IsNameChar(c))
+                    return word.Length > 0 && ReservedWords.Contains(word.ToString());
+                word.Append((char)c);
+            }
+            return false;   // longer than any reserved word
+        }
+
+        /// <summary>The action of the rule ERROR: 'xor' and '@' get the types KW_XOR and AT.</summary>
+        private void SetUnsupportedTokenType()
+        {
+            string text = Text;
+            if (text == "@")
+                Type = AT;
+            else if (text.Length == 3 && text.ToLowerInvariant() == "xor")
+                Type = KW_XOR;
         }
     }
 }
