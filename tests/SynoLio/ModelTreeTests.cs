@@ -80,18 +80,14 @@ namespace Tests.SynoLio
         }
 
         [Theory]
-        [InlineData(typeof(ModelTreeNodeType))]
-        [InlineData(typeof(ObjectIdentifierType))]
-        [InlineData(typeof(ObjectIdentifierCategory))]
-        [InlineData(typeof(VErrorStatus))]
-        public void AnAliasedValueShowsItsMainName(Type enumType)
+        [InlineData(typeof(ModelTreeNodeType), "EntityType Action Collection Reference Attribute Aggregate Auxiliary Stock Flow Data TableFunction Trigger Macro Diagram Plot NotSet")]
+        [InlineData(typeof(ObjectIdentifierType), "Variable Reference Attribute Action Trigger Boolean")]
+        [InlineData(typeof(ObjectIdentifierCategory), "Function Collections")]
+        [InlineData(typeof(VErrorStatus), "None Inform Warning Error")]
+        public void AnAliasedValueShowsItsMainName(Type enumType, string mainNames)
         {
             // The main name of each group of aliases, as the display and the lineage show it.
-            var mainNames = new[] { "EntityType", "Action", "Collection", "Reference", "Attribute", "Aggregate", "Auxiliary", "Stock",
-                "Flow", "Data", "TableFunction", "Trigger", "Macro", "Diagram", "Plot", "NotSet", "Variable", "Boolean",
-                "Function", "Collections", "None", "Inform", "Warning", "Error" };
-
-            foreach (var name in Enum.GetNames(enumType).Intersect(mainNames))
+            foreach (var name in mainNames.Split(' '))
                 Assert.Equal(name, Enum.Parse(enumType, name).ToString());
         }
 

@@ -1396,10 +1396,6 @@ namespace GarveRo.Parsing
             var r = AttributeLiteralNormalizer.Normalize(actual);
             return "MyRuntimeModelGC." + SynoLio.LiteralStringManager.GCVariableName(r) + ".AttributeValue";
       }
-      else if (ruleType == VentityParser.RULE_identifier)
-      {
-        return node.GetText();
-      }
       else
       {
         // Other terminals are normalized from user input form into runtime identifiers.
