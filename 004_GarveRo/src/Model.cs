@@ -252,7 +252,7 @@ namespace GarveRo
             var parent = CapsuleByTag(parentTag);
             if (parent == null)
                 return null;
-            var items = parent.GetChildNodesByName(itemName);
+            var items = parent.GetChildNodesByName(VarNameNormalizer.FromUserInputForm(itemName, true));
             return items.FirstOrDefault(i => i.TargetTreeNodeType == itemType) ?? items.FirstOrDefault();
         }
 

@@ -176,7 +176,10 @@ namespace GarveRo.FunctionImports
             // silently.
             if (!_builtinFunctions.ContainsKey(vfsa.ShortName))
             {
-                _builtinFunctions.Add(vfsa.ShortName, new VentityFuncSpec(methodInfo, vfsa.ShortName, vfsa.Description, vfsa.Prototype, vfsa.ObjectIdentifierType));
+                // An attribute made without argument counts leaves both at 0: any count is taken.
+                bool counted = vfsa.MinimumArguments != 0 || vfsa.MaximumArguments != 0;
+                _builtinFunctions.Add(vfsa.ShortName, new VentityFuncSpec(methodInfo, vfsa.ShortName, vfsa.Description, vfsa.Prototype, vfsa.ObjectIdentifierType,
+                    vfsa.MinimumArguments, counted ? vfsa.MaximumArguments : int.MaxValue));
             }
         }
 
@@ -189,7 +192,7 @@ namespace GarveRo.FunctionImports
                 MethodInfo info = Type.GetType(typeName).GetMethods().Where(n1 => n1.Name.Equals(methodName, StringComparison.OrdinalIgnoreCase) && n1.GetParameters().ToList().TrueForAll(n2 => n2.ParameterType.Equals(typeof(double))) && n1.ReturnType.Equals(typeof(double))).FirstOrDefault();
                 if (info != null)
                 {
-                    return new VentityFuncSpec(info, methodName, description, prototype, oidType);
+                    return new VentityFuncSpec(info, methodName, description, prototype, oidType, info.GetParameters().Length, info.GetParameters().Length);
                 }
                 return null;
             }
@@ -226,7 +229,8 @@ namespace GarveRo.FunctionImports
             // This is looked up by name through reflection, so it must stay public with this name.
             // It returns NaN and only stands in for a method in the spec.
             MethodInfo dummyMacroFunc = this.GetType().GetMethod("DummyMacroFunc");
-            _userMacroFunctions[userMacro.Name] = new VentityFuncSpec(dummyMacroFunc, userMacro.Name, userMacro.Description, prototype, SynoLio.ObjectIdentifierType.TimeArgValidatedModelObject);
+            _userMacroFunctions[userMacro.Name] = new VentityFuncSpec(dummyMacroFunc, userMacro.Name, userMacro.Description, prototype, SynoLio.ObjectIdentifierType.TimeArgValidatedModelObject,
+                userMacro.InputVarNames.Count, userMacro.InputVarNames.Count);
 
         }
 
@@ -249,14 +253,19 @@ namespace GarveRo.FunctionImports
         public string Description { get; }
         public string Prototype { get; }
         public SynoLio.ObjectIdentifierType ObjectIdentifierType { get; }
+        public int MinimumArguments { get; }
+        public int MaximumArguments { get; }
 
         /// <summary>
         /// A null short name falls back to the method's own name. An empty prototype becomes
         /// "Name()".
         /// </summary>
-        public VentityFuncSpec(MethodInfo mi, string shortName, string description, string prototype, SynoLio.ObjectIdentifierType oidType = SynoLio.ObjectIdentifierType.Unknown)
+        public VentityFuncSpec(MethodInfo mi, string shortName, string description, string prototype, SynoLio.ObjectIdentifierType oidType = SynoLio.ObjectIdentifierType.Unknown,
+            int minimumArguments = 0, int maximumArguments = int.MaxValue)
         {
             m_methodInfo = mi;
+            MinimumArguments = minimumArguments;
+            MaximumArguments = maximumArguments;
             this.ShortName = shortName ?? m_methodInfo.Name;
             this.Description = description;
             this.ObjectIdentifierType = oidType;

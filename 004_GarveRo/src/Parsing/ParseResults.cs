@@ -231,6 +231,8 @@ namespace GarveRo.Parsing
                 t1 = t2;
             }
 
+            CheckArgumentCounts(ParseTree);
+
             // Identifiers are collected only after the token loop, so the reclassified token types
             // are already in place.
             new IdentifierFinder(TokenArray).Visit(ParseTree, out m_identifiers);
@@ -270,6 +272,35 @@ namespace GarveRo.Parsing
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Reports each call of a known function that gives fewer or more arguments than the
+        /// function takes, at the place of the function's name.
+        /// </summary>
+        private void CheckArgumentCounts(IParseTree node)
+        {
+            if (node is VentityParser.FunctionContext call && call.funcName != null)
+            {
+                string name = call.funcName.GetText().Trim();
+                var spec = m_funcManager.GetVentityMethod(name);
+                int count = call.expr().Length + call.@string().Length + call.logexpr().Length;
+                if (spec != null && (count < spec.MinimumArguments || count > spec.MaximumArguments))
+                {
+                    Errors.Add(new ParseError
+                    {
+                        OffendingSymbol = name,
+                        LineNumber = call.Start.Line,
+                        Position = call.Start.Column,
+                        IndexStart = call.Start.StartIndex,
+                        Message = spec.MinimumArguments == spec.MaximumArguments
+                            ? $"{name} takes {spec.MinimumArguments} argument(s), not {count}"
+                            : $"{name} takes {spec.MinimumArguments} to {spec.MaximumArguments} arguments, not {count}"
+                    });
+                }
+            }
+            for (int i = 0; i < node.ChildCount; i++)
+                CheckArgumentCounts(node.GetChild(i));
         }
 
         private SynoLio.ObjectIdentifierType GetFunctionType(string funcName)

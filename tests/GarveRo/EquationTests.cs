@@ -1,0 +1,118 @@
+using System.Collections.Generic;
+using System.Linq;
+using GarveRo;
+using GarveRo.Parsing;
+using GarveRo.Rename;
+using SynoLio;
+using Xunit;
+
+namespace Tests.GarveRo
+{
+    public class EquationTests
+    {
+        private readonly Model _model = new Model { Name = "Town" };
+        private readonly EntityType _person = new EntityType("Person");
+        private readonly EntityType _city = new EntityType("City");
+
+        public EquationTests()
+        {
+            _model.AddEntityType(_city);
+            _model.AddEntityType(_person);
+            _person.AddItem(new VAttribute("Status"));
+            _person.AddItem(new StockVariable("Savings") { EquationText = "100" });
+            _person.AddItem(new AuxiliaryVariable("Growth Rate") { EquationText = "0.5" });
+            _person.AddItem(new VReference("Home", _city));
+            _city.AddItem(new AuxiliaryVariable("Tax") { EquationText = "0.2" });
+        }
+
+        [Fact]
+        public void EquationErrorsAreFoundWithTheirPlace()
+        {
+            var empty = ParseEngine.ParseForNumericExpression("", _model, _person);
+            var unknown = ParseEngine.ParseForNumericExpression("Savings * Unknown Thing", _model, _person);
+            var unclosed = ParseEngine.ParseForNumericExpression("(Savings + 1", _model, _person);
+            var tooMany = ParseEngine.ParseForNumericExpression("1 + Sqrt(Savings, 2)", _model, _person);
+            var tooFew = ParseEngine.ParseForNumericExpression("Max(Savings)", _model, _person);
+
+            Assert.True(empty.ParseHadErrors);
+            Assert.Equal("Unknown Thing", unknown.UnrecognizedIdentifiers.Single().Text);
+            Assert.Empty(unknown.Errors);
+            Assert.Equal(12, unclosed.Errors.Single().Position);
+            Assert.Equal(4, tooMany.Errors.Single().Position);
+            Assert.Contains("Sqrt", tooMany.Errors.Single().Message);
+            Assert.Single(tooFew.Errors);
+            Assert.Empty(ParseEngine.ParseForNumericExpression("Max(Savings, 3)", _model, _person).Errors);
+        }
+
+        [Theory]
+        [InlineData("Savings * Growth Rate", "savings_CURRENT*growth_rate_CURRENT")]
+        [InlineData("Savings ^ 2", "System.Math.Pow(savings_CURRENT,((double)2))")]
+        [InlineData("IfThenElse(Savings > 10, 1, 0)", "((savings_CURRENT>((double)10)) ? ((double)1) : ((double)0) )")]
+        [InlineData("Max(Savings, 3)", "VentityRuntimeFunctions.MathFunctions.Max(savings_CURRENT, ((double)3))")]
+        [InlineData("Home.Tax", "(home.referredtoentity.tax_CURRENT ?? Double.NaN)")]
+        public void NumericEquationsTurnIntoCSharp(string equation, string code)
+        {
+            Assert.Equal(code, ParseEngine.ParseForNumericExpression(equation, _model, _person).GeneratedCode);
+        }
+
+        [Fact]
+        public void LogicalEquationsAndStringsTurnIntoCSharp()
+        {
+            var result = ParseEngine.ParseForLogicalExpression("Status = \"Rich\" and Savings > 5", _model, _person);
+
+            Assert.False(result.ParseHadErrors);
+            Assert.Contains("MyRuntimeModelGC.Literal_rich.AttributeValue", result.GeneratedCode);
+            Assert.Contains("status.AttributeValue", result.GeneratedCode);
+            Assert.Contains("&&", result.GeneratedCode);
+        }
+
+        [Fact]
+        public void UnlinkedNamesAndTheTokenAtTheCaretAreFound()
+        {
+            var growthRate = _person.GetVariable("Growth Rate");
+            var result = ParseEngine.ParseForNumericExpression("Savings * Growth Rate", _model, _person);
+
+            var unlinked = result.GetUnlinkedIdentifiers(growthRate).Select(i => i.Text).ToList();
+            var token = result.GetTokenInfoAt(12, _person);
+
+            Assert.Contains("Savings", unlinked);
+            Assert.Equal("Growth Rate", token.Text.Trim());
+        }
+
+        [Fact]
+        public void RenamingAVariableChangesTheEquationsThatUseIt()
+        {
+            var growth = new AuxiliaryVariable("Interest") { EquationText = "Savings * Growth Rate" };
+            _person.AddItem(growth);
+
+            RenamingEngine.RenameModelItems(_model, new[] { new RenameDescriptor(_person.MyTag, ModelTreeNodeType.Stock, "Savings", "Wealth") });
+
+            Assert.NotNull(_person.GetVariable("Wealth"));
+            Assert.Null(_person.GetVariable("Savings"));
+            Assert.Equal("Wealth * Growth Rate", growth.EquationText);
+        }
+
+        [Theory]
+        [InlineData("SMOOTH", 1, 1, 0)]
+        [InlineData("DELAY1", 1, 2, 1)]
+        [InlineData("DELAY3", 3, 4, 1)]
+        public void BuiltInMacrosExpandAndAreRemovedAgain(string macro, int stocks, int flows, int minAuxiliaries)
+        {
+            var output = new AuxiliaryVariable("Smoothed");
+            _person.AddItem(output);
+            var before = _person.AllVariables.Count();
+            var added = new List<Variable>();
+
+            output.AddOrUpdateMacroExpansion(1, macro, new[] { "Savings", "4" }, added, out string result);
+
+            Assert.Equal(stocks, added.OfType<StockVariable>().Count());
+            Assert.Equal(flows, added.OfType<FlowVariable>().Count());
+            Assert.True(added.OfType<AuxiliaryVariable>().Count() >= minAuxiliaries);
+            Assert.All(added.OfType<FlowVariable>(), f => Assert.False(string.IsNullOrEmpty(f.FromStock) && string.IsNullOrEmpty(f.ToStock)));
+            Assert.Equal(stocks - 1, added.OfType<FlowVariable>().Count(f => !string.IsNullOrEmpty(f.FromStock) && !string.IsNullOrEmpty(f.ToStock)));
+            Assert.Equal(before + added.Count, _person.AllVariables.Count());
+            output.RemoveMacroExpansions();
+            Assert.Equal(before, _person.AllVariables.Count());
+        }
+    }
+}
