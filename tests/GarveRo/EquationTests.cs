@@ -92,6 +92,23 @@ namespace Tests.GarveRo
             Assert.Equal("Wealth * Growth Rate", growth.EquationText);
         }
 
+        [Fact]
+        public void RenamingAnEntityTypeChangesReferencesAndMaps()
+        {
+            var map = new ModelMap("Overview");
+            map.AddNode(new ModelMapNodeDef(_city.MyTag, new System.Drawing.PointF(1, 2)));
+            _model.AddModelMap(map);
+            var tax = new AuxiliaryVariable("Local Tax") { EquationText = "Home.Tax * 2" };
+            _person.AddItem(tax);
+
+            RenamingEngine.RenameModelItems(_model, new[] { new RenameDescriptor(null, ModelTreeNodeType.EntityType, "City", "Borough", _city.MyTag, CapsuleTag.NewForEntityType("Borough")) });
+
+            Assert.Same(_city, _model.EntityTypeByName("Borough"));
+            Assert.Same(_city, _person.GetReference("Home").SecondaryTreeNode);
+            Assert.Equal(CapsuleTag.NewForEntityType("Borough"), map.AllNodes.Single().TargetTag);
+            Assert.Equal("Home.Tax * 2", tax.EquationText);
+        }
+
         [Theory]
         [InlineData("SMOOTH", 1, 1, 0)]
         [InlineData("DELAY1", 1, 2, 1)]
