@@ -177,7 +177,7 @@ namespace GarveRo
         public VCollection CollectionByName(string name)
         {
             string runtimeName = VarNameNormalizer.FromUserInputForm(name, false);
-            return AllCapsules.OfType<VCollection>().FirstOrDefault(c => c.Name == name || c.RuntimeName == runtimeName
+            return AllCapsules.OfType<VCollection>().FirstOrDefault(c => c.RuntimeName == runtimeName
                 || VarNameNormalizer.FromUserInputForm(c.Name, false) == runtimeName);
         }
 

@@ -1,33 +1,26 @@
 using System;
-using System.Data;
 using System.IO;
 using System.Linq;
 using System.Xml;
+using GarveRo.DataEntityTypes;
 using SynoLio;
 using Xunit;
 
 namespace Tests.SynoLio
 {
-    public class EntityTypeMapping : IEntityTypeMapping
-    {
-        public string SourceEntityTypeName { get; set; }
-        public string DataEntityTypeName { get; set; }
-        public DataTable MappingDataTable { get; set; }
-    }
-
     public class MappingsAndKeysTests
     {
         [Fact]
         public void MappingsRoundTripThroughXml()
         {
             var mappings = new ListOfMappings();
-            var table = new DataTable("Fields");
-            table.Columns.Add("dataFieldName");
-            table.Rows.Add("Age");
-            var first = new EntityTypeMapping { SourceEntityTypeName = "Sheet1", DataEntityTypeName = "Person", MappingDataTable = table };
+            var first = new EntityTypeMapping("Sheet1", "Person");
+            var row = first.MappingDataTable.NewRow();
+            row["dataFieldName"] = "Age";
+            first.MappingDataTable.Rows.Add(row);
             mappings.Add(first);
             mappings.Add(first);
-            mappings.Add(new EntityTypeMapping { SourceEntityTypeName = "Sheet2", DataEntityTypeName = "City" });
+            mappings.Add(new EntityTypeMapping("Sheet2", "City"));
 
             var text = new StringWriter();
             using (var writer = XmlWriter.Create(text))
@@ -44,7 +37,7 @@ namespace Tests.SynoLio
             }
 
             Assert.Equal(new[] { "Person", "City" }, read.Select(m => m.DataEntityTypeName));
-            Assert.Equal("Age", read[0].MappingDataTable.Rows[0][0]);
+            Assert.Equal("Age", read[0].MappingDataTable.Rows[0]["dataFieldName"]);
         }
 
         [Fact]

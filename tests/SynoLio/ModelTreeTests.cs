@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
+using GarveRo;
 using SynoLio;
 using Xunit;
 
@@ -9,39 +10,16 @@ namespace Tests.SynoLio
 {
     public class ModelTreeTests
     {
-        private class Node : IModelTreeNode
-        {
-            private readonly List<IModelTreeNode> _children = new List<IModelTreeNode>();
-
-            public Node(string name, ModelTreeNodeType type, Node parent = null)
-            {
-                Name = name;
-                TargetTreeNodeType = type;
-                Parent = parent;
-                parent?._children.Add(this);
-            }
-
-            public string Name { get; }
-            public IModelTreeNode Parent { get; set; }
-            public IModelTreeNode Root => Parent?.Root ?? this;
-            public IEnumerable<IModelTreeNode> Children => _children;
-            public ModelTreeNodeType TargetTreeNodeType { get; }
-            public IModelTreeNode SecondaryTreeNode => null;
-            public bool IsBuiltIn => false;
-            public VErrorStatus ErrorStatus { get; set; }
-            public string RuntimeName => Name;
-            public string Lineage => this.MyLineage();
-            public IModelTreeNode GetChildNodeByName(string name, NodeUsageType usedIn = NodeUsageType.All) => _children.FirstOrDefault(c => c.Name == name);
-            public IEnumerable<IModelTreeNode> GetChildNodesByName(string name, NodeUsageType nodeUsage = NodeUsageType.All) => _children.Where(c => c.Name == name);
-        }
-
         [Fact]
         public void TreeIsWalkedAndErrorsRiseToTheAncestors()
         {
-            var model = new Node("M", ModelTreeNodeType.Model);
-            var person = new Node("Person", ModelTreeNodeType.EntityType, model);
-            var age = new Node("Age", ModelTreeNodeType.Stock, person);
-            var other = new Node("Other", ModelTreeNodeType.EntityType, model);
+            var model = new Model { Name = "M" };
+            var person = new EntityType("Person");
+            var other = new EntityType("Other");
+            var age = new StockVariable("Age");
+            model.AddEntityType(person);
+            model.AddEntityType(other);
+            person.AddItem(age);
 
             age.UpdateErrorStatus(VErrorStatus.Warning);
             other.UpdateErrorStatus(VErrorStatus.Error);

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using GarveRo;
 using SynoLio;
 using SynoLio.Attributes;
 using SynoLio.Entity;
@@ -83,56 +84,13 @@ namespace Tests.SynoLio
             Assert.Equal(new[] { (1, 0, "new"), (1, 1, "Oslo"), (2, 1, "Rome"), (3, 0, "old"), (3, 0, "gone") }, changes);
         }
 
-        private class Parameter : IOptimizationParameter
-        {
-            public string EntityType { get; set; }
-            public string EntityID { get; set; }
-            public string Variable { get; set; }
-            public double? Initial { get; set; }
-            public double? Min { get; set; }
-            public double? Max { get; set; }
-            public double? Tolerance { get; set; }
-            public ToleranceType ToleranceType { get; set; }
-        }
-
-        private class Optimizer : IOptimizer, IModelOptimizationConfig
-        {
-            public string Name => "Powell";
-            public double AbsoluteTolerance => 0.5;
-            public double FractionalTolerance => 0.01;
-            public int MaxIterations => 10;
-            public double ToleranceMultiplier => 1;
-            public double ScaleAbsolute => 1;
-            public int PassLimit => 1;
-            public bool SameSeed => false;
-            public string Guid => "g";
-            public OptimizationType Type => default;
-            public IOptimizationParameters Parameters => null;
-            public IOptimizationPayoff Payoff => null;
-            IOptimizer IModelOptimizationConfig.Optimizer => this;
-        }
-
-        private class Payoff : IOptimizationPayoffItem
-        {
-            public string EntityType { get; set; }
-            public string EntityKey { get; set; }
-            public string Variable { get; set; }
-            public string CompareEntityType { get; set; }
-            public string CompareEntityKey { get; set; }
-            public string CompareVariable { get; set; }
-            public double? Weight { get; set; }
-            public PayoffTransform Transform { get; set; }
-            public PayoffDistribution Distribution { get; set; }
-            public PayoffTiming Timing { get; set; }
-        }
-
         [Fact]
         public void OptimizationDescriptorsFillInWhatIsNotGiven()
         {
-            var optimizer = new Optimizer();
-            var fractional = new OptimizationParameterInfo(new Parameter { EntityType = "Person", ToleranceType = ToleranceType.Fractional, Initial = 3 }, optimizer);
-            var discrete = new OptimizationParameterInfo(new Parameter { EntityType = "Person", ToleranceType = ToleranceType.Discrete }, optimizer, 2, null);
-            var payoff = new PayoffInfo(new Payoff { EntityType = "Person", EntityKey = "Ann", CompareEntityType = "Person", Weight = 2 });
+            var optimizer = new ModelOptimizationConfig("Best") { Optimizer = new PowellOptimizer { AbsoluteTolerance = 0.5, FractionalTolerance = 0.01 } };
+            var fractional = new OptimizationParameterInfo(new OptimizationParameter { EntityType = "Person", ToleranceType = ToleranceType.Fractional, Initial = 3 }, optimizer);
+            var discrete = new OptimizationParameterInfo(new OptimizationParameter { EntityType = "Person", ToleranceType = ToleranceType.Discrete }, optimizer, 2, null);
+            var payoff = new PayoffInfo(new PayoffItem { EntityType = "Person", EntityKey = "Ann", CompareEntityType = "Person", Weight = 2 });
 
             Assert.Equal(0.01, fractional.ActualTolerance);
             Assert.Equal(3, fractional.BestValue);
