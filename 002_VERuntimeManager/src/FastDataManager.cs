@@ -5,6 +5,7 @@ using SynoLio.Model;
 using SynoLio.ModelInput;
 using VE_RuntimeManager.ModelInput;
 using VenUtils;
+using GarveRo;
 using GarveRo.Adapter;
 using GarveRo.Serial;
 
@@ -149,23 +150,23 @@ namespace VE_RuntimeManager
         }
 
         /// <summary>
-        /// Concatenates the start, end and timestep with no separator, e.g. initial 0, final 100,
-        /// timestep 1 gives "01001"; different values can therefore produce the same string.
+        /// Joins the start, end, timestep and unit of time with '|', e.g. initial 0, final 100,
+        /// timestep 1 in months gives "0|100|1|Month".
         /// </summary>
         public static string GetTimeControlHash(IModelRunConfig modelRunConfig)
         {
             var sb = new StringBuilder();
             if (modelRunConfig.UsingCalendarTime)
             {
-                sb.Append(StringUtils.DateTimeToAsciiNumericString(modelRunConfig.InitialCalendarTime));
-                sb.Append(StringUtils.DateTimeToAsciiNumericString(modelRunConfig.FinalCalendarTime));
+                sb.Append(StringUtils.DateTimeToAsciiNumericString(modelRunConfig.InitialCalendarTime)).Append('|');
+                sb.Append(StringUtils.DateTimeToAsciiNumericString(modelRunConfig.FinalCalendarTime)).Append('|');
             }
             else
             {
-                sb.Append(modelRunConfig.InitialTime);
-                sb.Append(modelRunConfig.FinalTime);
+                sb.Append(modelRunConfig.InitialTime).Append('|');
+                sb.Append(modelRunConfig.FinalTime).Append('|');
             }
-            sb.Append(modelRunConfig.Timestep);
+            sb.Append(modelRunConfig.Timestep).Append('|').Append(modelRunConfig.UnitOfTime);
             return sb.ToString();
         }
     }

@@ -1,6 +1,5 @@
 using System.Runtime.ExceptionServices;
 using VentityGlobals;
-using VentityGlobals.AppSpecific;
 using GarveRo;
 using GarveRo.Adapter;
 using SynoLio;

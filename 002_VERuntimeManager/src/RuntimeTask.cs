@@ -3,7 +3,6 @@ using SynoLio.Model;
 using SynoLio.Results;
 using VE_RuntimeManager.VE_ModelBuilder;
 using VentityGlobals;
-using VentityGlobals.AppSpecific;
 using GarveRo.Adapter;
 using static VentityGlobals.ConsolePaneWriter;
 using static SynoLio.Utils.IdentifierUtils;

@@ -1,7 +1,5 @@
 using System.Diagnostics;
 using System.Runtime.InteropServices;
-using System.Windows;
-using SynoLio.Exceptions;
 using SynoLio.Results;
 using VentityGlobals;
 using VenUtils;

@@ -205,6 +205,11 @@ namespace GarveRo
             }
         }
 
+        /// <summary>
+        /// The tag of the entity type or collection of that name; null when there is none.
+        /// </summary>
+        public CapsuleTag GetCapsuleTag(string name) => EntityTypeOrCollection(name)?.MyTag;
+
         public IEnumerable<Capsule> AllEntityTypesAndCollections => AllCapsules.Where(c => c is EntityType || c is VCollection);
 
         /// <summary>
@@ -455,6 +460,17 @@ namespace GarveRo
         public LiteralStringManager LiteralStrings { get; } = new LiteralStringManager();
         public Variable TimeVariable { get; set; }
         public HashSet<string> ModifiedEntities { get; set; } = new HashSet<string>();
+
+        /// <summary>
+        /// Set when entity types change in a way that makes every cached input data of a run
+        /// stale; the run manager clears it when it has dropped those caches.
+        /// </summary>
+        public bool EntityTypeChangeMade { get; set; }
+
+        /// <summary>
+        /// The names of the built-in data files edited since the last run.
+        /// </summary>
+        public HashSet<string> ModifiedBuiltInData { get; set; } = new HashSet<string>();
 
         #endregion
     }

@@ -33,8 +33,12 @@ namespace GarveRo
       GetEntity,
       [SynoLio.Utils.Implemented(true)]
       Command,
+      // The run manager's name for an action that processes the entities of a list (a collection).
+      // Declared before ProcessList so that ToString gives "ProcessList" on Mono too.
       [SynoLio.Utils.Implemented(true)]
-      ProcessList,
+      ProcessCollection = ProcessList,
+      [SynoLio.Utils.Implemented(true)]
+      ProcessList = 6,
       [SynoLio.Utils.Implemented(true)]
       Allocate,
       [SynoLio.Utils.Implemented(true)]

@@ -62,6 +62,8 @@ namespace Tests.SynoLio
         [InlineData(typeof(ObjectIdentifierType), "Variable Reference Attribute Action Trigger Boolean")]
         [InlineData(typeof(ObjectIdentifierCategory), "Function Collections")]
         [InlineData(typeof(VErrorStatus), "None Inform Warning Error")]
+        [InlineData(typeof(global::SynoLio.ModelInput.DataSourceFormat), "File")]
+        [InlineData(typeof(global::GarveRo.ActionTypes), "ProcessList")]
         public void AnAliasedValueShowsItsMainName(Type enumType, string mainNames)
         {
             // The main name of each group of aliases, as the display and the lineage show it.

@@ -78,6 +78,16 @@ namespace SynoLio.ModelInput
         }
 
         /// <summary>
+        /// Adds the two columns of a source-file info table: the file's last write time (UTC) and
+        /// its length in bytes, so a cache written from the file can tell whether it changed.
+        /// </summary>
+        public void AddFileInfoColumns()
+        {
+            Columns.Add("SourceLastWriteTimeUtc", typeof(DateTime));
+            Columns.Add("SourceLength", typeof(long));
+        }
+
+        /// <summary>
         /// The columns named in text written by CollectionToString, in that order. Names that are
         /// not columns of this table are skipped; null or empty text gives no columns.
         /// </summary>

@@ -94,6 +94,38 @@ namespace SynoLio.Naming
         }
 
         /// <summary>
+        /// The type name of a collection from its element type's runtime type name ("person", or
+        /// "person[city]" as a collection capsule gives it) and its key name as
+        /// GetKeyNameFromCollectionName gives it: "Coll_person_by_city"; "Coll_person" without a
+        /// key. The same name GetCollectionRuntimeNameFromCollectionName gives the collection.
+        /// </summary>
+        public static string GetCollectionTypeNameForTypeAndKey(string runtimeTypeName, string keyName)
+        {
+            string typeName = GetElementTypeNameFromCollectionTypeName(runtimeTypeName);
+            return CollectionPrefix + typeName + (string.IsNullOrEmpty(keyName) ? "" : KeySeparator + keyName);
+        }
+
+        /// <summary>
+        /// The field name of a collection in generated code, from its design-time name and key
+        /// name: the collection's type name ("Person[City]" with key "city" gives
+        /// "Coll_person_by_city").
+        /// </summary>
+        public static string RuntimeTypePathlessNameForCollection(string collectionName, string keyName)
+        {
+            return GetCollectionTypeNameForTypeAndKey(collectionName, keyName);
+        }
+
+        /// <summary>
+        /// The type a reference's generated field is declared with: the reference's target type,
+        /// which is already a runtime type name (an entity type's pathless name, or a collection's
+        /// type name).
+        /// </summary>
+        public static string GetTargetTypeForReference(string targetType)
+        {
+            return targetType;
+        }
+
+        /// <summary>
         /// The key part of a collection name, normalized: "Trucks[Home Depot]" gives
         /// "home_depot"; several keys are joined by "_by_" ("Trips[From,To]" gives "from_by_to").
         /// A name without keys ("Trucks[]" or no brackets) gives "", null gives null.

@@ -9,6 +9,12 @@ namespace SynoLio.Naming
     public static partial class VarNameNormalizer
     {
         /// <summary>
+        /// Joins a reference (or a new entity) and one of its items in the name of an action's
+        /// surrogate item: "newOrder●qty".
+        /// </summary>
+        public const char RelationshipItemSeparatorChar = '●';
+
+        /// <summary>
         /// Trims the name, turns each run of white space into one '_' and, by default, lower-cases it;
         /// all other characters (dots, brackets, operators, digits) are kept. With prependVarKeyword a
         /// result that is a C# keyword gets a leading '_', e.g. "null" becomes "_null"; "true" and

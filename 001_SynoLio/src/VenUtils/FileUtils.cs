@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using K4os.Hash.xxHash;
 
 namespace VenUtils
 {
@@ -105,6 +106,27 @@ namespace VenUtils
             return path.Split(new[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries)
                 .Where(part => part != ".")
                 .ToArray();
+        }
+
+        /// <summary>
+        /// The 64-bit xxHash of the file's bytes as 16 hex digits, so an unchanged file gives the
+        /// same text; for a missing file, the hash of its path (UTF-8), so two missing files
+        /// still differ.
+        /// </summary>
+        public static string GetXxHash(string filePath)
+        {
+            byte[] bytes = File.Exists(filePath) ? File.ReadAllBytes(filePath) : System.Text.Encoding.UTF8.GetBytes(filePath ?? string.Empty);
+            return XXH64.DigestOf(bytes).ToString("x16");
+        }
+
+        /// <summary>
+        /// The file name with the current local time put before its extension:
+        /// "results.vsrp" gives "results_20240305140709.vsrp".
+        /// </summary>
+        public static string AppendTimeStamp(string fileName)
+        {
+            return Path.GetFileNameWithoutExtension(fileName) + "_" + StringUtils.DateTimeToAsciiNumericString(DateTime.Now)
+                   + Path.GetExtension(fileName);
         }
     }
 }

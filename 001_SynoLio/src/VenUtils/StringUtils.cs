@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -72,6 +73,15 @@ namespace VenUtils
                 sb.Append(c);
             }
             return sb.ToString();
+        }
+
+        /// <summary>
+        /// The date and time as digits only, "yyyyMMddHHmmss" (2024-03-05 14:07:09 gives
+        /// "20240305140709").
+        /// </summary>
+        public static string DateTimeToAsciiNumericString(DateTime dateTime)
+        {
+            return dateTime.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture);
         }
     }
 }

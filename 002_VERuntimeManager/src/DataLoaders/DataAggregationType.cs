@@ -36,7 +36,7 @@ namespace VE_RuntimeManager.DataLoaders
 		/// Finds the enum member whose label matches exactly, falling back to the field name for
 		/// members with no label attribute. Throws if T is not an enum or nothing matches.
 		/// </summary>
-		public static T GetValueFromAggregationTypeLabel<T>(string aggregationTypeLabel)
+		public static T GetValueFromAggregationTypeLabel<T>(this string aggregationTypeLabel)
 		{
 			var type = typeof (T);
 			if (!type.IsEnum)

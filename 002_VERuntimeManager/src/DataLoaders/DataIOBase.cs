@@ -4,7 +4,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.Spreadsheet;
 using VentityGlobals;
-using VentityGlobals.ConsolePaneWriter;
+using static VentityGlobals.ConsolePaneWriter;
 using Workbook = DevExpress.XtraSpreadsheet.Model.DocumentModel;
 
 namespace VE_RuntimeManager.DataLoaders
@@ -94,7 +94,7 @@ namespace VE_RuntimeManager.DataLoaders
 		{
 			try
 			{
-				mOutFile = new FileStream(m_Path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+				mOutFile = new FileStream(m_Path, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite);
 				try
 				{
 					// Csv holds one sheet per save, so the file is reopened for append and every

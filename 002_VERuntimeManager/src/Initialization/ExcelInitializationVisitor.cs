@@ -47,9 +47,7 @@ namespace VE_RuntimeManager.Initialization
 									 : DocumentFormat.Xlsx;
 				}
 
-				// OpenOrCreate does not truncate, so an existing longer file can keep trailing
-				// bytes past the new content.
-				using (var outStream = new FileStream(FilePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))
+				using (var outStream = new FileStream(FilePath, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite))
 				{
 					// The visitor always appends an empty sheet after finishing each entity, so
 					// the last sheet is that unused one and is dropped here.

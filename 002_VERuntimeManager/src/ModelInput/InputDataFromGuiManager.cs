@@ -93,10 +93,10 @@ namespace VE_RuntimeManager.ModelInput
             myModelInputData.SortedKeysOfMapEntitiesByCalendarTime = myModelInputData.MapEntitiesByCalendarTime.Keys.ToArray();
             Array.Sort(myModelInputData.SortedKeysOfMapEntitiesByCalendarTime);
             data.Add(myModelInputData);
+            myModelInputData.SingularEntityTypes.UnionWith(myRuntimeContext.SingularEntityHashSet);
 
             // firstTime is set only when at least one multislider entry was used. If the data
-            // equals the previous GUI data set, that set is kept and the method returns before the
-            // singular types are merged.
+            // equals the previous GUI data set, that set is kept.
             if (firstTime)
             {
                 var result = myRuntimeContext.MostRecentGuiDataSet as GarveRo.BuiltinDataSetFile;
@@ -108,8 +108,6 @@ namespace VE_RuntimeManager.ModelInput
                 
                 myRuntimeContext.MostRecentGuiDataSet = myDataSet;
             }
-
-            myModelInputData.SingularEntityTypes.UnionWith(myRuntimeContext.SingularEntityHashSet);
         }
         public bool UpdateInputDataFromSlider(string nodename, string value)
         {

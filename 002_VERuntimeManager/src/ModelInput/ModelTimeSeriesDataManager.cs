@@ -1,13 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using SynoLio;
-using SynoLio.AttributeDefaults;
 using SynoLio.ModelInput;
 using GarveRo.Adapter;
 using GarveRo.DataSetFiles;
-using GarveRo.Enums;
-using GarveRo.ModelStructure;
-using GarveRo.Utility;
 
 namespace VE_RuntimeManager.ModelInput
 {

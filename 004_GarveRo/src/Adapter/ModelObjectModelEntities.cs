@@ -125,11 +125,11 @@ namespace GarveRo.Adapter
             => m_capsule.AllVariables.Where(n => n.TargetTreeNodeType.Equals(ModelTreeNodeType.Flow)).Select(variable => new FlowAdapter((FlowVariable)variable));
 
         /// <summary>
-        /// The StockAllVariants tag covers every stock kind, all of which must be StockVariable for
+        /// Every stock kind reports the Stock node type, and all of them must be StockVariable for
         /// the cast to succeed.
         /// </summary>
         public IEnumerable<IStock> Stocks
-            => m_capsule.AllVariables.Where(n => n.TargetTreeNodeType.Equals(ModelTreeNodeType.StockAllVariants)).Select(variable => new StockAdapter((StockVariable)variable));
+            => m_capsule.AllVariables.Where(n => n.TargetTreeNodeType.Equals(ModelTreeNodeType.Stock)).Select(variable => new StockAdapter((StockVariable)variable));
 
         public IEnumerable<ITrigger> Triggers => m_capsule.AllTriggers.Select(trigger => new TriggerAdapter(trigger));
 

@@ -10,5 +10,9 @@ namespace DevExpress.Spreadsheet
         Undefined = 0,
         Xlsx = 1,
         Xls = 2,
+        Csv = 3,
+
+        /// <summary>Office Open XML, the .xlsx format under its other name.</summary>
+        OpenXml = 4,
     }
 }

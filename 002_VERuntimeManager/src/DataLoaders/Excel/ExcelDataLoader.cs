@@ -32,7 +32,7 @@ namespace VE_RuntimeManager.DataLoaders.Excel
 
         /// <summary>
         /// Entity initialisation path. A cached dataset for an unchanged file takes priority;
-        /// otherwise only .csv sources are parsed, and any other extension loads nothing.
+        /// otherwise .csv, .xlsx and .xls sources are parsed, and any other extension loads nothing.
         /// </summary>
         public override void Run(RuntimeContext runtimeContext, ModelInputData inputData, IDataSource dataSource, IRuntimeAdapter adapter, Dictionary<string, object> otherParameters = null)
         {
@@ -53,9 +53,11 @@ namespace VE_RuntimeManager.DataLoaders.Excel
                 var formatType = FormatDetector.DetectFormat((GarveRo.Model)adapter.ModelRoot, dataSource.SourceLocation, out workbook);
                 string messageToConsole = "Data Source: ";
 
-                switch (fileInfo.Extension)
+                switch (fileInfo.Extension.ToLowerInvariant())
                 {
                     case ".csv":
+                    case ".xlsx":
+                    case ".xls":
 
                         switch (formatType)
                         {

@@ -32,9 +32,9 @@ namespace VE_RuntimeManager.DataLoaders.Excel
                 foreach (var worksheet in packageModel.Sheets)
                 {
                     formatDetected = DetectFormat(vModel, worksheet);
-                    // Stops at the first sheet whose format is the default enum value. Otherwise
-                    // the result is the format of the last sheet.
-                    if (formatDetected == default(WorkSheetFormat))
+                    // Stops at the first sheet whose layout is recognised; empty and unknown
+                    // sheets are passed over.
+                    if (formatDetected != WorkSheetFormat.Unknown && formatDetected != WorkSheetFormat.Empty)
                     {
                         break;
                     }

@@ -1,4 +1,3 @@
-using DevExpress.Office.Utils;
 using DevExpress.XtraSpreadsheet.Model;
 using System;
 using System.Collections.Generic;
@@ -7,7 +6,6 @@ using System.IO;
 using System.Linq;
 using SynoLio;
 using SynoLio.ModelInput;
-using SynoLio.ModelOutput.Extensions;
 using SynoLio.Naming;
 using VE_RuntimeManager.DataLoaders.HelperClasses;
 using VentityGlobals;
@@ -490,12 +488,10 @@ namespace VE_RuntimeManager.DataLoaders.Excel
             foreach (KeyValuePair<string, List<int>> item in timeColumns)
             {
                 var timeText = item.Key;
-                List<string> dataList = new List<string>();
-                // Throws if the same time text is added twice for one field key, so a second row
-                // mapping to the same data entity and field (same variable name) fails here; the
-                // exception is caught by the sheet-level catch in Read, which logs only its
-                // message and stops the remaining mappings of the sheet.
-                helperFieldData.TimeValuesMap.Add(timeText, dataList);
+                // A second row mapping to the same data entity and field adds its values to the
+                // same time, for the aggregation.
+                if (!helperFieldData.TimeValuesMap.TryGetValue(timeText, out var dataList))
+                    helperFieldData.TimeValuesMap.Add(timeText, dataList = new List<string>());
                 foreach (int column in item.Value)
                 {
                     var dataValue = ExcelUtility.ReadCellValue((Cell)row.Cells[column]);

@@ -21,12 +21,9 @@ namespace VE_RuntimeManager.DataLoaders.Excel
         /// </summary>
         public static FastInputDataSet Read(RuntimeContext runtimeContext, Model vModel, IDataSource dataSource, InputDataReader inputDataReader)
         {
-            // The data set is written to a vixml file next to the source whenever the load
-            // produces one.
-            var dataSet = LoadTidyDataToDataSet(runtimeContext, vModel, dataSource, inputDataReader);
-            var filePath = Path.ChangeExtension(dataSource.SourceLocation, "vixml");
-            dataSet.WriteData(filePath);
-            return dataSet;
+            // The load writes the data set to a vixml file next to the source; null when nothing
+            // was loaded.
+            return LoadTidyDataToDataSet(runtimeContext, vModel, dataSource, inputDataReader);
         }
 
         public static FastInputDataSet LoadTidyDataToDataSet(RuntimeContext runtimeContext, Model vModel, IDataSource dataSource, InputDataReader inputDataReader)
@@ -68,8 +65,6 @@ namespace VE_RuntimeManager.DataLoaders.Excel
                 // this call.
                 inputDataReader.Close();
             }
-            // The data set is written here, so a data set returned from Read has been written
-            // twice to the same path.
             var xmlFilePath = Path.ChangeExtension(dataSource.SourceLocation, "vixml");
             dataSet.WriteData(xmlFilePath);
             return dataSet;

@@ -4,7 +4,6 @@ using System.Linq;
 using SynoLio.Naming;
 using SynoLio.Variables;
 using GarveRo;
-using GarveRo.ModelThings;
 
 namespace VE_RuntimeManager.DataLoaders.HelperClasses
 {

@@ -1,5 +1,4 @@
 using System;
-using GarveRo.Enums;
 
 namespace VE_RuntimeManager.DataLoaders.HelperClasses
 {
@@ -50,9 +49,9 @@ namespace VE_RuntimeManager.DataLoaders.HelperClasses
         {
             const int seed = 31;
             var hashCode = 1;
-            // A null or whitespace name hashes as 0. With a null name the result is 961 plus the
-            // aggregation hash.
-            hashCode = (hashCode * seed) + (string.IsNullOrWhiteSpace(FieldName) ? 0 : FieldName.GetHashCode());
+            // A null or whitespace name hashes as 0; the name is hashed ignoring case, as Equals
+            // compares it.
+            hashCode = (hashCode * seed) + (string.IsNullOrWhiteSpace(FieldName) ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(FieldName));
             hashCode = (hashCode * seed) + AggregationType.GetHashCode();
 
             return hashCode;

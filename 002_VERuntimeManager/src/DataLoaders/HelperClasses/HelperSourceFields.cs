@@ -230,9 +230,7 @@ namespace VE_RuntimeManager.DataLoaders.HelperClasses
                     if (VariablesRowIndex >= 0) continue;
                 }
 
-                // The time label is taken from column 0 of the row, whatever the index of
-                // fieldsColumn, while the time test uses the field column.
-                var calTimeString = ModelTimeUtils.ParseTimeValue(((Cell)worksheet.Rows[i].Cells[0]).Text, ModelTimeSeriesDataManager.ModelRunConfig);
+                var calTimeString = ModelTimeUtils.ParseTimeValue(cell.Text, ModelTimeSeriesDataManager.ModelRunConfig);
                 ExcelUtility.FindEntityTime(cell.ColumnIndex, worksheet.Rows[i], out var relativeTime, out var dateTime);
 
                 if (!relativeTime.HasValue && !dateTime.HasValue)

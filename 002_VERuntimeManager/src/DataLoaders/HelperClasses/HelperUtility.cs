@@ -220,9 +220,9 @@ namespace VE_RuntimeManager.DataLoaders.HelperClasses
                 var aggregatedData = new string[timeRuntimeNames.Length];
 
                 HelperFieldKey fieldKey = dataEntityField.Key;
-                // Single() throws unless exactly one source variable matches both the field name
+                // Single() throws unless exactly one source attribute matches both the field name
                 // and the aggregation type.
-                string inputNameOfAttribRef = helperMapping.SourceEntityType.Variables
+                string inputNameOfAttribRef = helperMapping.SourceEntityType.Attributes
                     .Single(tuple => tuple.Item1.Equals(fieldKey.FieldName) && tuple.Item3.Equals(fieldKey.AggregationType)).Item2;
                 DataAggregationType aggregationType = fieldKey.AggregationType;
                 int timeIndex = 0;
