@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using DevExpress.XtraSpreadsheet.Model;
 using SynoLio.Utils;
@@ -11,7 +12,8 @@ namespace GarveRo
     /// relational, time-across, time-down) and the field lists behind the entity types found in a
     /// data file (DataEntityTypes.ModelDataFileEntityTypes). Layout keywords in a header ("DateTime",
     /// "Varname", "Value", "Time", "CalendarTime") are matched trimmed and ignoring case.
-    /// Only the members the callers use so far are here; 002's loaders bring the rest.
+    /// Also the cell readers the data loaders share: key, time and built-in columns, entity names
+    /// and times, empty rows and sheets.
     /// </summary>
     public static class ExcelUtility
     {
@@ -230,6 +232,204 @@ namespace GarveRo
             duplicates = columnDuplicates;
             varnameCell = firstVarnameCell;
             return true;
+        }
+
+        /// <summary>
+        /// Each text as a number (invariant culture, else the current one); NaN where it is none.
+        /// </summary>
+        public static double[] ConvertAllToDouble(string[] data)
+        {
+            return data.Select(text => TryReadNumber(text, out var value) ? value : double.NaN).ToArray();
+        }
+
+        /// <summary>
+        /// The columns of the standard columns of the program's own export and template ("Time",
+        /// "CalendarTime", "Enabled") in a header row; null for each one that is missing.
+        /// </summary>
+        public static void FindBuiltinColumns(Row row, out int? relativeTimeIndex, out int? calendarTimeIndex, out int? enabledIndex)
+        {
+            relativeTimeIndex = FindHeaderColumn(row, TimeKeyword);
+            calendarTimeIndex = FindHeaderColumn(row, CalendarTimeKeyword);
+            enabledIndex = FindHeaderColumn(row, "Enabled");
+        }
+
+        /// <summary>
+        /// The column of the "DateTime" cell of a header row; -1 when there is none.
+        /// </summary>
+        public static int FindDateTimeColumn(Row row)
+        {
+            return FindHeaderColumn(row, DateTimeKeyword) ?? -1;
+        }
+
+        /// <summary>
+        /// The column of each name among the header cells (trimmed, ignoring case when asked);
+        /// names not found are left out.
+        /// </summary>
+        public static Dictionary<string, int> FindKeyColumns(Row row, bool ignoreCase, IEnumerable<string> names)
+        {
+            return FindNames(names, row.Cells.Select(c => (ICell)c), c => c.ColumnIndex, ignoreCase);
+        }
+
+        /// <summary>
+        /// The row of each name among the cells of the column, as FindKeyColumns does for a row.
+        /// </summary>
+        public static Dictionary<string, int> FindKeyRows(Column column, bool ignoreCase, IEnumerable<string> names)
+        {
+            var cells = column.Sheet.Rows.Select(r => (ICell)r[column.Index]);
+            return FindNames(names, cells, c => c.RowIndex, ignoreCase);
+        }
+
+        /// <summary>
+        /// The name of the entity a row of data describes: its key values, read from the key
+        /// columns in the order of keyNames and joined by '|'. Without keys, or when a key cell is
+        /// empty, a new name for an instance of the entity type (GetUniqueNameForInstanceOf).
+        /// </summary>
+        public static string FindEntityName(bool hasKeyName, IEnumerable<string> keyNames, Row row,
+            Dictionary<string, int> keyIndexes, string entityTypeName, Dictionary<string, int> nameCounter)
+        {
+            return EntityName(hasKeyName, keyNames, keyIndexes, index => row[index], entityTypeName, nameCounter);
+        }
+
+        /// <summary>
+        /// The name of the entity a column of data describes (time-down layout): its key values
+        /// read from the key rows of the column, as for a row.
+        /// </summary>
+        public static string FindEntityName(bool hasKeyName, IEnumerable<string> keyNames, Column column,
+            Dictionary<string, int> keyIndexes, string entityTypeName, Dictionary<string, int> nameCounter)
+        {
+            return EntityName(hasKeyName, keyNames, keyIndexes, index => column.Sheet.Rows[index][column.Index], entityTypeName, nameCounter);
+        }
+
+        /// <summary>
+        /// The time a cell of the row gives: a number is a relative time, a number shown as a date
+        /// (a date format) is a calendar time, and a text is read as a number, else as a date.
+        /// Both are null when the cell gives no time.
+        /// </summary>
+        public static void FindEntityTime(int column, Row row, out double? time, out DateTime? dateTime)
+        {
+            time = null;
+            dateTime = null;
+            var cell = row[column];
+            if (cell.Value.IsEmpty)
+                return;
+            var text = cell.Text.Trim();
+            if (cell.Value.IsNumeric)
+            {
+                if (TryReadNumber(text, out _))
+                    time = cell.Value.NumericValue;
+                else
+                    dateTime = DateTime.FromOADate(cell.Value.NumericValue);
+            }
+            else if (TryReadNumber(text, out var number))
+                time = number;
+            else if (DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date)
+                     || DateTime.TryParse(text, out date))
+                dateTime = date;
+        }
+
+        /// <summary>
+        /// A time as text: a relative time in the invariant culture, a calendar time in the
+        /// sortable form ("2020-01-31T00:00:00"); "" for neither.
+        /// </summary>
+        public static string GetEntityTimeToString(double? time, DateTime? dateTime)
+        {
+            if (time.HasValue)
+                return time.Value.ToString("R", CultureInfo.InvariantCulture);
+            return dateTime?.ToString("s", CultureInfo.InvariantCulture) ?? string.Empty;
+        }
+
+        /// <summary>
+        /// The spreadsheet name of a column index: 0 gives "A", 25 "Z", 26 "AA".
+        /// </summary>
+        public static string GetExcelColumnName(int index)
+        {
+            var name = string.Empty;
+            for (var n = index + 1; n > 0; n = (n - 1) / 26)
+                name = (char)('A' + (n - 1) % 26) + name;
+            return name;
+        }
+
+        /// <summary>
+        /// A new name for an instance of the entity type: the type name and the next number the
+        /// counter holds for it ("Person_1", "Person_2", ...).
+        /// </summary>
+        public static string GetUniqueNameForInstanceOf(string entityTypeName, Dictionary<string, int> nameCounter)
+        {
+            nameCounter.TryGetValue(entityTypeName, out var count);
+            nameCounter[entityTypeName] = ++count;
+            return entityTypeName + "_" + count;
+        }
+
+        /// <summary>
+        /// Whether every cell of the row is blank.
+        /// </summary>
+        public static bool IsEmptyRow(Row row)
+        {
+            return row.Cells.All(c => string.IsNullOrWhiteSpace(c.Text));
+        }
+
+        /// <summary>
+        /// Whether the sheet has no row with a non-blank cell.
+        /// </summary>
+        public static bool IsEmptySheet(Worksheet sheet)
+        {
+            return sheet.Rows.All(IsEmptyRow);
+        }
+
+        /// <summary>
+        /// Whether the row's entity is enabled: a blank or missing flag cell keeps it enabled;
+        /// only "false", "no" or "0", in any case, disable it (as the tidy loader reads the flag).
+        /// </summary>
+        public static bool IsEnabledEntity(int enabledColumnIndex, Row row)
+        {
+            if (enabledColumnIndex < 0)
+                return true;
+            var flag = row[enabledColumnIndex].Text.Trim().ToLowerInvariant();
+            return !(flag == "false" || flag == "no" || flag == "0");
+        }
+
+        private static int? FindHeaderColumn(Row row, string keyword)
+        {
+            return row.Cells.FirstOrDefault(c => IsKeyword(c.Text, keyword))?.ColumnIndex;
+        }
+
+        private static Dictionary<string, int> FindNames(IEnumerable<string> names, IEnumerable<ICell> cells,
+            Func<ICell, int> position, bool ignoreCase)
+        {
+            var comparison = ignoreCase ? StringComparison.InvariantCultureIgnoreCase : StringComparison.InvariantCulture;
+            var cellList = cells.Where(c => !string.IsNullOrWhiteSpace(c.Text)).ToList();
+            var result = new Dictionary<string, int>();
+            foreach (var name in names ?? Enumerable.Empty<string>())
+            {
+                var cell = cellList.FirstOrDefault(c => string.Equals(c.Text.Trim(), name?.Trim(), comparison));
+                if (cell != null && !result.ContainsKey(name))
+                    result.Add(name, position(cell));
+            }
+            return result;
+        }
+
+        private static string EntityName(bool hasKeyName, IEnumerable<string> keyNames, Dictionary<string, int> keyIndexes,
+            Func<int, Cell> cellAt, string entityTypeName, Dictionary<string, int> nameCounter)
+        {
+            if (hasKeyName && keyNames != null && keyNames.Any())
+            {
+                var values = new List<string>();
+                foreach (var keyName in keyNames)
+                {
+                    var value = keyIndexes != null && keyIndexes.TryGetValue(keyName, out var index) ? cellAt(index).Text.Trim() : string.Empty;
+                    if (value.Length == 0)
+                        return GetUniqueNameForInstanceOf(entityTypeName, nameCounter);
+                    values.Add(value);
+                }
+                return string.Join("|", values);
+            }
+            return GetUniqueNameForInstanceOf(entityTypeName, nameCounter);
+        }
+
+        private static bool TryReadNumber(string text, out double value)
+        {
+            return double.TryParse(text, NumberStyles.Any, CultureInfo.InvariantCulture, out value)
+                   || double.TryParse(text, NumberStyles.Any, CultureInfo.CurrentCulture, out value);
         }
 
         private static bool IsKeyword(string text, string keyword)

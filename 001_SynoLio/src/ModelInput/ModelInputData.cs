@@ -141,8 +141,9 @@ namespace SynoLio.ModelInput
         /// Adds the rows of a data set's entity tables (tables named after their entity type, as
         /// the tidy loader and the .vixml cache hold them): one record per row, its key from the
         /// key attribute columns (else the "EntityName" column, else type name and row number),
-        /// its time from a "Time", "CalendarTime" or "DateTime" column, and every other non-empty
-        /// cell as a field value. The "_SourceInfoTable" is skipped.
+        /// its time from a "Time" column (a number), a "CalendarTime" column (a date) or a
+        /// "DateTime" column (either), and every other non-empty cell as a field value. The
+        /// "_SourceInfoTable" is skipped.
         /// </summary>
         public void LoadFastDataSet(DataSet dataSet, RuntimeContext runtimeContext)
         {
@@ -159,8 +160,7 @@ namespace SynoLio.ModelInput
                 keyAttributes = keyAttributes ?? new List<string>();
                 var columns = table.Columns.Cast<DataColumn>().ToDictionary(c => c, c => VarNameNormalizer.FromUserInputForm(c.ColumnName));
                 var keyColumns = keyAttributes.Select(k => columns.FirstOrDefault(c => c.Value == k).Key).ToList();
-                var timeColumn = columns.FirstOrDefault(c => c.Value == "time").Key;
-                var dateColumn = columns.FirstOrDefault(c => c.Value == "calendartime" || c.Value == "datetime").Key;
+                var timeColumns = columns.Where(c => c.Value == "time" || c.Value == "calendartime" || c.Value == "datetime").Select(c => c.Key).ToList();
                 var nameColumn = columns.FirstOrDefault(c => c.Value == "entityname").Key;
 
                 for (int rowIndex = 0; rowIndex < table.Rows.Count; rowIndex++)
@@ -168,13 +168,14 @@ namespace SynoLio.ModelInput
                     DataRow row = table.Rows[rowIndex];
                     double? time = null;
                     DateTime? calendarTime = null;
-                    if (timeColumn != null && double.TryParse(CellText(row[timeColumn]), NumberStyles.Float, CultureInfo.InvariantCulture, out var t))
-                        time = t;
-                    if (dateColumn != null)
+                    foreach (var column in timeColumns)
                     {
-                        if (row[dateColumn] is DateTime d)
-                            calendarTime = d;
-                        else if (DateTime.TryParse(CellText(row[dateColumn]), CultureInfo.InvariantCulture, DateTimeStyles.None, out var parsed))
+                        var text = CellText(row[column]);
+                        if (row[column] is DateTime date)
+                            calendarTime = date;
+                        else if (columns[column] != "calendartime" && double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out var number))
+                            time = number;
+                        else if (columns[column] != "time" && DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out var parsed))
                             calendarTime = parsed;
                     }
 
@@ -193,7 +194,7 @@ namespace SynoLio.ModelInput
                     foreach (var column in columns)
                     {
                         var text = CellText(row[column.Key]);
-                        if (text.Length > 0 && column.Key != timeColumn && column.Key != dateColumn && !keyColumns.Contains(column.Key))
+                        if (text.Length > 0 && !timeColumns.Contains(column.Key) && !keyColumns.Contains(column.Key))
                             AssignFieldValueToFastEntity(runtimeContext, entity, column.Key.ColumnName, text);
                     }
                 }

@@ -47,8 +47,12 @@ namespace VE_RuntimeManager.DataLoaders.Excel
             if (!isExcelFileToBeLoadedAsDataSet)
             {
                 FileInfo fileInfo = new FileInfo(dataSource.SourceLocation);
-                // A missing source file is ignored without a console message.
-                if (!fileInfo.Exists) return;
+                // A missing source file loads nothing and is reported.
+                if (!fileInfo.Exists)
+                {
+                    AppGlobals.ConsoleWriter.AppendWithTimestamp(ConsolePaneWriter.Channel.Error, $"Warning: Missing File: The system cannot find the data file {dataSource.SourceLocation}.");
+                    return;
+                }
                 InputDataReader workbook;
                 var formatType = FormatDetector.DetectFormat((GarveRo.Model)adapter.ModelRoot, dataSource.SourceLocation, out workbook);
                 string messageToConsole = "Data Source: ";

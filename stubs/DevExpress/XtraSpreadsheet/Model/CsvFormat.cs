@@ -17,7 +17,9 @@ namespace DevExpress.XtraSpreadsheet.Model
     {
         public static void Load(DocumentModel document, Stream stream)
         {
-            var sheet = new Worksheet(document, "Sheet1");
+            // The one sheet is named after the file, as the loaders take the sheet name for the
+            // entity type; a stream that is not a file gives "Sheet1".
+            var sheet = new Worksheet(document, stream is FileStream file ? Path.GetFileNameWithoutExtension(file.Name.Replace('\\', Path.DirectorySeparatorChar)) : "Sheet1");
             var reader = new StreamReader(stream, Encoding.UTF8, true);
             var field = new StringBuilder();
             int row = 0, column = 0, c;

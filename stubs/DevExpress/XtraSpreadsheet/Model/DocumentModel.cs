@@ -65,7 +65,7 @@ namespace DevExpress.XtraSpreadsheet.Model
 
         /// <summary>
         /// Replaces the document's sheets with those read from the stream (a .csv gives one sheet,
-        /// "Sheet1"). Only .xls reading takes a password.
+        /// named after the file). Only .xls reading takes a password.
         /// </summary>
         public void LoadDocument(Stream stream, DocumentFormat documentFormat, string password)
         {
