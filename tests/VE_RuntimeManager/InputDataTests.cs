@@ -150,12 +150,13 @@ namespace Tests.VE_RuntimeManager
         }
 
         [Fact]
-        public void RuntimeSettingsHaveDefaultsWithoutAConfigSection()
+        public void RuntimeSettingsComeFromAppConfigWithDefaultsForWhatItLeavesOut()
         {
             var settings = RuntimeSettings.Settings;
 
-            Assert.Equal(1200, settings.SimulationSettings.GuiProgressDelay);
+            Assert.Equal(500, settings.SimulationSettings.GuiProgressDelay);
             Assert.True(settings.SimulationSettings.ShowTaskProgress);
+            Assert.False(global::VE_RuntimeManager.VE_ModelBuilder.ModelBuilderSettings.Settings.CodeGenerationSettings.GenerateIntentMarkers);
         }
     }
 }
