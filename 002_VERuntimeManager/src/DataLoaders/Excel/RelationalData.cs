@@ -43,13 +43,9 @@ namespace VE_RuntimeManager.DataLoaders.Excel
                     }
 
                     string entityTypeName = ExcelUtility.FindEntityTypeName(sheet);
-                    EntityType entityType = vModel.EntityTypeByName(entityTypeName);
-                    if (entityType == null || entityType.IsDataEntity)
+                    EntityType entityType = EntityTypeOfSheet(vModel, sheet, dataSource);
+                    if (entityType == null)
                     {
-                        string message = entityType == null
-                            ? $"Warning: Skipped Data. The system cannot find entity type for the sheet {sheet.Name} of the file {dataSource.SourceLocation}."
-                            : $"Warning: Skipped Data. The system is skipping entity type for the sheet {sheet.Name} of the file {dataSource.SourceLocation} as it is Data Entity Type.";
-                        AppGlobals.ConsoleWriter.AppendWithTimestamp(ConsolePaneWriter.Channel.Error, message);
                         continue;
                     }
 
@@ -112,6 +108,54 @@ namespace VE_RuntimeManager.DataLoaders.Excel
         }
 
         /// <summary>
+        /// The entity type a sheet of entity data is for; null, with a warning, when the model has
+        /// none of that name or it is a data entity type.
+        /// </summary>
+        internal static EntityType EntityTypeOfSheet(GarveRo.Model vModel, Worksheet sheet, IDataSource dataSource)
+        {
+            EntityType entityType = vModel.EntityTypeByName(ExcelUtility.FindEntityTypeName(sheet));
+            if (entityType == null || entityType.IsDataEntity)
+            {
+                string message = entityType == null
+                    ? $"Warning: Skipped Data. The system cannot find entity type for the sheet {sheet.Name} of the file {dataSource.SourceLocation}."
+                    : $"Warning: Skipped Data. The system is skipping entity type for the sheet {sheet.Name} of the file {dataSource.SourceLocation} as it is Data Entity Type.";
+                AppGlobals.ConsoleWriter.AppendWithTimestamp(ConsolePaneWriter.Channel.Error, message);
+                return null;
+            }
+            return entityType;
+        }
+
+        /// <summary>
+        /// The data entity type and source fields of one entity type mapping of a sheet; null, with
+        /// a warning, when the model has no such data entity type. A mapping whose keys do not
+        /// match the data entity type's sets stopSheet: the rest of the sheet is skipped.
+        /// </summary>
+        internal static HelperMapping NewHelperMapping(GarveRo.Model vModel, Worksheet sheet, IEntityTypeMapping entityTypeMapping, IDataSource dataSource, out bool stopSheet)
+        {
+            stopSheet = false;
+            var helperMapping = new HelperMapping();
+            helperMapping.DataEntityType = new HelperDataEntityType(vModel, entityTypeMapping.DataEntityTypeName);
+            if (helperMapping.DataEntityType.EntityType == null)
+            {
+                var message =
+                    $"Warning: Skipped Data. There isn't a Data Entity Type for the sheet {sheet.Name} of the file {dataSource.SourceLocation}.";
+                AppGlobals.ConsoleWriter.AppendWithTimestamp(ConsolePaneWriter.Channel.Error, message);
+                return null;
+            }
+
+            helperMapping.SourceEntityType = new HelperSourceType(helperMapping.DataEntityType, entityTypeMapping);
+            if (!helperMapping.SourceEntityType.HasKeyMatch)
+            {
+                var message =
+                    $"Warning: Inconsistency between key attributes of data entity {entityTypeMapping.DataEntityTypeName} and mapping. The system skipping time series data of the sheet {sheet.Name}  for the Time Series Data Source: {Path.GetFileName(dataSource.SourceLocation)}.";
+                AppGlobals.ConsoleWriter.AppendWithTimestamp(ConsolePaneWriter.Channel.Error, message);
+                stopSheet = true;
+                return null;
+            }
+            return helperMapping;
+        }
+
+        /// <summary>
         /// Several keys are stored under their normalized names, split from the entity name in
         /// key order; a single or absent key goes under the empty name.
         /// </summary>
@@ -157,23 +201,14 @@ namespace VE_RuntimeManager.DataLoaders.Excel
 
                 foreach (IEntityTypeMapping entityTypeMapping in entityTypeMappings)
                 {
-                    var helperMapping = new HelperMapping();
-                    helperMapping.DataEntityType = new HelperDataEntityType(vModel, entityTypeMapping.DataEntityTypeName);
-                    if (helperMapping.DataEntityType.EntityType == null)
+                    var helperMapping = NewHelperMapping(vModel, sheet, entityTypeMapping, dataSource, out var stopSheet);
+                    if (stopSheet)
                     {
-                        var message =
-                            $"Warning: Skipped Data. There isn't a Data Entity Type for the sheet {sourceEntityTypeName} of the file {dataSource.SourceLocation}.";
-                        AppGlobals.ConsoleWriter.AppendWithTimestamp(ConsolePaneWriter.Channel.Error, message);
-                        continue;
-                    }
-
-                    helperMapping.SourceEntityType = new HelperSourceType(helperMapping.DataEntityType, entityTypeMapping);
-                    if (!helperMapping.SourceEntityType.HasKeyMatch)
-                    {
-                        var message =
-                            $"Warning: Inconsistency between key attributes of data entity {entityTypeMapping.DataEntityTypeName} and mapping. The system skipping time series data of the sheet {sheet.Name}  for the Time Series Data Source: {Path.GetFileName(dataSource.SourceLocation)}.";
-                        AppGlobals.ConsoleWriter.AppendWithTimestamp(ConsolePaneWriter.Channel.Error, message);
                         return;
+                    }
+                    if (helperMapping == null)
+                    {
+                        continue;
                     }
 
                     Row header = sheet.Rows.First(row => !ExcelUtility.IsEmptyRow(row));

@@ -42,13 +42,9 @@ namespace VE_RuntimeManager.DataLoaders.Excel
                     }
 
                     string entityTypeName = ExcelUtility.FindEntityTypeName(sheet);
-                    EntityType entityType = vModel.EntityTypeByName(entityTypeName);
-                    if (entityType == null || entityType.IsDataEntity)
+                    EntityType entityType = RelationalData.EntityTypeOfSheet(vModel, sheet, dataSource);
+                    if (entityType == null)
                     {
-                        string message = entityType == null
-                            ? $"Warning: Skipped Data. The system cannot find entity type for the sheet {sheet.Name} of the file {dataSource.SourceLocation}."
-                            : $"Warning: Skipped Data. The system is skipping entity type for the sheet {sheet.Name} of the file {dataSource.SourceLocation} as it is Data Entity Type.";
-                        AppGlobals.ConsoleWriter.AppendWithTimestamp(ConsolePaneWriter.Channel.Error, message);
                         continue;
                     }
 
@@ -149,23 +145,14 @@ namespace VE_RuntimeManager.DataLoaders.Excel
 
                 foreach (IEntityTypeMapping entityTypeMapping in entityTypeMappings)
                 {
-                    var helperMapping = new HelperMapping();
-                    helperMapping.DataEntityType = new HelperDataEntityType(vModel, entityTypeMapping.DataEntityTypeName);
-                    if (helperMapping.DataEntityType.EntityType == null)
+                    var helperMapping = RelationalData.NewHelperMapping(vModel, sheet, entityTypeMapping, dataSource, out var stopSheet);
+                    if (stopSheet)
                     {
-                        var message =
-                            $"Warning: Skipped Data. There isn't a Data Entity Type for the sheet {sourceEntityTypeName} of the file {dataSource.SourceLocation}.";
-                        AppGlobals.ConsoleWriter.AppendWithTimestamp(ConsolePaneWriter.Channel.Error, message);
-                        continue;
-                    }
-
-                    helperMapping.SourceEntityType = new HelperSourceType(helperMapping.DataEntityType, entityTypeMapping);
-                    if (!helperMapping.SourceEntityType.HasKeyMatch)
-                    {
-                        var message =
-                            $"Warning: Inconsistency between key attributes of data entity {entityTypeMapping.DataEntityTypeName} and mapping. The system skipping time series data of the sheet {sheet.Name}  for the Time Series Data Source: {Path.GetFileName(dataSource.SourceLocation)}.";
-                        AppGlobals.ConsoleWriter.AppendWithTimestamp(ConsolePaneWriter.Channel.Error, message);
                         return;
+                    }
+                    if (helperMapping == null)
+                    {
+                        continue;
                     }
 
                     helperMapping.SourceFields = new HelperSourceFields(helperMapping.SourceEntityType, fieldsColumn, FileContentType.TabularDown);
