@@ -37,11 +37,6 @@ namespace SynoLio.ModelInput
             new Dictionary<string, Dictionary<EntityKey, DataEntity>>();
 
         /// <summary>
-        /// The time grid the series were last interpolated onto.
-        /// </summary>
-        public TimeControl InterpolationTimeControl { get; private set; }
-
-        /// <summary>
         /// Gives the data entity of this type with these key values (joined by '|' into its
         /// name), making it when there is none.
         /// </summary>
@@ -178,21 +173,17 @@ namespace SynoLio.ModelInput
         }
 
         /// <summary>
-        /// Puts every series onto the time slices of the time control: variables by their
-        /// interpolation type, attributes as the slice from which each value holds. Nothing
-        /// happens without a time control.
+        /// Puts every variable's series onto the time slices of the time control by its
+        /// interpolation type. Nothing happens without a time control.
         /// </summary>
         public void CreateInterpolatedVariables(TimeControl timeControl)
         {
             if (timeControl == null)
                 return;
-            InterpolationTimeControl = timeControl;
             foreach (var dataEntity in MapDataEntitiesByEntityTypeName.Values.SelectMany(e => e.Values))
             {
                 foreach (var series in dataEntity.Variables.Values)
                     series.Interpolate(timeControl);
-                foreach (var series in dataEntity.Attributes.Values)
-                    series.FindChangeSlices(timeControl);
             }
         }
 
@@ -272,12 +263,6 @@ namespace SynoLio.ModelInput
         public double[] InterpolatedValues { get; private set; }
 
         /// <summary>
-        /// Filled by FindChangeSlices: for each point, the time slice from which its value holds
-        /// (-1 for a point after the last slice).
-        /// </summary>
-        public int[] ChangeSlices { get; private set; }
-
-        /// <summary>
         /// The name without an interpolation-type suffix.
         /// </summary>
         public static string InputName(string name)
@@ -355,20 +340,6 @@ namespace SynoLio.ModelInput
                 }
             }
             InterpolatedValues = values;
-        }
-
-        public void FindChangeSlices(TimeControl timeControl)
-        {
-            int slices = timeControl.NumberOfTimeSlices + 1;
-            ChangeSlices = PointTimes(timeControl).Select(p =>
-            {
-                for (int s = 0; s < slices; s++)
-                {
-                    if (SliceTime(timeControl, s) >= p - 1e-9)
-                        return s;
-                }
-                return -1;
-            }).ToArray();
         }
 
         /// <summary>

@@ -49,10 +49,5 @@ namespace VenUtils
             : base(message)
         {
         }
-
-        public RuntimeOptimizationException(string message, Exception innerException)
-            : base(message, innerException)
-        {
-        }
     }
 }
