@@ -7,6 +7,7 @@ using DevExpress.Spreadsheet;
 using DevExpress.XtraSpreadsheet;
 using System.IO;
 using SynoLio.Naming;
+using VE_RuntimeManager.DataLoaders;
 
 namespace VE_RuntimeManager;
 

@@ -13,9 +13,25 @@ namespace Tests.SynoLio
 {
     public class ResultsTests
     {
-        private class RunningModel : IRuntimeModel
+        private class Globals : VentityRuntimeGlobalsBase
         {
-            public int RTModel_NumberOfTimeSlices { get; set; }
+            public override RuntimeModel NewRuntimeModel(RuntimeContext runtimeContext, IRuntimeTaskBase task, string modelName, Version modelVersion,
+                string userName, DateTime started, object tag, int? randomSeed, ModelErrorKeeper errorKeeper) => null;
+        }
+
+        /// <summary>
+        /// A model of time 0 to 3, which has four time slices after the first, that is not run.
+        /// </summary>
+        private class RunningModel : RuntimeModel
+        {
+            public RunningModel() : base(new RuntimeContext(), null, "Town", null, "", DateTime.Now, null, new ModelErrorKeeper(), new Globals())
+            {
+                ApplyTimeControlToModel(new RuntimeContext().GetActiveTimeControl(new ModelRunConfig { FinalTime = 3, Timestep = 1, SaveTimeStep = 1 }));
+            }
+
+            protected override VE_EntityTypeBase NewEntity(int entityTypeIndex) => null;
+            protected override void Initialize() { }
+            protected override void Calculate() { }
         }
 
         private static ValueLog Log(params (int slice, string value)[] entries)
@@ -35,7 +51,7 @@ namespace Tests.SynoLio
             var entity = new VE_EntityTypeBase
             {
                 EntityUID = uids.GetUID("Ann"),
-                MyRuntimeModel = new RunningModel { RTModel_NumberOfTimeSlices = 4 },
+                MyRuntimeModel = new RunningModel(),
                 ActiveStartIndex = 1,
                 ActiveEndIndex = 3,
                 ResultOffsets = new[] { 0, 3 },

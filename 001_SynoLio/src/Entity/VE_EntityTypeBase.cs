@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using SynoLio.Attributes;
 using SynoLio.Model;
 using SynoLio.Variables;
@@ -5,17 +8,109 @@ using SynoLio.Variables;
 namespace SynoLio.Entity
 {
     /// <summary>
-    /// One entity of a running model with the results it has saved.
+    /// One entity of a running model with the results it has saved. The generated class of each
+    /// entity type derives from it and holds the type's variables as fields.
     /// </summary>
     public class VE_EntityTypeBase
     {
+        private List<double>[] m_history;
+
         public uint EntityUID { get; set; }
         public IRuntimeModel MyRuntimeModel { get; set; }
+        public EntityTypeInformation TypeInformation { get; set; }
         public int ActiveStartIndex { get; set; }
         public int ActiveEndIndex { get; set; }
         public int[] ResultOffsets { get; set; }
         public double[] ResultsValues { get; set; }
         public RawData[] RawDataValues { get; set; }
         public ValueLog[] AttributeValueLogs { get; set; }
+
+        /// <summary>
+        /// Euler's step: the flows of a slice times this give the change of a stock.
+        /// </summary>
+        public double IntegrationFactor => MyRuntimeModel.RTModel_RelativeTimeStep;
+        public double RTModel_RelativeTimeStep => MyRuntimeModel.RTModel_RelativeTimeStep;
+        public VentityRandomServer MyVentityRandomServer => MyRuntimeModel.MyVentityRandomServer;
+
+        /// <summary>
+        /// Input data by the indices of the runtime context's maps (the order of the type's
+        /// variables, attributes and table functions in the model).
+        /// </summary>
+        public virtual void SetVariable(int index, double value)
+        {
+        }
+
+        public virtual void SetAttribute(int index, string value)
+        {
+        }
+
+        public virtual void SetTableFunction(int index, double[] xValues, double[] yValues)
+        {
+        }
+
+        /// <summary>
+        /// The current value of the saved variable at index, in TypeInformation.SavedVariableNames.
+        /// </summary>
+        protected virtual double GetSavedValue(int index) => 0;
+
+        public virtual void InitLocal()
+        {
+        }
+
+        public virtual void Integrate()
+        {
+        }
+
+        public int? GetSavedVariableIndex(string variableName)
+        {
+            var names = TypeInformation.SavedVariableNames;
+            for (var i = 0; i < names.Length; i++)
+            {
+                if (string.Equals(names[i], variableName, StringComparison.OrdinalIgnoreCase)
+                    || string.Equals(TypeInformation.SavedVariableRuntimeNames[i], variableName, StringComparison.OrdinalIgnoreCase))
+                    return i;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Stores the current values of the saved variables for this time slice.
+        /// </summary>
+        public void SaveValues()
+        {
+            if (m_history == null)
+                m_history = TypeInformation.SavedVariableNames.Select(n => new List<double>()).ToArray();
+            for (var i = 0; i < m_history.Length; i++)
+                m_history[i].Add(GetSavedValue(i));
+        }
+
+        /// <summary>
+        /// The value a saved variable had when the entity started, for INITIAL().
+        /// </summary>
+        public double INITIAL(int savedIndex)
+        {
+            return m_history != null && m_history[savedIndex].Count > 0 ? m_history[savedIndex][0] : GetSavedValue(savedIndex);
+        }
+
+        /// <summary>
+        /// Packs the stored values into ResultsValues, one block per saved variable: every active
+        /// slice for Range, the first value for Constant.
+        /// </summary>
+        public void CloseResults()
+        {
+            var histories = m_history ?? new List<double>[0];
+            var types = TypeInformation.HistoryTypes;
+            ResultOffsets = new int[histories.Length];
+            var values = new List<double>();
+            for (var i = 0; i < histories.Length; i++)
+            {
+                ResultOffsets[i] = values.Count;
+                if (types[i] == ValueHistoryType.Constant)
+                    values.Add(histories[i].FirstOrDefault());
+                else
+                    values.AddRange(histories[i]);
+            }
+            ResultsValues = values.ToArray();
+        }
     }
 }

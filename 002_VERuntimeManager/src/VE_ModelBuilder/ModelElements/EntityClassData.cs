@@ -54,6 +54,7 @@ namespace VE_RuntimeManager.VE_ModelBuilder.ModelElements
             SingleKeyName = "";
 
             SaveList = saveList;
+            InitHistoryVars(saveMacroVariables);
 
             // Collections rely on MyCapsule being a VCollection; otherwise coll is null and the
             // loop throws.

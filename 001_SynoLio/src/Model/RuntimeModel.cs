@@ -1,0 +1,337 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using SynoLio.Entity;
+using SynoLio.ModelInput;
+using SynoLio.Naming;
+
+namespace SynoLio.Model
+{
+    /// <summary>
+    /// Base of the runtime model generated for each model. It keeps the clock and the entities,
+    /// applies the run's input data and runs the time slices; the generated class supplies the
+    /// entity classes and the calculation order.
+    /// </summary>
+    public abstract class RuntimeModel : IRuntimeModel
+    {
+        private volatile bool m_abortRequested;
+        private readonly Dictionary<uint, VE_EntityTypeBase>[] m_entitiesByUID;
+        private List<ModelTimeAlignedInputData> m_alignedInput;
+
+        protected RuntimeModel(RuntimeContext runtimeContext, IRuntimeTaskBase task, string modelName, Version modelVersion, string userName,
+            DateTime started, int? randomSeed, ModelErrorKeeper errorKeeper, VentityRuntimeGlobalsBase globals)
+        {
+            MyRuntimeContext = runtimeContext;
+            MyTask = task;
+            ModelName = modelName;
+            ModelVersion = modelVersion;
+            UserName = userName;
+            Started = started;
+            RandomSeed = randomSeed;
+            MyVentityRandomServer = VentityRandomServer.GetRandomServer(randomSeed);
+            ErrorKeeper = errorKeeper;
+            Globals = globals;
+            EntitiesByType = globals.EntityTypes.Select(t => new List<VE_EntityTypeBase>()).ToArray();
+            m_entitiesByUID = globals.EntityTypes.Select(t => new Dictionary<uint, VE_EntityTypeBase>()).ToArray();
+        }
+
+        public RuntimeContext MyRuntimeContext { get; }
+        public IRuntimeTaskBase MyTask { get; }
+        public string ModelName { get; }
+        public Version ModelVersion { get; }
+        public string UserName { get; }
+        public DateTime Started { get; }
+        public ModelErrorKeeper ErrorKeeper { get; }
+        public VentityRuntimeGlobalsBase Globals { get; }
+
+        /// <summary>
+        /// Every entity made in the run, by entity type index, deleted ones included.
+        /// </summary>
+        public List<VE_EntityTypeBase>[] EntitiesByType { get; }
+
+        public bool ActionLoggingEnabled { get; set; }
+        public IModelRunConfig ActiveRunConfig { get; set; }
+        public int TimeSeriesDataChangeCount { get; set; }
+
+        #region Clock
+
+        public int RTModel_NumberOfTimeSlices { get; private set; }
+        public int RTModel_CurrentTimeSlice { get; private set; }
+        public double RTModel_CurrentTimeStamp { get; private set; }
+        public DateTime RTModel_CurrentSimDateTime { get; private set; }
+        public double RTModel_InitialTime => RelativeStartTime;
+        public double RTModel_FinalTime { get; private set; }
+        public double RTModel_RelativeTimeStep { get; private set; }
+        public double RTModel_RelativeSaveTimeStep { get; private set; }
+
+        public TimeControl TimeControl { get; private set; }
+        public bool IsRelativeTime { get; private set; }
+        public double[] TimeStamps { get; private set; }
+        public double RelativeStartTime { get; private set; }
+        public double RelativeEndTime { get; private set; }
+        public double RelativeSaveStartTime { get; private set; }
+        public double RelativeSaveEndTime { get; private set; }
+        public double[] SaveTimeStamps { get; private set; }
+        public int[] HasSaveTimes { get; private set; }
+        public DateTime[] TimeSliceDates { get; private set; }
+        public DateTime StartTime { get; private set; }
+        public DateTime EndTime { get; private set; }
+        public TimeSpan TimeStep { get; private set; }
+        public DateTime[] SaveTimeSliceDates { get; private set; }
+        public DateTime SaveStartTime { get; private set; }
+        public DateTime SaveEndTime { get; private set; }
+        public TimeSpan SaveTimeStep { get; private set; }
+
+        public void ApplyTimeControlToModel(TimeControl timeControl)
+        {
+            TimeControl = timeControl;
+            IsRelativeTime = timeControl.IsRelativeTime;
+            RTModel_NumberOfTimeSlices = timeControl.NumberOfTimeSlices;
+            TimeStamps = timeControl.TimeStamps;
+            RelativeStartTime = timeControl.RelativeStartTime;
+            RelativeEndTime = timeControl.RelativeEndTime;
+            RTModel_FinalTime = timeControl.TimeStamps[timeControl.NumberOfTimeSlices];
+            RTModel_RelativeTimeStep = timeControl.RelativeTimeStep;
+            RelativeSaveStartTime = timeControl.RelativeSaveStartTime;
+            RelativeSaveEndTime = timeControl.RelativeSaveEndTime;
+            RTModel_RelativeSaveTimeStep = timeControl.RelativeSaveTimeStep;
+            SaveTimeStamps = timeControl.SaveTimeStamps;
+            HasSaveTimes = timeControl.HasSaveTimes;
+            TimeSliceDates = timeControl.TimeSliceDates;
+            StartTime = timeControl.CalendarStartTime;
+            EndTime = timeControl.CalendarEndTime;
+            TimeStep = timeControl.CalendarTimeStep;
+            SaveTimeSliceDates = timeControl.SaveTimeSliceDates;
+            SaveStartTime = timeControl.CalendarSaveStartTime;
+            SaveEndTime = timeControl.CalendarSaveEndTime;
+            SaveTimeStep = timeControl.CalendarSaveTimeStep;
+        }
+
+        private void SetClock(int timeSlice)
+        {
+            RTModel_CurrentTimeSlice = timeSlice;
+            RTModel_CurrentTimeStamp = TimeStamps[timeSlice];
+            RTModel_CurrentSimDateTime = TimeSliceDates[timeSlice];
+            VE_PrimitiveBase.RTModel_NumberOfTimeSlices = RTModel_NumberOfTimeSlices;
+            VE_PrimitiveBase.RTModel_CurrentTimeSlice = timeSlice;
+            VE_PrimitiveBase.RTModel_CurrentTimeStamp = RTModel_CurrentTimeStamp;
+            VE_PrimitiveBase.RTModel_CurrentSimDateTime = RTModel_CurrentSimDateTime;
+        }
+
+        #endregion
+
+        #region State and errors
+
+        public bool Aborted { get; private set; }
+        public bool CompletedSuccessfully { get; private set; }
+        public int Iteration { get; set; }
+        public VentityRandomServer MyVentityRandomServer { get; set; }
+        public int? RandomSeed { get; set; }
+        public List<VModelRuntimeError> ModelErrors { get; } = new List<VModelRuntimeError>();
+        public List<VModelRuntimeError> ModelWarnings { get; } = new List<VModelRuntimeError>();
+
+        public void AddError(VModelRuntimeError error)
+        {
+            if (error.Severity == VErrorStatus.Warning)
+                ModelWarnings.Add(error);
+            else
+                ModelErrors.Add(error);
+        }
+
+        public void Abort()
+        {
+            m_abortRequested = true;
+        }
+
+        public void NotifyTaskAborted()
+        {
+            Abort();
+        }
+
+        #endregion
+
+        #region Input data
+
+        public List<IModelInputData> RuntimeInputData { get; set; } = new List<IModelInputData>();
+        public List<IModelTimeSeriesData> TimeSeriesData { get; set; } = new List<IModelTimeSeriesData>();
+        public List<int> DataTimeSlices { get; set; }
+        public List<Dictionary<int, List<DateTime>>> MapDataTimeSlicesToCalendarTimeKeys { get; set; }
+        public List<Dictionary<int, List<double>>> MapDataTimeSlicesToRelativeTimeKeys { get; set; }
+
+        /// <summary>
+        /// The time slices at which input records apply, and per input the record times that
+        /// fall on each of them.
+        /// </summary>
+        public void FindDataTimeSlices()
+        {
+            m_alignedInput = RuntimeInputData.Select(d => ModelTimeAlignedInputData.AlignInputData(d, TimeControl)).ToList();
+            DataTimeSlices = m_alignedInput.SelectMany(a => a.EntitiesByTimeSlice.Keys).Distinct().OrderBy(s => s).ToList();
+            MapDataTimeSlicesToRelativeTimeKeys = m_alignedInput.Select(a => a.EntitiesByTimeSlice.ToDictionary(e => e.Key,
+                e => e.Value.Where(r => r.Time.HasValue).Select(r => r.Time.Value).Distinct().ToList())).ToList();
+            MapDataTimeSlicesToCalendarTimeKeys = m_alignedInput.Select(a => a.EntitiesByTimeSlice.ToDictionary(e => e.Key,
+                e => e.Value.Where(r => r.CalendarTime.HasValue).Select(r => r.CalendarTime.Value).Distinct().ToList())).ToList();
+        }
+
+        /// <summary>
+        /// Applies the input records of a time slice: each finds its entity by type and key, or
+        /// makes it, and sets the attributes, variables and table functions it names.
+        /// </summary>
+        private bool ApplyInputData(int timeSlice)
+        {
+            var created = false;
+            foreach (var aligned in m_alignedInput)
+            {
+                if (!aligned.EntitiesByTimeSlice.TryGetValue(timeSlice, out var records))
+                    continue;
+                foreach (var record in records)
+                {
+                    if (!Globals.EntityTypeIndices.TryGetValue(VarNameNormalizer.FromUserInputForm(record.EntityTypeName), out var typeIndex))
+                        continue;
+                    var info = Globals.EntityTypes[typeIndex];
+                    var entity = info.IsSingular ? EntitiesByType[typeIndex].FirstOrDefault() : null;
+                    if (entity == null && !m_entitiesByUID[typeIndex].TryGetValue(record.EntityKey.UId, out entity))
+                    {
+                        entity = CreateEntity(typeIndex, record.EntityKey.UId);
+                        created = true;
+                    }
+                    foreach (var value in record.AttributeValues)
+                        entity.SetAttribute(value.Key, value.Value);
+                    foreach (var value in record.VariableValues)
+                    {
+                        if (double.TryParse(value.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out var number))
+                            entity.SetVariable(value.Key, number);
+                    }
+                    foreach (var value in record.TableFunctionValues)
+                        SetTableFunction(entity, value.Key, value.Value);
+                }
+            }
+            return created;
+        }
+
+        /// <summary>
+        /// A table function from input: "x1,y1,x2,y2,...", the points of its graph.
+        /// </summary>
+        private static void SetTableFunction(VE_EntityTypeBase entity, int index, string text)
+        {
+            var numbers = text.Split(new[] { ',', ';', ' ' }, StringSplitOptions.RemoveEmptyEntries)
+                .Select(t => double.Parse(t, CultureInfo.InvariantCulture)).ToArray();
+            entity.SetTableFunction(index, numbers.Where((n, i) => i % 2 == 0).ToArray(), numbers.Where((n, i) => i % 2 == 1).ToArray());
+        }
+
+        #endregion
+
+        #region Entities
+
+        /// <summary>
+        /// The generated class makes an entity of the type with that index.
+        /// </summary>
+        protected abstract VE_EntityTypeBase NewEntity(int entityTypeIndex);
+
+        /// <summary>
+        /// Initial values of all variables of all entities that have none yet.
+        /// </summary>
+        protected abstract void Initialize();
+
+        /// <summary>
+        /// The calculation groups of one time slice in their sequence order.
+        /// </summary>
+        protected abstract void Calculate();
+
+        public VE_EntityTypeBase CreateEntity(int entityTypeIndex, uint uid)
+        {
+            var entity = NewEntity(entityTypeIndex);
+            entity.EntityUID = uid;
+            entity.MyRuntimeModel = this;
+            entity.TypeInformation = Globals.EntityTypes[entityTypeIndex];
+            entity.ActiveStartIndex = RTModel_CurrentTimeSlice;
+            entity.ActiveEndIndex = RTModel_CurrentTimeSlice;
+            EntitiesByType[entityTypeIndex].Add(entity);
+            m_entitiesByUID[entityTypeIndex][uid] = entity;
+            OnEntityCreated(entity);
+            entity.InitLocal();
+            return entity;
+        }
+
+        /// <summary>
+        /// The generated class keeps singletons and collections up to date.
+        /// </summary>
+        protected virtual void OnEntityCreated(VE_EntityTypeBase entity)
+        {
+        }
+
+        /// <summary>
+        /// Runs an action over the entities of a type that exist now.
+        /// </summary>
+        protected void ForEach<T>(int entityTypeIndex, Action<T> action) where T : VE_EntityTypeBase
+        {
+            var entities = EntitiesByType[entityTypeIndex];
+            for (var i = 0; i < entities.Count; i++)
+                action((T)entities[i]);
+        }
+
+        public VE_EntityTypeBase GetEntity(string entityType, string key)
+        {
+            if (!Globals.EntityTypeIndices.TryGetValue(VarNameNormalizer.FromUserInputForm(entityType), out var typeIndex))
+                return null;
+            if (Globals.EntityTypes[typeIndex].IsSingular)
+                return EntitiesByType[typeIndex].FirstOrDefault();
+            m_entitiesByUID[typeIndex].TryGetValue(MyRuntimeContext.RuntimeUIDManager.GetUID(key), out var entity);
+            return entity;
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Runs the model from its first time slice to its last: entities from the input data,
+        /// initial values, then per slice the calculations, the save and Euler's integration of
+        /// the stocks. An abort or an error stops it; errors go to ModelErrors.
+        /// </summary>
+        public void RunTheModel()
+        {
+            try
+            {
+                if (m_alignedInput == null)
+                    FindDataTimeSlices();
+                SetClock(0);
+                foreach (var info in Globals.EntityTypes.Where(t => t.IsSingular && EntitiesByType[t.Index].Count == 0))
+                    CreateEntity(info.Index, MyRuntimeContext.RuntimeUIDManager.GetUID(info.EntityTypeName));
+                ApplyInputData(0);
+                Initialize();
+                for (var timeSlice = 0; timeSlice <= RTModel_NumberOfTimeSlices; timeSlice++)
+                {
+                    if (m_abortRequested)
+                        throw new RuntimeAbortException();
+                    SetClock(timeSlice);
+                    if (timeSlice > 0 && ApplyInputData(timeSlice))
+                        Initialize();
+                    Calculate();
+                    foreach (var entity in EntitiesByType.SelectMany(e => e))
+                    {
+                        entity.ActiveEndIndex = timeSlice;
+                        entity.SaveValues();
+                    }
+                    if (timeSlice < RTModel_NumberOfTimeSlices)
+                    {
+                        foreach (var entity in EntitiesByType.SelectMany(e => e))
+                            entity.Integrate();
+                    }
+                }
+                CompletedSuccessfully = true;
+            }
+            catch (RuntimeAbortException)
+            {
+                Aborted = true;
+            }
+            catch (Exception e)
+            {
+                AddError(new VModelRuntimeError(VErrorStatus.Error, $"At time {RTModel_CurrentTimeStamp}: {(e.InnerException ?? e).Message}", ModelName));
+            }
+            finally
+            {
+                foreach (var entity in EntitiesByType.SelectMany(e => e))
+                    entity.CloseResults();
+            }
+        }
+    }
+}

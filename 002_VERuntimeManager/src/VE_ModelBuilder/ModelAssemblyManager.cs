@@ -1,0 +1,271 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Microsoft.CSharp;
+using SynoLio;
+using SynoLio.Model;
+using GarveRo;
+using GarveRo.Adapter;
+using VE_RuntimeManager.VE_ModelBuilder.ModelElements;
+
+namespace VE_RuntimeManager.VE_ModelBuilder
+{
+    /// <summary>
+    /// Turns a model, through its runtime adapter and the model elements, into one C# source (a
+    /// class per entity type, the runtime model and its globals) and compiles it in memory.
+    /// </summary>
+    public static class ModelAssemblyManager
+    {
+        private static readonly Dictionary<string, ModelAssembly> s_assemblies = new Dictionary<string, ModelAssembly>();
+
+        /// <summary>
+        /// One assembly per adapter and save list: the iterations of a sensitivity run share it.
+        /// </summary>
+        public static ModelAssembly GetModelAssembly(IRuntimeAdapter adapter, IModelRunConfig modelRunConfig)
+        {
+            var runtimeAdapter = (RuntimeAdapter)adapter;
+            var key = runtimeAdapter.ModelNamespaceSuffix + "|" + string.Join(",", modelRunConfig.SaveList?.Items.Where(i => i.Enabled).Select(i => i.FullFieldName) ?? new string[0]);
+            lock (s_assemblies)
+            {
+                if (!s_assemblies.TryGetValue(key, out var modelAssembly))
+                {
+                    modelAssembly = Compile(new ModelSourceWriter(runtimeAdapter, modelRunConfig.SaveList), runtimeAdapter.LibraryDependencies);
+                    s_assemblies[key] = modelAssembly;
+                }
+                return modelAssembly;
+            }
+        }
+
+        private static ModelAssembly Compile(ModelSourceWriter writer, IEnumerable<string> libraries)
+        {
+            var modelAssembly = new ModelAssembly { Source = writer.Write() };
+            var parameters = new CompilerParameters { GenerateInMemory = true, CompilerOptions = "/codepage:65001 /nowarn:0168,0169,0219,0414,0649" };
+            var programFolder = Path.GetDirectoryName(typeof(ModelAssemblyManager).Assembly.Location);
+            foreach (var library in libraries.Append("MathNet.Numerics.dll"))
+            {
+                var besideProgram = Path.Combine(programFolder, library);
+                parameters.ReferencedAssemblies.Add(File.Exists(besideProgram) ? besideProgram : library);
+            }
+            using (var provider = new CSharpCodeProvider())
+            {
+                var results = provider.CompileAssemblyFromSource(parameters, modelAssembly.Source);
+                foreach (CompilerError error in results.Errors)
+                {
+                    if (!error.IsWarning)
+                        modelAssembly.Errors.Add(new VModelCompileError($"({error.Line},{error.Column}) {error.ErrorNumber}: {error.ErrorText}", writer.ItemAtLine(error.Line), error.Line));
+                }
+                if (modelAssembly.Errors.Any())
+                    return modelAssembly;
+                modelAssembly.CompiledAssembly = results.CompiledAssembly;
+                var globalsType = results.CompiledAssembly.GetTypes().Single(t => typeof(VentityRuntimeGlobalsBase).IsAssignableFrom(t));
+                modelAssembly.VentityRuntimeGlobals = (VentityRuntimeGlobalsBase)Activator.CreateInstance(globalsType);
+            }
+            return modelAssembly;
+        }
+    }
+
+    /// <summary>
+    /// Writes the C# source of one model and remembers which model item each line came from.
+    /// </summary>
+    internal class ModelSourceWriter
+    {
+        private readonly RuntimeAdapter m_adapter;
+        private readonly EntitySet m_entitySet;
+        private readonly StringBuilder m_source = new StringBuilder();
+        private readonly Dictionary<int, object> m_itemsByLine = new Dictionary<int, object>();
+        private int m_line = 1;
+
+        /// <summary>
+        /// (sequence number, entity type index, class name, method name) of each calculation
+        /// group; the runtime model runs them in sequence order.
+        /// </summary>
+        private readonly List<Tuple<int, int, string, string>> m_calculationGroups = new List<Tuple<int, int, string, string>>();
+
+        public ModelSourceWriter(RuntimeAdapter adapter, IModelSaveList saveList)
+        {
+            m_adapter = adapter;
+            m_entitySet = new EntitySet { MyGarveRo = adapter.ModelDefinition };
+            foreach (var entityDefinition in adapter.RootLevelEntityDefinitions)
+                m_entitySet.Entities.Add(new EntityClassData(entityDefinition, m_entitySet, saveList, adapter.SaveMacroVariables));
+        }
+
+        public object ItemAtLine(int line) => m_itemsByLine.TryGetValue(line, out var item) ? item : null;
+
+        private static string ClassName(EntityClassData entityClass) => "VE_" + entityClass.MyCapsule.RuntimeName;
+
+        private void Line(string text, object item = null)
+        {
+            if (item != null && m_entitySet.GenerateIntentMarkers)
+                Line("// " + ((item as IModelTreeNode)?.Lineage ?? item.ToString()));
+            if (item != null)
+                m_itemsByLine[m_line] = item;
+            m_source.Append(text).Append('\n');
+            m_line++;
+        }
+
+        private static IEnumerable<Variable> ValueVariables(Capsule capsule) =>
+            capsule.AllVariables.Where(v => !v.IsBuiltIn && v.TargetTreeNodeType != ModelTreeNodeType.TableFunction);
+
+        public string Write()
+        {
+            Line($"// Generated {m_entitySet.Created:u} by {m_entitySet.CreatedBy} from model {m_adapter.Name}.");
+            foreach (var include in m_adapter.NamespaceIncludes)
+                Line($"using {include};");
+            Line($"namespace {TypeBaseData.GENERATED_CODE_NAMESPACE}_{m_adapter.ModelNamespaceSuffix}");
+            Line("{");
+            for (var index = 0; index < m_entitySet.Entities.Count; index++)
+                WriteEntityClass(m_entitySet.Entities[index], index);
+            WriteRuntimeModel();
+            WriteGlobals();
+            Line("}");
+            return m_source.ToString();
+        }
+
+        private void WriteEntityClass(EntityClassData entityClass, int typeIndex)
+        {
+            var capsule = entityClass.MyCapsule;
+            var className = ClassName(entityClass);
+            Line($"public class {className} : VE_EntityTypeBase");
+            Line("{");
+            Line("public VE_RuntimeModel MyRuntimeModelGC;");
+            foreach (var variable in ValueVariables(capsule))
+                Line($"public double {variable.RuntimeName}_CURRENT; public bool {variable.RuntimeName}_HASBEENINITIALIZED;", variable);
+            var saved = SavedVariables(capsule);
+            for (var i = 0; i < saved.Count; i++)
+                Line($"public int {saved[i].RuntimeName}_SAVEDINDEX = {i};");
+
+            foreach (var variable in ValueVariables(capsule))
+            {
+                Line($"public double {variable.RuntimeName}_ICV() {{ if (!{variable.RuntimeName}_HASBEENINITIALIZED) {{ {variable.RuntimeName}_HASBEENINITIALIZED = true; {variable.RuntimeName}_CURRENT = {entityClass.OptimizeInstruction(variable.InitializationEquationOrZero)}; }} return {variable.RuntimeName}_CURRENT; }}", variable);
+                if (variable.IsOnDemandCalculation)
+                    Line($"public double {variable.RuntimeName}_ODCV() {{ return {entityClass.OptimizeInstruction(variable.CompilableOnDemandEquation)}; }}", variable);
+            }
+            Line("public void InitializeVariables()");
+            Line("{");
+            foreach (var variable in ValueVariables(capsule))
+                Line($"{variable.RuntimeName}_ICV();", variable);
+            Line("}");
+
+            foreach (var group in capsule.CalculationGroups.OrderBy(g => g.SequenceNumber))
+            {
+                m_calculationGroups.Add(Tuple.Create(group.SequenceNumber, typeIndex, className, group.CalculationGroupName));
+                Line($"public void {group.CalculationGroupName}()");
+                Line("{");
+                foreach (var variable in group.SequencedVariables.Where(v => !v.IsBuiltIn))
+                {
+                    var expression = group.IsFinal ? variable.RuntimeName + "_ODCV()" : entityClass.OptimizeInstruction(variable.SafeCompiledExpression);
+                    Line($"{variable.RuntimeName}_CURRENT = {expression};", variable);
+                }
+                Line("}");
+            }
+
+            Line("public override void Integrate()");
+            Line("{");
+            foreach (var update in capsule.FlowUpdateList ?? new List<string>())
+                Line(update);
+            Line("}");
+
+            Line("public override void SetVariable(int index, double value)");
+            Line("{");
+            Line("switch (index)");
+            Line("{");
+            var variableIndex = 0;
+            foreach (var variable in capsule.AllVariables)
+            {
+                if (!variable.IsBuiltIn && variable.TargetTreeNodeType != ModelTreeNodeType.TableFunction)
+                    Line($"case {variableIndex}: {variable.RuntimeName}_CURRENT = value; {variable.RuntimeName}_HASBEENINITIALIZED = true; break;", variable);
+                variableIndex++;
+            }
+            Line("}");
+            Line("}");
+
+            Line("protected override double GetSavedValue(int index)");
+            Line("{");
+            Line("switch (index)");
+            Line("{");
+            for (var i = 0; i < saved.Count; i++)
+                Line($"case {i}: return {saved[i].RuntimeName}_CURRENT;");
+            Line("}");
+            Line("return 0;");
+            Line("}");
+            Line("}");
+        }
+
+        /// <summary>
+        /// The variables the save list keeps (EntityClassData marks them IsStored).
+        /// </summary>
+        private static List<Variable> SavedVariables(Capsule capsule) => ValueVariables(capsule).Where(v => v.IsStored).ToList();
+
+        private void WriteRuntimeModel()
+        {
+            Line("public class VE_RuntimeModel : RuntimeModel");
+            Line("{");
+            foreach (var entityClass in m_entitySet.Entities.Where(e => e.IsSingular))
+                Line($"public {ClassName(entityClass)} Singleton_{entityClass.MyCapsule.RuntimeName};");
+            Line("public VE_RuntimeModel(RuntimeContext runtimeContext, IRuntimeTaskBase task, string modelName, System.Version modelVersion, string userName, System.DateTime started, int? randomSeed, ModelErrorKeeper errorKeeper, VentityRuntimeGlobalsBase globals)");
+            Line(": base(runtimeContext, task, modelName, modelVersion, userName, started, randomSeed, errorKeeper, globals) { }");
+
+            Line("protected override VE_EntityTypeBase NewEntity(int entityTypeIndex)");
+            Line("{");
+            Line("switch (entityTypeIndex)");
+            Line("{");
+            for (var index = 0; index < m_entitySet.Entities.Count; index++)
+                Line($"case {index}: return new {ClassName(m_entitySet.Entities[index])} {{ MyRuntimeModelGC = this }};");
+            Line("}");
+            Line("return null;");
+            Line("}");
+
+            Line("protected override void OnEntityCreated(VE_EntityTypeBase entity)");
+            Line("{");
+            foreach (var entityClass in m_entitySet.Entities.Where(e => e.IsSingular))
+                Line($"if (entity is {ClassName(entityClass)}) Singleton_{entityClass.MyCapsule.RuntimeName} = ({ClassName(entityClass)})entity;");
+            Line("}");
+
+            Line("protected override void Initialize()");
+            Line("{");
+            for (var index = 0; index < m_entitySet.Entities.Count; index++)
+                Line($"ForEach<{ClassName(m_entitySet.Entities[index])}>({index}, e => e.InitializeVariables());");
+            Line("}");
+
+            Line("protected override void Calculate()");
+            Line("{");
+            foreach (var group in m_calculationGroups.OrderBy(g => g.Item1))
+                Line($"ForEach<{group.Item3}>({group.Item2}, e => e.{group.Item4}());");
+            Line("}");
+            Line("}");
+        }
+
+        private void WriteGlobals()
+        {
+            Line("public class VentityRuntimeGlobals : VentityRuntimeGlobalsBase");
+            Line("{");
+            Line("public VentityRuntimeGlobals()");
+            Line("{");
+            foreach (var entityClass in m_entitySet.Entities)
+            {
+                var capsule = entityClass.MyCapsule;
+                var saved = SavedVariables(capsule);
+                Line("AddEntityType(new EntityTypeInformation {");
+                Line($"EntityTypeName = {Literal(capsule.Name)}, RuntimeName = {Literal(capsule.RuntimeName)}, IsSingular = {(entityClass.IsSingular ? "true" : "false")},");
+                Line($"VariableNames = {Literals(capsule.AllVariables.Select(v => v.Name))},");
+                Line($"AttributeNames = {Literals(capsule.AllAttributes.Select(a => a.Name))},");
+                Line($"KeyAttributeNames = {Literals(capsule.AllAttributes.Where(a => a.IsKey).Select(a => a.Name))},");
+                Line($"TableFunctionNames = {Literals(capsule.AllVariables.Where(v => v.TargetTreeNodeType == ModelTreeNodeType.TableFunction).Select(v => v.Name))},");
+                Line($"SavedVariableNames = {Literals(saved.Select(v => v.Name))},");
+                Line($"SavedVariableRuntimeNames = {Literals(saved.Select(v => v.RuntimeName))},");
+                Line($"HistoryTypes = new SynoLio.Variables.ValueHistoryType[] {{ {string.Join(", ", saved.Select(v => "SynoLio.Variables.ValueHistoryType.Range"))} }} }});");
+            }
+            Line("}");
+            Line("public override RuntimeModel NewRuntimeModel(RuntimeContext runtimeContext, IRuntimeTaskBase task, string modelName, System.Version modelVersion, string userName, System.DateTime started, object tag, int? randomSeed, ModelErrorKeeper errorKeeper)");
+            Line("{ return new VE_RuntimeModel(runtimeContext, task, modelName, modelVersion, userName, started, randomSeed, errorKeeper, this); }");
+            Line("}");
+        }
+
+        private static string Literal(string text) => "@\"" + (text ?? "").Replace("\"", "\"\"") + "\"";
+
+        private static string Literals(IEnumerable<string> texts) => "new string[] { " + string.Join(", ", texts.Select(Literal)) + " }";
+    }
+}
