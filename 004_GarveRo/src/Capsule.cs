@@ -1667,10 +1667,9 @@ namespace GarveRo
 
                 if (variableFromDrop != null)
                 {
-                    // The switch runs only once safeReturn has left NoInputs, so with no dynamic
-                    // or macro content the per-cause type checks are skipped and the result stays
-                    // Constant; reference state below is still computed for every cause.
-                    if (safeReturn != SafeCalculation.NoInputs)
+                    // Once a cause has made the variable Unsafe it stays Unsafe; reference state
+                    // below is still computed for every cause.
+                    if (safeReturn != SafeCalculation.Unsafe)
                     {
                         switch (variableFromDrop.TargetTreeNodeType)
                         {

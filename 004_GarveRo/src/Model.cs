@@ -47,6 +47,7 @@ namespace GarveRo
             GlobalTimeSeriesDataSet = new GlobalTimeSeriesDataSet();
             ActiveDataSet = DefaultDataSet;
             ActiveTimeSeriesDataSet = DefaultTimeSeriesDataSet;
+            MyModelChecker = new ModelChecker(this);
         }
 
         #region Identity
@@ -456,7 +457,7 @@ namespace GarveRo
         #region Checking and code generation
 
         public ModelErrorKeeper ErrorKeeper { get; } = new ModelErrorKeeper();
-        public ModelChecker MyModelChecker { get; } = new ModelChecker();
+        public ModelChecker MyModelChecker { get; }
         public LiteralStringManager LiteralStrings { get; } = new LiteralStringManager();
         public Variable TimeVariable { get; set; }
         public HashSet<string> ModifiedEntities { get; set; } = new HashSet<string>();

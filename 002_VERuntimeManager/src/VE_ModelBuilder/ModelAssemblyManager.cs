@@ -156,8 +156,7 @@ namespace VE_RuntimeManager.VE_ModelBuilder
                 Line("{");
                 foreach (var variable in group.SequencedVariables.Where(v => !v.IsBuiltIn))
                 {
-                    var expression = group.IsFinal ? variable.RuntimeName + "_ODCV()" : entityClass.OptimizeInstruction(variable.SafeCompiledExpression);
-                    Line($"{variable.RuntimeName}_CURRENT = {expression};", variable);
+                    Line($"{variable.RuntimeName}_CURRENT = {entityClass.OptimizeInstruction(variable.SafeCompiledExpression)};", variable);
                 }
                 Line("}");
             }
