@@ -29,6 +29,12 @@ namespace SynoLio
                 case ObjectIdentifierType.LookupFunctionCall:
                 case ObjectIdentifierType.GetCategory:
                 case ObjectIdentifierType.BooleanFunction:
+                case ObjectIdentifierType.KeywordLag:
+                case ObjectIdentifierType.KeywordLookup:
+                case ObjectIdentifierType.KeywordMacro:
+                case ObjectIdentifierType.KeywordRandom:
+                case ObjectIdentifierType.KeywordStep:
+                case ObjectIdentifierType.LookupTable:
                     return ObjectIdentifierCategory.Function;
 
                 case ObjectIdentifierType.Variable:

@@ -13,7 +13,7 @@ namespace GarveRo
         /// <summary>
         /// Data variables start with locked interpolation and are marked as data variables.
         /// </summary>
-        public DataVariable(string name) : base(name, ModelTreeNodeType.Variable)
+        public DataVariable(string name) : base(name, ModelTreeNodeType.DataVariable)
         {
             InterpolationMethod       = DataInterpolationType.Locked;
             IsDataVariable            = true;

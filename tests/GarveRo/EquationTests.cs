@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using GarveRo;
+using GarveRo.Adapter;
 using GarveRo.Parsing;
 using GarveRo.Rename;
 using SynoLio;
@@ -22,7 +23,11 @@ namespace Tests.GarveRo
             _person.AddItem(new StockVariable("Savings") { EquationText = "100" });
             _person.AddItem(new AuxiliaryVariable("Growth Rate") { EquationText = "0.5" });
             _person.AddItem(new VReference("Home", _city));
+            _person.AddItem(new AggregateVariable("Total Savings"));
+            _person.AddItem(new TableFunction("Lookup Name"));
+            _person.AddItem(new DataVariable("Income"));
             _city.AddItem(new AuxiliaryVariable("Tax") { EquationText = "0.2" });
+            _city.AddItem(new TableFunction("Rate Table"));
         }
 
         [Fact]
@@ -46,13 +51,39 @@ namespace Tests.GarveRo
 
         [Theory]
         [InlineData("Savings * Growth Rate", "savings_CURRENT*growth_rate_CURRENT")]
-        [InlineData("Savings ^ 2", "System.Math.Pow(savings_CURRENT,((double)2))")]
+        [InlineData("Savings ^ 2", "(System.Math.Pow(savings_CURRENT,((double)2)))")]
         [InlineData("IfThenElse(Savings > 10, 1, 0)", "((savings_CURRENT>((double)10)) ? ((double)1) : ((double)0) )")]
         [InlineData("Max(Savings, 3)", "VentityRuntimeFunctions.MathFunctions.Max(savings_CURRENT, ((double)3))")]
         [InlineData("Home.Tax", "(home.referredtoentity.tax_CURRENT ?? Double.NaN)")]
+        [InlineData("Savings * 0.5 + if Savings > 1 {2} else {3}", "savings_CURRENT*((double)0.5)+(savings_CURRENT>((double)1) ? ((double)2) :  ((double)3) )")]
+        [InlineData("2 * Savings ^ 2", "((double)2)*(System.Math.Pow(savings_CURRENT,((double)2)))")]
+        [InlineData("Total Savings * 2", "total_savings_CURRENT*((double)2)")]
+        [InlineData("Lookup Name(Savings)", "lookup_name(savings_CURRENT)")]
+        [InlineData("Lookup Name(Savings) ^ 2", "(System.Math.Pow(lookup_name(savings_CURRENT),((double)2)))")]
+        [InlineData("Home.Rate Table(Savings)", "(home.referredtoentity.rate_table (savings_CURRENT) ?? Double.NaN)")]
         public void NumericEquationsTurnIntoCSharp(string equation, string code)
         {
             Assert.Equal(code, ParseEngine.ParseForNumericExpression(equation, _model, _person).GeneratedCode);
+        }
+
+        [Fact]
+        public void DataVariablesAreReadAsDataAndAreNoAuxiliaries()
+        {
+            Assert.Equal("income.CurrentDataValue+((double)1)", ParseEngine.ParseForNumericExpression("Income + 1", _model, _person).GeneratedCode);
+            Assert.Equal(new[] { "Growth Rate" }, new EntityTypeAdapter(_person).Auxiliaries.Select(a => a.Name));
+        }
+
+        [Fact]
+        public void FunctionKindsSetTheFlagsAndTableFunctionsAreCauses()
+        {
+            var random = ParseEngine.ParseForNumericExpression("Random() * Savings", _model, _person);
+            var step = ParseEngine.ParseForNumericExpression("Step(1, 2)", _model, _person);
+            var lookup = ParseEngine.ParseForNumericExpression("Lookup Name(Savings)", _model, _person);
+
+            Assert.True(random.ContainsRandomFunction && random.ContainsDynamicFunction);
+            Assert.True(step.ContainsDynamicFunction);
+            Assert.False(step.ContainsRandomFunction);
+            Assert.Contains("Lookup Name", lookup.GetUnlinkedIdentifiers(_person.GetVariable("Growth Rate")).Select(i => i.Text));
         }
 
         [Fact]

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using GarveRo;
 using GarveRo.FunctionImports;
@@ -31,6 +33,26 @@ namespace Tests.GarveRo
                 functions.RemoveUserMacroFuncSpec("Double It");
             }
             Assert.False(functions.IsAFunction("Double It"));
+        }
+
+        [Fact]
+        public void LibraryFunctionsAreFoundWhenStartedFromAnotherFolder()
+        {
+            // A fresh application domain builds its own function list while the current folder
+            // is elsewhere.
+            var folder = Environment.CurrentDirectory;
+            var domain = AppDomain.CreateDomain("elsewhere", null, AppDomain.CurrentDomain.SetupInformation);
+            Environment.CurrentDirectory = Path.GetTempPath();
+            try
+            {
+                domain.DoCallBack(() => AppDomain.CurrentDomain.SetData("step", FunctionImportManager.Instance.GetVentityMethod("Step") != null));
+                Assert.True((bool)domain.GetData("step"));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = folder;
+                AppDomain.Unload(domain);
+            }
         }
     }
 }

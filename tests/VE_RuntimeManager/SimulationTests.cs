@@ -3,6 +3,7 @@ using System.Linq;
 using GarveRo;
 using SynoLio;
 using SynoLio.Results;
+using VenUtils;
 using Xunit;
 
 namespace Tests.VE_RuntimeManager
@@ -39,6 +40,25 @@ namespace Tests.VE_RuntimeManager
             Assert.True(result.RanSuccessfully, string.Join("\n", result.ModelErrors));
             Assert.Equal(100 * Math.Pow(1.1, 10), Series(result, "Town", "Population")[10], 6);
             Assert.Null(Series(result, "Town", "Births"));
+        }
+
+        [Fact]
+        public void ABuiltInMacroAndATableFunctionGiveTheValuesOfTheirDefinitions()
+        {
+            var town = _model.EntityTypeByName("Model");
+            town.AddItem(new AuxiliaryVariable("Time"));
+            town.AddItem(new AuxiliaryVariable("Input") { EquationText = "IfThenElse(Time >= 1, 10, 0)" });
+            town.AddItem(new AuxiliaryVariable("Smoothed") { EquationText = "SMOOTH(Input, 4)" });
+            town.AddItem(new TableFunction("Effect") { XAxisMax = 10, YAxisMax = 3, DataPoints = new[] { new PointD(0, 0), new PointD(5, 1), new PointD(10, 3) } });
+            town.AddItem(new AuxiliaryVariable("Effect Now") { EquationText = "Effect(Smoothed)" });
+            _model.RunConfigs.Add(new ModelRunConfig { Name = "Base", FinalTime = 6, Timestep = 1, SaveTimeStep = 1 });
+
+            var result = ModelRuns.Run(_model);
+
+            Assert.True(result.RanSuccessfully, string.Join("\n", result.ModelErrors));
+            var smoothed = 10 * (1 - Math.Pow(0.75, 4));
+            Assert.Equal(smoothed, Series(result, "Model", "Smoothed")[5], 9);
+            Assert.Equal(1 + (smoothed - 5) / 5 * 2, Series(result, "Model", "Effect Now")[5], 9);
         }
     }
 }

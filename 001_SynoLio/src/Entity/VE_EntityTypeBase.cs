@@ -49,6 +49,23 @@ namespace SynoLio.Entity
         }
 
         /// <summary>
+        /// A table function's value at x: linear between its points, the end values beyond them.
+        /// </summary>
+        protected static double Lookup(double[] xValues, double[] yValues, double x)
+        {
+            if (xValues.Length == 0)
+                return 0;
+            if (x <= xValues[0])
+                return yValues[0];
+            for (var i = 1; i < xValues.Length; i++)
+            {
+                if (x <= xValues[i])
+                    return yValues[i - 1] + (yValues[i] - yValues[i - 1]) * (x - xValues[i - 1]) / (xValues[i] - xValues[i - 1]);
+            }
+            return yValues[yValues.Length - 1];
+        }
+
+        /// <summary>
         /// The current value of the saved variable at index, in TypeInformation.SavedVariableNames.
         /// </summary>
         protected virtual double GetSavedValue(int index) => 0;

@@ -210,12 +210,12 @@ namespace SynoLio.Model
         }
 
         /// <summary>
-        /// A table function from input: "x1,y1,x2,y2,...", the points of its graph.
+        /// A table function from input, in the form of its equation text: "xmin,xmax,ymin,ymax,x1,y1,x2,y2,...".
         /// </summary>
         private static void SetTableFunction(VE_EntityTypeBase entity, int index, string text)
         {
             var numbers = text.Split(new[] { ',', ';', ' ' }, StringSplitOptions.RemoveEmptyEntries)
-                .Select(t => double.Parse(t, CultureInfo.InvariantCulture)).ToArray();
+                .Select(t => double.Parse(t, CultureInfo.InvariantCulture)).Skip(4).ToArray();
             entity.SetTableFunction(index, numbers.Where((n, i) => i % 2 == 0).ToArray(), numbers.Where((n, i) => i % 2 == 1).ToArray());
         }
 

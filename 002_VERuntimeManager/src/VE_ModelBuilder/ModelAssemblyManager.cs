@@ -143,6 +143,12 @@ namespace VE_RuntimeManager.VE_ModelBuilder
                 if (variable.IsOnDemandCalculation)
                     Line($"public double {variable.RuntimeName}_ODCV() {{ return {entityClass.OptimizeInstruction(variable.CompilableOnDemandEquation)}; }}", variable);
             }
+            foreach (var table in entityClass.TableFunctions)
+            {
+                var name = capsule.GetVariable(table.Name).RuntimeName;
+                Line($"public double[] {name}_X = {table.XValuesAsString}; public double[] {name}_Y = {table.YValuesAsString};", capsule.GetVariable(table.Name));
+                Line($"public double {name}(double x) {{ return Lookup({name}_X, {name}_Y, x); }}");
+            }
             Line("public void InitializeVariables()");
             Line("{");
             foreach (var variable in ValueVariables(capsule))
@@ -178,6 +184,16 @@ namespace VE_RuntimeManager.VE_ModelBuilder
                     Line($"case {variableIndex}: {variable.RuntimeName}_CURRENT = value; {variable.RuntimeName}_HASBEENINITIALIZED = true; break;", variable);
                 variableIndex++;
             }
+            Line("}");
+            Line("}");
+
+            Line("public override void SetTableFunction(int index, double[] xValues, double[] yValues)");
+            Line("{");
+            Line("switch (index)");
+            Line("{");
+            var tables = capsule.AllVariables.Where(v => v.TargetTreeNodeType == ModelTreeNodeType.TableFunction).ToList();
+            for (var i = 0; i < tables.Count; i++)
+                Line($"case {i}: {tables[i].RuntimeName}_X = xValues; {tables[i].RuntimeName}_Y = yValues; break;");
             Line("}");
             Line("}");
 

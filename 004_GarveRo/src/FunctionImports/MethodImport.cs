@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -147,8 +148,10 @@ namespace GarveRo.FunctionImports
                 try
                 {
                     // A library that fails partway is logged and skipped. Functions already added
-                    // from it stay registered.
-                    Assembly assm = Assembly.LoadFrom(library);
+                    // from it stay registered. A library beside the program's assemblies is found
+                    // from any current folder; otherwise the name is looked up as written.
+                    string besideProgram = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, library);
+                    Assembly assm = Assembly.LoadFrom(File.Exists(besideProgram) ? besideProgram : library);
                     Type[] assmtypes = assm.GetTypes();
                     foreach (Type type in assmtypes)
                     {

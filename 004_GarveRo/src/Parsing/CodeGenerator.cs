@@ -219,7 +219,8 @@ namespace GarveRo.Parsing
         }
 
         // Each condition/branch pair adds "cond ? expr : " to the chain, so "if a then x elseif b
-        // then y else z" becomes "a ? x : b ? y : z" with right-nested ternaries.
+        // then y else z" becomes "(a ? x : b ? y : z)" with right-nested ternaries; the brackets
+        // keep the chain whole inside a larger expression.
         result.AppendFormat("{0} ? {1} : ", cond, expr);
 
         lexpression = context.GetChild<VentityParser.LogexprContext>(++i);
@@ -242,7 +243,7 @@ namespace GarveRo.Parsing
 
       // The whole conditional chain has AttributeValue swapped for ValueIndex, so attribute
       // operands inside an if-expression compare by index rather than by attribute value.
-      return result.ToString().Replace("AttributeValue", "ValueIndex");
+      return "(" + result.ToString().Replace("AttributeValue", "ValueIndex") + ")";
     }
 
     public override string VisitLogexpr(VentityParser.LogexprContext context)
@@ -959,6 +960,7 @@ namespace GarveRo.Parsing
                       break;
                       case ModelTreeNodeType.FlowVariable:
                       case ModelTreeNodeType.Variable:
+                      case ModelTreeNodeType.Aggregate:
                       case ModelTreeNodeType.Parameter:
                           var v = resultNode as Variable;
                           if (v != null)
@@ -1029,6 +1031,14 @@ namespace GarveRo.Parsing
                         resultString = SBReplace(resultString);
 
                         break;
+                      case ModelTreeNodeType.TableFunction:
+                      // A table function is called like a function; its runtime name is the
+                      // entity's method that looks the argument up.
+                      resultString.Append(textOfToken);
+                      context.IdentifierType = ObjectIdentifierType.LookupTable;
+                      foundemptoken.ObjectIdentifierType = ObjectIdentifierType.LookupTable;
+                      resultString = SBReplace(resultString);
+                      break;
                     case ModelTreeNodeType.EnumeratedConstant:
                       localCapsule = resultNode;
                       context.IdentifierType = ObjectIdentifierType.ENUM;

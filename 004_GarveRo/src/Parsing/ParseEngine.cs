@@ -269,6 +269,11 @@ namespace GarveRo.Parsing
 
             var ipr = new ParseResults(text, model, localCapsuleOrNamingContext, true, ParseTarget.NumericExpression);
 
+            if (text != null && text.IndexOf('^') > 0)
+            {
+                ipr.GeneratedCode = ParseGeneratedPower(ipr, text, model, localCapsuleOrNamingContext, ParseTarget.NumericExpression, out var _);
+            }
+
             if (defaultOutput != null)
             {
                 ipr.GeneratedCode = defaultOutput;

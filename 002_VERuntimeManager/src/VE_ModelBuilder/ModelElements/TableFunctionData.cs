@@ -33,7 +33,7 @@ namespace VE_RuntimeManager.VE_ModelBuilder.ModelElements
                         var sb = new System.Text.StringBuilder();
                         sb.Append("new double[]{");
                         foreach (double d in XValues)
-                            sb.AppendFormat("{0},", d);
+                            sb.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "{0},", d);
                         m_xValuesAsString = sb.ToString();
                         m_xValuesAsString = m_xValuesAsString.TrimEnd(',');
                         m_xValuesAsString += "}";
@@ -58,7 +58,7 @@ namespace VE_RuntimeManager.VE_ModelBuilder.ModelElements
                         var sb = new System.Text.StringBuilder();
                         sb.Append("new double[]{");
                         foreach (double d in YValues)
-                            sb.AppendFormat("{0},", d);
+                            sb.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "{0},", d);
                         m_yValuesAsString = sb.ToString();
                         m_yValuesAsString = m_yValuesAsString.TrimEnd(',');
                         m_yValuesAsString += "}";
