@@ -6,6 +6,7 @@ using SynoLio;
 using SynoLio.Model;
 using SynoLio.Results;
 using VE_RuntimeManager;
+using VE_RuntimeManager.ModelInput;
 
 namespace Tests
 {
@@ -23,9 +24,12 @@ namespace Tests
             var task = (RuntimeTaskBase)Activator.CreateInstance(typeof(RuntimeTaskBase).Assembly.GetType("VE_RuntimeManager.RuntimeTask"), adapter.RunConfigs[0]);
             task.Adapter = adapter;
             task.Name = adapter.RunConfigs[0].Name;
-            task.TaskInputData = new List<IModelInputData>();
+            var context = new RuntimeContext();
+            var manager = new ModelInputDataManager(model);
+            manager.InitData(context, new IModelDataNode[] { model.GlobalDataSet }, "");
+            task.TaskInputData = new List<IModelInputData> { manager.GetModelInputData(context, model.GlobalDataSet.UniqueID, adapter) };
             task.TimeSeriesData = new List<IModelTimeSeriesData>();
-            return task.Run(new RuntimeContext());
+            return task.Run(context);
         }
     }
 }

@@ -4,6 +4,7 @@ using GarveRo;
 using SynoLio;
 using SynoLio.Results;
 using VenUtils;
+using VE_RuntimeManager;
 using Xunit;
 
 namespace Tests.VE_RuntimeManager
@@ -59,6 +60,78 @@ namespace Tests.VE_RuntimeManager
             var smoothed = 10 * (1 - Math.Pow(0.75, 4));
             Assert.Equal(smoothed, Series(result, "Model", "Smoothed")[5], 9);
             Assert.Equal(1 + (smoothed - 5) / 5 * 2, Series(result, "Model", "Effect Now")[5], 9);
+        }
+    
+        [Fact]
+        public void CodeThatDoesNotCompileComesBackWithItsItem()
+        {
+            var town = _model.EntityTypeByName("Model");
+            var odd = new AuxiliaryVariable("Odd") { EquationText = "IfThenElse(1, 2, 3)" };
+            town.AddItem(odd);
+            _model.RunConfigs.Add(new ModelRunConfig { Name = "Base", FinalTime = 2, Timestep = 1, SaveTimeStep = 1 });
+
+            var error = Assert.Throws<CompileModelException>(() => ModelRuns.Run(_model));
+
+            Assert.Same(odd, error.CompilerErrors.Single().SourceObject);
+        }
+    
+        [Fact]
+        public void EntitiesFromBuiltInDataHaveTheirOwnValuesReferencesAndACollectionTotal()
+        {
+            var city = new EntityType("City");
+            _model.AddEntityType(city);
+            city.AddItem(new VAttribute("Name", isKey: true));
+            city.AddItem(new AuxiliaryVariable("Tax Rate") { IsConstant = true });
+            var person = new EntityType("Person");
+            _model.AddEntityType(person);
+            person.AddItem(new VAttribute("Id", isKey: true));
+            person.AddItem(new VAttribute("City Name"));
+            person.AddItem(new StockVariable("Savings"));
+            person.AddItem(new FlowVariable("Interest") { EquationText = "Savings * Home.Tax Rate", ToStock = "Savings" });
+            var home = new VReference("Home", city);
+            person.AddItem(home);
+            home.SetConditionValue("Name", "City Name");
+            var people = new VCollection("Person[]", person.MyTag) { BaseType = "Person" };
+            person.AddItem(people);
+            people.AddItem(new AuxiliaryVariable("Count"));
+            var total = new AggregateVariable("Total Savings") { AggregateFunction = "Sum" };
+            people.AddItem(total);
+            total.TargetVariableName = "Savings";
+            var town = _model.EntityTypeByName("Model");
+            town.AddItem(new AuxiliaryVariable("All Savings") { EquationText = "Person[].Total Savings" });
+            town.AddItem(new AuxiliaryVariable("People") { EquationText = "Person[].Count" });
+            var file = BuiltinDataSetFile.makeNew(_model);
+            file.IsActive = true;
+            foreach (var (name, rate) in new[] { ("Oslo", 0.1), ("Rome", 0.5) })
+            {
+                var row = file.Data["City"].AddInputData(name);
+                row["Name"] = name;
+                row[file.Data["City"].GetColumnForItem("Tax Rate")] = rate;
+                row.Enabled = true;
+            }
+            foreach (var (id, cityName, savings) in new[] { ("Ann", "Oslo", 100.0), ("Bob", "Rome", 10.0) })
+            {
+                var row = file.Data["Person"].AddInputData(id);
+                row["Id"] = id;
+                row["City Name"] = cityName;
+                row[file.Data["Person"].GetColumnForItem("Savings")] = savings;
+                row.Enabled = true;
+            }
+            _model.GlobalDataSet.Files.Add(file);
+            _model.RunConfigs.Add(new ModelRunConfig { Name = "Base", FinalTime = 2, Timestep = 1, SaveTimeStep = 1 });
+
+            var result = ModelRuns.Run(_model);
+
+            Assert.True(result.RanSuccessfully, string.Join("\n", result.ModelErrors));
+            var persons = result.ModelData.GetEntityTypeData("Person");
+            var savingsIndex = persons.GetVariableIndex("Savings").Value;
+            var ann = persons.Entities.Single(e => e.UniqueName == "Ann");
+            var bob = persons.Entities.Single(e => e.UniqueName == "Bob");
+            Assert.Equal(new[] { 100, 110, 121.0 }, ann.VariableValues(savingsIndex).Take(3));
+            Assert.Equal(new[] { 10, 15, 22.5 }, bob.VariableValues(savingsIndex).Take(3));
+            Assert.Equal("Rome", bob.AttributeValues(persons.GetAttributeIndex("City Name").Value).Single());
+            Assert.Equal(121 + 22.5, Series(result, "Model", "All Savings")[2], 9);
+            Assert.Equal(2, Series(result, "Model", "People")[2]);
         }
     }
 }

@@ -51,6 +51,32 @@ namespace SynoLio.Entity
         /// <summary>
         /// A table function's value at x: linear between its points, the end values beyond them.
         /// </summary>
+        /// <summary>
+        /// A collection's aggregate of its members' values: Sum, Average, Max, Min, Median, Prod,
+        /// StdDev, SumSq or SumAbs; ifEmpty when it has no members.
+        /// </summary>
+        protected static double Aggregate(string function, IList<double> values, double ifEmpty)
+        {
+            if (values.Count == 0)
+                return ifEmpty;
+            switch (function)
+            {
+                case "Average": return values.Average();
+                case "Max": return values.Max();
+                case "Min": return values.Min();
+                case "Median":
+                    var sorted = values.OrderBy(v => v).ToList();
+                    return sorted.Count % 2 == 1 ? sorted[sorted.Count / 2] : (sorted[sorted.Count / 2 - 1] + sorted[sorted.Count / 2]) / 2;
+                case "Prod": return values.Aggregate(1.0, (p, v) => p * v);
+                case "StdDev":
+                    var mean = values.Average();
+                    return Math.Sqrt(values.Sum(v => (v - mean) * (v - mean)) / values.Count);
+                case "SumSq": return values.Sum(v => v * v);
+                case "SumAbs": return values.Sum(v => Math.Abs(v));
+                default: return values.Sum();
+            }
+        }
+
         protected static double Lookup(double[] xValues, double[] yValues, double x)
         {
             if (xValues.Length == 0)
@@ -88,6 +114,26 @@ namespace SynoLio.Entity
                     return i;
             }
             return null;
+        }
+
+        /// <summary>
+        /// Logs a new value of the attribute at index from the current time slice on.
+        /// </summary>
+        public void LogAttribute(int index, string value, int valueIndex)
+        {
+            if (AttributeValueLogs == null)
+                AttributeValueLogs = TypeInformation.AttributeNames.Select(n => new ValueLog()).ToArray();
+            var log = AttributeValueLogs[index].RLLValues;
+            if (log.Count > 0 && log[log.Count - 1].valueIndex == valueIndex)
+                return;
+            log.Add(new ValueLog.RLLValue { startingTimeSlice = MyRuntimeModel.RTModel_CurrentTimeSlice, attributeValue = value, valueIndex = valueIndex });
+        }
+
+        /// <summary>
+        /// Finds the entities its references point to, for the current time slice.
+        /// </summary>
+        public virtual void ResolveReferences()
+        {
         }
 
         /// <summary>

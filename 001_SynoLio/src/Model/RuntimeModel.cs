@@ -270,6 +270,20 @@ namespace SynoLio.Model
                 action((T)entities[i]);
         }
 
+        public VE_EntityTypeBase FindEntity(int entityTypeIndex, uint uid)
+        {
+            m_entitiesByUID[entityTypeIndex].TryGetValue(uid, out var entity);
+            return entity;
+        }
+
+        /// <summary>
+        /// The generated class fills its collections with their members and lets each entity find
+        /// the entities its references point to.
+        /// </summary>
+        protected virtual void UpdateMembershipAndReferences()
+        {
+        }
+
         public VE_EntityTypeBase GetEntity(string entityType, string key)
         {
             if (!Globals.EntityTypeIndices.TryGetValue(VarNameNormalizer.FromUserInputForm(entityType), out var typeIndex))
@@ -297,13 +311,16 @@ namespace SynoLio.Model
                 foreach (var info in Globals.EntityTypes.Where(t => t.IsSingular && EntitiesByType[t.Index].Count == 0))
                     CreateEntity(info.Index, MyRuntimeContext.RuntimeUIDManager.GetUID(info.EntityTypeName));
                 ApplyInputData(0);
+                UpdateMembershipAndReferences();
                 Initialize();
                 for (var timeSlice = 0; timeSlice <= RTModel_NumberOfTimeSlices; timeSlice++)
                 {
                     if (m_abortRequested)
                         throw new RuntimeAbortException();
                     SetClock(timeSlice);
-                    if (timeSlice > 0 && ApplyInputData(timeSlice))
+                    var created = timeSlice > 0 && ApplyInputData(timeSlice);
+                    UpdateMembershipAndReferences();
+                    if (created)
                         Initialize();
                     Calculate();
                     foreach (var entity in EntitiesByType.SelectMany(e => e))

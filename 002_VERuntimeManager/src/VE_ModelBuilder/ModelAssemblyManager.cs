@@ -7,6 +7,7 @@ using System.Text;
 using Microsoft.CSharp;
 using SynoLio;
 using SynoLio.Model;
+using SynoLio.Naming;
 using GarveRo;
 using GarveRo.Adapter;
 using VE_RuntimeManager.VE_ModelBuilder.ModelElements;
@@ -84,17 +85,33 @@ namespace VE_RuntimeManager.VE_ModelBuilder
         /// </summary>
         private readonly List<Tuple<int, int, string, string>> m_calculationGroups = new List<Tuple<int, int, string, string>>();
 
+        /// <summary>
+        /// The classes to write, by entity type index: the entity types in the adapter's order,
+        /// then their collections.
+        /// </summary>
+        private readonly List<EntityClassData> m_classes = new List<EntityClassData>();
+
         public ModelSourceWriter(RuntimeAdapter adapter, IModelSaveList saveList)
         {
             m_adapter = adapter;
             m_entitySet = new EntitySet { MyGarveRo = adapter.ModelDefinition };
             foreach (var entityDefinition in adapter.RootLevelEntityDefinitions)
                 m_entitySet.Entities.Add(new EntityClassData(entityDefinition, m_entitySet, saveList, adapter.SaveMacroVariables));
+            m_classes.AddRange(m_entitySet.Entities);
+            m_classes.AddRange(m_entitySet.Entities.SelectMany(e => e.Collections));
         }
 
         public object ItemAtLine(int line) => m_itemsByLine.TryGetValue(line, out var item) ? item : null;
 
-        private static string ClassName(EntityClassData entityClass) => "VE_" + entityClass.MyCapsule.RuntimeName;
+        private static string ClassName(EntityClassData entityClass) =>
+            "VE_" + new string((entityClass.IsCollection ? entityClass.RuntimeTypeName : entityClass.MyCapsule.RuntimeName).Select(c => char.IsLetterOrDigit(c) ? c : '_').ToArray());
+
+        /// <summary>
+        /// The model's field of a main collection, named after its members' type.
+        /// </summary>
+        private static string MainCollectionField(EntityClassData collection) => "MainCollection_" + ((Capsule)collection.MyCapsule.Parent).RuntimeName;
+
+        private int IndexOf(Capsule capsule) => m_classes.FindIndex(c => c.MyCapsule == capsule);
 
         private void Line(string text, object item = null)
         {
@@ -116,8 +133,8 @@ namespace VE_RuntimeManager.VE_ModelBuilder
                 Line($"using {include};");
             Line($"namespace {TypeBaseData.GENERATED_CODE_NAMESPACE}_{m_adapter.ModelNamespaceSuffix}");
             Line("{");
-            for (var index = 0; index < m_entitySet.Entities.Count; index++)
-                WriteEntityClass(m_entitySet.Entities[index], index);
+            for (var index = 0; index < m_classes.Count; index++)
+                WriteEntityClass(m_classes[index], index);
             WriteRuntimeModel();
             WriteGlobals();
             Line("}");
@@ -133,6 +150,30 @@ namespace VE_RuntimeManager.VE_ModelBuilder
             Line("public VE_RuntimeModel MyRuntimeModelGC;");
             foreach (var variable in ValueVariables(capsule))
                 Line($"public double {variable.RuntimeName}_CURRENT; public bool {variable.RuntimeName}_HASBEENINITIALIZED;", variable);
+            var attributes = capsule.AllAttributes.ToList();
+            var attributeData = attributes.Select(a => entityClass.Attributes.FirstOrDefault(d => d.Name == a.Name) ?? new AttributeData { Name = a.Name }).ToList();
+            Line($"public {className}()");
+            Line("{");
+            for (var i = 0; i < attributes.Count; i++)
+                Line($"{attributes[i].RuntimeName} = new RuntimeAttribute(this, {i}) {{ InitialValue = {attributeData[i].InitialValueFunctionName} }};", attributes[i]);
+            Line("}");
+            for (var i = 0; i < attributes.Count; i++)
+            {
+                Line($"public RuntimeAttribute {attributes[i].RuntimeName};", attributes[i]);
+                Line(attributeData[i].InitialValueFunctionDef, attributes[i]);
+            }
+            WriteReferences(entityClass);
+            if (entityClass.IsCollection)
+            {
+                var members = ClassName(m_classes[IndexOf((Capsule)capsule.Parent)]);
+                Line($"public List<{members}> Members = new List<{members}>();");
+                Line("public double _MyCount { get { return Members.Count; } }");
+                foreach (var aggregate in capsule.AllVariables.OfType<AggregateVariable>().Where(a => a.TargetVariable != null))
+                {
+                    var ifEmpty = aggregate.HasEmptyExpression ? entityClass.OptimizeInstruction(aggregate.CompiledIfEmptyExpression) : "0";
+                    Line($"public double {aggregate.AggregateMethodName}_SAFE() {{ return Aggregate(\"{aggregate.AggregateFunction}\", Members.Select(m => m.{aggregate.TargetVariable.RuntimeName}_CURRENT).ToList(), {ifEmpty}); }}", aggregate);
+                }
+            }
             var saved = SavedVariables(capsule);
             for (var i = 0; i < saved.Count; i++)
                 Line($"public int {saved[i].RuntimeName}_SAVEDINDEX = {i};");
@@ -151,6 +192,8 @@ namespace VE_RuntimeManager.VE_ModelBuilder
             }
             Line("public void InitializeVariables()");
             Line("{");
+            foreach (var attribute in attributes)
+                Line($"if ({attribute.RuntimeName}.CurrentValue == null) {attribute.RuntimeName}.CurrentValue = {attribute.RuntimeName}.InitialValue();", attribute);
             foreach (var variable in ValueVariables(capsule))
                 Line($"{variable.RuntimeName}_ICV();", variable);
             Line("}");
@@ -160,6 +203,8 @@ namespace VE_RuntimeManager.VE_ModelBuilder
                 m_calculationGroups.Add(Tuple.Create(group.SequenceNumber, typeIndex, className, group.CalculationGroupName));
                 Line($"public void {group.CalculationGroupName}()");
                 Line("{");
+                foreach (var aggregate in group.AggregateVariables)
+                    Line($"{aggregate.RuntimeName}_CURRENT = {aggregate.AggregateMethodName}_SAFE();", aggregate);
                 foreach (var variable in group.SequencedVariables.Where(v => !v.IsBuiltIn))
                 {
                     Line($"{variable.RuntimeName}_CURRENT = {entityClass.OptimizeInstruction(variable.SafeCompiledExpression)};", variable);
@@ -197,6 +242,15 @@ namespace VE_RuntimeManager.VE_ModelBuilder
             Line("}");
             Line("}");
 
+            Line("public override void SetAttribute(int index, string value)");
+            Line("{");
+            Line("switch (index)");
+            Line("{");
+            for (var i = 0; i < attributes.Count; i++)
+                Line($"case {i}: {attributes[i].RuntimeName}.CurrentValue = value; break;");
+            Line("}");
+            Line("}");
+
             Line("protected override double GetSavedValue(int index)");
             Line("{");
             Line("switch (index)");
@@ -206,6 +260,35 @@ namespace VE_RuntimeManager.VE_ModelBuilder
             Line("}");
             Line("return 0;");
             Line("}");
+            Line("}");
+        }
+
+        /// <summary>
+        /// A field per reference, with its target as _REF (and _REFX), and ResolveReferences: a
+        /// reference with conditions points at the target entity whose id the condition values
+        /// make; one without points at the target singleton.
+        /// </summary>
+        private void WriteReferences(EntityClassData entityClass)
+        {
+            var resolutions = new List<string>();
+            foreach (var reference in entityClass.References)
+            {
+                var target = reference.MyVReference.SecondaryTreeNode as Capsule;
+                var targetIndex = target == null ? -1 : IndexOf(target);
+                if (targetIndex < 0)
+                    continue;
+                var targetClass = ClassName(m_classes[targetIndex]);
+                var name = reference.MyVReference.RuntimeName;
+                Line($"public RuntimeReference<{targetClass}> {name} = new RuntimeReference<{targetClass}>();", reference.MyVReference);
+                Line($"public {targetClass} {name}_REF {{ get {{ return {name}.referredtoentity; }} }} public {targetClass} {name}_REFX {{ get {{ return {name}.referredtoentity; }} }}");
+                resolutions.Add(reference.TargetIsSingleton
+                    ? $"{name}.referredtoentity = MyRuntimeModelGC.Singleton_{target.RuntimeName};"
+                    : $"{name}.referredtoentity = ({targetClass})MyRuntimeModelGC.FindEntity({targetIndex}, MyRuntimeModelGC.MyRuntimeContext.RuntimeUIDManager.FindUID({reference.CompositeDiscriminatorCompilableCondition2}));");
+            }
+            Line("public override void ResolveReferences()");
+            Line("{");
+            foreach (var resolution in resolutions)
+                Line(resolution);
             Line("}");
         }
 
@@ -220,15 +303,23 @@ namespace VE_RuntimeManager.VE_ModelBuilder
             Line("{");
             foreach (var entityClass in m_entitySet.Entities.Where(e => e.IsSingular))
                 Line($"public {ClassName(entityClass)} Singleton_{entityClass.MyCapsule.RuntimeName};");
+            foreach (var collection in MainCollections)
+                Line($"public {ClassName(collection)} {MainCollectionField(collection)};");
+            foreach (var literal in m_adapter.ModelDefinition.LiteralStrings.LiteralUserStrings)
+                Line($"public LiteralValue {LiteralStringManager.GCVariableName(AttributeLiteralNormalizer.Normalize(literal))};");
             Line("public VE_RuntimeModel(RuntimeContext runtimeContext, IRuntimeTaskBase task, string modelName, System.Version modelVersion, string userName, System.DateTime started, int? randomSeed, ModelErrorKeeper errorKeeper, VentityRuntimeGlobalsBase globals)");
-            Line(": base(runtimeContext, task, modelName, modelVersion, userName, started, randomSeed, errorKeeper, globals) { }");
+            Line(": base(runtimeContext, task, modelName, modelVersion, userName, started, randomSeed, errorKeeper, globals)");
+            Line("{");
+            foreach (var literal in m_adapter.ModelDefinition.LiteralStrings.LiteralUserStrings)
+                Line($"{LiteralStringManager.GCVariableName(AttributeLiteralNormalizer.Normalize(literal))} = new LiteralValue(runtimeContext, {Literal(literal)});");
+            Line("}");
 
             Line("protected override VE_EntityTypeBase NewEntity(int entityTypeIndex)");
             Line("{");
             Line("switch (entityTypeIndex)");
             Line("{");
-            for (var index = 0; index < m_entitySet.Entities.Count; index++)
-                Line($"case {index}: return new {ClassName(m_entitySet.Entities[index])} {{ MyRuntimeModelGC = this }};");
+            for (var index = 0; index < m_classes.Count; index++)
+                Line($"case {index}: return new {ClassName(m_classes[index])} {{ MyRuntimeModelGC = this }};");
             Line("}");
             Line("return null;");
             Line("}");
@@ -237,12 +328,30 @@ namespace VE_RuntimeManager.VE_ModelBuilder
             Line("{");
             foreach (var entityClass in m_entitySet.Entities.Where(e => e.IsSingular))
                 Line($"if (entity is {ClassName(entityClass)}) Singleton_{entityClass.MyCapsule.RuntimeName} = ({ClassName(entityClass)})entity;");
+            foreach (var collection in MainCollections)
+                Line($"if (entity is {ClassName(collection)}) {MainCollectionField(collection)} = ({ClassName(collection)})entity;");
+            Line("}");
+
+            Line("protected override void UpdateMembershipAndReferences()");
+            Line("{");
+            foreach (var collection in MainCollections)
+            {
+                var field = MainCollectionField(collection);
+                var membersIndex = IndexOf((Capsule)collection.MyCapsule.Parent);
+                Line($"{field}.Members.Clear();");
+                Line($"ForEach<{ClassName(m_classes[membersIndex])}>({membersIndex}, e => {field}.Members.Add(e));");
+            }
+            for (var index = 0; index < m_classes.Count; index++)
+            {
+                if (m_classes[index].References.Any())
+                    Line($"ForEach<{ClassName(m_classes[index])}>({index}, e => e.ResolveReferences());");
+            }
             Line("}");
 
             Line("protected override void Initialize()");
             Line("{");
-            for (var index = 0; index < m_entitySet.Entities.Count; index++)
-                Line($"ForEach<{ClassName(m_entitySet.Entities[index])}>({index}, e => e.InitializeVariables());");
+            for (var index = 0; index < m_classes.Count; index++)
+                Line($"ForEach<{ClassName(m_classes[index])}>({index}, e => e.InitializeVariables());");
             Line("}");
 
             Line("protected override void Calculate()");
@@ -259,12 +368,13 @@ namespace VE_RuntimeManager.VE_ModelBuilder
             Line("{");
             Line("public VentityRuntimeGlobals()");
             Line("{");
-            foreach (var entityClass in m_entitySet.Entities)
+            foreach (var entityClass in m_classes)
             {
                 var capsule = entityClass.MyCapsule;
                 var saved = SavedVariables(capsule);
+                var isMainCollection = MainCollections.Contains(entityClass);
                 Line("AddEntityType(new EntityTypeInformation {");
-                Line($"EntityTypeName = {Literal(capsule.Name)}, RuntimeName = {Literal(capsule.RuntimeName)}, IsSingular = {(entityClass.IsSingular ? "true" : "false")},");
+                Line($"EntityTypeName = {Literal(capsule.Name)}, RuntimeName = {Literal(entityClass.IsCollection ? entityClass.RuntimeTypeName : capsule.RuntimeName)}, IsSingular = {(entityClass.IsSingular || isMainCollection ? "true" : "false")}, IsCollection = {(entityClass.IsCollection ? "true" : "false")},");
                 Line($"VariableNames = {Literals(capsule.AllVariables.Select(v => v.Name))},");
                 Line($"AttributeNames = {Literals(capsule.AllAttributes.Select(a => a.Name))},");
                 Line($"KeyAttributeNames = {Literals(capsule.AllAttributes.Where(a => a.IsKey).Select(a => a.Name))},");
@@ -278,6 +388,8 @@ namespace VE_RuntimeManager.VE_ModelBuilder
             Line("{ return new VE_RuntimeModel(runtimeContext, task, modelName, modelVersion, userName, started, randomSeed, errorKeeper, this); }");
             Line("}");
         }
+
+        private IEnumerable<EntityClassData> MainCollections => m_classes.Where(c => c.IsCollection && c.MyCapsule.IsMainCollection);
 
         private static string Literal(string text) => "@\"" + (text ?? "").Replace("\"", "\"\"") + "\"";
 
