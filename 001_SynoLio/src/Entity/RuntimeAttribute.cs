@@ -80,6 +80,16 @@ namespace SynoLio.Entity
     }
 
     /// <summary>
+    /// A data variable of a running entity: its time series on the run's time slices, NaN
+    /// without data.
+    /// </summary>
+    public class DataValue
+    {
+        public double[] InterpolatedValues;
+        public double CurrentDataValue;
+    }
+
+    /// <summary>
     /// A reference of a running entity to another entity (or to a singleton), found anew each
     /// time slice.
     /// </summary>

@@ -92,6 +92,22 @@ namespace SynoLio.Entity
         }
 
         /// <summary>
+        /// The series of a data variable (index in the type's variables) over the time slices.
+        /// </summary>
+        public virtual void SetDataValues(int index, double[] interpolatedValues)
+        {
+        }
+
+        protected double[] NaNSeries() => Enumerable.Repeat(double.NaN, MyRuntimeModel.RTModel_NumberOfTimeSlices + 1).ToArray();
+
+        /// <summary>
+        /// Data variables take their value of the time slice.
+        /// </summary>
+        public virtual void ReadDataValues(int timeSlice)
+        {
+        }
+
+        /// <summary>
         /// The current value of the saved variable at index, in TypeInformation.SavedVariableNames.
         /// </summary>
         protected virtual double GetSavedValue(int index) => 0;

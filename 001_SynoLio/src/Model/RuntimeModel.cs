@@ -248,9 +248,45 @@ namespace SynoLio.Model
             entity.ActiveEndIndex = RTModel_CurrentTimeSlice;
             EntitiesByType[entityTypeIndex].Add(entity);
             m_entitiesByUID[entityTypeIndex][uid] = entity;
+            BindDataSeries(entity);
             OnEntityCreated(entity);
             entity.InitLocal();
             return entity;
+        }
+
+        /// <summary>
+        /// Gives an entity the time series of its data variables, interpolated onto the time
+        /// slices, from the data entity of its type with its id.
+        /// </summary>
+        private void BindDataSeries(VE_EntityTypeBase entity)
+        {
+            foreach (var data in TimeSeriesData.OfType<ModelTimeSeriesData>())
+            {
+                if (!data.MapDataEntitiesByEntityTypeName.TryGetValue(entity.TypeInformation.RuntimeName, out var dataEntities))
+                    continue;
+                var dataEntity = dataEntities.Values.FirstOrDefault(d => d.EntityKey.UId == entity.EntityUID || entity.TypeInformation.IsSingular);
+                if (dataEntity == null)
+                    continue;
+                foreach (var series in dataEntity.Variables.Where(v => v.Value.InterpolatedValues != null))
+                    entity.SetDataValues(series.Key, series.Value.InterpolatedValues);
+            }
+        }
+
+        /// <summary>
+        /// Makes at the start an entity for each data entity of the time series whose type has
+        /// none with its id.
+        /// </summary>
+        private void CreateDataEntities()
+        {
+            foreach (var data in TimeSeriesData.OfType<ModelTimeSeriesData>())
+            {
+                foreach (var dataEntity in data.MapDataEntitiesByEntityTypeName.Values.SelectMany(e => e.Values))
+                {
+                    if (Globals.EntityTypeIndices.TryGetValue(dataEntity.EntityTypeName, out var typeIndex)
+                        && !Globals.EntityTypes[typeIndex].IsSingular && FindEntity(typeIndex, dataEntity.EntityKey.UId) == null)
+                        CreateEntity(typeIndex, dataEntity.EntityKey.UId);
+                }
+            }
         }
 
         /// <summary>
@@ -311,7 +347,10 @@ namespace SynoLio.Model
                 foreach (var info in Globals.EntityTypes.Where(t => t.IsSingular && EntitiesByType[t.Index].Count == 0))
                     CreateEntity(info.Index, MyRuntimeContext.RuntimeUIDManager.GetUID(info.EntityTypeName));
                 ApplyInputData(0);
+                CreateDataEntities();
                 UpdateMembershipAndReferences();
+                foreach (var entity in EntitiesByType.SelectMany(e => e))
+                    entity.ReadDataValues(0);
                 Initialize();
                 for (var timeSlice = 0; timeSlice <= RTModel_NumberOfTimeSlices; timeSlice++)
                 {
@@ -320,6 +359,8 @@ namespace SynoLio.Model
                     SetClock(timeSlice);
                     var created = timeSlice > 0 && ApplyInputData(timeSlice);
                     UpdateMembershipAndReferences();
+                    foreach (var entity in EntitiesByType.SelectMany(e => e))
+                        entity.ReadDataValues(timeSlice);
                     if (created)
                         Initialize();
                     Calculate();

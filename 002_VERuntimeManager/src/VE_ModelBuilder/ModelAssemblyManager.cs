@@ -163,6 +163,7 @@ namespace VE_RuntimeManager.VE_ModelBuilder
                 Line(attributeData[i].InitialValueFunctionDef, attributes[i]);
             }
             WriteReferences(entityClass);
+            WriteDataVariables(capsule);
             if (entityClass.IsCollection)
             {
                 var members = ClassName(m_classes[IndexOf((Capsule)capsule.Parent)]);
@@ -289,6 +290,34 @@ namespace VE_RuntimeManager.VE_ModelBuilder
             Line("{");
             foreach (var resolution in resolutions)
                 Line(resolution);
+            Line("}");
+        }
+
+        /// <summary>
+        /// A DataValue per data variable, set from the time series (NaN without one), and read into
+        /// its _CURRENT each time slice.
+        /// </summary>
+        private void WriteDataVariables(Capsule capsule)
+        {
+            var variables = capsule.AllVariables.ToList();
+            var dataVariables = variables.OfType<DataVariable>().ToList();
+            foreach (var data in dataVariables)
+                Line($"public DataValue {data.RuntimeName} = new DataValue();", data);
+            Line("public override void SetDataValues(int index, double[] interpolatedValues)");
+            Line("{");
+            Line("switch (index)");
+            Line("{");
+            foreach (var data in dataVariables)
+                Line($"case {variables.IndexOf(data)}: {data.RuntimeName}.InterpolatedValues = interpolatedValues; break;");
+            Line("}");
+            Line("}");
+            Line("public override void ReadDataValues(int timeSlice)");
+            Line("{");
+            foreach (var data in dataVariables)
+            {
+                Line($"if ({data.RuntimeName}.InterpolatedValues == null) {data.RuntimeName}.InterpolatedValues = NaNSeries();");
+                Line($"{data.RuntimeName}_CURRENT = {data.RuntimeName}.CurrentDataValue = {data.RuntimeName}.InterpolatedValues[timeSlice];");
+            }
             Line("}");
         }
 
