@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using GarveRo;
 using SynoLio;
+using SynoLio.Naming;
 using SynoLio.Results;
 using VenUtils;
 using VE_RuntimeManager;
@@ -132,6 +133,32 @@ namespace Tests.VE_RuntimeManager
             Assert.Equal("Rome", bob.AttributeValues(persons.GetAttributeIndex("City Name").Value).Single());
             Assert.Equal(121 + 22.5, Series(result, "Model", "All Savings")[2], 9);
             Assert.Equal(2, Series(result, "Model", "People")[2]);
+        }
+    
+        [Fact]
+        public void AnActionOnATriggerMakesEntitiesAndIsLogged()
+        {
+            var person = new EntityType("Person");
+            _model.AddEntityType(person);
+            person.AddItem(new StockVariable("Savings"));
+            person.AddItem(new FlowVariable("Interest") { EquationText = "Savings * 0.1", ToStock = "Savings" });
+            var town = _model.EntityTypeByName("Model");
+            town.AddItem(new AuxiliaryVariable("Time"));
+            var hire = new VAction("Hire", town.MyTag) { ActionType = ActionTypes.Create, EntityTypeToCreate = "Person", NumberToCreate = "2" };
+            town.AddItem(hire);
+            hire.AddItem(new StockVariable("newPerson" + VarNameNormalizer.RelationshipItemSeparatorChar + "Savings") { EquationText = "50" });
+            town.AddItem(new Trigger("Hiring") { ScheduleType = ActionScheduleTypes.Occurs, ConditionExpression = "Time = 2", ActionRefToInvoke = "Hire" });
+            _model.ActionLoggingEnabled = true;
+            _model.RunConfigs.Add(new ModelRunConfig { Name = "Base", FinalTime = 4, Timestep = 1, SaveTimeStep = 1 });
+
+            var result = ModelRuns.Run(_model);
+
+            Assert.True(result.RanSuccessfully, string.Join("\n", result.ModelErrors));
+            var persons = result.ModelData.GetEntityTypeData("Person");
+            Assert.Equal(2, persons.Entities.Length);
+            Assert.All(persons.Entities, p => Assert.Equal(new[] { 0, 0, 50, 55, 60.5 }, p.VariableValues(persons.GetVariableIndex("Savings").Value).Take(5)));
+            Assert.Equal(new[] { "Person_1", "Person_2" }, result.ActionLog.Rows.Cast<System.Data.DataRow>().Select(r => (string)r["Affected Entity"]));
+            Assert.All(result.ActionLog.Rows.Cast<System.Data.DataRow>(), r => Assert.Equal(2.0, r["Time"]));
         }
     }
 }

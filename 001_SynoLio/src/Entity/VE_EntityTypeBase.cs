@@ -18,6 +18,7 @@ namespace SynoLio.Entity
         public uint EntityUID { get; set; }
         public IRuntimeModel MyRuntimeModel { get; set; }
         public EntityTypeInformation TypeInformation { get; set; }
+        public bool IsDeleted { get; set; }
         public int ActiveStartIndex { get; set; }
         public int ActiveEndIndex { get; set; }
         public int[] ResultOffsets { get; set; }
@@ -146,6 +147,13 @@ namespace SynoLio.Entity
         }
 
         /// <summary>
+        /// Runs the entity's triggers of a phase of the time slice (RuntimeModel.RunTriggers).
+        /// </summary>
+        public virtual void RunTriggers(int phase)
+        {
+        }
+
+        /// <summary>
         /// Finds the entities its references point to, for the current time slice.
         /// </summary>
         public virtual void ResolveReferences()
@@ -173,7 +181,7 @@ namespace SynoLio.Entity
 
         /// <summary>
         /// Packs the stored values into ResultsValues, one block per saved variable: every active
-        /// slice for Range, the first value for Constant.
+        /// slice for Range, the first value for Constant; attributes never set get empty logs.
         /// </summary>
         public void CloseResults()
         {
@@ -190,6 +198,8 @@ namespace SynoLio.Entity
                     values.AddRange(histories[i]);
             }
             ResultsValues = values.ToArray();
+            if (AttributeValueLogs == null)
+                AttributeValueLogs = TypeInformation.AttributeNames.Select(n => new ValueLog()).ToArray();
         }
     }
 }

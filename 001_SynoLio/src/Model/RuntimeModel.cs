@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Globalization;
 using System.Linq;
 using SynoLio.Entity;
@@ -303,7 +304,97 @@ namespace SynoLio.Model
         {
             var entities = EntitiesByType[entityTypeIndex];
             for (var i = 0; i < entities.Count; i++)
-                action((T)entities[i]);
+            {
+                if (!entities[i].IsDeleted)
+                    action((T)entities[i]);
+            }
+        }
+
+        private IEnumerable<VE_EntityTypeBase> LiveEntities => EntitiesByType.SelectMany(e => e).Where(e => !e.IsDeleted).ToList();
+
+        /// <summary>
+        /// An instance of an action's class, which runs once for the entity that invokes it.
+        /// </summary>
+        protected VE_EntityTypeBase NewActionInstance(int entityTypeIndex)
+        {
+            var action = NewEntity(entityTypeIndex);
+            action.MyRuntimeModel = this;
+            action.TypeInformation = Globals.EntityTypes[entityTypeIndex];
+            return action;
+        }
+
+        /// <summary>
+        /// A new id for an entity that an action makes: its type's name and a running number.
+        /// </summary>
+        public uint NewEntityUID(int entityTypeIndex)
+        {
+            var info = Globals.EntityTypes[entityTypeIndex];
+            uint uid;
+            var number = EntitiesByType[entityTypeIndex].Count;
+            do
+            {
+                uid = MyRuntimeContext.RuntimeUIDManager.GetUID(info.EntityTypeName + "_" + ++number);
+            }
+            while (m_entitiesByUID[entityTypeIndex].ContainsKey(uid));
+            return uid;
+        }
+
+        /// <summary>
+        /// The entity stops: it keeps its results up to the time slice before this one.
+        /// </summary>
+        public void DeleteEntity(VE_EntityTypeBase entity)
+        {
+            entity.IsDeleted = true;
+        }
+
+        /// <summary>
+        /// What actions did, when ActionLoggingEnabled: the time, the action, the entity that ran
+        /// it and the entity it made or changed.
+        /// </summary>
+        public DataTable ActionLog { get; } = NewActionLog();
+
+        private static DataTable NewActionLog()
+        {
+            var log = new DataTable("ActionLog");
+            log.Columns.Add("Time", typeof(double));
+            log.Columns.Add("Date", typeof(DateTime));
+            log.Columns.Add("Action", typeof(string));
+            log.Columns.Add("Entity Type", typeof(string));
+            log.Columns.Add("Entity", typeof(string));
+            log.Columns.Add("Affected Entity", typeof(string));
+            return log;
+        }
+
+        public void LogAction(string actionName, VE_EntityTypeBase invoker, VE_EntityTypeBase affected)
+        {
+            if (!ActionLoggingEnabled)
+                return;
+            var uids = MyRuntimeContext.RuntimeUIDManager;
+            ActionLog.Rows.Add(RTModel_CurrentTimeStamp, RTModel_CurrentSimDateTime, actionName, invoker?.TypeInformation.EntityTypeName,
+                invoker == null ? null : uids.UIDName(invoker.EntityUID), affected == null ? null : uids.UIDName(affected.EntityUID));
+        }
+
+        /// <summary>
+        /// The generated class runs the triggers of a phase of the time slice: 0 at its start,
+        /// 1 after its calculations (Occurs, ATTIME), 2 at its end.
+        /// </summary>
+        protected virtual void RunTriggers(int phase)
+        {
+        }
+
+        /// <summary>
+        /// Runs the triggers of a phase; entities their actions made take part from then on.
+        /// </summary>
+        private void RunTriggerPhase(int phase)
+        {
+            var count = EntitiesByType.Sum(e => e.Count);
+            RunTriggers(phase);
+            if (EntitiesByType.Sum(e => e.Count) == count)
+                return;
+            UpdateMembershipAndReferences();
+            foreach (var entity in LiveEntities)
+                entity.ReadDataValues(RTModel_CurrentTimeSlice);
+            Initialize();
         }
 
         public VE_EntityTypeBase FindEntity(int entityTypeIndex, uint uid)
@@ -359,19 +450,22 @@ namespace SynoLio.Model
                     SetClock(timeSlice);
                     var created = timeSlice > 0 && ApplyInputData(timeSlice);
                     UpdateMembershipAndReferences();
-                    foreach (var entity in EntitiesByType.SelectMany(e => e))
+                    foreach (var entity in LiveEntities)
                         entity.ReadDataValues(timeSlice);
                     if (created)
                         Initialize();
+                    RunTriggerPhase(0);
                     Calculate();
-                    foreach (var entity in EntitiesByType.SelectMany(e => e))
+                    RunTriggerPhase(1);
+                    foreach (var entity in LiveEntities)
                     {
                         entity.ActiveEndIndex = timeSlice;
                         entity.SaveValues();
                     }
+                    RunTriggerPhase(2);
                     if (timeSlice < RTModel_NumberOfTimeSlices)
                     {
-                        foreach (var entity in EntitiesByType.SelectMany(e => e))
+                        foreach (var entity in LiveEntities)
                             entity.Integrate();
                     }
                 }

@@ -31,6 +31,7 @@ namespace SynoLio.Results
             CalendarEndTime = model.EndTime;
             CalendarTimeStep = model.TimeStep;
             ModelData = new PM_ModelData(model);
+            ActionLog = model.ActionLog;
         }
 
         public string UniqueID { get; set; }
@@ -57,6 +58,7 @@ namespace SynoLio.Results
         public DateTime ScenarioExecutionCompleted { get; set; }
 
         public PM_ModelData ModelData { get; set; }
+        public System.Data.DataTable ActionLog { get; set; }
         public RuntimeTaskReportSensitivity SensitivityReport { get; set; }
 
         /// <summary>

@@ -99,6 +99,7 @@ namespace VE_RuntimeManager.VE_ModelBuilder
                 m_entitySet.Entities.Add(new EntityClassData(entityDefinition, m_entitySet, saveList, adapter.SaveMacroVariables));
             m_classes.AddRange(m_entitySet.Entities);
             m_classes.AddRange(m_entitySet.Entities.SelectMany(e => e.Collections));
+            m_classes.AddRange(m_entitySet.Entities.SelectMany(e => e.Actions));
         }
 
         public object ItemAtLine(int line) => m_itemsByLine.TryGetValue(line, out var item) ? item : null;
@@ -123,8 +124,13 @@ namespace VE_RuntimeManager.VE_ModelBuilder
             m_line++;
         }
 
+        /// <summary>
+        /// The variables that are fields of the class; an action's variables named with a path
+        /// (●) belong to other entities.
+        /// </summary>
         private static IEnumerable<Variable> ValueVariables(Capsule capsule) =>
-            capsule.AllVariables.Where(v => !v.IsBuiltIn && v.TargetTreeNodeType != ModelTreeNodeType.TableFunction);
+            capsule.AllVariables.Where(v => !v.IsBuiltIn && v.TargetTreeNodeType != ModelTreeNodeType.TableFunction
+                && !v.Name.Contains(VarNameNormalizer.RelationshipItemSeparatorChar));
 
         public string Write()
         {
@@ -150,7 +156,7 @@ namespace VE_RuntimeManager.VE_ModelBuilder
             Line("public VE_RuntimeModel MyRuntimeModelGC;");
             foreach (var variable in ValueVariables(capsule))
                 Line($"public double {variable.RuntimeName}_CURRENT; public bool {variable.RuntimeName}_HASBEENINITIALIZED;", variable);
-            var attributes = capsule.AllAttributes.ToList();
+            var attributes = capsule.AllAttributes.Where(a => !a.Name.Contains(VarNameNormalizer.RelationshipItemSeparatorChar)).ToList();
             var attributeData = attributes.Select(a => entityClass.Attributes.FirstOrDefault(d => d.Name == a.Name) ?? new AttributeData { Name = a.Name }).ToList();
             Line($"public {className}()");
             Line("{");
@@ -164,6 +170,9 @@ namespace VE_RuntimeManager.VE_ModelBuilder
             }
             WriteReferences(entityClass);
             WriteDataVariables(capsule);
+            WriteTriggers(capsule);
+            if (entityClass.IsAction)
+                WriteAction((ActionData)entityClass);
             if (entityClass.IsCollection)
             {
                 var members = ClassName(m_classes[IndexOf((Capsule)capsule.Parent)]);
@@ -226,7 +235,7 @@ namespace VE_RuntimeManager.VE_ModelBuilder
             var variableIndex = 0;
             foreach (var variable in capsule.AllVariables)
             {
-                if (!variable.IsBuiltIn && variable.TargetTreeNodeType != ModelTreeNodeType.TableFunction)
+                if (ValueVariables(capsule).Contains(variable))
                     Line($"case {variableIndex}: {variable.RuntimeName}_CURRENT = value; {variable.RuntimeName}_HASBEENINITIALIZED = true; break;", variable);
                 variableIndex++;
             }
@@ -290,6 +299,69 @@ namespace VE_RuntimeManager.VE_ModelBuilder
             Line("{");
             foreach (var resolution in resolutions)
                 Line(resolution);
+            Line("}");
+        }
+
+        /// <summary>
+        /// RunTriggers: each trigger of the capsule, in sequence order, invokes its action in the
+        /// phase of its schedule when its condition holds (ATTIME: at its time).
+        /// </summary>
+        private void WriteTriggers(Capsule capsule)
+        {
+            Line("public override void RunTriggers(int phase)");
+            Line("{");
+            foreach (var trigger in capsule.AllTriggers.Where(t => t.ScheduleType != ActionScheduleTypes.NoSchedule).OrderBy(t => t.SequenceNumber))
+            {
+                var action = trigger.GetInvokedAction();
+                var actionIndex = action == null ? -1 : IndexOf(action);
+                if (actionIndex < 0)
+                    continue;
+                var phase = trigger.ScheduleType == ActionScheduleTypes.StartOfPeriod ? 0 : trigger.ScheduleType == ActionScheduleTypes.EndOfPeriod ? 2 : 1;
+                var when = trigger.ScheduleType == ActionScheduleTypes.ATTIME ? $" && MyRuntimeModel.RTModel_CurrentSimDateTime == new System.DateTime({trigger.TimeToTrigger.Ticks})" : "";
+                Line($"if (phase == {phase}{when} && ({trigger.CompilableTriggerCondition})) MyRuntimeModelGC.RunAction_{ClassName(m_classes[actionIndex])}(this);", trigger);
+            }
+            Line("}");
+        }
+
+        /// <summary>
+        /// An action's class: the entity that invokes it (_myParent, _invoker), the entities it
+        /// makes (m_new...), and Run: make the entities, set their values, evaluate the action's
+        /// variables in their sequence, log.
+        /// </summary>
+        private void WriteAction(ActionData action)
+        {
+            var vAction = action.MyAction;
+            var parentClass = ClassName(m_classes[IndexOf((Capsule)vAction.Parent)]);
+            Line($"public {parentClass} _myParent; public VE_EntityTypeBase _invoker;");
+            var evaluations = (vAction.ActionVariableSequenceList ?? new List<Variable>())
+                .Where(v => !(v is StockVariable) && !v.Name.Contains(VarNameNormalizer.RelationshipItemSeparatorChar))
+                .Select(v => action.OptimizeInstruction(v.ActionEvaluationText) + ";").ToList();
+            var createdIndex = vAction.ActionType == ActionTypes.Create ? IndexOf(m_adapter.ModelDefinition.EntityTypeByName(vAction.EntityTypeToCreate)) : -1;
+            var created = createdIndex < 0 ? null : ClassName(m_classes[createdIndex]);
+            var field = "m_" + vAction.newEntityTypeForCreate;
+            if (createdIndex >= 0)
+                Line($"public {created} {field};");
+            Line("public void Run()");
+            Line("{");
+            if (createdIndex >= 0)
+            {
+                Line($"var count = (int)({action.OptimizeInstruction(vAction.CompilableNumberToCreate ?? "1")});", vAction);
+                Line("for (var i = 0; i < count; i++)");
+                Line("{");
+                Line($"{field} = ({created})MyRuntimeModelGC.CreateEntity({createdIndex}, MyRuntimeModelGC.NewEntityUID({createdIndex}));");
+                Line(action.PropagateStockFlowAuxAndAttributeCharacteristicsToNew(""), vAction);
+                evaluations.ForEach(e => Line(e));
+                Line(action.PropagateOtherAttributes(""), vAction);
+                Line($"MyRuntimeModelGC.LogAction({Literal(vAction.Name)}, _invoker, {field});");
+                Line("}");
+            }
+            else
+            {
+                evaluations.ForEach(e => Line(e));
+                if (vAction.ActionType == ActionTypes.SelfDelete)
+                    Line("MyRuntimeModelGC.DeleteEntity(_myParent);");
+                Line($"MyRuntimeModelGC.LogAction({Literal(vAction.Name)}, _invoker, _myParent);");
+            }
             Line("}");
         }
 
@@ -377,10 +449,28 @@ namespace VE_RuntimeManager.VE_ModelBuilder
             }
             Line("}");
 
+            foreach (var action in m_classes.Where(c => c.IsAction))
+            {
+                var index = IndexOf(action.MyCapsule);
+                var parentClass = ClassName(m_classes[IndexOf((Capsule)action.MyCapsule.Parent)]);
+                Line($"public void RunAction_{ClassName(action)}(VE_EntityTypeBase invoker)");
+                Line($"{{ var action = ({ClassName(action)})NewActionInstance({index}); action._myParent = ({parentClass})invoker; action._invoker = invoker; action.InitializeVariables(); action.Run(); }}");
+            }
+            Line("protected override void RunTriggers(int phase)");
+            Line("{");
+            for (var index = 0; index < m_classes.Count; index++)
+            {
+                if (m_classes[index].MyCapsule.AllTriggers.Any())
+                    Line($"ForEach<{ClassName(m_classes[index])}>({index}, e => e.RunTriggers(phase));");
+            }
+            Line("}");
             Line("protected override void Initialize()");
             Line("{");
             for (var index = 0; index < m_classes.Count; index++)
-                Line($"ForEach<{ClassName(m_classes[index])}>({index}, e => e.InitializeVariables());");
+            {
+                if (!m_classes[index].IsAction)
+                    Line($"ForEach<{ClassName(m_classes[index])}>({index}, e => e.InitializeVariables());");
+            }
             Line("}");
 
             Line("protected override void Calculate()");
@@ -403,7 +493,7 @@ namespace VE_RuntimeManager.VE_ModelBuilder
                 var saved = SavedVariables(capsule);
                 var isMainCollection = MainCollections.Contains(entityClass);
                 Line("AddEntityType(new EntityTypeInformation {");
-                Line($"EntityTypeName = {Literal(capsule.Name)}, RuntimeName = {Literal(entityClass.IsCollection ? entityClass.RuntimeTypeName : capsule.RuntimeName)}, IsSingular = {(entityClass.IsSingular || isMainCollection ? "true" : "false")}, IsCollection = {(entityClass.IsCollection ? "true" : "false")},");
+                Line($"EntityTypeName = {Literal(capsule.Name)}, RuntimeName = {Literal(entityClass.IsCollection ? entityClass.RuntimeTypeName : capsule.RuntimeName)}, IsSingular = {(entityClass.IsSingular || isMainCollection ? "true" : "false")}, IsCollection = {(entityClass.IsCollection ? "true" : "false")}, IsAction = {(entityClass.IsAction ? "true" : "false")},");
                 Line($"VariableNames = {Literals(capsule.AllVariables.Select(v => v.Name))},");
                 Line($"AttributeNames = {Literals(capsule.AllAttributes.Select(a => a.Name))},");
                 Line($"KeyAttributeNames = {Literals(capsule.AllAttributes.Where(a => a.IsKey).Select(a => a.Name))},");
