@@ -1,9 +1,7 @@
-using System;
-using System.Collections.Generic;
+using System.Linq;
 using GarveRo;
 using GarveRo.Adapter;
 using SynoLio;
-using SynoLio.Model;
 using SynoLio.Results;
 using VE_RuntimeManager;
 using VE_RuntimeManager.ModelInput;
@@ -12,24 +10,24 @@ namespace Tests
 {
     /// <summary>
     /// Runs a model the way the program does: the model is checked and sequenced, then its first
-    /// run configuration runs.
+    /// run configuration runs. The tests that run models share one collection, because the run
+    /// manager and the runtime's clock are shared.
     /// </summary>
     internal static class ModelRuns
     {
-        public static ScenarioResult Run(Model model)
+        public static ScenarioResult Run(Model model, IRuntimeAccessibleApp app = null)
         {
             model.MyModelChecker.PrepareModelForRun();
+            var context = new RuntimeContext { MyModelInputDataManager = new ModelInputDataManager(model), MyModelTimeSeriesDataManager = new ModelTimeSeriesDataManager() };
+            context.StorageDirPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "model runs");
+            ((ModelInputDataManager)context.MyModelInputDataManager).InitData(context, model.InputDataNodes, null, true);
+            ((ModelTimeSeriesDataManager)context.MyModelTimeSeriesDataManager).InitData(context, model.TimeSeriesDataNodes, null, true);
             var adapter = new RuntimeAdapter(model, false);
-            // Until RuntimeManager comes into the build, its simulation task is made directly.
-            var task = (RuntimeTaskBase)Activator.CreateInstance(typeof(RuntimeTaskBase).Assembly.GetType("VE_RuntimeManager.RuntimeTask"), adapter.RunConfigs[0]);
-            task.Adapter = adapter;
-            task.Name = adapter.RunConfigs[0].Name;
-            var context = new RuntimeContext();
-            var manager = new ModelInputDataManager(model);
-            manager.InitData(context, new IModelDataNode[] { model.GlobalDataSet }, "");
-            task.TaskInputData = new List<IModelInputData> { manager.GetModelInputData(context, model.GlobalDataSet.UniqueID, adapter) };
-            task.TimeSeriesData = new List<IModelTimeSeriesData>();
-            return task.Run(context);
+            context.EntityTypeIndexes = adapter.EntityTypeIndexes;
+            context.VariableIndexesByEntityType = adapter.VariableIndexesByEntityType;
+            context.AttributeIndexesByEntityType = adapter.AttributeIndexesByEntityType;
+            context.TableFunctionsByEntityType = adapter.TableFunctionIndexesByEntityType;
+            return RuntimeManager.Instance.Run(context, adapter, app).First();
         }
     }
 }

@@ -210,8 +210,7 @@ namespace VE_RuntimeManager
                 // recorded here therefore matches the seed that Sim gives this iteration's model.
                 var noiseSeed = GetCurrentSeed(_initialSeed, _currentIteration);
                 fin = Sim(runtimeContext, _inputData);
-                // The iteration count in HandleResults is already one past the model's own
-                // Iteration here, because Sim increased it.
+                // HandleResults numbers the record by the model's own Iteration, from 0.
                 HandleResults(isTidy, Report.BinaryFilePath, noiseSeed, r.InitialSeed);
             }
 
@@ -237,6 +236,7 @@ namespace VE_RuntimeManager
 
         private void HandleResults(bool isTidy, string filePath, int noiseSeed, int sensSeed)
         {
+            var iteration = CurrentRuntimeModel.Iteration;
             // Time metadata is copied from the first simulated model only. Every iteration shares
             // the same time control.
             if (Report.TimeSlices == null && Report.TimeStamp == null)
@@ -353,14 +353,14 @@ namespace VE_RuntimeManager
 
                 Report.SensitivityEntityTypes = GetSensitivityEntityTypes(Report);
                 
-                FillEntityTypeWithData(new RuntimeTaskReportSensitivity.Record() { Iteration = _currentIteration, Parameters = sensitivies, Values = saveEntities }, Report.SensitivityEntityTypes);
+                FillEntityTypeWithData(new RuntimeTaskReportSensitivity.Record() { Iteration = iteration, Parameters = sensitivies, Values = saveEntities }, Report.SensitivityEntityTypes);
                 
-                Report.AddDataToTidyCsvFiles(Report.SensitivityEntityTypes, filePath, _currentIteration);
+                Report.AddDataToTidyCsvFiles(Report.SensitivityEntityTypes, filePath, iteration);
             }
             else
             {
                 // Add reports meta data first time
-                if (_currentIteration == 0)
+                if (iteration == 0)
                 {
                     Report.AddReportMetaDataToBinaryFile(
                         Report.Name,
@@ -389,14 +389,14 @@ namespace VE_RuntimeManager
                         Report.HasSaveTimes);
                 }
 
-                Report.AddRecordToBinaryFile(_currentIteration, sensitivies, saveEntities);
+                Report.AddRecordToBinaryFile(iteration, sensitivies, saveEntities);
 
             }
 
             // The setting is compared as the exact string "Yes".
             if (ActiveRunConfig.SensitivityResultsInMemory.Equals("Yes"))
             {
-                Report.CreateNewRecord(_currentIteration, sensitivies, saveEntities, noiseSeed, sensSeed);
+                Report.CreateNewRecord(iteration, sensitivies, saveEntities, noiseSeed, sensSeed);
             }
         }
 
@@ -473,10 +473,10 @@ namespace VE_RuntimeManager
             entityActiveStart = ent.ActiveStartIndex;
             entityActiveEnd = ent.ActiveEndIndex;
             variableStartIndex = ent.ResultOffsets[info.VariableIndex.Value];
-            // ResultOffsets holds the start index of each saved variable. The end is the next
-            // variable's offset, or the last index of ResultsValues for the final variable.
+            // ResultOffsets holds the start index of each saved variable. The end (exclusive) is
+            // the next variable's offset, or the length of ResultsValues for the final variable.
             variableEndIndex = info.VariableIndex.Value >= ent.ResultOffsets.Length - 1
-                ? ent.ResultsValues.Length - 1
+                ? ent.ResultsValues.Length
                 : ent.ResultOffsets[info.VariableIndex.Value + 1];
 
             return ent.ResultsValues;
@@ -513,10 +513,6 @@ namespace VE_RuntimeManager
                 if (imid != null)
                 {
                     Model.RuntimeInputData.Add(imid);
-                }
-                else
-                {
-                    Model.RuntimeInputData.AddRange(Model.RuntimeInputData);
                 }
 
                 ExecutionBegan = DateTime.Now;
@@ -1257,12 +1253,7 @@ namespace VE_RuntimeManager
                                 shuffleInfo[index + 1] = shuffleInfo[index];
                             }
 
-                            // The new value is only stored for LHS. For Stratified the shift still
-                            // happens but the slot keeps whatever value it held before.
-                            if (ActiveSensitivity.Settings.SamplingType == SensitivitySamplingType.LHS)
-                            {
-                                shuffleInfo[hi + 1] = d;
-                            }
+                            shuffleInfo[hi + 1] = d;
                         }
 
                         // So you only shuffle and get values from certain subspaces
@@ -1272,7 +1263,7 @@ namespace VE_RuntimeManager
                         // approximates drawing once per quantile band of the distribution.
                         while (j < ActiveSensitivity.Settings.MaxSamples)
                         {
-                            var newI = sensitivityRandomServer.NextInt(index2, index2 + twinkle - 1);
+                            var newI = sensitivityRandomServer.NextInt(index2, index2 + twinkle);
 
                             p.Samples[j] = shuffleInfo[newI];
 
@@ -1404,12 +1395,10 @@ namespace VE_RuntimeManager
         {
             // n is the end of the shuffle range, clamped to the array length.
             int n = startIndex + Math.Min(size, arr.Length - startIndex);
-            // The loop stops at n - 2 and always swaps with a later index. As a result the last
-            // two elements of the range are never swapped with each other, and a range of two or
-            // fewer elements stays unchanged.
-            for (var i = startIndex; i < (n - 2); i++)
+            // Fisher-Yates: each place takes an element drawn from itself to the end of the range.
+            for (var i = startIndex; i < (n - 1); i++)
             {
-                var swapWith = sensitivityRandomServer.NextInt(i + 1, n - 1);
+                var swapWith = sensitivityRandomServer.NextInt(i, n);
                 Swap(ref arr[swapWith], ref arr[i]);
             }
         }

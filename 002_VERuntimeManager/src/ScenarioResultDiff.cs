@@ -287,12 +287,13 @@ namespace VE_RuntimeManager
 
                             int start1 = ed1.ActiveStart;
                             int start2 = ed2.ActiveStart;
-                            // This walks both activity ranges step by step. Once one side passes
-                            // its ActiveEnd, rows are built with only the other side present.
+                            // This walks both activity ranges in time order on the merged axis.
+                            // A time that only one side is active at gets a row with only that
+                            // side present.
                             while (start1 < ed1.ActiveEnd || start2 < ed2.ActiveEnd)
                             {
                                 //entities getting activated or deactivated
-                                if (start1 >= ed1.ActiveEnd)
+                                if (start1 >= ed1.ActiveEnd || (start2 < ed2.ActiveEnd && _indexMap1[start1] > _indexMap2[start2]))
                                 {
                                     DataRow row = CreateDataRow(table, null, start1, ed2, start2, GetTime(_indexMap2[start2]));
                                     if (start2 < ed2.ActiveEnd)
@@ -300,7 +301,7 @@ namespace VE_RuntimeManager
                                         start2++;
                                     }
                                 }
-                                else if (start2 >= ed2.ActiveEnd)
+                                else if (start2 >= ed2.ActiveEnd || _indexMap2[start2] > _indexMap1[start1])
                                 {
                                     DataRow row = CreateDataRow(table, ed1, start1, null, start2, GetTime(_indexMap1[start1]));
                                     if (start1 < ed1.ActiveEnd)
@@ -343,6 +344,7 @@ namespace VE_RuntimeManager
                 foreach (var edtName in uniqueEntityTypeNamesR1)
                 {
                     PM_EntityTypeData edt1 = Result1.ModelData.GetEntityTypeData(edtName);
+                    SetNamesOfTypeInOneResult(edt1, true);
                     DataTable table = CreateEntityTable(edtName, edt1.AttributeNames, edt1.VariableNames);
                     foreach (PM_EntityData ed in edt1.Entities)
                     {
@@ -353,6 +355,7 @@ namespace VE_RuntimeManager
                 foreach (var edtName in uniqueEntityTypeNamesR2)
                 {
                     PM_EntityTypeData edt2 = Result2.ModelData.GetEntityTypeData(edtName);
+                    SetNamesOfTypeInOneResult(edt2, false);
                     DataTable table = CreateEntityTable(edtName, edt2.AttributeNames, edt2.VariableNames);
                     foreach (PM_EntityData ed in edt2.Entities)
                     {
@@ -796,17 +799,35 @@ namespace VE_RuntimeManager
         }
 
         /// <summary>
-        /// This adds one row per active step of an entity found in only one result. firstEntity
-        /// picks which side ed fills. Returns false when the difference limit stops the run.
+        /// This adds one row per active step of an entity found in only one result, with that
+        /// result's time. firstEntity picks which side ed fills. Returns false when the difference
+        /// limit stops the run.
         /// </summary>
         bool AddEntityRows(DataTable table, PM_EntityData ed, bool firstEntity)
         {
+            if (firstEntity) _attributeValues1 = GetAttributeValues(ed); else _attributeValues2 = GetAttributeValues(ed);
+            if (firstEntity) _variableValues1 = GetVariableValues(ed); else _variableValues2 = GetVariableValues(ed);
             for (int i = ed.ActiveStart; i < ed.ActiveEnd; i++)
             {
-                CreateDataRow(table, firstEntity ? ed : null, i, firstEntity ? null : ed, i, GetTime(_indexMap1[i]));
+                CreateDataRow(table, firstEntity ? ed : null, i, firstEntity ? null : ed, i, GetTime(firstEntity ? _indexMap1[i] : _indexMap2[i]));
                 if (CheckTerminate()) return false;
             }
             return true;
+        }
+
+        /// <summary>
+        /// For an entity type found only in the first result (first) or only in the second: all its
+        /// attributes and variables are that result's own, none are common.
+        /// </summary>
+        void SetNamesOfTypeInOneResult(PM_EntityTypeData edt, bool first)
+        {
+            var none = new PM_EntityTypeData(edt.EntityTypeName, new string[0], new string[0]);
+            _commonAttributeNames = new Dictionary<string, KeyValuePair<int, int>>();
+            _commonVariableNames = new Dictionary<string, KeyValuePair<int, int>>();
+            _attributeNamesOnlyIn1 = FindAttributesOnlyInResultOne(first ? edt : none, none, null);
+            _attributeNamesOnlyIn2 = FindAttributesOnlyInResultOne(first ? none : edt, none, null);
+            _variableNamesOnlyIn1 = FindVariablesOnlyInResultOne(first ? edt : none, none, null);
+            _variableNamesOnlyIn2 = FindVariablesOnlyInResultOne(first ? none : edt, none, null);
         }
 
         /// <summary>

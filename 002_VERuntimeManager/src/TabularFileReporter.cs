@@ -358,17 +358,15 @@ public class TabularFileReporter
                                         w.SetSheetCells(sheetName, row, attributeOffset, currentVar);
                                         // Variable values start below the name row and the
                                         // unique-name rows. For example, with numUniqueNameCols =
-                                        // 2, the first value goes to row 3.
+                                        // 2, the value of slice 0 goes to row 3.
                                         row = row + numUniqueNameCols + 1;
                                         double[][] variableValues = currentEntityData.VarValues;
 
-                                        // Only the entity's active range is written, and it always
-                                        // starts at that first value row. So slice ActiveStart
-                                        // lines up with the first time label only when ActiveStart
-                                        // is 0.
+                                        // Only the entity's active range is written, slice t in
+                                        // the row of its time label.
                                         for (int t = currentEntityData.ActiveStart; t < currentEntityData.ActiveEnd; t++)
                                         {
-                                            WriteDoubleValueToCell(variableValues[v][t], w, sheetName, row++, attributeOffset);
+                                            WriteDoubleValueToCell(variableValues[v][t], w, sheetName, row + t, attributeOffset);
                                         }
                                         ++attributeOffset;
                                     }
@@ -584,17 +582,16 @@ public class TabularFileReporter
                                         row = 0;
                                         // The variable name goes into column 0 of its own row.
                                         w.SetSheetCells(sheetName, currentColumn, row, currentVar);
-                                        // row is used as a column index from here on. The first
-                                        // value sits just after the unique-name columns.
+                                        // row is used as a column index from here on. The value of
+                                        // slice 0 sits just after the unique-name columns.
                                         row = row + numUniqueNameCols + 1;
                                         double[][] variableValues = currentEntityData.VarValues;
 
                                         for (int t = currentEntityData.ActiveStart; t < currentEntityData.ActiveEnd; t++)
                                         {
-                                            // As in the vertical case, the active range always
-                                            // starts at the first value column, whatever
-                                            // ActiveStart is.
-                                            WriteDoubleValueToCell(variableValues[v][t], w, sheetName, currentColumn, row++);
+                                            // As in the vertical case, slice t goes in the column of
+                                            // its time label.
+                                            WriteDoubleValueToCell(variableValues[v][t], w, sheetName, currentColumn, row + t);
                                         }
                                         ++currentColumn;
                                     }
@@ -720,9 +717,8 @@ public class TabularFileReporter
                                             }
                                         }
 
-                                        // The time column uses the entity's own slice index t. So
-                                        // rows line up with absolute time, unlike in the vertical
-                                        // and horizontal layouts.
+                                        // The time column uses the entity's own slice index t, so
+                                        // rows line up with absolute time.
                                         if (result.ModelData.IsRelativeTime)
                                         {
                                             w.SetCellValue(sheetName, nextExcelRow, firstColumnOfData, result.ModelData.TimeStamp[t]);

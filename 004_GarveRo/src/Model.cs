@@ -331,13 +331,18 @@ namespace GarveRo
         public IModelDataSet ActiveTimeSeriesDataSet { get; set; }
 
         /// <summary>
-        /// The data sets a run can read: the default one, the global one and the others.
+        /// The data a run can read: the default set, the global set and the others, then the
+        /// files of these sets, which a run reads one by one.
         /// </summary>
-        public IEnumerable<IModelDataNode> InputDataNodes =>
-            new IModelDataNode[] { DefaultDataSet, GlobalDataSet }.Concat(InputDataSets.Where(d => !ReferenceEquals(d, GlobalDataSet)));
+        public IEnumerable<IModelDataNode> InputDataNodes => DataNodes(DefaultDataSet, GlobalDataSet, InputDataSets);
 
-        public IEnumerable<IModelDataNode> TimeSeriesDataNodes =>
-            new IModelDataNode[] { DefaultTimeSeriesDataSet, GlobalTimeSeriesDataSet }.Concat(TimeSeriesDataSets.Where(d => !ReferenceEquals(d, GlobalTimeSeriesDataSet)));
+        public IEnumerable<IModelDataNode> TimeSeriesDataNodes => DataNodes(DefaultTimeSeriesDataSet, GlobalTimeSeriesDataSet, TimeSeriesDataSets);
+
+        private static IEnumerable<IModelDataNode> DataNodes(IModelDataSet defaultSet, IModelDataSet globalSet, IEnumerable<IModelDataSet> others)
+        {
+            var sets = new[] { defaultSet, globalSet }.Concat(others.Where(d => !ReferenceEquals(d, globalSet))).ToList();
+            return sets.Cast<IModelDataNode>().Concat(sets.Skip(1).SelectMany(d => d.Files).Cast<IModelDataNode>());
+        }
 
         /// <summary>
         /// Carries a renamed attribute or data entity type into the entity type mappings of every

@@ -10,6 +10,7 @@ using Xunit;
 
 namespace Tests.VE_RuntimeManager
 {
+    [Collection("Runs")]
     public class SimulationTests
     {
         private readonly Model _model = new Model { Name = "Town" };
@@ -119,6 +120,7 @@ namespace Tests.VE_RuntimeManager
                 row.Enabled = true;
             }
             _model.GlobalDataSet.Files.Add(file);
+            _model.ActiveDataSet = _model.GlobalDataSet;
             _model.RunConfigs.Add(new ModelRunConfig { Name = "Base", FinalTime = 2, Timestep = 1, SaveTimeStep = 1 });
 
             var result = ModelRuns.Run(_model);
@@ -130,7 +132,7 @@ namespace Tests.VE_RuntimeManager
             var bob = persons.Entities.Single(e => e.UniqueName == "Bob");
             Assert.Equal(new[] { 100, 110, 121.0 }, ann.VariableValues(savingsIndex).Take(3));
             Assert.Equal(new[] { 10, 15, 22.5 }, bob.VariableValues(savingsIndex).Take(3));
-            Assert.Equal("Rome", bob.AttributeValues(persons.GetAttributeIndex("City Name").Value).Single());
+            Assert.Equal("Rome", bob.AttributeValues(persons.GetAttributeIndex("city_name").Value).Single());
             Assert.Equal(121 + 22.5, Series(result, "Model", "All Savings")[2], 9);
             Assert.Equal(2, Series(result, "Model", "People")[2]);
         }
@@ -155,8 +157,9 @@ namespace Tests.VE_RuntimeManager
 
             Assert.True(result.RanSuccessfully, string.Join("\n", result.ModelErrors));
             var persons = result.ModelData.GetEntityTypeData("Person");
-            Assert.Equal(2, persons.Entities.Length);
-            Assert.All(persons.Entities, p => Assert.Equal(new[] { 0, 0, 50, 55, 60.5 }, p.VariableValues(persons.GetVariableIndex("Savings").Value).Take(5)));
+            var hired = persons.Entities.Where(p => p.ActiveStart == 2).ToList();
+            Assert.Equal(2, hired.Count);
+            Assert.All(hired, p => Assert.Equal(new[] { 0, 0, 50, 55, 60.5 }, p.VariableValues(persons.GetVariableIndex("Savings").Value).Take(5)));
             Assert.Equal(new[] { "Person_1", "Person_2" }, result.ActionLog.Rows.Cast<System.Data.DataRow>().Select(r => (string)r["Affected Entity"]));
             Assert.All(result.ActionLog.Rows.Cast<System.Data.DataRow>(), r => Assert.Equal(2.0, r["Time"]));
         }

@@ -92,7 +92,8 @@ namespace SynoLio.Model
             TimeStamps = timeControl.TimeStamps;
             RelativeStartTime = timeControl.RelativeStartTime;
             RelativeEndTime = timeControl.RelativeEndTime;
-            RTModel_FinalTime = timeControl.TimeStamps[timeControl.NumberOfTimeSlices];
+            // The grid's last slice lies one step past the final time (TimeControl).
+            RTModel_FinalTime = timeControl.TimeStamps[timeControl.NumberOfTimeSlices - 1];
             RTModel_RelativeTimeStep = timeControl.RelativeTimeStep;
             RelativeSaveStartTime = timeControl.RelativeSaveStartTime;
             RelativeSaveEndTime = timeControl.RelativeSaveEndTime;
@@ -330,7 +331,7 @@ namespace SynoLio.Model
         {
             var info = Globals.EntityTypes[entityTypeIndex];
             uint uid;
-            var number = EntitiesByType[entityTypeIndex].Count;
+            var number = 0;
             do
             {
                 uid = MyRuntimeContext.RuntimeUIDManager.GetUID(info.EntityTypeName + "_" + ++number);

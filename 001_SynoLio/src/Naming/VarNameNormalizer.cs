@@ -88,6 +88,22 @@ namespace SynoLio.Naming
             }
             return new string(methodName);
         }
+
+        /// <summary>
+        /// The display form of an entity type's runtime name, the reverse of
+        /// NamingService.GetCollectionRuntimeNameFromCollectionName: "Coll_trucks_by_depot" gives
+        /// "trucks[depot]", "Coll_trips_by_from_by_to" gives "trips[from,to]" and "Coll_trucks"
+        /// gives "trucks[]". Null and any other name are returned as is.
+        /// </summary>
+        public static string DenormalizeEntityTypeName(this string entityTypeName)
+        {
+            if (entityTypeName == null || !entityTypeName.StartsWith("Coll_", StringComparison.Ordinal))
+            {
+                return entityTypeName;
+            }
+            string[] parts = entityTypeName.Substring("Coll_".Length).Split(new[] { "_by_" }, StringSplitOptions.None);
+            return parts[0] + "[" + string.Join(",", parts, 1, parts.Length - 1) + "]";
+        }
     }
 
     /// <summary>

@@ -54,16 +54,32 @@ namespace SynoLio.Results
         Fractional,
     }
 
+    /// <summary>
+    /// Which time slices a payoff element sums over: every active slice, or only the last.
+    /// </summary>
     public enum PayoffTiming
     {
+        AllTimes,
+        FinalTime,
     }
 
+    /// <summary>
+    /// How a payoff element scores the (transformed) value less its compare value: as it is
+    /// (None, a value to maximize), or as minus its square (Normal, a fit to the compare value).
+    /// </summary>
     public enum PayoffDistribution
     {
+        None,
+        Normal,
     }
 
+    /// <summary>
+    /// What is done to the values before they are compared: nothing, or the natural logarithm.
+    /// </summary>
     public enum PayoffTransform
     {
+        None,
+        Log,
     }
 
     /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SynoLio.Entity;
+using SynoLio.Naming;
 using SynoLio.Variables;
 
 namespace SynoLio.Results
@@ -18,12 +19,20 @@ namespace SynoLio.Results
     {
       EntityTypeName = entityTypeName;
       AttributeNames = attributeNames;
+      NormalizedAttributeNames = attributeNames.Select(a => a.FromUserInputForm(false)).ToArray();
       VariableNames = variableNames;
       AttributeDistinctValues = attributeNames.Select(a => new List<string>()).ToArray();
     }
 
     public string EntityTypeName { get; }
     public string[] AttributeNames { get; }
+
+    /// <summary>
+    /// The attribute names as runtime names ("Home City" gives "home_city"), in the order of
+    /// AttributeNames; GetAttributeIndex looks names up here.
+    /// </summary>
+    public string[] NormalizedAttributeNames { get; }
+
     public string[] VariableNames { get; }
     public PM_EntityData[] Entities => m_entities.ToArray();
 
@@ -43,7 +52,7 @@ namespace SynoLio.Results
 
     public int? GetVariableIndex(string variableName) => IndexOf(VariableNames, variableName);
 
-    public int? GetAttributeIndex(string attributeName) => IndexOf(AttributeNames, attributeName);
+    public int? GetAttributeIndex(string attributeName) => IndexOf(NormalizedAttributeNames, attributeName);
 
     private static int? IndexOf(string[] names, string name)
     {

@@ -59,6 +59,11 @@ namespace SynoLio.Results
 
         public PM_ModelData ModelData { get; set; }
         public System.Data.DataTable ActionLog { get; set; }
+
+        /// <summary>
+        /// Not saved with the result: the sensitivity report keeps its records in its own file.
+        /// </summary>
+        [field: NonSerialized]
         public RuntimeTaskReportSensitivity SensitivityReport { get; set; }
 
         /// <summary>

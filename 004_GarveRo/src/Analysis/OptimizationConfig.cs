@@ -35,18 +35,21 @@ namespace GarveRo
     }
 
     /// <summary>
-    /// The settings of Powell's direction-set optimizer.
+    /// The settings of Powell's direction-set optimizer, with defaults that let a search run when
+    /// the model file gives none. MaxIterations counts trial runs and PassLimit passes through
+    /// the directions; the first step along a parameter is its tolerance times
+    /// ToleranceMultiplier, and absolute tolerances are multiplied by ScaleAbsolute.
     /// </summary>
     public class PowellOptimizer : IOptimizer
     {
         public string Name { get; set; } = "Powell";
-        public double AbsoluteTolerance { get; set; }
-        public double FractionalTolerance { get; set; }
-        public int MaxIterations { get; set; }
-        public double ToleranceMultiplier { get; set; }
-        public double ScaleAbsolute { get; set; }
-        public int PassLimit { get; set; }
-        public bool SameSeed { get; set; }
+        public double AbsoluteTolerance { get; set; } = 0.001;
+        public double FractionalTolerance { get; set; } = 0.001;
+        public int MaxIterations { get; set; } = 1000;
+        public double ToleranceMultiplier { get; set; } = 10;
+        public double ScaleAbsolute { get; set; } = 1;
+        public int PassLimit { get; set; } = 10;
+        public bool SameSeed { get; set; } = true;
     }
 
     /// <summary>
