@@ -15,19 +15,25 @@ namespace Tests
     /// </summary>
     internal static class ModelRuns
     {
+        /// <summary>
+        /// The model's folder, where its data files are.
+        /// </summary>
+        public static readonly string StorageDirPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "model runs");
+
         public static ScenarioResult Run(Model model, IRuntimeAccessibleApp app = null)
         {
             model.MyModelChecker.PrepareModelForRun();
             var context = new RuntimeContext { MyModelInputDataManager = new ModelInputDataManager(model), MyModelTimeSeriesDataManager = new ModelTimeSeriesDataManager() };
-            context.StorageDirPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "model runs");
-            ((ModelInputDataManager)context.MyModelInputDataManager).InitData(context, model.InputDataNodes, null, true);
-            ((ModelTimeSeriesDataManager)context.MyModelTimeSeriesDataManager).InitData(context, model.TimeSeriesDataNodes, null, true);
+            context.StorageDirPath = StorageDirPath;
+            ((ModelInputDataManager)context.MyModelInputDataManager).InitData(context, model.InputDataNodes, context.StorageDirPath, true);
+            ((ModelTimeSeriesDataManager)context.MyModelTimeSeriesDataManager).InitData(context, model.TimeSeriesDataNodes, context.StorageDirPath, true);
             var adapter = new RuntimeAdapter(model, false);
             context.EntityTypeIndexes = adapter.EntityTypeIndexes;
             context.VariableIndexesByEntityType = adapter.VariableIndexesByEntityType;
             context.AttributeIndexesByEntityType = adapter.AttributeIndexesByEntityType;
             context.TableFunctionsByEntityType = adapter.TableFunctionIndexesByEntityType;
-            return RuntimeManager.Instance.Run(context, adapter, app).First();
+            // Enumerated to the end, as a run of all the configurations is, so an abort is reported.
+            return RuntimeManager.Instance.Run(context, adapter, app).ToList().First();
         }
     }
 }

@@ -1,8 +1,11 @@
 using System;
+using System.IO;
 using System.Linq;
 using GarveRo;
+using GarveRo.DataEntityTypes;
 using SynoLio;
 using SynoLio.Naming;
+using SynoLio.Model;
 using SynoLio.Results;
 using VenUtils;
 using VE_RuntimeManager;
@@ -162,6 +165,66 @@ namespace Tests.VE_RuntimeManager
             Assert.All(hired, p => Assert.Equal(new[] { 0, 0, 50, 55, 60.5 }, p.VariableValues(persons.GetVariableIndex("Savings").Value).Take(5)));
             Assert.Equal(new[] { "Person_1", "Person_2" }, result.ActionLog.Rows.Cast<System.Data.DataRow>().Select(r => (string)r["Affected Entity"]));
             Assert.All(result.ActionLog.Rows.Cast<System.Data.DataRow>(), r => Assert.Equal(2.0, r["Time"]));
+        }
+    
+        [Fact]
+        public void ATimeSeriesIsReadOntoAMonthlyCalendar()
+        {
+            var market = new EntityType("Market") { IsDataEntity = true };
+            _model.AddEntityType(market);
+            market.AddItem(new VAttribute("Region", isKey: true));
+            market.AddItem(new DataVariable("Price"));
+            market.AddItem(new StockVariable("Total Paid"));
+            market.AddItem(new FlowVariable("Paying") { EquationText = "Price", ToStock = "Total Paid" });
+            var folder = ModelRuns.StorageDirPath;
+            Directory.CreateDirectory(folder);
+            var path = Path.Combine(folder, "Market.csv");
+            File.WriteAllLines(path, new[] { "Region,Varname,2020-01-01,2020-03-01", "North,Price,10,30" });
+            var mapping = new EntityTypeMapping("Market", "Market");
+            foreach (var (field, type, target, aggregation) in new[] { ("Region", "Key", "Region", null), ("Price", "Variable", "Price", "Last") })
+            {
+                var row = mapping.MappingDataTable.NewRow();
+                row["dataFieldName"] = field;
+                row["dataFieldType"] = type;
+                row["dataEntityFieldName"] = target;
+                row["dataAggregationType"] = (object)aggregation ?? DBNull.Value;
+                mapping.MappingDataTable.Rows.Add(row);
+            }
+            _model.GlobalTimeSeriesDataSet.Files.Add(new ExternalDataSetFile(path, folder) { IsActive = true, Mapping = new ModelDataFileMapping("Market") { Mappings = new ListOfMappings { mapping } } });
+            _model.ActiveTimeSeriesDataSet = _model.GlobalTimeSeriesDataSet;
+            _model.RunConfigs.Add(new ModelRunConfig
+            {
+                Name = "Base", UsingCalendarTime = true, UnitOfTime = "Month", Timestep = 1, SaveTimeStep = 1,
+                InitialCalendarTime = new DateTime(2020, 1, 1), InitialSaveCalendarTime = new DateTime(2020, 1, 1),
+                FinalCalendarTime = new DateTime(2020, 6, 1), FinalSaveCalendarTime = new DateTime(2020, 6, 1),
+            });
+
+            var result = ModelRuns.Run(_model);
+
+            Assert.True(result.RanSuccessfully, string.Join("\n", result.ModelErrors));
+            Assert.Equal(new DateTime(2020, 4, 1), result.ModelData.TimeSlices[3]);
+            var north = result.ModelData.GetEntityTypeData("Market");
+            Assert.Equal("North", north.Entities.Single().UniqueName);
+            Assert.Equal(new[] { 0, 10, 20, 50, 80, 110.0 }, north.Entities.Single().VariableValues(north.GetVariableIndex("Total Paid").Value).Take(6));
+        }
+    
+        [Fact]
+        public void AbortStopsALongRunAndTheRunManagerReportsIt()
+        {
+            var town = _model.EntityTypeByName("Model");
+            town.AddItem(new StockVariable("Population") { EquationText = "100" });
+            town.AddItem(new FlowVariable("Births") { EquationText = "Population * 0.000001", ToStock = "Population" });
+            _model.RunConfigs.Add(new ModelRunConfig { Name = "Base", FinalTime = 1000000, Timestep = 1, SaveTimeStep = 1 });
+            VE_PrimitiveBase.RTModel_CurrentTimeSlice = 0;
+            var aborter = System.Threading.Tasks.Task.Run(() =>
+            {
+                while (VE_PrimitiveBase.RTModel_CurrentTimeSlice < 1000)
+                    System.Threading.Thread.Sleep(1);
+                RuntimeManager.Instance.Abort();
+            });
+
+            Assert.Throws<RuntimeAbortException>(() => ModelRuns.Run(_model));
+            aborter.Wait();
         }
     }
 }
