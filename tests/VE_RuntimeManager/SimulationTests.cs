@@ -138,6 +138,9 @@ namespace Tests.VE_RuntimeManager
             Assert.Equal("Rome", bob.AttributeValues(persons.GetAttributeIndex("city_name").Value).Single());
             Assert.Equal(121 + 22.5, Series(result, "Model", "All Savings")[2], 9);
             Assert.Equal(2, Series(result, "Model", "People")[2]);
+            var pivot = result.DataReport.GetPivotTable().Result.Rows.Cast<System.Data.DataRow>().Where(r => (string)r["EntityName"] == "Bob").ToList();
+            Assert.Contains(pivot, r => (string)r["FieldName"] == "City Name" && (string)r["FieldValue"] == "Rome");
+            Assert.Contains(pivot, r => (string)r["FieldName"] == "Savings" && (string)r["FieldValue"] == "15");
         }
     
         [Fact]
@@ -163,8 +166,9 @@ namespace Tests.VE_RuntimeManager
             var hired = persons.Entities.Where(p => p.ActiveStart == 2).ToList();
             Assert.Equal(2, hired.Count);
             Assert.All(hired, p => Assert.Equal(new[] { 0, 0, 50, 55, 60.5 }, p.VariableValues(persons.GetVariableIndex("Savings").Value).Take(5)));
-            Assert.Equal(new[] { "Person_1", "Person_2" }, result.ActionLog.Rows.Cast<System.Data.DataRow>().Select(r => (string)r["Affected Entity"]));
-            Assert.All(result.ActionLog.Rows.Cast<System.Data.DataRow>(), r => Assert.Equal(2.0, r["Time"]));
+            var log = result.DataReport.GetActionLogDataTable().Rows.Cast<System.Data.DataRow>().ToList();
+            Assert.Equal(new[] { "Person_1", "Person_2" }, log.Select(r => (string)r["Affected Entity"]));
+            Assert.All(log, r => Assert.Equal(2.0, r["Time"]));
         }
     
         [Fact]

@@ -59,6 +59,7 @@ namespace SynoLio.Results
 
         public PM_ModelData ModelData { get; set; }
         public System.Data.DataTable ActionLog { get; set; }
+        public ScenarioResultsDataSet DataReport => new ScenarioResultsDataSet(this);
 
         /// <summary>
         /// Not saved with the result: the sensitivity report keeps its records in its own file.
