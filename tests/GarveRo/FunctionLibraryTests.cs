@@ -25,7 +25,8 @@ namespace Tests.GarveRo
                 Assert.Equal(3.0, functions.GetVentityMethod("Step").Invoke(12.0, 3.0, 10.0));
                 Assert.Equal(ObjectIdentifierType.KeywordRandom, functions.GetVentityMethod("Random_Normal").ObjectIdentifierType);
                 Assert.Contains(functions.FunctionAutoComplete, p => p.StartsWith("Max("));
-                Assert.Contains("Double It(x)?" + (int)ObjectIdentifierType.TimeArgValidatedModelObject, functions.FunctionAutoComplete);
+                Assert.Contains("Double It(x)?" + (int)ObjectIdentifierType.KeywordMacro, functions.FunctionAutoComplete);
+                Assert.Contains("SMOOTH(Input, DelayTime)?" + (int)ObjectIdentifierType.KeywordMacro, functions.FunctionAutoComplete);
                 Assert.Null(functions.GetVentityMethod("NoSuchFunction"));
             }
             finally

@@ -103,6 +103,7 @@ namespace Tests.GarveRo
             _model.MyModelChecker.PrepareModelForRun();
 
             Assert.Empty(_model.ErrorKeeper.AllErrors);
+            Assert.True(global::GarveRo.Parsing.ParseEngine.ParseForNumericExpression(smoothed.EquationText, _model, _person).ContainsMACRO);
             var result = _person.GetVariable("Smoothed SMOOTH1 SMOOTH");
             Assert.IsType<StockVariable>(result);
             Assert.Equal(result.RuntimeName + "_CURRENT*((double)2)", smoothed.CompilableEquationText);

@@ -53,6 +53,13 @@ namespace GarveRo.FunctionImports
                 _builtinFunctions.Add("Exp", VentityFuncSpecFor("System.Math", "Exp", "Returns e raised to the specified power.", "Exp(value)", SynoLio.ObjectIdentifierType.ValueArgument));
                 _builtinFunctions.Add("Pow", VentityFuncSpecFor("System.Math", "Pow", "Returns a specified number raised to the specified power.", "Pow(value,exponent)", SynoLio.ObjectIdentifierType.ValueArgument));
                 _builtinFunctions.Add("Sqrt", VentityFuncSpecFor("System.Math", "Sqrt", "Returns the square root of a specified number.", "Sqrt(value)", SynoLio.ObjectIdentifierType.ValueArgument));
+                // The built-in macros, as macros: a call of one is expanded into its variables.
+                foreach (var template in GarveRo.Macros.MacroTemplateKeeper.BuiltinTemplates)
+                {
+                    var inputs = template.MacroVariables.Where(v => v.InputNumber > 0).OrderBy(v => v.InputNumber).Select(v => v.Name.Replace("M$", "")).ToList();
+                    _builtinFunctions.Add(template.Name, new VentityFuncSpec(GetType().GetMethod("DummyMacroFunc"), template.Name, "Built-in macro " + template.Name + ".",
+                        template.Name + "(" + string.Join(", ", inputs) + ")", SynoLio.ObjectIdentifierType.KeywordMacro, inputs.Count, inputs.Count));
+                }
                 // If any of them failed to load, remove them.
                 List<string> removelist = new List<string>(_builtinFunctions.Keys);
                 // Entries whose method could not be found are null and get dropped. The keys are
@@ -232,7 +239,7 @@ namespace GarveRo.FunctionImports
             // This is looked up by name through reflection, so it must stay public with this name.
             // It returns NaN and only stands in for a method in the spec.
             MethodInfo dummyMacroFunc = this.GetType().GetMethod("DummyMacroFunc");
-            _userMacroFunctions[userMacro.Name] = new VentityFuncSpec(dummyMacroFunc, userMacro.Name, userMacro.Description, prototype, SynoLio.ObjectIdentifierType.TimeArgValidatedModelObject,
+            _userMacroFunctions[userMacro.Name] = new VentityFuncSpec(dummyMacroFunc, userMacro.Name, userMacro.Description, prototype, SynoLio.ObjectIdentifierType.KeywordMacro,
                 userMacro.InputVarNames.Count, userMacro.InputVarNames.Count);
 
         }

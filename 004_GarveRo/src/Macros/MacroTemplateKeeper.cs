@@ -233,6 +233,8 @@ namespace GarveRo.Macros
         }
 
 
+        public static IEnumerable<MacroTemplate> BuiltinTemplates => _builtinTemplates.Values;
+
         /// <summary>
         /// User macros are looked up first, so they take precedence over built-ins. Returns null
         /// when neither dictionary has the name.

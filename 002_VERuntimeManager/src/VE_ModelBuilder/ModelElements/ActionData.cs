@@ -188,7 +188,7 @@ namespace VE_RuntimeManager.VE_ModelBuilder.ModelElements
             {
                 var s = from.Split(VarNameNormalizer.RelationshipItemSeparatorChar);
                 // The first segment must be at least three characters, or Substring throws.
-                if (s[0].Substring(0, 3).ToLower() == "new")
+                if (s[0].StartsWith("new", System.StringComparison.OrdinalIgnoreCase))
                 {
                     // "new" segments become an m_new field name with the remainder normalised,
                     // such as newOrder<sep>qty becoming m_new plus the normalised "Order", a dot
@@ -217,7 +217,7 @@ namespace VE_RuntimeManager.VE_ModelBuilder.ModelElements
             if (from.Contains(VarNameNormalizer.RelationshipItemSeparatorChar))
             {
                 var s = from.Split(VarNameNormalizer.RelationshipItemSeparatorChar);
-                return s[0].Substring(0, 3).ToLower() == "new";
+                return s[0].StartsWith("new", System.StringComparison.OrdinalIgnoreCase);
             }
 
             return false;
