@@ -57,6 +57,7 @@ namespace Tests.VE_RuntimeManager
             town.AddItem(new AuxiliaryVariable("Smoothed") { EquationText = "SMOOTH(Input, 4)" });
             town.AddItem(new TableFunction("Effect") { XAxisMax = 10, YAxisMax = 3, DataPoints = new[] { new PointD(0, 0), new PointD(5, 1), new PointD(10, 3) } });
             town.AddItem(new AuxiliaryVariable("Effect Now") { EquationText = "Effect(Smoothed)" });
+            town.AddItem(new AuxiliaryVariable("Lagged") { EquationText = "DelayInformation(Input, 2)" });
             _model.RunConfigs.Add(new ModelRunConfig { Name = "Base", FinalTime = 6, Timestep = 1, SaveTimeStep = 1 });
 
             var result = ModelRuns.Run(_model);
@@ -65,6 +66,7 @@ namespace Tests.VE_RuntimeManager
             var smoothed = 10 * (1 - Math.Pow(0.75, 4));
             Assert.Equal(smoothed, Series(result, "Model", "Smoothed")[5], 9);
             Assert.Equal(1 + (smoothed - 5) / 5 * 2, Series(result, "Model", "Effect Now")[5], 9);
+            Assert.Equal(new[] { 0, 0, 0, 10, 10.0 }, Series(result, "Model", "Lagged").Take(5));
         }
     
         [Fact]

@@ -180,6 +180,19 @@ namespace SynoLio.Entity
         }
 
         /// <summary>
+        /// The value a saved variable had delayTime ago, for DelayInformation(); before the
+        /// entity started, the value it started with.
+        /// </summary>
+        public double DelayInformation(double delayTime, int savedIndex)
+        {
+            var steps = (int)Math.Round(delayTime / MyRuntimeModel.RTModel_RelativeTimeStep);
+            var history = m_history?[savedIndex];
+            if (steps <= 0 || history == null || history.Count == 0)
+                return GetSavedValue(savedIndex);
+            return history[Math.Max(0, history.Count - steps)];
+        }
+
+        /// <summary>
         /// Packs the stored values into ResultsValues, one block per saved variable: every active
         /// slice for Range, the first value for Constant; attributes never set get empty logs.
         /// </summary>
