@@ -104,6 +104,16 @@ namespace Tests.VE_RuntimeManager
             var total = new AggregateVariable("Total Savings") { AggregateFunction = "Sum" };
             people.AddItem(total);
             total.TargetVariableName = "Savings";
+            var byCity = new VCollection("Person[City Name]", person.MyTag) { BaseType = "Person" };
+            person.AddItem(byCity);
+            byCity.AddItem(new VAttribute("City Name", null, true, false, null, null));
+            var citySavings = new AggregateVariable("City Savings") { AggregateFunction = "Sum" };
+            byCity.AddItem(citySavings);
+            citySavings.TargetVariableName = "Savings";
+            var residents = new VReference("Residents", byCity);
+            city.AddItem(residents);
+            residents.SetConditionValue("City Name", "Name");
+            city.AddItem(new AuxiliaryVariable("Resident Savings") { EquationText = "Residents.City Savings" });
             var town = _model.EntityTypeByName("Model");
             town.AddItem(new AuxiliaryVariable("All Savings") { EquationText = "Person[].Total Savings" });
             town.AddItem(new AuxiliaryVariable("People") { EquationText = "Person[].Count" });
@@ -140,6 +150,8 @@ namespace Tests.VE_RuntimeManager
             Assert.Equal("Rome", bob.AttributeValues(persons.GetAttributeIndex("city_name").Value).Single());
             Assert.Equal(121 + 22.5, Series(result, "Model", "All Savings")[2], 9);
             Assert.Equal(2, Series(result, "Model", "People")[2]);
+            var cities = result.ModelData.GetEntityTypeData("City");
+            Assert.Equal(22.5, cities.Entities.Single(c => c.UniqueName == "Rome").VariableValues(cities.GetVariableIndex("Resident Savings").Value)[2], 9);
             var pivot = result.DataReport.GetPivotTable().Result.Rows.Cast<System.Data.DataRow>().Where(r => (string)r["EntityName"] == "Bob").ToList();
             Assert.Contains(pivot, r => (string)r["FieldName"] == "City Name" && (string)r["FieldValue"] == "Rome");
             Assert.Contains(pivot, r => (string)r["FieldName"] == "Savings" && (string)r["FieldValue"] == "15");

@@ -442,6 +442,18 @@ namespace VE_RuntimeManager.VE_ModelBuilder
                 Line($"{field}.Members.Clear();");
                 Line($"ForEach<{ClassName(m_classes[membersIndex])}>({membersIndex}, e => {field}.Members.Add(e));");
             }
+            foreach (var collection in m_classes.Where(c => c.IsCollection && !c.MyCapsule.IsMainCollection))
+            {
+                // A keyed collection has a bucket per value of its keys, made with the first member
+                // that has them.
+                var index = IndexOf(collection.MyCapsule);
+                var membersIndex = IndexOf((Capsule)collection.MyCapsule.Parent);
+                var bucketClass = ClassName(collection);
+                var uid = "MyRuntimeContext.RuntimeUIDManager.FindUID(" + string.Join(", ", collection.CollectionUIDArguments.Split(',').Select(a => "(int)e." + a.Trim())) + ")";
+                var keys = ((VCollection)collection.MyCapsule).KeyAttributes.Select(k => $"b.{k.RuntimeName}.CurrentValue = e.{k.RuntimeName}.CurrentValue;");
+                Line($"ForEach<{bucketClass}>({index}, b => b.Members.Clear());");
+                Line($"ForEach<{ClassName(m_classes[membersIndex])}>({membersIndex}, e => {{ var b = ({bucketClass})FindEntity({index}, {uid}); if (b == null) {{ b = ({bucketClass})CreateEntity({index}, {uid}); {string.Join(" ", keys)} }} b.Members.Add(e); }});");
+            }
             for (var index = 0; index < m_classes.Count; index++)
             {
                 if (m_classes[index].References.Any())
