@@ -169,6 +169,9 @@ namespace Tests.VE_RuntimeManager
             var hire = new VAction("Hire", town.MyTag) { ActionType = ActionTypes.Create, EntityTypeToCreate = "Person", NumberToCreate = "2" };
             town.AddItem(hire);
             hire.AddItem(new StockVariable("newPerson" + VarNameNormalizer.RelationshipItemSeparatorChar + "Savings") { EquationText = "50" });
+            town.AddItem(new StockVariable("Hired"));
+            hire.AddItem(new VReference("Parent", town));
+            hire.AddItem(new AuxiliaryVariable("Parent" + VarNameNormalizer.RelationshipItemSeparatorChar + "Hired") { EquationText = "Parent.Hired + 1" });
             town.AddItem(new Trigger("Hiring") { ScheduleType = ActionScheduleTypes.Occurs, ConditionExpression = "Time = 2", ActionRefToInvoke = "Hire" });
             _model.ActionLoggingEnabled = true;
             _model.RunConfigs.Add(new ModelRunConfig { Name = "Base", FinalTime = 4, Timestep = 1, SaveTimeStep = 1 });
@@ -180,6 +183,7 @@ namespace Tests.VE_RuntimeManager
             var hired = persons.Entities.Where(p => p.ActiveStart == 2).ToList();
             Assert.Equal(2, hired.Count);
             Assert.All(hired, p => Assert.Equal(new[] { 0, 0, 50, 55, 60.5 }, p.VariableValues(persons.GetVariableIndex("Savings").Value).Take(5)));
+            Assert.Equal(new[] { 0, 0, 2, 2.0 }, Series(result, "Model", "Hired").Take(4));
             var log = result.DataReport.GetActionLogDataTable().Rows.Cast<System.Data.DataRow>().ToList();
             Assert.Equal(new[] { "Person_1", "Person_2" }, log.Select(r => (string)r["Affected Entity"]));
             Assert.All(log, r => Assert.Equal(2.0, r["Time"]));

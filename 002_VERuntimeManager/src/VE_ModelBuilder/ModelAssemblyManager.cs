@@ -333,9 +333,11 @@ namespace VE_RuntimeManager.VE_ModelBuilder
             var vAction = action.MyAction;
             var parentClass = ClassName(m_classes[IndexOf((Capsule)vAction.Parent)]);
             Line($"public {parentClass} _myParent; public VE_EntityTypeBase _invoker;");
-            var evaluations = (vAction.ActionVariableSequenceList ?? new List<Variable>())
-                .Where(v => !(v is StockVariable) && !v.Name.Contains(VarNameNormalizer.RelationshipItemSeparatorChar))
-                .Select(v => action.OptimizeInstruction(v.ActionEvaluationText) + ";").ToList();
+            // A variable named with a path (parent●x, newperson●x, ref●x) sets x of that entity.
+            var evaluations = (vAction.ActionVariableSequenceList ?? new List<Variable>()).Where(v => !(v is StockVariable)).Select(v =>
+                v.Name.Contains(VarNameNormalizer.RelationshipItemSeparatorChar)
+                    ? action.ConvertFromSurrogateSeparator(v.RuntimeName) + "_CURRENT = " + action.OptimizeInstruction(v.ActionEvaluationText.Substring(v.ActionEvaluationText.IndexOf(" = ") + 3)) + ";"
+                    : action.OptimizeInstruction(v.ActionEvaluationText) + ";").ToList();
             var createdIndex = vAction.ActionType == ActionTypes.Create ? IndexOf(m_adapter.ModelDefinition.EntityTypeByName(vAction.EntityTypeToCreate)) : -1;
             var created = createdIndex < 0 ? null : ClassName(m_classes[createdIndex]);
             var field = "m_" + vAction.newEntityTypeForCreate;
@@ -358,6 +360,7 @@ namespace VE_RuntimeManager.VE_ModelBuilder
             else
             {
                 evaluations.ForEach(e => Line(e));
+                Line(action.PropagateOtherAttributes(""), vAction);
                 if (vAction.ActionType == ActionTypes.SelfDelete)
                     Line("MyRuntimeModelGC.DeleteEntity(_myParent);");
                 Line($"MyRuntimeModelGC.LogAction({Literal(vAction.Name)}, _invoker, _myParent);");

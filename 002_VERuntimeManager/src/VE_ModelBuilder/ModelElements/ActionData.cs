@@ -182,7 +182,7 @@ namespace VE_RuntimeManager.VE_ModelBuilder.ModelElements
         /// Rewrites "a&lt;sep&gt;b" to a runtime member path, then applies the action's instruction
         /// optimisation to every input, separator or not.
         /// </summary>
-        private string ConvertFromSurrogateSeparator(string from)
+        internal string ConvertFromSurrogateSeparator(string from)
         {
             if (from.Contains(VarNameNormalizer.RelationshipItemSeparatorChar))
             {
