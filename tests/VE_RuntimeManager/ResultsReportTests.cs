@@ -13,6 +13,7 @@ using Xunit;
 
 namespace Tests.VE_RuntimeManager
 {
+    [Collection("Runs")]
     public class ResultsReportTests : IDisposable
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "ResultsReportTests_" + Guid.NewGuid().ToString("N"));
