@@ -93,6 +93,7 @@ namespace Tests.VE_RuntimeManager
             _model.AddEntityType(person);
             person.AddItem(new VAttribute("Id", isKey: true));
             person.AddItem(new VAttribute("City Name"));
+            person.AddItem(new VAttribute("Mood") { EquationText = "\"Happy\"" });
             person.AddItem(new StockVariable("Savings"));
             person.AddItem(new FlowVariable("Interest") { EquationText = "Savings * Home.Tax Rate", ToStock = "Savings" });
             var home = new VReference("Home", city);
@@ -148,6 +149,7 @@ namespace Tests.VE_RuntimeManager
             Assert.Equal(new[] { 100, 110, 121.0 }, ann.VariableValues(savingsIndex).Take(3));
             Assert.Equal(new[] { 10, 15, 22.5 }, bob.VariableValues(savingsIndex).Take(3));
             Assert.Equal("Rome", bob.AttributeValues(persons.GetAttributeIndex("city_name").Value).Single());
+            Assert.Equal("Happy", bob.AttributeValues(persons.GetAttributeIndex("mood").Value).Single());
             Assert.Equal(121 + 22.5, Series(result, "Model", "All Savings")[2], 9);
             Assert.Equal(2, Series(result, "Model", "People")[2]);
             var cities = result.ModelData.GetEntityTypeData("City");
