@@ -174,6 +174,12 @@ namespace Tests.VE_RuntimeManager
             town.AddItem(new StockVariable("Hired"));
             hire.AddItem(new VReference("Parent", town));
             hire.AddItem(new AuxiliaryVariable("Parent" + VarNameNormalizer.RelationshipItemSeparatorChar + "Hired") { EquationText = "Parent.Hired + 1" });
+            person.AddItem(new VCollection("Person[]", person.MyTag) { BaseType = "Person" });
+            var tax = new VAction("Tax", town.MyTag) { ActionType = ActionTypes.ProcessList, CollectionRefToProcess = "Person[]", EntityTypeForProcessList = "Person", CollectionFilter = "refPerson.Savings > 1", MaximumToSelect = "1" };
+            town.AddItem(tax);
+            tax.AddItem(new VReference("refPerson", person));
+            tax.AddItem(new AuxiliaryVariable("refPerson" + VarNameNormalizer.RelationshipItemSeparatorChar + "Savings") { EquationText = "0" });
+            town.AddItem(new Trigger("Taxing") { ScheduleType = ActionScheduleTypes.Occurs, ConditionExpression = "Time = 3", ActionRefToInvoke = "Tax" });
             town.AddItem(new Trigger("Hiring") { ScheduleType = ActionScheduleTypes.Occurs, ConditionExpression = "Time = 2", ActionRefToInvoke = "Hire" });
             _model.ActionLoggingEnabled = true;
             _model.RunConfigs.Add(new ModelRunConfig { Name = "Base", FinalTime = 4, Timestep = 1, SaveTimeStep = 1 });
@@ -184,11 +190,14 @@ namespace Tests.VE_RuntimeManager
             var persons = result.ModelData.GetEntityTypeData("Person");
             var hired = persons.Entities.Where(p => p.ActiveStart == 2).ToList();
             Assert.Equal(2, hired.Count);
-            Assert.All(hired, p => Assert.Equal(new[] { 0, 0, 50, 55, 60.5 }, p.VariableValues(persons.GetVariableIndex("Savings").Value).Take(5)));
+            var savings = hired.Select(p => p.VariableValues(persons.GetVariableIndex("Savings").Value).Take(5).ToArray()).OrderBy(v => v[3]).ToList();
+            Assert.Equal(new[] { 0, 0, 50, 0, 5.5 }, savings[0]);
+            Assert.Equal(new[] { 0, 0, 50, 55, 60.5 }, savings[1]);
             Assert.Equal(new[] { 0, 0, 2, 2.0 }, Series(result, "Model", "Hired").Take(4));
             var log = result.DataReport.GetActionLogDataTable().Rows.Cast<System.Data.DataRow>().ToList();
-            Assert.Equal(new[] { "Person_1", "Person_2" }, log.Select(r => (string)r["Affected Entity"]));
-            Assert.All(log, r => Assert.Equal(2.0, r["Time"]));
+            Assert.Equal(new[] { "Hire", "Hire", "Tax" }, log.Select(r => (string)r["Action"]));
+            Assert.Equal(new[] { "Person_1", "Person_2" }, log.Take(2).Select(r => (string)r["Affected Entity"]));
+            Assert.Equal(new[] { 2.0, 2.0, 3.0 }, log.Select(r => (double)r["Time"]));
         }
     
         [Fact]

@@ -343,6 +343,9 @@ namespace VE_RuntimeManager.VE_ModelBuilder
             var field = "m_" + vAction.newEntityTypeForCreate;
             if (createdIndex >= 0)
                 Line($"public {created} {field};");
+            var processed = vAction.ActionType == ActionTypes.ProcessList ? ProcessedCollection(vAction) : null;
+            if (processed != null)
+                Line($"public {ClassName(m_classes[IndexOf((Capsule)processed.MyCapsule.Parent)])} m_{vAction.refEntityTypeForProcessList};");
             Line("public void Run()");
             Line("{");
             if (createdIndex >= 0)
@@ -357,6 +360,8 @@ namespace VE_RuntimeManager.VE_ModelBuilder
                 Line($"MyRuntimeModelGC.LogAction({Literal(vAction.Name)}, _invoker, {field});");
                 Line("}");
             }
+            else if (processed != null)
+                WriteProcessList(action, processed, evaluations);
             else
             {
                 evaluations.ForEach(e => Line(e));
@@ -365,6 +370,43 @@ namespace VE_RuntimeManager.VE_ModelBuilder
                     Line("MyRuntimeModelGC.DeleteEntity(_myParent);");
                 Line($"MyRuntimeModelGC.LogAction({Literal(vAction.Name)}, _invoker, _myParent);");
             }
+            Line("}");
+        }
+
+        /// <summary>
+        /// The main collection a ProcessList action goes through.
+        /// </summary>
+        private EntityClassData ProcessedCollection(VAction action)
+        {
+            var model = m_adapter.ModelDefinition;
+            model.ResolveReferencedItemName(action, action.CollectionRefToProcess, out var capsule, out var name);
+            var collection = capsule?.GetCollection(name) ?? (action.Parent as Capsule)?.GetCollection(name) ?? model.CollectionByName(action.CollectionRefToProcess);
+            return MainCollections.FirstOrDefault(c => c.MyCapsule == collection);
+        }
+
+        /// <summary>
+        /// ProcessList: the members of the collection that pass the filter, in the sort order, up
+        /// to the maximum and while the condition holds, each in turn as m_ref... for the action's
+        /// variables, and logged.
+        /// </summary>
+        private void WriteProcessList(ActionData action, EntityClassData collection, List<string> evaluations)
+        {
+            var vAction = action.MyAction;
+            var field = "m_" + vAction.refEntityTypeForProcessList;
+            string Code(string text, string otherwise) => string.IsNullOrEmpty(text) ? otherwise : action.OptimizeInstruction(text);
+            Line($"var candidates = MyRuntimeModelGC.{MainCollectionField(collection)}.Members.Where(m => {{ {field} = m; return {Code(vAction.CompilableCollectionFilter, "true")}; }}).ToList();", vAction);
+            if (vAction.SortOrder == ActionSortTypes.Ascending || vAction.SortOrder == ActionSortTypes.Descending)
+                Line($"candidates = candidates.{(vAction.SortOrder == ActionSortTypes.Ascending ? "OrderBy" : "OrderByDescending")}(m => {{ {field} = m; return {Code(vAction.CompilableSortBy, "0")}; }}).ToList();", vAction);
+            else if (vAction.SortOrder != ActionSortTypes.None)
+                Line("candidates = candidates.OrderBy(m => MyVentityRandomServer.NextDouble()).ToList();");
+            Line($"var maximum = {Code(vAction.CompilableMaximumToSelect, "candidates.Count")};", vAction);
+            Line("for (var i = 0; i < candidates.Count && i < maximum; i++)");
+            Line("{");
+            Line($"{field} = candidates[i];");
+            Line($"if (!({Code(vAction.CompilableProcessWhileCondition, "true")})) break;", vAction);
+            evaluations.ForEach(e => Line(e));
+            Line(action.PropagateOtherAttributes(""), vAction);
+            Line($"MyRuntimeModelGC.LogAction({Literal(vAction.Name)}, _invoker, {field});");
             Line("}");
         }
 
