@@ -8,6 +8,8 @@ using Xunit;
 
 namespace Tests.GarveRo
 {
+    // With the runs: it moves the current folder, where a run's compile then looks for its libraries.
+    [Collection("Runs")]
     public class FunctionLibraryTests
     {
         [Fact]

@@ -44,7 +44,7 @@ namespace VE_RuntimeManager.VE_ModelBuilder
         {
             var modelAssembly = new ModelAssembly { Source = writer.Write() };
             var parameters = new CompilerParameters { GenerateInMemory = true, CompilerOptions = "/codepage:65001 /nowarn:0168,0169,0219,0414,0649" };
-            var programFolder = Path.GetDirectoryName(typeof(ModelAssemblyManager).Assembly.Location);
+            var programFolder = AppDomain.CurrentDomain.BaseDirectory;
             foreach (var library in libraries.Append("MathNet.Numerics.dll"))
             {
                 var besideProgram = Path.Combine(programFolder, library);
