@@ -6,6 +6,10 @@ using SynoLio.Results;
 using VE_RuntimeManager;
 using VE_RuntimeManager.ModelInput;
 
+// The tests run one after another: Mono's runtime can crash when several threads load assembly
+// references at once, as parallel test classes and the in-memory model assemblies do.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     /// <summary>

@@ -98,7 +98,7 @@ namespace SynoLio
     /// </summary>
     public interface IModelDataFileMapping
     {
-        string Name { get; }
+        string Name { get; set; }
         string Guid { get; }
         string TimeSeriesDataDescription { get; }
         ListOfMappings Mappings { get; }

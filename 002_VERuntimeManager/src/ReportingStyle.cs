@@ -8,5 +8,6 @@ namespace VE_RuntimeManager
         Horizontal,
         Vertical,
         Tidy,
+        Old = Horizontal,
     }
 }

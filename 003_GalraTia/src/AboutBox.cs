@@ -19,8 +19,8 @@ namespace GalraTia
         public AboutBox()
         {
             InitializeComponent();
-            this.Text = "About " + ZenratorGlobals.AppInfo.AppName;
-            versionLabel.Text = "Version " + ZenratorGlobals.AppGlobals.AppVersionStr;
+            this.Text = "About " + VentityGlobals.AppInfo.AppName;
+            versionLabel.Text = "Version " + VentityGlobals.AppGlobals.AppVersionStr;
 
             // The build number of the entry assembly is read as a count of days from the start of
             // 2000. That count gives the build date shown below.
@@ -30,31 +30,31 @@ namespace GalraTia
             string licenseMessage = "";
             // License types with no case here leave the message empty, so only the build date is
             // shown.
-            switch (ZenratorGlobals.AppGlobals.LicenseType)
+            switch (VentityGlobals.AppGlobals.LicenseType)
             {
-                case ZenratorGlobals.AppGlobals.TypeOfLicense.Proprietary:
-                case ZenratorGlobals.AppGlobals.TypeOfLicense.Commerical:
+                case VentityGlobals.AppGlobals.TypeOfLicense.Proprietary:
+                case VentityGlobals.AppGlobals.TypeOfLicense.Commerical:
                     licenseMessage = "You're using a validated commercial copy of Zenrator.";
                     break;
-                case ZenratorGlobals.AppGlobals.TypeOfLicense.Demo:
-                case ZenratorGlobals.AppGlobals.TypeOfLicense.Unlicnsd:
+                case VentityGlobals.AppGlobals.TypeOfLicense.Demo:
+                case VentityGlobals.AppGlobals.TypeOfLicense.Unlicnsd:
                     // The text ends with "please visit:" because the link label sits in a lower
                     // row of the same dialog.
                     licenseMessage = "Your license is not activated. " +
-                        "You are on day " + ZenratorGlobals.AppGlobals.DaysInUse + " of your " + ZenratorGlobals.AppGlobals.TrialDays +
+                        "You are on day " + VentityGlobals.AppGlobals.DaysInUse + " of your " + VentityGlobals.AppGlobals.TrialDays +
                         " day evaluation. To obtain a license, please visit:\n";
                     break;
-                case ZenratorGlobals.AppGlobals.TypeOfLicense.GNUGPL:
+                case VentityGlobals.AppGlobals.TypeOfLicense.GNUGPL:
                     licenseMessage = "You're using a non-commercial/non-proprietary copy of Zenrator.";
                     break;
-                case ZenratorGlobals.AppGlobals.TypeOfLicense.Beta:
-                    licenseMessage = "Beta " + ZenratorGlobals.AppGlobals.AppVersion + " License ";
+                case VentityGlobals.AppGlobals.TypeOfLicense.Beta:
+                    licenseMessage = "Beta " + VentityGlobals.AppGlobals.AppVersion + " License ";
                     break;
             }
             // {0:D} is the long date pattern of the current culture.
             dateLabel.Text = String.Format("Built on " + "{0:D}\n{1}", d, licenseMessage);
 
-            copyrightLabel.Text = ZenratorGlobals.AppGlobals.GetCopyrightStr();
+            copyrightLabel.Text = VentityGlobals.AppGlobals.GetCopyrightStr();
         }
 
         private void urlLabel_Click(object sender, EventArgs e)

@@ -6,7 +6,6 @@ using GalraTia.ModelChangeDescriptors;
 using GalraTia.Plotting;
 using GalraTia.StyleSheet;
 using GalraTia.Undoable;
-using GalraTia.Utilities;
 using System.IO;
 using System.Windows.Forms;
 using SynoLio;
@@ -140,6 +139,10 @@ public class ModelDocument
 		.DataVisualizationsManager VisualizationsManager { get; }
 	public DataVisibilityCriteria DataVisibilityCriteria { get; private set; }
 	public string StorageDirPath { get; private set; }
+	/// <summary>
+	/// The path of the model file in the storage folder, named as the serializer names it.
+	/// </summary>
+	public string ModelFile => StorageDirPath + "\\" + FileUtils.StringToValidFileName(ModelName) + "." + ModelSerializer.MODEL_EXT;
 
 	public RuntimeContext CurrentRuntimeContext = new RuntimeContext();
 
@@ -188,18 +191,18 @@ public class ModelDocument
 	{	
 		string originalDirPath = StorageDirPath;
 		StorageDirPath = newModelDirPath; 
-		// The model name is the last segment of the new path split on '\\'. "C:\\Models\\Foo"
-		// gives "Foo", and a trailing backslash would give an empty name.
-		_model.Name = newModelDirPath.Split('\\').Last(); UserPrefs.SetModelName(_model.Name);
+		// The model name is the last segment of the new path split on '\\' or '/'. "C:\\Models\\Foo"
+		// gives "Foo", and a trailing separator would give an empty name.
+		_model.Name = newModelDirPath.Split('\\', '/').Last(); UserPrefs.SetModelName(_model.Name);
 		// now modified by definition, but will be re-set to unmodified after a successful save		
 		IsModified = true;
 		// The first Save writes the model to the new folder before any files are copied into it.
 		Save();
 
 		var dataSets = new List<IModelDataSet>();
-		// Single throws unless there is exactly one global data set of each kind.
-		dataSets.Add(_model.InputDataSets.Single(dataSet => dataSet.IsGlobalDataSet));
-		dataSets.Add(_model.TimeSeriesDataSets.Single(dataSet => dataSet.IsGlobalDataSet));	
+		// The external files of the two global data sets are copied.
+		dataSets.Add(_model.GlobalDataSet);
+		dataSets.Add(_model.GlobalTimeSeriesDataSet);	
 		var listOfExternalFiles = GetListOfExternalFiles(dataSets);
 		CopyExternalFiles(newModelDirPath, originalDirPath, listOfExternalFiles);
 		CopyFastData(newModelDirPath, originalDirPath); 
@@ -310,13 +313,13 @@ public class ModelDocument
 				// regenerated from that path in both global data sets.
 				var relPath = ".\\Data\\" + newFileName;
 
-				var existingGlobalInputDataSet = _model.InputDataSets.Single(dataSet => dataSet.IsGlobalDataSet);
+				var existingGlobalInputDataSet = _model.GlobalDataSet;
 				if (existingGlobalInputDataSet.Files.FirstOrDefault(file => file.UniqueID.Equals(existingId)) is ExternalDataSetFile existingGlobalInputDataSetFile){
 				existingGlobalInputDataSetFile.Name = relPath;
 				existingGlobalInputDataSetFile.UniqueID = VenUtils.StringUtils.CreateGuid(relPath);
 				}
 
-				var existingGlobalTimeSeriesDataSet = _model.TimeSeriesDataSets.Single(dataSet => dataSet.IsGlobalDataSet);
+				var existingGlobalTimeSeriesDataSet = _model.GlobalTimeSeriesDataSet;
 				if (existingGlobalTimeSeriesDataSet.Files.FirstOrDefault(file => file.UniqueID.Equals(existingId)) is ExternalDataSetFile existingGlobalTimeDataSetFile)
 				{
 					existingGlobalTimeDataSetFile.Name = relPath;

@@ -55,7 +55,10 @@ namespace GarveRo
       MultiChart,
       EntityType,
       Action,
-      Collection
+      Collection,
+      // Kinds the style sheets and the diagram edits name.
+      ProcEntryExit, JoinPseudostate, NoteNode, DOp, AssociationName, CD, Proc, BranchPseudostate, COp,
+      CSubtype, Hierarchy, TransPoint, PaoPr, ImageNode, TransActivityMessage, ModelEntitySubgraph
    }
    /// <summary>
    /// How a cause is linked to its use.
@@ -77,7 +80,9 @@ namespace GarveRo
       Documentation,
       Invalid,
       Association,
-      Error
+      Error,
+      // Kinds the style sheets and the diagram edits name.
+      RuleInvocation, AssociationNameMulti, ParentChildMulti, Trace, CDMemberPoint, SpecifierRelation, ME_Data
    }
 
    /// <summary>

@@ -15,6 +15,11 @@ namespace GarveRo
         public override ModelTreeNodeType TargetTreeNodeType => ModelTreeNodeType.EntityType;
 
         /// <summary>
+        /// An entity type takes in components (their items become its own, from the inclusion).
+        /// </summary>
+        public override bool CanIncludeComponents => true;
+
+        /// <summary>
         /// A singular entity type has exactly one entity, such as the model's own "Model".
         /// </summary>
         public bool IsSingular { get; set; }

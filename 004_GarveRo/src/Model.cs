@@ -59,6 +59,12 @@ namespace GarveRo
         public DateTime LastModifiedWhen { get; set; }
         public Version Version { get; set; } = new Version(1, 0);
 
+        /// <summary>
+        /// Counts the edits of this model object, one for each change the program reports.
+        /// </summary>
+        public int EditCount { get; private set; }
+        public void IncrementVersion() => EditCount++;
+
         #endregion
 
         #region Tree
@@ -331,6 +337,14 @@ namespace GarveRo
         public IModelDataSet ActiveTimeSeriesDataSet { get; set; }
 
         /// <summary>
+        /// Fired by the edits of the input and time series data sets, for the views that list them.
+        /// </summary>
+        public event Action<Model, EventArgs> InputDatasetsChanged;
+        public event Action<Model, EventArgs> TimeSeriesDatasetsChanged;
+        public void RaiseInputDatasetsChanged() => InputDatasetsChanged?.Invoke(this, EventArgs.Empty);
+        public void RaiseTimeSeriesDatasetsChanged() => TimeSeriesDatasetsChanged?.Invoke(this, EventArgs.Empty);
+
+        /// <summary>
         /// The data a run can read: the default set, the global set and the others, then the
         /// files of these sets, which a run reads one by one.
         /// </summary>
@@ -404,8 +418,20 @@ namespace GarveRo
 
         public IEnumerable<VChartDefinition> ManagedChartDefs => m_managedChartDefs;
         public void AddManagedChartDef(VChartDefinition chartDef) => m_managedChartDefs.Add(chartDef);
+        public VChartDefinition GetManagedChartDef(string name) => m_managedChartDefs.FirstOrDefault(c => c.Name == name);
+        public void RemoveManagedChartDef(string name) => m_managedChartDefs.RemoveAll(c => c.Name == name);
         public IEnumerable<ChartManagerDefinition> ChartManagers => m_chartManagers;
-        public void AddChartManager(ChartManagerDefinition manager) => m_chartManagers.Add(manager);
+        public void AddChartManager(ChartManagerDefinition manager, int? index = null) => m_chartManagers.Insert(index ?? m_chartManagers.Count, manager);
+        public ChartManagerDefinition ChartManagerByName(string name) => m_chartManagers.FirstOrDefault(m => m.Name == name);
+        /// <summary>
+        /// Takes the chart manager out and returns where it was (-1 when it is not there).
+        /// </summary>
+        public int RemoveChartManager(ChartManagerDefinition manager)
+        {
+            int index = m_chartManagers.IndexOf(manager);
+            m_chartManagers.Remove(manager);
+            return index;
+        }
 
         public Dictionary<string, VisualizationDefinition> Visualizations { get; } = new Dictionary<string, VisualizationDefinition>();
 
@@ -423,6 +449,13 @@ namespace GarveRo
         public bool UnitsCheckingEnabled { get; set; }
         public VErrorStatus ErrStatusForMissingUnits { get; set; } = VErrorStatus.Warning;
         public VErrorStatus ErrStatusForDmnlConsts { get; set; } = VErrorStatus.OK;
+
+        /// <summary>
+        /// The characters that join unit names in a units expression ("Person/Year", "m^2").
+        /// </summary>
+        public static readonly char[] UnitCombiningChars = { '*', '/', '^', '(', ')' };
+
+        public void RemoveUnit(string name) => m_units.RemoveAll(u => u.Name == name);
 
         public void AddUnit(VUnit unit)
         {

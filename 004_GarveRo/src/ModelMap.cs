@@ -20,6 +20,29 @@ namespace GarveRo
         {
         }
 
+        /// <summary>
+        /// A copy of the source map under another name: its nodes, links and a duplicate of its
+        /// filter.
+        /// </summary>
+        public ModelMap(string name, ModelMap source)
+            : this(name)
+        {
+            _nodes.AddRange(source._nodes);
+            _links.AddRange(source._links);
+            NodeFilter = source.NodeFilter?.Duplicate();
+        }
+
+        /// <summary>The node for the tag; null when the map has none.</summary>
+        public ModelMapNodeDef? GetNode(CapsuleTag targetTag)
+        {
+            int index = IndexOfNode(targetTag);
+            return index >= 0 ? _nodes[index] : (ModelMapNodeDef?)null;
+        }
+
+        public void ClearNodes() => _nodes.Clear();
+
+        public void ClearLinks() => _links.Clear();
+
         /// <summary>Nodes in the order they were first added.</summary>
         public IEnumerable<ModelMapNodeDef> AllNodes => _nodes.AsReadOnly();
 

@@ -24,6 +24,9 @@ namespace GarveRo
 
         public bool IsLoaded { get; set; }
 
+        /// <summary>The loaded results of the run; null when they are not loaded.</summary>
+        public SynoLio.Results.ScenarioResult ScenarioResult { get; set; }
+
         /// <summary>Whether the run's series are shown.</summary>
         public bool Visibility { get; set; }
 

@@ -90,6 +90,13 @@ namespace SynoLio.Naming
         }
 
         /// <summary>
+        /// The item name a diagram label shows: the label's text with each run of white space
+        /// (line breaks of a wrapped label too) as one blank, trimmed.
+        /// </summary>
+        public static string DiagramTextToItemName(string labelText) =>
+            labelText == null ? null : string.Join(" ", labelText.Split((char[])null, StringSplitOptions.RemoveEmptyEntries));
+
+        /// <summary>
         /// The display form of an entity type's runtime name, the reverse of
         /// NamingService.GetCollectionRuntimeNameFromCollectionName: "Coll_trucks_by_depot" gives
         /// "trucks[depot]", "Coll_trips_by_from_by_to" gives "trips[from,to]" and "Coll_trucks"

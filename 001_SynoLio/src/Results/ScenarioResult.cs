@@ -68,6 +68,15 @@ namespace SynoLio.Results
         public RuntimeTaskReportSensitivity SensitivityReport { get; set; }
 
         /// <summary>
+        /// Whether these results hold values of the item: an entity type's, or a variable's or
+        /// attribute's among the saved names of its entity type.
+        /// </summary>
+        public bool Contains(IModelTreeNode item) =>
+            ModelData != null && (ModelData.EntityTypes.ContainsKey(item.Name)
+                || item.Parent != null && ModelData.EntityTypes.TryGetValue(item.Parent.Name, out var typeData)
+                   && (typeData.VariableNames.Contains(item.Name) || typeData.AttributeNames.Contains(item.Name)));
+
+        /// <summary>
         /// The same run: equal ids.
         /// </summary>
         public bool Equals(ScenarioResult other) => other != null && UniqueID == other.UniqueID;

@@ -35,6 +35,20 @@ namespace VenUtils
         }
 
         /// <summary>
+        /// Copies the files of a folder into another, made if missing, overwriting files of the
+        /// same name; with copySubDirs, the subfolders too.
+        /// </summary>
+        public static void DirectoryCopy(string sourceDirPath, string destDirPath, bool copySubDirs)
+        {
+            Directory.CreateDirectory(destDirPath);
+            foreach (var file in Directory.GetFiles(sourceDirPath))
+                File.Copy(file, Path.Combine(destDirPath, Path.GetFileName(file)), true);
+            if (copySubDirs)
+                foreach (var dir in Directory.GetDirectories(sourceDirPath))
+                    DirectoryCopy(dir, Path.Combine(destDirPath, Path.GetFileName(dir)), true);
+        }
+
+        /// <summary>
         /// Returns the name with every character that is not allowed in a file name replaced
         /// by '_'; an empty name gives "_".
         /// </summary>

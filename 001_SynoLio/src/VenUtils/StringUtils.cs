@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -41,6 +43,15 @@ namespace VenUtils
                     return candidate;
             }
         }
+
+        /// <summary>
+        /// The highest number n among the names that are baseName followed by n; null when there
+        /// is none.
+        /// </summary>
+        public static int? GetHighestNumericSuffix(this IEnumerable<string> names, string baseName) =>
+            names.Where(n => n != null && n.StartsWith(baseName) && n.Length > baseName.Length)
+                .Select(n => int.TryParse(n.Substring(baseName.Length), out var suffix) ? suffix : (int?)null)
+                .Max();
 
         /// <summary>
         /// Replaces the characters from start to stop (both inclusive, as in parser token

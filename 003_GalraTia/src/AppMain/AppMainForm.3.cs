@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Reflection;
-using ZenratorGlobals;
+using VentityGlobals;
 
 namespace GalraTia.AppMain;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
-using ZenratorGlobals.ConsolePaneWriter;
-using ZenratorGlobals;
+using static VentityGlobals.ConsolePaneWriter;
+using VentityGlobals;
 
 namespace GalraTia.DataVisualization
 {

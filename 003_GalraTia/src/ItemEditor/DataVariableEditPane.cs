@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using VenUtils;
-using ZenratorGlobals;
+using VentityGlobals;
 using GalraTia.Undoable;
 using SynoLio;
 using SynoLio.Naming;

@@ -82,7 +82,7 @@ namespace GalraTia.Undoable
 
             foreach (VAction action in modelDoc.ModelObj.AllCapsules.OfType<VAction>())
             {
-                if (action.ActionType == ActionTypes.GetEntityByKeyAttributes &&
+                if (action.ActionType == ActionTypes.GetEntity &&
                                                         action.EntityTagToGet == attrOwnerTag)
                 {
                     // Copy first; the op must not share the action's live list.
@@ -106,7 +106,7 @@ namespace GalraTia.Undoable
 
             foreach (var action in modelDoc.ModelObj.AllCapsules.OfType<VAction>())
             {
-                if (action.ActionType == ActionTypes.GetEntityByKeyAttributes &&
+                if (action.ActionType == ActionTypes.GetEntity &&
                                                         action.EntityTagToGet == attrOwnerTag)
                 {
                     var newKeys = new List<KeyValuePair<String, VExpressionText>>(

@@ -36,7 +36,7 @@ namespace GalraTia.Undoable
 			// With no numbered sibling for the stem, numbering starts at 2.
 			int higestSuffix = StringUtils.GetHighestNumericSuffix(ModelDoc.ModelObj.ModelMaps.Select(mm=>mm.Name), trimmedName) ?? 2;
 			return StringUtils.CreateUniqueName(trimmedName, name => ModelDoc.ModelObj.ModelMapByName(name) == null,
-				includeSuffixForUnique: true, initialDigitForUnique: higestSuffix, delimiter: delimiter);
+				nextSuffix: higestSuffix, suffixSeparator: delimiter);
 		}
 
 

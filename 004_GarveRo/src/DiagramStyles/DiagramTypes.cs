@@ -11,6 +11,8 @@ namespace GarveRo.DiagramStyles
 		Palette,
 		Component,
 		Macro,
-		Other
+		Other,
+		// Kinds the style sheets give backgrounds to.
+		db, Trace, CDD, State, Dynamics, Specification
 	}
 }

@@ -11,7 +11,7 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Linq;
 using System.Windows.Forms;
-using ZenratorGlobals;
+using VentityGlobals;
 using GarveRo;
 
 namespace GalraTia.DataVisualization.GeoCities

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using ZenratorGlobals;
+using VentityGlobals;
 using Northwoods.Go;
 using GarveRo;
 using GalraTia.Undoable;

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Collections.Generic;
 using GarveRo;
 using GalraTia.ModelChangeDescriptors;
-using GalraTia.Documents;
 using SynoLio;
 
 namespace GalraTia.Undoable.InputData

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GarveRo;
 using GalraTia.ModelChangeDescriptors;
-using GalraTia.Documents;
 using SynoLio;
 
 namespace GalraTia.Undoable.InputData

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GarveRo;
 using GalraTia.ModelChangeDescriptors;
-using GalraTia.Documents;
 using VenUtils;
 using SynoLio;
 
