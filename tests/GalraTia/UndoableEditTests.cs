@@ -27,6 +27,10 @@ namespace Tests.GalraTia
             _person.AddItem(new StockVariable("Savings") { EquationText = "100" });
             _person.AddItem(new AuxiliaryVariable("Interest") { EquationText = "Savings * 0.05" });
             _doc.ModelObj.ComponentByName("Growth").AddItem(new AuxiliaryVariable("Rate") { EquationText = "0.1" });
+            _doc.ModelObj.ComponentByName("Growth").AddItem(new AuxiliaryVariable("Double Rate") { EquationText = "Rate * 2" });
+            var found = new VAction("Found", CapsuleTag.NewForEntityType("City")) { ActionType = ActionTypes.Create, EntityTypeToCreate = "Person" };
+            _doc.ModelObj.EntityTypeByName("City").AddItem(found);
+            found.AddItem(new VReference("newPerson", _person));
             _doc.ModelObj.EntityTypeByName("City").GetDiagram(Diagram.BI_MAIN_NAME).AddNode(
                 new Node { PartID = 1, NodeType = NodeTypes.Stock, OwnerTag = _personTag, MemberName = "Savings" });
         }
@@ -72,6 +76,9 @@ namespace Tests.GalraTia
                 () => Assert.Empty(_doc.ModelObj.EntityTypeByName("City").GetDiagram(Diagram.BI_MAIN_NAME).AllNodes)),
             ["include a component"] = (() => UndoableFactory.MakeOpToIncludeComponent(_doc, _personTag, "Growth", null),
                 () => Assert.Equal("0.1", _person.GetVariable("Rate").EquationText)),
+            ["attribute with its surrogates"] = (() => new CompoundUndoableOp(new[] { new NewAttributeOp(_doc, _personTag, "Job") }
+                    .Concat(UndoableFactory.MakeOpsToCreateAllSurrogatesForItem(_doc, _personTag, "Job", ModelTreeNodeType.Attribute))),
+                () => Assert.Single(_doc.ModelObj.EntityTypeByName("City").GetAction("Found").GetSurrogatesFor(_personTag, "Job", ModelTreeNodeType.Attribute))),
             ["built-in data file"] = (() => new AddBuiltinFileToDataSetOp(_doc, _doc.ModelObj.InputDataSets.Single().Name),
                 () => Assert.Single(_doc.ModelObj.InputDataSets.Single().Files)),
         };
@@ -107,6 +114,7 @@ namespace Tests.GalraTia
             var undoManager = new UndoManager();
             undoManager.Do(UndoableFactory.MakeOpToIncludeComponent(_doc, _personTag, "Growth", "My"));
             var included = Fingerprint();
+            Assert.Equal("My Rate * 2", _person.GetVariable("My Double Rate").EquationText);
             var inclusionId = _person.AllComponentInclusions.Single().Id;
 
             undoManager.Do(UndoableFactory.MakeOpToUnincludeComponentWithDelete(_doc, _personTag, inclusionId));

@@ -26,6 +26,26 @@ namespace GalraTia.Undoable
             IEnumerable<string> keyAttributeNames = null, IEnumerable<string> mappingAttributeNames = null) =>
             new NewCollectionOp(modelDoc, parentTag, collName, keyAttributeNames ?? Enumerable.Empty<string>(), mappingAttributeNames ?? Enumerable.Empty<string>());
 
+        /// <summary>
+        /// A surrogate of a new attribute or stock in each action with a reference to its capsule,
+        /// named reference●item as VAction.GetSurrogatesFor finds it: what the action sets on the
+        /// entity the reference reaches.
+        /// </summary>
+        public static IEnumerable<UndoableOperation> MakeOpsToCreateAllSurrogatesForItem(ModelDocument modelDoc, CapsuleTag parentTag, string itemName, ModelTreeNodeType itemType)
+        {
+            foreach (var action in modelDoc.ModelObj.AllCapsules.OfType<VAction>().ToList())
+            {
+                foreach (var reference in action.AllReferences.Where(r => r.BaseTypeTag == parentTag))
+                {
+                    var name = reference.Name + SynoLio.Naming.VarNameNormalizer.RelationshipItemSeparatorChar + itemName;
+                    if (itemType == ModelTreeNodeType.Attribute)
+                        yield return new NewAttributeOp(modelDoc, action.MyTag, name);
+                    else if (itemType == ModelTreeNodeType.StockVariable)
+                        yield return new NewStockVarOp(modelDoc, action.MyTag, name);
+                }
+            }
+        }
+
         public static IEnumerable<UndoableOperation> MakeOpsToDeleteAttribute(ModelDocument modelDoc, CapsuleTag parentTag, string attrName) =>
             new[] { new DeleteAttributeOp(modelDoc, parentTag, attrName) };
 
@@ -44,6 +64,11 @@ namespace GalraTia.Undoable
             var inclId = Guid.NewGuid().ToString();
             string NewName(string name) => string.IsNullOrWhiteSpace(prefix) ? name : prefix + " " + name;
             var renamingMap = new InclusionItemRenameMap();
+            // The copies' equations name the other copies by their new names.
+            var descriptors = comp.AllVariables.Cast<IModelTreeNode>().Concat(comp.AllAttributes)
+                .Select(i => new GarveRo.Rename.RenameDescriptor(comp.MyTag, i.TargetTreeNodeType, i.Name, NewName(i.Name))).ToList();
+            string Equation(string text) => GarveRo.Rename.RenamingEngine.UpdateExpression(text, descriptors, modelDoc.ModelObj, comp,
+                GarveRo.Parsing.ParseEngine.ParseForNumericExpression, out var renamed) ? renamed : text;
             var ops = new List<UndoableOperation> { new NewComponentInclusionOp(modelDoc, capsuleTag, inclId, compName, prefix) };
             foreach (var attr in comp.AllAttributes)
             {
@@ -57,14 +82,14 @@ namespace GalraTia.Undoable
                 switch (variable)
                 {
                     case StockVariable stock:
-                        ops.Add(new NewStockVarOp(modelDoc, capsuleTag, NewName(stock.Name), stock.Units, stock.EquationText, stock.Description, inclId));
+                        ops.Add(new NewStockVarOp(modelDoc, capsuleTag, NewName(stock.Name), stock.Units, Equation(stock.EquationText), stock.Description, inclId));
                         break;
                     case FlowVariable flow:
                         ops.Add(new NewFlowVarOp(modelDoc, capsuleTag, NewName(flow.Name), flow.Units, flow.FromStock == null ? null : NewName(flow.FromStock),
-                            flow.ToStock == null ? null : NewName(flow.ToStock), flow.EquationText, flow.Description, inclId));
+                            flow.ToStock == null ? null : NewName(flow.ToStock), Equation(flow.EquationText), flow.Description, inclId));
                         break;
                     case AuxiliaryVariable aux:
-                        ops.Add(new NewAuxiliaryVarOp(modelDoc, capsuleTag, NewName(aux.Name), aux.Units, aux.EquationText, aux.IsConstant, aux.Description, inclId));
+                        ops.Add(new NewAuxiliaryVarOp(modelDoc, capsuleTag, NewName(aux.Name), aux.Units, Equation(aux.EquationText), aux.IsConstant, aux.Description, inclId));
                         break;
                 }
             }

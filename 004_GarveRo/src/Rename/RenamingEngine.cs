@@ -413,7 +413,7 @@ namespace GarveRo.Rename {
     /// resolves to a renamed item. It returns false, with newExpression equal to the input, when
     /// the input is null or blank or when nothing matched.
     /// </summary>
-    private static bool UpdateExpression(string oldExpression, IEnumerable<RenameDescriptor> descriptors, Model model, Capsule context, ParseMethod parseCall, out string newExpression) {
+    public static bool UpdateExpression(string oldExpression, IEnumerable<RenameDescriptor> descriptors, Model model, Capsule context, ParseMethod parseCall, out string newExpression) {
       newExpression = oldExpression;
       if (string.IsNullOrWhiteSpace(oldExpression)) {
         return false;
