@@ -28,7 +28,9 @@ namespace GarveRo
         public enum DataSourceMappingUpdateType
         {
             RenameAttribute,
-            RenameDataEntityType
+            RenameDataEntityType,
+            // A data variable's name, units or interpolation.
+            Rename
         }
 
         private readonly List<EntityType> m_entityTypes = new List<EntityType>();
@@ -364,9 +366,7 @@ namespace GarveRo
         /// </summary>
         public void UpdateDataSourceMappings(DataSourceMappingUpdateType updateType, RenameDescriptor descriptor)
         {
-            var files = InputDataSets.Concat(TimeSeriesDataSets).Concat(new IModelDataSet[] { GlobalDataSet, GlobalTimeSeriesDataSet })
-                .Where(d => d != null).SelectMany(d => d.Files).Distinct();
-            foreach (var mapping in files.Where(f => f.Mapping?.Mappings != null).SelectMany(f => f.Mapping.Mappings))
+            foreach (var mapping in AllEntityTypeMappings)
             {
                 if (updateType == DataSourceMappingUpdateType.RenameDataEntityType)
                 {
@@ -384,6 +384,35 @@ namespace GarveRo
                 }
             }
         }
+
+        /// <summary>
+        /// The same for a change of a data variable's units or interpolation: the rows that map a
+        /// data field to the variable (by its input name) take the new value in that column.
+        /// </summary>
+        public void UpdateDataSourceMappings(DataSourceMappingUpdateType updateType, RenameDescriptor descriptor, bool isModifyingUnits,
+            bool isModifyingInterpolationType, string dataVarInputName)
+        {
+            if (!isModifyingUnits && !isModifyingInterpolationType)
+            {
+                UpdateDataSourceMappings(updateType, descriptor);
+                return;
+            }
+            var column = isModifyingUnits ? "dataFieldUnits" : "dataInterpolationType";
+            foreach (var mapping in AllEntityTypeMappings.Where(m => m.DataEntityTypeName == descriptor.ParentTag?.TargetName
+                         && m.MappingDataTable != null && m.MappingDataTable.Columns.Contains(column)))
+            {
+                foreach (System.Data.DataRow row in mapping.MappingDataTable.Rows)
+                {
+                    if ((row["dataEntityFieldName"] as string) == dataVarInputName && ((row[column] as string) ?? "") == (descriptor.OldName ?? ""))
+                        row[column] = descriptor.NewName;
+                }
+            }
+        }
+
+        private IEnumerable<IEntityTypeMapping> AllEntityTypeMappings =>
+            InputDataSets.Concat(TimeSeriesDataSets).Concat(new IModelDataSet[] { GlobalDataSet, GlobalTimeSeriesDataSet })
+                .Where(d => d != null).SelectMany(d => d.Files).Distinct()
+                .Where(f => f.Mapping?.Mappings != null).SelectMany(f => f.Mapping.Mappings);
 
         #endregion
 

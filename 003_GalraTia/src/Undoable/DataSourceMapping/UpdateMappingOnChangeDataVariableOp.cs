@@ -1,9 +1,8 @@
-using GarveRo.Model;
+using static GarveRo.Model;
 using GarveRo;
 using GarveRo.Rename;
 using System.Collections.Generic;
 using GalraTia.ModelChangeDescriptors;
-using GalraTia.Documents;
 using SynoLio;
 
 namespace GalraTia.Undoable.DataSourceMapping
