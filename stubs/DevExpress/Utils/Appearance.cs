@@ -1,7 +1,9 @@
 // Stand-in for DevExpress.Utils.AppearanceObject and its options and enums (HorzAlignment, WordWrap,
 // FormatType), written from this program's callers: colours, font and text options that a control
-// reads when it paints an element.
+// reads when it paints an element, and DrawString for custom-draw handlers.
 using System.Drawing;
+using System.Windows.Forms;
+using DevExpress.Utils.Drawing;
 
 namespace DevExpress.Utils
 {
@@ -17,6 +19,15 @@ namespace DevExpress.Utils
         public Color BackColor2 { get; set; }
         public AppearanceOptions Options { get; } = new AppearanceOptions();
         public TextOptions TextOptions { get; } = new TextOptions();
+
+        /// <summary>Draws the text in the bounds with this font, colour and horizontal alignment, centred vertically.</summary>
+        public void DrawString(GraphicsCache cache, string text, Rectangle bounds)
+        {
+            var align = TextOptions.HAlignment == HorzAlignment.Far ? StringAlignment.Far : TextOptions.HAlignment == HorzAlignment.Center ? StringAlignment.Center : StringAlignment.Near;
+            using (var brush = new SolidBrush(ForeColor))
+            using (var format = new StringFormat { Alignment = align, LineAlignment = StringAlignment.Center })
+                cache.Graphics.DrawString(text, Font ?? Control.DefaultFont, brush, bounds, format);
+        }
     }
 
     public class AppearanceOptions

@@ -1,34 +1,49 @@
-// Stand-in for DevExpress.XtraGrid.GridControl and Views.Grid.GridView (with its options, events and
-// export), written from this program's callers: the WinForms DataGridView shows the data source;
-// the view names the columns, reads and writes cells by row handle and exports to .xlsx (through
-// the spreadsheet stand-in) and .csv.
+// Stand-in for DevExpress.XtraGrid.GridControl and Views.Grid.GridView (with its options, events,
+// hit info and export), written from this program's callers: the WinForms DataGridView shows the data
+// source; the view names the columns (made from the data when it has none), reads and writes cells by
+// row handle, styles and custom-draws cells while the grid paints them, shows a cell's repository item
+// as an editor over the cell when clicked, raises the row menu on a right click and exports to .xlsx
+// (through the spreadsheet stand-in) and .csv. Master-detail is not shown: no detail views are made.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.Utils;
+using DevExpress.Utils.Drawing;
+using DevExpress.Utils.Menu;
 using DevExpress.XtraEditors.Repository;
+using DevExpress.XtraPrinting;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
+using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 
 namespace DevExpress.XtraGrid
 {
     public class GridControl : DataGridView, ISupportInitialize
     {
         GridView _mainView;
+        ToolTipController _toolTips;
+        /// <summary>The row handle of no row (a master view's SourceRowHandle).</summary>
+        public const int InvalidRowHandle = int.MinValue;
         public GridControl() { AllowUserToAddRows = false; RowHeadersVisible = false; AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill; }
         public GridView MainView { get => _mainView; set { _mainView = value; if (value != null) { value.GridControl = this; value.Attach(this); } } }
+        public GridView DefaultView => MainView;
+        /// <summary>Only the main view is shown, so it is always the focused one.</summary>
+        public BaseView FocusedView { get => MainView; set { } }
         public List<BaseView> ViewCollection { get; } = new List<BaseView>();
-        public List<RepositoryItem> RepositoryItems { get; } = new List<RepositoryItem>();
-        public ToolTipController ToolTipController { get; set; }
+        public GridLevelNode LevelTree { get; } = new GridLevelNode();
+        public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
+        public ToolTipController ToolTipController { get => _toolTips; set { _toolTips = value; value?.AddClientControl(this); } }
         /// <summary>Shows the view's columns (caption, order, visibility, editing) over the bound ones.</summary>
         protected override void OnDataBindingComplete(DataGridViewBindingCompleteEventArgs e)
         {
             base.OnDataBindingComplete(e);
             if (MainView == null) return;
+            if (MainView.Columns.Count == 0) foreach (DataGridViewColumn shown in Columns) MainView.Columns.AddField(shown.DataPropertyName);
             foreach (DataGridViewColumn shown in Columns)
             {
                 var col = MainView.Columns[shown.DataPropertyName];
@@ -41,6 +56,14 @@ namespace DevExpress.XtraGrid
         }
         void ISupportInitialize.BeginInit() { }
         void ISupportInitialize.EndInit() { }
+    }
+
+    /// <summary>A detail level of a master-detail grid; kept, not shown.</summary>
+    public class GridLevelNode
+    {
+        public BaseView LevelTemplate { get; set; }
+        public string RelationName { get; set; }
+        public List<GridLevelNode> Nodes { get; } = new List<GridLevelNode>();
     }
 }
 
@@ -62,6 +85,23 @@ namespace DevExpress.XtraGrid.Views.Base
         public int RowHandle { get; }
         public GridColumn Column { get; }
         public object Value { get; }
+    }
+
+    public delegate void RowCellCustomDrawEventHandler(object sender, RowCellCustomDrawEventArgs e);
+
+    /// <summary>A cell about to be painted; Handled tells the grid the handler painted its content.</summary>
+    public class RowCellCustomDrawEventArgs : EventArgs
+    {
+        public RowCellCustomDrawEventArgs(int rowHandle, GridColumn column, Graphics graphics, Rectangle bounds, string displayText, AppearanceObject appearance)
+        { RowHandle = rowHandle; Column = column; Cache = new GraphicsCache(graphics); Bounds = bounds; DisplayText = displayText; Appearance = appearance; }
+        public int RowHandle { get; }
+        public GridColumn Column { get; }
+        public GraphicsCache Cache { get; }
+        public Graphics Graphics => Cache.Graphics;
+        public Rectangle Bounds { get; }
+        public string DisplayText { get; }
+        public AppearanceObject Appearance { get; }
+        public bool Handled { get; set; }
     }
 }
 
@@ -85,13 +125,33 @@ namespace DevExpress.XtraGrid.Views.Grid
         public GridOptionsClipboard OptionsClipboard { get; } = new GridOptionsClipboard();
         public GridOptionsMenu OptionsMenu { get; } = new GridOptionsMenu();
         public GridOptionsFind OptionsFind { get; } = new GridOptionsFind();
+        public GridOptionsDetail OptionsDetail { get; } = new GridOptionsDetail();
+        public GridViewAppearances Appearance { get; } = new GridViewAppearances();
+        /// <summary>RowFocus selects whole rows (set before the view becomes the grid's main view).</summary>
+        public DrawFocusRectStyle FocusRectStyle { get; set; }
         public event CellValueChangedEventHandler CellValueChanged;
         public event EventHandler DoubleClick;
+        public event MouseEventHandler MouseDown;
+        /// <summary>Asked for the editor of a cell when it is clicked; RepositoryItem starts as the column's ColumnEdit.</summary>
+        public event CustomRowCellEditEventHandler CustomRowCellEdit;
+        /// <summary>Asked for the colours of each row's cells as they are painted.</summary>
+        public event RowStyleEventHandler RowStyle;
+        public event RowCellCustomDrawEventHandler CustomDrawCell;
+        /// <summary>Raised on a right click in the grid; the menu shows when the handlers leave items in it.</summary>
+        public event PopupMenuShowingEventHandler PopupMenuShowing;
+        /// <summary>Never raised: detail rows are not shown.</summary>
+        public event CustomMasterRowEventHandler MasterRowExpanded;
+        bool _styling;
 
         DataGridView Grid => GridControl;
         public object DataSource => Grid?.DataSource;
         public int RowCount => Grid?.Rows.Count ?? 0;
         public int DataRowCount => RowCount;
+        /// <summary>The master row of a detail view; this view is never a detail view, so there is none.</summary>
+        public int SourceRowHandle => GridControl.InvalidRowHandle;
+        public object SourceRow => null;
+        public BaseView GetDetailView(int rowHandle, int relationIndex) => null;
+        public void SetMasterRowExpanded(int rowHandle, bool expand) { }
         public int FocusedRowHandle
         {
             get => Grid?.CurrentCell?.RowIndex ?? -1;
@@ -102,6 +162,13 @@ namespace DevExpress.XtraGrid.Views.Grid
         public object GetRowCellValue(int rowHandle, string fieldName) => Grid.Rows[rowHandle].Cells[ColumnIndex(fieldName)].Value;
         public object GetRowCellValue(int rowHandle, GridColumn column) => GetRowCellValue(rowHandle, column.FieldName);
         public object GetRow(int rowHandle) => Grid.Rows[rowHandle].DataBoundItem;
+        public bool IsCellSelected(int rowHandle, GridColumn column) => Grid.Rows[rowHandle].Cells[ColumnIndex(column.FieldName)].Selected;
+        GridColumn ColumnAt(int index) => index < 0 ? null : Columns[Grid.Columns[index].DataPropertyName];
+        public GridHitInfo CalcHitInfo(Point point)
+        {
+            var hit = Grid.HitTest(point.X, point.Y);
+            return new GridHitInfo(hit.RowIndex, ColumnAt(hit.ColumnIndex), hit.Type == DataGridViewHitTestType.Cell);
+        }
         public void SetRowCellValue(int rowHandle, GridColumn column, object value)
         {
             Grid.Rows[rowHandle].Cells[ColumnIndex(column.FieldName)].Value = value;
@@ -110,7 +177,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         public void MoveLast() => FocusedRowHandle = RowCount - 1;
         public void BeginUpdate() { }
         public void EndUpdate() => Grid?.Refresh();
-        public void Invalidate() => Grid?.Invalidate();
+        public void Invalidate() { if (!_styling) Grid?.Invalidate(); }
         public void BestFitColumns(bool fast = false) => Grid?.AutoResizeColumns();
 
         internal void Attach(GridControl grid)
@@ -122,15 +189,87 @@ namespace DevExpress.XtraGrid.Views.Grid
                 CellValueChanged?.Invoke(this, new CellValueChangedEventArgs(e.RowIndex, col, grid.Rows[e.RowIndex].Cells[e.ColumnIndex].Value));
             };
             grid.DoubleClick += (s, e) => DoubleClick?.Invoke(this, e);
+            if (FocusRectStyle == DrawFocusRectStyle.RowFocus) grid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+            grid.MouseDown += (s, e) =>
+            {
+                var hit = grid.HitTest(e.X, e.Y);
+                if (e.Button == MouseButtons.Right && hit.Type == DataGridViewHitTestType.Cell) grid.CurrentCell = grid[hit.ColumnIndex, hit.RowIndex];
+                MouseDown?.Invoke(this, e);
+            };
+            grid.MouseUp += (s, e) =>
+            {
+                if (e.Button != MouseButtons.Right || PopupMenuShowing == null) return;
+                var hit = CalcHitInfo(e.Location);
+                var args = new PopupMenuShowingEventArgs(hit.RowHandle >= 0 ? GridMenuType.Row : hit.Column != null ? GridMenuType.Column : GridMenuType.User, hit);
+                PopupMenuShowing(this, args);
+                if (args.Menu.Items.Count > 0) args.Menu.Show(grid, e.Location);
+            };
+            grid.CellFormatting += (s, e) => { if (e.RowIndex >= 0) Style(e.RowIndex, e.CellStyle); };
+            grid.CellPainting += (s, e) =>
+            {
+                if (e.RowIndex < 0 || e.ColumnIndex < 0 || CustomDrawCell == null) return;
+                e.Paint(e.ClipBounds, DataGridViewPaintParts.Background | DataGridViewPaintParts.SelectionBackground | DataGridViewPaintParts.Border);
+                var look = new AppearanceObject { Font = e.CellStyle.Font, ForeColor = e.CellStyle.ForeColor, BackColor = e.CellStyle.BackColor };
+                var args = new RowCellCustomDrawEventArgs(e.RowIndex, ColumnAt(e.ColumnIndex), e.Graphics, e.CellBounds, Convert.ToString(e.FormattedValue), look);
+                CustomDrawCell(this, args);
+                e.Handled = args.Handled;
+            };
+            grid.CellClick += (s, e) => { if (e.RowIndex >= 0 && e.ColumnIndex >= 0) ShowEditor(e.RowIndex, e.ColumnIndex); };
+        }
+
+        /// <summary>Applies Appearance.Row and the RowStyle handlers' colours to a cell being painted.</summary>
+        void Style(int rowHandle, DataGridViewCellStyle style)
+        {
+            var row = Appearance.Row;
+            if (row.Options.UseTextOptions && row.TextOptions.HAlignment != HorzAlignment.Default)
+                style.Alignment = row.TextOptions.HAlignment == HorzAlignment.Near ? DataGridViewContentAlignment.MiddleLeft
+                    : row.TextOptions.HAlignment == HorzAlignment.Center ? DataGridViewContentAlignment.MiddleCenter : DataGridViewContentAlignment.MiddleRight;
+            if (RowStyle == null) return;
+            var args = new RowStyleEventArgs(rowHandle);
+            _styling = true;
+            try { RowStyle(this, args); } finally { _styling = false; }
+            if (!args.Appearance.BackColor.IsEmpty) style.BackColor = args.Appearance.BackColor;
+            if (!args.Appearance.ForeColor.IsEmpty) style.ForeColor = args.Appearance.ForeColor;
+        }
+
+        /// <summary>Puts the editor of the cell's repository item over the cell; its value goes to the cell when it loses focus.</summary>
+        void ShowEditor(int rowHandle, int columnIndex)
+        {
+            var column = ColumnAt(columnIndex);
+            if (column == null || !OptionsBehavior.Editable || OptionsBehavior.ReadOnly || !column.OptionsColumn.AllowEdit) return;
+            var args = new CustomRowCellEditEventArgs(rowHandle, column, column.ColumnEdit);
+            CustomRowCellEdit?.Invoke(this, args);
+            if (args.RepositoryItem == null) return;
+            var editor = args.RepositoryItem.MakeEditor();
+            var value = GetRowCellValue(rowHandle, column);
+            try
+            {
+                if (editor is TrackBar bar) bar.Value = Math.Max(bar.Minimum, Math.Min(bar.Maximum, Convert.ToInt32(value)));
+                else if (editor is CheckBox check) check.Checked = Convert.ToBoolean(value);
+                else if (editor is NumericUpDown number) number.Value = Math.Max(number.Minimum, Math.Min(number.Maximum, Convert.ToDecimal(value)));
+                else editor.Text = Convert.ToString(value);
+            }
+            catch (Exception ex) when (ex is FormatException || ex is InvalidCastException || ex is OverflowException) { }
+            editor.Bounds = Grid.GetCellDisplayRectangle(columnIndex, rowHandle, false);
+            editor.Leave += (s, e) =>
+            {
+                var edited = editor is TrackBar b ? b.Value : editor is CheckBox c ? c.Checked : editor is NumericUpDown n ? n.Value : (object)editor.Text;
+                Grid.Controls.Remove(editor);
+                if (!Equals(Convert.ToString(edited), Convert.ToString(value))) SetRowCellValue(rowHandle, column, edited);
+                Grid.BeginInvoke((Action)editor.Dispose);
+            };
+            Grid.Controls.Add(editor);
+            editor.Focus();
         }
 
         List<DataGridViewColumn> ShownColumns() => Grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).OrderBy(c => c.DisplayIndex).ToList();
 
         /// <summary>Writes the shown columns, headers first, to an .xlsx file through the spreadsheet stand-in.</summary>
-        public void ExportToXlsx(string filePath, object options = null)
+        public void ExportToXlsx(string filePath, XlsxExportOptionsEx options = null)
         {
             var book = new DevExpress.Spreadsheet.Workbook();
             var sheet = book.Worksheets[0];
+            if (!string.IsNullOrEmpty(options?.SheetName)) sheet.Name = options.SheetName;
             var cols = ShownColumns();
             for (int c = 0; c < cols.Count; c++)
             {
@@ -144,6 +283,10 @@ namespace DevExpress.XtraGrid.Views.Grid
             }
             using (var stream = new FileStream(filePath, FileMode.Create)) book.SaveDocument(stream, DevExpress.Spreadsheet.DocumentFormat.Xlsx);
         }
+
+        /// <summary>The .xls (Excel 97-2003) format cannot be written here; like the workbook stand-in, only .xlsx is saved.</summary>
+        public void ExportToXls(string filePath, XlsExportOptionsEx options = null) =>
+            throw new NotSupportedException("Grids can be exported as .xlsx only, not as .xls.");
 
         /// <summary>Writes the shown columns, headers first, as comma-separated lines (fields quoted where needed).</summary>
         public void ExportToCsv(string filePath, object options = null)
@@ -165,8 +308,59 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool ShowGroupPanel { get; set; } = true;
         public bool ShowIndicator { get; set; } = true;
     }
-    public class GridOptionsSelection { public bool MultiSelect { get; set; } public bool EnableAppearanceFocusedCell { get; set; } = true; }
-    public class GridOptionsClipboard { public DefaultBoolean AllowCopy { get; set; } public DefaultBoolean AllowCsvFormat { get; set; } public DefaultBoolean AllowExcelFormat { get; set; } public DefaultBoolean CopyColumnHeaders { get; set; } }
+    public class GridOptionsSelection { public bool MultiSelect { get; set; } public bool EnableAppearanceFocusedCell { get; set; } = true; public GridMultiSelectMode MultiSelectMode { get; set; } }
+    public class GridOptionsClipboard { public DefaultBoolean AllowCopy { get; set; } public DefaultBoolean AllowCsvFormat { get; set; } public DefaultBoolean AllowExcelFormat { get; set; } public DefaultBoolean CopyColumnHeaders { get; set; } public DevExpress.Export.ClipboardMode ClipboardMode { get; set; } }
+    public class GridOptionsDetail { public bool ShowDetailTabs { get; set; } = true; }
+    public class GridViewAppearances { public AppearanceObject Row { get; } = new AppearanceObject(); }
+    public enum GridMultiSelectMode { RowSelect, CellSelect }
+    public enum DrawFocusRectStyle { CellFocus, RowFocus, None }
+    public enum GridMenuType { User, Column, Row }
+
+    public delegate void CustomRowCellEditEventHandler(object sender, CustomRowCellEditEventArgs e);
+    public class CustomRowCellEditEventArgs : EventArgs
+    {
+        public CustomRowCellEditEventArgs(int rowHandle, GridColumn column, RepositoryItem item) { RowHandle = rowHandle; Column = column; RepositoryItem = item; }
+        public int RowHandle { get; }
+        public GridColumn Column { get; }
+        public RepositoryItem RepositoryItem { get; set; }
+    }
+
+    public delegate void RowStyleEventHandler(object sender, RowStyleEventArgs e);
+    public class RowStyleEventArgs : EventArgs
+    {
+        public RowStyleEventArgs(int rowHandle) { RowHandle = rowHandle; }
+        public int RowHandle { get; }
+        public AppearanceObject Appearance { get; } = new AppearanceObject();
+        public bool HighPriority { get; set; }
+    }
+
+    public delegate void PopupMenuShowingEventHandler(object sender, PopupMenuShowingEventArgs e);
+    public class PopupMenuShowingEventArgs : EventArgs
+    {
+        public PopupMenuShowingEventArgs(GridMenuType menuType, GridHitInfo hitInfo) { MenuType = menuType; HitInfo = hitInfo; }
+        public GridMenuType MenuType { get; }
+        public GridHitInfo HitInfo { get; }
+        public DXPopupMenu Menu { get; } = new DXPopupMenu();
+    }
+
+    public delegate void CustomMasterRowEventHandler(object sender, CustomMasterRowEventArgs e);
+    public class CustomMasterRowEventArgs : EventArgs
+    {
+        public CustomMasterRowEventArgs(int rowHandle) { RowHandle = rowHandle; }
+        public int RowHandle { get; }
+    }
+}
+
+namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
+{
+    /// <summary>What lies under a point of the grid: the row (-1 for the header), the column and whether it is a cell.</summary>
+    public class GridHitInfo
+    {
+        public GridHitInfo(int rowHandle, GridColumn column, bool inRowCell) { RowHandle = rowHandle; Column = column; InRowCell = inRowCell; }
+        public int RowHandle { get; }
+        public GridColumn Column { get; }
+        public bool InRowCell { get; }
+    }
     public class GridOptionsMenu { public bool EnableColumnMenu { get; set; } = true; }
     public class GridOptionsFind { public bool AlwaysVisible { get; set; } public int FindDelay { get; set; } public bool SearchInPreview { get; set; } }
 }

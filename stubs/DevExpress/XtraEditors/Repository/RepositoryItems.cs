@@ -47,6 +47,7 @@ namespace DevExpress.XtraEditors.Repository
         public TextEditStyles TextEditStyle { get; set; }
         public event EventHandler EditValueChanged;
         internal void RaiseEditValueChanged(object editor) => EditValueChanged?.Invoke(editor, EventArgs.Empty);
+        internal void CopyEditValueChanged(RepositoryItem item) => EditValueChanged = item.EditValueChanged;
         /// <summary>Makes the WinForms control that edits a value as this item describes (grids place it in a cell).</summary>
         internal virtual Control MakeEditor() => new TextBox { BorderStyle = BorderStyle.None };
         void ISupportInitialize.BeginInit() { }
@@ -124,7 +125,7 @@ namespace DevExpress.XtraEditors.Repository
             Minimum = item.Minimum; Maximum = item.Maximum; TickFrequency = item.TickFrequency; TickStyle = item.TickStyle;
             ShowValueToolTip = item.ShowValueToolTip; ShowLabels = item.ShowLabels;
             BeforeShowValueToolTip = item.BeforeShowValueToolTip; ValueChanged = item.ValueChanged;
-            MouseDown = item.MouseDown; MouseUp = item.MouseUp;
+            MouseDown = item.MouseDown; MouseUp = item.MouseUp; CopyEditValueChanged(item);
         }
 
         internal string ToolTipFor(object editor, int value)
@@ -141,11 +142,26 @@ namespace DevExpress.XtraEditors.Repository
             bar.MouseUp += (s, e) => MouseUp?.Invoke(bar, e);
         }
 
+        /// <summary>A track bar control with this item's settings and handlers, so handlers see a TrackBarControl as sender.</summary>
         internal override Control MakeEditor()
         {
-            var bar = new TrackBar { Minimum = Minimum, Maximum = Maximum, TickFrequency = TickFrequency, TickStyle = TickStyle, AutoSize = false };
-            Hook(bar);
+            var bar = new TrackBarControl { Minimum = Minimum, Maximum = Math.Max(Minimum, Maximum), AutoSize = false };
+            bar.Properties.Assign(this);
             return bar;
+        }
+    }
+
+    /// <summary>The repository items of a control; Add(editorName) makes the item of the editor named (e.g. "TrackBarControl").</summary>
+    public class RepositoryItemCollection : List<RepositoryItem>
+    {
+        public RepositoryItem this[string name] => Find(i => i.Name == name);
+        public RepositoryItem Add(string editorName)
+        {
+            var type = typeof(RepositoryItem).Assembly.GetType(typeof(RepositoryItem).FullName + editorName.Replace("Control", ""))
+                ?? throw new ArgumentException($"No repository item stands in for the editor \"{editorName}\".");
+            var item = (RepositoryItem)Activator.CreateInstance(type);
+            Add(item);
+            return item;
         }
     }
 

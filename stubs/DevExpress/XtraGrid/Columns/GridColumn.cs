@@ -14,6 +14,8 @@ namespace DevExpress.XtraGrid.Columns
         /// <summary>Position among the visible columns; -1 while the column is not placed.</summary>
         public int VisibleIndex { get; set; } = -1;
         public OptionsColumn OptionsColumn { get; } = new OptionsColumn();
+        /// <summary>The repository item whose editor edits the column's cells (null: the grid's own text editing).</summary>
+        public DevExpress.XtraEditors.Repository.RepositoryItem ColumnEdit { get; set; }
     }
 
     /// <summary>
