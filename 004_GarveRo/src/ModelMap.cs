@@ -39,6 +39,13 @@ namespace GarveRo
             return index >= 0 ? _nodes[index] : (ModelMapNodeDef?)null;
         }
 
+        /// <summary>The link from one tag to the other; null when the map has none.</summary>
+        public ModelMapLinkDef? GetLink(CapsuleTag fromTag, CapsuleTag toTag)
+        {
+            int index = IndexOfLink(fromTag, toTag);
+            return index >= 0 ? _links[index] : (ModelMapLinkDef?)null;
+        }
+
         public void ClearNodes() => _nodes.Clear();
 
         public void ClearLinks() => _links.Clear();

@@ -170,7 +170,6 @@ namespace GalraTia.StyleSheet
             _diagramType = (linkType == LinkTypes.Label) ? DiagramTypes.StructureSketch : DiagramTypes.Sketch;
             Document.Clear();
             BasicNode node1 = null, node2 = null;
-            bool styleMidLabel = false;
             switch (linkType)
             {
                 case LinkTypes.OutflowValve:
@@ -184,12 +183,10 @@ namespace GalraTia.StyleSheet
                 case LinkTypes.Flow:
                     node1 = BasicNode.CreateAuxiliaryNode();
                     node2 = BasicNode.CreateLabelNode();
-                    styleMidLabel = true;
                     break;
                 case LinkTypes.Label:
                     node1 = BasicNode.CreateAttributeNode();
                     node2 = BasicNode.CreateStockNode();
-                    styleMidLabel = true;
                     break;
                 case LinkTypes.ThoughtLink:
                     node1 = BasicNode.CreateNote();
@@ -211,8 +208,7 @@ namespace GalraTia.StyleSheet
                 Document.Add(link);
                 link.SetupNewLink(null, 0);
                 link.AdjustingStyle = GoLinkAdjustingStyle.Calculate;
-                // Only Flow and Label set LinkType; the other cases keep the link's default type.
-                if (styleMidLabel) { link.LinkType = linkType; }
+                link.LinkType = linkType;
             }
             Restyle();
         }

@@ -634,8 +634,7 @@ namespace GalraTia.StyleSheet
 
 			// parent/child
 			linkStyle = new DiagramLinkStyle(LinkTypes.ParentChildMulti);
-			// Pure red pen, even in this sheet. Change it here only, because Basic uses black.
-			linkStyle.PenColor = Color.FromArgb(255, 0, 0);
+			linkStyle.PenColor = Color.FromArgb(0, 0, 0);
 			linkStyle.PenWidth = 1;
 			linkStyle.ToArrowWidth = 8;
 			linkStyle.UseCompoundArray = false;

@@ -78,13 +78,13 @@ namespace GalraTia.Diagrams.ModelMaps
             // Add an entry in the owners list for each capsule which in turn can have internal causal items.
             foreach (var c in model.AllCapsules)
             {
-                // Only components, data entities and linked actions are tracked; causes in any
-                // other capsule type are left out.
+                // Only the capsules a model map shows are tracked: entity types, collections and
+                // actions; causes in any other capsule type are left out.
                 switch (c.TargetTreeNodeType)
                 {
-                    case ModelTreeNodeType.Component:
-                    case ModelTreeNodeType.Data_Entity:
-                    case ModelTreeNodeType.Linked_Action:
+                    case ModelTreeNodeType.EntityType:
+                    case ModelTreeNodeType.Collection:
+                    case ModelTreeNodeType.Action:
                         CausalItemOwnersByCapsule.Add(c, new HashSet<Capsule>());
                         CausalItemsByCapsule.Add(c, new HashSet<ICausalTreeNode>());
                         break;
@@ -153,10 +153,10 @@ namespace GalraTia.Diagrams.ModelMaps
                         {
                             var myCausalElement = cause.MyCausalElement;
                             var causeMoniker = myCausalElement != null ? myCausalElement.Parent as Capsule : null; // get the parent Capsule of the element-of-expression making up this effect
-                            // When the cause is itself a component or linked action, that capsule
-                            // counts as the cause, not its parent.
+                            // When the cause is itself a collection or action, that capsule counts
+                            // as the cause, not its parent.
                             var myCausalElementType = ((IReadOnlyModelTreeNode)myCausalElement).TargetTreeNodeType;
-                            if (myCausalElementType == ModelTreeNodeType.Component || myCausalElementType == ModelTreeNodeType.Linked_Action)
+                            if (myCausalElementType == ModelTreeNodeType.Collection || myCausalElementType == ModelTreeNodeType.Action)
                             {
                                 causeMoniker = myCausalElement as Capsule;
                             }
@@ -200,7 +200,7 @@ namespace GalraTia.Diagrams.ModelMaps
                             if (myCausers != null && myCausees != null)
                             {
                                 myCausers.Add(action);
-                                myCausees.Add(surrogateCausalItem);
+                                myCausees.Add((ICausalTreeNode)surrogateCausalItem);
                             }
                         }
                     }

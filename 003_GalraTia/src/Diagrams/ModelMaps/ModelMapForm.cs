@@ -127,7 +127,7 @@ namespace GalraTia.Diagrams.ModelMaps
         private void InspectMenuItem_Click ( object sender, System.EventArgs e )
         {
             if ( _rightClickedCapsule != null ) {
-                _app?.DoInspectCapsuleCmd ( _rightClickedCapsule.MyTag, syncModelNav: false );
+                _app?.DoInspectCapsuleCmd ( _rightClickedCapsule.MyTag, showDiagram: false );
             }
         }
         private void RenameMenuItem_Click ( object sender, System.EventArgs e )
