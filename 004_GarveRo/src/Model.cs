@@ -247,6 +247,13 @@ namespace GarveRo
         }
 
         /// <summary>
+        /// Whether an item can take a name: no other item beside it (in its capsule, or in the
+        /// model for a capsule) has it, compared as runtime names.
+        /// </summary>
+        public static bool IsNameAvailableFor(IModelTreeNode item, string name) =>
+            !item.Parent.Children.Any(c => c != item && c.Name.FromUserInputForm() == name.FromUserInputForm());
+
+        /// <summary>
         /// An item of the given type and name: a capsule itself when the type is a capsule type,
         /// else the child of that name in the tagged capsule; a model map by its name.
         /// </summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace SynoLio.Naming
 {
@@ -41,6 +42,20 @@ namespace SynoLio.Naming
             }
             return LastPathSegment(name).FromUserInputForm(false);
         }
+
+        /// <summary>
+        /// Whether a name can name a model item in equations, as the equation lexer reads a name:
+        /// words of letters, digits, '_' and '$' separated by blanks, the first word starting with
+        /// a letter, '_' or '$'. errorText says what is wrong, or is null.
+        /// </summary>
+        public static bool IsValidModelItemName(string name, out string errorText)
+        {
+            errorText = Regex.IsMatch(name ?? "", @"\A[\p{L}_$][\p{L}\d_$]*([ \t]+[\p{L}\d_$]+)*\z") ? null
+                : "A name starts with a letter, '_' or '$' and holds only letters, digits, '_', '$' and blanks between words";
+            return errorText == null;
+        }
+
+        public static bool IsValidModelItemName(string name) => IsValidModelItemName(name, out _);
 
         /// <summary>
         /// The type name with its path, each segment normalized: "EntitySpace.Resource" gives

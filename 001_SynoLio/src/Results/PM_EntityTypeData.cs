@@ -36,6 +36,8 @@ namespace SynoLio.Results
     public string[] VariableNames { get; }
     public PM_EntityData[] Entities => m_entities.ToArray();
 
+    public IEnumerable<string> EntityNames => m_entities.Select(e => e.UniqueName);
+
     /// <summary>
     /// The distinct values of each attribute over all entities, in the order first seen.
     /// </summary>

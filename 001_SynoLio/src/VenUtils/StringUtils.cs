@@ -13,6 +13,12 @@ namespace VenUtils
     public static class StringUtils
     {
         /// <summary>
+        /// Whether the two strings are equal, counting null and empty as one.
+        /// </summary>
+        public static bool EqualOrBothNOE(this string a, string b) =>
+            string.IsNullOrEmpty(a) ? string.IsNullOrEmpty(b) : a == b;
+
+        /// <summary>
         /// Returns a GUID string ("D" format) computed from the name, so the same name always
         /// gives the same id (null counts as the empty name).
         /// </summary>

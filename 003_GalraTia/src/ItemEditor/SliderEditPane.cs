@@ -15,7 +15,6 @@ using GalraTia.ModelChangeDescriptors;
 using VE_RuntimeManager.ModelInput;
 using SynoLio.Results;
 using SynoLio.Naming;
-using GarveRo.ModelRun;
 
 namespace GalraTia.ItemEditor
 {

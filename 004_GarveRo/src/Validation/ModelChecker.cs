@@ -297,6 +297,19 @@ namespace GarveRo.Validation
         /// </summary>
         private IParseResults Parse(IModelTreeNode item, string what, string text, Func<string, IModelTreeNode, IModelTreeNode, IParseResults> parse)
         {
+            var result = Parse(item, what, text, parse, out var errors);
+            foreach (var error in errors)
+                Report(item, VErrorStatus.Error, error);
+            return result;
+        }
+
+        /// <summary>
+        /// Parses one expression of an item as the check does, without reporting: errors gets a
+        /// line for each fault the check would report. An editor asks this before it commits.
+        /// </summary>
+        public IParseResults Parse(IModelTreeNode item, string what, string text, Func<string, IModelTreeNode, IModelTreeNode, IParseResults> parse, out List<string> errors)
+        {
+            errors = new List<string>();
             IParseResults result;
             try
             {
@@ -304,15 +317,12 @@ namespace GarveRo.Validation
             }
             catch (Exception e)
             {
-                Report(item, VErrorStatus.Error, what + ": " + e.Message);
+                errors.Add(what + ": " + e.Message);
                 return null;
             }
-            foreach (var error in result.Errors)
-                Report(item, VErrorStatus.Error, what + ": " + error.Message + " at position " + error.Position);
-            foreach (var name in result.UnrecognizedIdentifiers)
-                Report(item, VErrorStatus.Error, what + ": unknown name \"" + name.Text + "\"");
-            foreach (var name in result.UnrecognizedFunctionNames)
-                Report(item, VErrorStatus.Error, what + ": unknown function \"" + name.Text + "\"");
+            errors.AddRange(result.Errors.Select(error => what + ": " + error.Message + " at position " + error.Position));
+            errors.AddRange(result.UnrecognizedIdentifiers.Select(name => what + ": unknown name \"" + name.Text + "\""));
+            errors.AddRange(result.UnrecognizedFunctionNames.Select(name => what + ": unknown function \"" + name.Text + "\""));
             return result;
         }
 

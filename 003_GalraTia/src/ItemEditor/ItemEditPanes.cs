@@ -1,0 +1,77 @@
+using GarveRo;
+using GarveRo.Parsing;
+
+namespace GalraTia.ItemEditor
+{
+    // The item editors the main window opens, one per kind of item, each with its fields.
+
+    public class AuxiliaryEditPane : ModelItemEditPane<AuxiliaryVariable>
+    {
+        public AuxiliaryEditPane(IAppCommandTarget app, ModelDocument modelDoc, Capsule parent, AuxiliaryVariable target)
+            : base(app, modelDoc, parent, target, "Auxiliary", ImageKeeper.MI16_AUXILIARY,
+                Text("Equation", v => v.EquationText, (v, t) => v.EquationText = t, ParseEngine.ParseForNumericExpression),
+                Text("Units", v => v.Units, (v, t) => v.Units = t),
+                Text("Description", v => v.Description, (v, t) => v.Description = t)) { }
+    }
+
+    public class AggregateEditPane : ModelItemEditPane<AggregateVariable>
+    {
+        public AggregateEditPane(IAppCommandTarget app, ModelDocument modelDoc, Capsule parent, AggregateVariable target)
+            : base(app, modelDoc, parent, target, "Aggregate", ImageKeeper.MI16_AGGREGATE,
+                Text("Equation", v => v.EquationText, (v, t) => v.EquationText = t, ParseEngine.ParseForNumericExpression),
+                Text("Units", v => v.Units, (v, t) => v.Units = t),
+                Text("Description", v => v.Description, (v, t) => v.Description = t)) { }
+    }
+
+    public class StockEditPane : ModelItemEditPane<StockVariable>
+    {
+        public StockEditPane(IAppCommandTarget app, ModelDocument modelDoc, Capsule parent, StockVariable target)
+            : base(app, modelDoc, parent, target, "Stock", ImageKeeper.MI16_STOCK,
+                Text("Equation", v => v.EquationText, (v, t) => v.EquationText = t, ParseEngine.ParseForNumericExpression),
+                Text("Units", v => v.Units, (v, t) => v.Units = t),
+                Text("Description", v => v.Description, (v, t) => v.Description = t)) { }
+    }
+
+    public class FlowEditPane : ModelItemEditPane<FlowVariable>
+    {
+        public FlowEditPane(IAppCommandTarget app, ModelDocument modelDoc, Capsule parent, FlowVariable target)
+            : base(app, modelDoc, parent, target, "Flow", ImageKeeper.MI16_FLOW,
+                Text("Equation", v => v.EquationText, (v, t) => v.EquationText = t, ParseEngine.ParseForNumericExpression),
+                Text("From stock", v => v.FromStock, (v, t) => v.FromStock = t),
+                Text("To stock", v => v.ToStock, (v, t) => v.ToStock = t),
+                Text("Units", v => v.Units, (v, t) => v.Units = t),
+                Text("Description", v => v.Description, (v, t) => v.Description = t)) { }
+    }
+
+    public class TableFunctionVarEditPane : ModelItemEditPane<TableFunction>
+    {
+        public TableFunctionVarEditPane(IAppCommandTarget app, ModelDocument modelDoc, Capsule parent, TableFunction target)
+            : base(app, modelDoc, parent, target, "Table Function", ImageKeeper.MI16_TABLE_FUNC,
+                Text("Units", v => v.Units, (v, t) => v.Units = t),
+                Text("Units out", v => v.UnitsOut, (v, t) => v.UnitsOut = t),
+                Text("Description", v => v.Description, (v, t) => v.Description = t)) { }
+    }
+
+    public class AttributeEditPane : ModelItemEditPane<VAttribute>
+    {
+        public AttributeEditPane(IAppCommandTarget app, ModelDocument modelDoc, Capsule parent, VAttribute target)
+            : base(app, modelDoc, parent, target, "Attribute", ImageKeeper.MI16_ATTRIBUTE,
+                Text("Equation", a => a.EquationText, (a, t) => a.EquationText = t, ParseEngine.ParseForTextExpression),
+                Text("Description", a => a.Description, (a, t) => a.Description = t)) { }
+    }
+
+    public class ReferenceEditPane : ModelItemEditPane<VReference>
+    {
+        public ReferenceEditPane(IAppCommandTarget app, ModelDocument modelDoc, Capsule parent, VReference target)
+            : base(app, modelDoc, parent, target, "Reference", ImageKeeper.MI16_REFERENCE,
+                Text("Description", r => r.Description, (r, t) => r.Description = t)) { }
+    }
+
+    public class TriggerEditPane : ModelItemEditPane<Trigger>
+    {
+        public TriggerEditPane(IAppCommandTarget app, ModelDocument modelDoc, Capsule parent, Trigger target)
+            : base(app, modelDoc, parent, target, "Trigger", ImageKeeper.MI16_TRIGGER,
+                Text("Condition", tr => tr.ConditionExpression, (tr, t) => tr.ConditionExpression = t, ParseEngine.ParseForLogicalExpression),
+                Text("Description", tr => tr.Description, (tr, t) => tr.Description = t)) { }
+    }
+}

@@ -1,0 +1,196 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using GalraTia.AutoCompletion;
+using GalraTia.Undoable;
+using GarveRo;
+using GarveRo.FunctionImports;
+using GarveRo.Parsing;
+using SynoLio;
+using VenUtils;
+
+namespace GalraTia.ItemEditor
+{
+    /// <summary>
+    /// Edits one item of a capsule: its name and the text fields its kind has (equation, units,
+    /// description, ...). OK, Enter or leaving the pane checks the new name and parses each changed
+    /// expression as the model check does; a fault shows beside its field and nothing changes,
+    /// else the changed fields reach the model as one undoable operation. Expression fields
+    /// complete function prototypes and the model's names.
+    /// </summary>
+    public class ModelItemEditPane<TItem> : UserControl, IModelItemEditor, IUpdatableFromModel where TItem : class, IModelTreeNode
+    {
+        /// <summary>
+        /// One text field of the item; Parse is set for an expression.
+        /// </summary>
+        protected class Field
+        {
+            public string Label;
+            public Func<TItem, string> Get;
+            public Action<TItem, string> Set;
+            public Func<string, IModelTreeNode, IModelTreeNode, IParseResults> Parse;
+            internal TextBoxBase Box;
+        }
+
+        private readonly IAppCommandTarget _app;
+        private readonly ModelDocument _modelDoc;
+        private readonly Capsule _parent;
+        private readonly TItem _target;
+        private readonly string _kind;
+        private readonly ImageKeeper.ImageID _image;
+        private readonly Field[] _fields;
+        private readonly TextBox _nameField = new TextBox { Dock = DockStyle.Fill };
+        private readonly ErrorProvider _errorProvider = new ErrorProvider { BlinkStyle = ErrorBlinkStyle.NeverBlink };
+        private IWinStyleProxy _winProxy;
+
+        protected ModelItemEditPane(IAppCommandTarget app, ModelDocument modelDoc, Capsule parent, TItem target,
+            string kind, ImageKeeper.ImageID image, params Field[] fields)
+        {
+            _app = app;
+            _modelDoc = modelDoc;
+            _parent = parent;
+            _target = target;
+            _kind = kind;
+            _image = image;
+            _fields = fields;
+
+            var table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2 };
+            table.ColumnStyles.Add(new ColumnStyle());
+            table.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
+            AddRow(table, "Name:", _nameField, false);
+            foreach (var field in _fields)
+            {
+                field.Box = field.Parse != null
+                    ? new ScintillaAdorner { Dock = DockStyle.Fill, Height = 60, AutoCSource = CompletionEntries }
+                    : field.Label == "Description" ? new RichTextBox { Dock = DockStyle.Fill } : (TextBoxBase)new TextBox { Dock = DockStyle.Fill };
+                AddRow(table, field.Label + ":", field.Box, field.Label == "Description");
+            }
+            var okButton = new Button { Text = "OK", Anchor = AnchorStyles.Right };
+            okButton.Click += (s, e) => CommitChanges();
+            table.Controls.Add(okButton, 1, table.RowCount);
+            table.RowCount++;
+            table.RowStyles.Add(new RowStyle());
+            Controls.Add(table);
+            _errorProvider.ContainerControl = this;
+            Size = new Size(360, 260);
+
+            new ItemEditorKeyHandler(this);
+            Repopulate();
+        }
+
+        protected static Field Text(string label, Func<TItem, string> get, Action<TItem, string> set,
+            Func<string, IModelTreeNode, IModelTreeNode, IParseResults> parse = null) =>
+            new Field { Label = label, Get = get, Set = set, Parse = parse };
+
+        private static void AddRow(TableLayoutPanel table, string label, Control field, bool fills)
+        {
+            table.Controls.Add(new Label { Text = label, AutoSize = true, Dock = DockStyle.Fill, TextAlign = fills ? ContentAlignment.TopRight : ContentAlignment.MiddleRight }, 0, table.RowCount);
+            table.Controls.Add(field, 1, table.RowCount);
+            table.RowCount++;
+            table.RowStyles.Add(fills ? new RowStyle(SizeType.Percent, 100F) : new RowStyle());
+        }
+
+        /// <summary>
+        /// What an expression field offers: the function prototypes and the names of the model's
+        /// capsules and of the items of this capsule.
+        /// </summary>
+        private IEnumerable<string> CompletionEntries() =>
+            FunctionImportManager.Instance.FunctionAutoComplete.Select(p => p.Split('?')[0])
+                .Concat(_modelDoc.ModelObj.AllCapsules.Select(c => c.Name))
+                .Concat(_parent.Children.Select(c => c.Name));
+
+        public IWinStyleProxy WinProxy
+        {
+            private get { return _winProxy; }
+            set
+            {
+                // The proxy can be set only once. Setting it applies the caption, tab text and
+                // image.
+                if (_winProxy != null) throw new InvalidOperationException("Already set!");
+                _winProxy = value;
+                UpdateWindowDressing();
+            }
+        }
+
+        private void UpdateWindowDressing()
+        {
+            if (WinProxy != null)
+            {
+                WinProxy.SetCaption($"{_kind} - {_parent.Name}.{_target.Name}");
+                WinProxy.SetTabText(_target.Name);
+                WinProxy.SetTabImage(ImageKeeper.GetImage(_image));
+            }
+        }
+
+        public void UpdateForModelChanges(IEnumerable<ModelChangeDescriptors.IModelChangeDescriptor> changes)
+        {
+            Repopulate();
+        }
+
+        public void Repopulate()
+        {
+            _nameField.Text = _target.Name;
+            foreach (var field in _fields)
+                field.Box.Text = field.Get(_target) ?? "";
+            ClearErrors();
+            UpdateWindowDressing();
+        }
+
+        private void ClearErrors()
+        {
+            _errorProvider.SetError(_nameField, string.Empty);
+            foreach (var field in _fields)
+                _errorProvider.SetError(field.Box, string.Empty);
+        }
+
+        internal string ErrorOf(string label) =>
+            _errorProvider.GetError(label == "Name" ? _nameField : _fields.Single(f => f.Label == label).Box);
+
+        #region IModelItemEditor
+
+        public bool IsEditorFor(IModelTreeNode item)
+        {
+            return item == _target;
+        }
+
+        public bool TargetExistsInModel()
+        {
+            return _modelDoc.ModelObj.GetModelItem(_parent.MyTag, _target.TargetTreeNodeType, _target.Name) == _target;
+        }
+
+        /// <summary>
+        /// Property changes come before the rename: each finds the item by its locator, which
+        /// holds the old name.
+        /// </summary>
+        public void CommitChanges()
+        {
+            ClearErrors();
+            var newName = _nameField.Text.Trim();
+            var nameError = newName == _target.Name ? "" : ItemEditorUtils.ErrorTextForRenameCandidate(_target, newName);
+            _errorProvider.SetError(_nameField, nameError);
+            var changed = _fields.Where(f => !f.Box.Text.Trim().EqualOrBothNOE(f.Get(_target))).ToList();
+            foreach (var field in changed.Where(f => f.Parse != null && !string.IsNullOrWhiteSpace(f.Box.Text)))
+            {
+                _modelDoc.ModelObj.MyModelChecker.Parse(_target, field.Label, field.Box.Text.Trim(), field.Parse, out var errors);
+                _errorProvider.SetError(field.Box, string.Join(Environment.NewLine, errors));
+            }
+            if (_fields.Any(f => _errorProvider.GetError(f.Box) != "") || nameError != "") return;
+
+            var ops = new List<UndoableOperation>();
+            foreach (var field in changed)
+            {
+                ops.Add(new ChangeModelItemPropertyOp<TItem, string>(_modelDoc, _target.ToLocator(), field.Get(_target), field.Box.Text.Trim(), field.Set));
+                if (field.Label != "Units") continue;
+                var newUnits = new CreateUnitsFromUnitsExprOp(_modelDoc, field.Box.Text.Trim());
+                if (newUnits.HasWorkToDo()) ops.Add(newUnits);
+            }
+            if (newName != _target.Name) ops.Add(new RenameModelItemOp(_modelDoc, _target, newName));
+            if (ops.Any()) _app.DoUndoableOperation(new CompoundUndoableOp("Edit " + _target.Name, ops));
+        }
+
+        #endregion
+    }
+}
