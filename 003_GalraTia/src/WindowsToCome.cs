@@ -8,9 +8,12 @@ namespace GalraTia.Diagrams
 {
     public partial class DiagramForm : Form { }
 
-    public partial class DiagramGoView { }
-
     public partial class SingleNodeCopyInfo { }
+}
+
+namespace GalraTia.Diagrams.DiagramCustomControls
+{
+    public partial class MultiSliderControl : UserControl { }
 }
 
 namespace GalraTia.Plotting

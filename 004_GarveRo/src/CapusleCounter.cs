@@ -82,7 +82,9 @@ namespace GarveRo
       Association,
       Error,
       // Kinds the style sheets and the diagram edits name.
-      RuleInvocation, AssociationNameMulti, ParentChildMulti, Trace, CDMemberPoint, SpecifierRelation, ME_Data
+      RuleInvocation, AssociationNameMulti, ParentChildMulti, Trace, CDMemberPoint, SpecifierRelation, ME_Data,
+      // Kinds the diagram window draws: a flow pipe with its valve, the valve's in and out ends, a label's and a note's link.
+      FlowDirection, InflowValve, OutflowValve, Label, ThoughtLink, UniArrow
    }
 
    /// <summary>

@@ -28,7 +28,7 @@ namespace GalraTia.Diagrams
         /// <summary>
         /// Type of this node in GarveRo.Nodes.
         /// </summary>
-        public NodeTypes NodeType { get; private set; }
+        public NodeTypes NodeType { get; protected set; }
 
         /// <summary>
         /// CapsuleTag of the capsule definition to which this node belongs.
@@ -135,7 +135,7 @@ namespace GalraTia.Diagrams
         /// centred multiline label, white fill and size limits of 30 to 400 that each factory may
         /// override.
         /// </summary>
-        private BasicNode(CapsuleTag ownerTag)
+        protected BasicNode(CapsuleTag ownerTag)
         {
             this.OwnerTag = ownerTag;
             Text = ("Name");
@@ -262,7 +262,7 @@ namespace GalraTia.Diagrams
             // Each iconic factory wraps a custom control node in a SurrogateIconicNode and returns
             // it as a GoObject, not a BasicNode, so it gets no owner tag and none of the BasicNode
             // defaults.
-            GoObject ioNode = new SurrogateIconicNode<GoCustomControlNode<GoCustomControl<RichTextCustomControl>>>(NodeTypes.RichTextNode, ModelTreeNodeType.RichTextNode.GetDisplayName(), NodeShapeFactory.CreateNodeShape(NodeTypes.RichTextNode));
+            GoObject ioNode = new SurrogateIconicNode<GoCustomControlNode<GoCustomControl<RichTextCustomControl>>>(NodeTypes.RichText, ModelTreeNodeType.RichTextNode.GetDisplayName(), NodeShapeFactory.CreateNodeShape(NodeTypes.RichText));
 
             return ioNode;
         }
@@ -273,7 +273,7 @@ namespace GalraTia.Diagrams
         /// <returns>The newly create node.</returns>
         public static GoObject CreateIconicButtonNode()
         {
-            GoObject ioNode = new SurrogateIconicNode<GoCustomControlNode<GoCustomControl<ButtonControl>>>(NodeTypes.ButtonNode, ModelTreeNodeType.ButtonNode.GetDisplayName(), NodeShapeFactory.CreateNodeShape(NodeTypes.ButtonNode));
+            GoObject ioNode = new SurrogateIconicNode<GoCustomControlNode<GoCustomControl<ButtonControl>>>(NodeTypes.Button, ModelTreeNodeType.ButtonNode.GetDisplayName(), NodeShapeFactory.CreateNodeShape(NodeTypes.Button));
 
             return ioNode;
         }
@@ -284,7 +284,7 @@ namespace GalraTia.Diagrams
         /// <returns>The newly create node.</returns>
         public static GoObject CreateIconicPlotNode()
         {
-            GoObject ioNode = new SurrogateIconicNode<GoCustomControlNode<GoCustomControl<VLineChartView>>>(NodeTypes.PlotNode, ModelTreeNodeType.PlotNode.GetDisplayName(), NodeShapeFactory.CreateNodeShape(NodeTypes.PlotNode));
+            GoObject ioNode = new SurrogateIconicNode<GoCustomControlNode<GoCustomControl<VLineChartView>>>(NodeTypes.Plot, ModelTreeNodeType.PlotNode.GetDisplayName(), NodeShapeFactory.CreateNodeShape(NodeTypes.Plot));
 
             return ioNode;
         }
@@ -306,7 +306,7 @@ namespace GalraTia.Diagrams
         /// <returns>The newly create node.</returns>
         public static GoObject CreateIconicSliderNode()
         {
-            GoObject ioNode = new SurrogateIconicNode<GoCustomControlNode<GoCustomControl<SliderControl>>>(NodeTypes.SliderNode, ModelTreeNodeType.SliderNode.GetDisplayName(), NodeShapeFactory.CreateNodeShape(NodeTypes.SliderNode));
+            GoObject ioNode = new SurrogateIconicNode<GoCustomControlNode<GoCustomControl<SliderControl>>>(NodeTypes.Slider, ModelTreeNodeType.SliderNode.GetDisplayName(), NodeShapeFactory.CreateNodeShape(NodeTypes.Slider));
 
             return ioNode;
         }
@@ -317,7 +317,7 @@ namespace GalraTia.Diagrams
         /// <returns>The newly create node.</returns>
         public static GoObject CreateIconicMultiSliderNode()
         {
-            GoObject ioNode = new SurrogateIconicNode<GoCustomControlNode<GoCustomControl<MultiSliderControl>>>(NodeTypes.MultiSliderNode, ModelTreeNodeType.MultiSliderNode.GetDisplayName(), NodeShapeFactory.CreateNodeShape(NodeTypes.MultiSliderNode));
+            GoObject ioNode = new SurrogateIconicNode<GoCustomControlNode<GoCustomControl<MultiSliderControl>>>(NodeTypes.MultiSlider, ModelTreeNodeType.MultiSliderNode.GetDisplayName(), NodeShapeFactory.CreateNodeShape(NodeTypes.MultiSlider));
 
             return ioNode;
         }
@@ -328,7 +328,7 @@ namespace GalraTia.Diagrams
         /// <returns>The newly create node.</returns>
         public static GoObject CreateIconicMultiChartNode()
         {
-            GoObject ioNode = new SurrogateIconicNode<GoCustomControlNode<GoCustomControl<MultiChartControl>>>(NodeTypes.MultiChartNode, ModelTreeNodeType.MultiChartNode.GetDisplayName(), NodeShapeFactory.CreateNodeShape(NodeTypes.MultiChartNode));
+            GoObject ioNode = new SurrogateIconicNode<GoCustomControlNode<GoCustomControl<MultiChartControl>>>(NodeTypes.MultiChart, ModelTreeNodeType.MultiChartNode.GetDisplayName(), NodeShapeFactory.CreateNodeShape(NodeTypes.MultiChart));
 
             return ioNode;
         }
@@ -339,7 +339,7 @@ namespace GalraTia.Diagrams
         /// </summary>
         /// <param name="ownerTag">CapsuleTag of the capsule this node belongs to.</param>
         /// <returns>The newly created node ready to add to a go diagram.</returns>
-        public static BasicNode CreateStockNode(CapsuleTag ownerTag)
+        public static BasicNode CreateStockNode(CapsuleTag ownerTag = null)
         {
             BasicNode stockNode = new BasicNode(ownerTag);
             stockNode.NodeType = NodeTypes.Stock;
@@ -360,7 +360,7 @@ namespace GalraTia.Diagrams
         /// </summary>
         /// <param name="ownerTag">CapsuleTag of the capsule this node belongs to.</param>
         /// <returns>The newly created node ready to add to a go diagram.</returns>
-        public static BasicNode CreateCloudNode(CapsuleTag ownerTag)
+        public static BasicNode CreateCloudNode(CapsuleTag ownerTag = null)
         {
             BasicNode cloudNode = new BasicNode(ownerTag);
             cloudNode.NodeType = NodeTypes.Cloud;
@@ -376,7 +376,7 @@ namespace GalraTia.Diagrams
         /// </summary>
         /// <param name="ownerTag">CapsuleTag of the capsule this node belongs to.</param>
         /// <returns>The newly created node ready to add to a go diagram.</returns>
-        public static BasicNode CreateAuxiliaryNode(CapsuleTag ownerTag)
+        public static BasicNode CreateAuxiliaryNode(CapsuleTag ownerTag = null)
         {
             BasicNode auxNode = new BasicNode(ownerTag);
             auxNode.NodeType = NodeTypes.Auxiliary;
@@ -453,18 +453,18 @@ namespace GalraTia.Diagrams
         }
 
         /// <summary>
-        /// Trigger nodes use the Transition node type, a fixed 50 by 42 size with AutoRescales off,
+        /// Trigger nodes use a fixed 50 by 42 size with AutoRescales off,
         /// and a TriggerTextLabel placed below the shape.
         /// </summary>
         public static BasicNode CreateTriggerNode(CapsuleTag ownerTag)
         {
             BasicNode triggerNode = new BasicNode(ownerTag);
-            triggerNode.NodeType = NodeTypes.Transition;
+            triggerNode.NodeType = NodeTypes.Trigger;
             triggerNode.Text = "Trigger";
             triggerNode.AutoResizes = false;
             triggerNode.AutoRescales = false;
             triggerNode.LabelSpot = GoObject.MiddleBottom;
-            triggerNode.Shape = NodeShapeFactory.CreateNodeShape(NodeTypes.Transition);
+            triggerNode.Shape = NodeShapeFactory.CreateNodeShape(NodeTypes.Trigger);
             triggerNode.Size = new SizeF(50, 42);
             // Setting Label replaces the BasicNodeTextLabel made by CreateLabel in the
             // constructor.
@@ -530,7 +530,7 @@ namespace GalraTia.Diagrams
         /// </summary>
         /// <param name="ownerTag">CapsuleTag of the capsule this node belongs to.</param>
         /// <returns>The newly created node ready to add to a go diagram.</returns>
-        public static BasicNode CreateAttributeNode(CapsuleTag ownerTag)
+        public static BasicNode CreateAttributeNode(CapsuleTag ownerTag = null)
         {
             BasicNode attributeNode = new BasicNode(ownerTag);
             attributeNode.NodeType = NodeTypes.Attribute;
@@ -551,8 +551,8 @@ namespace GalraTia.Diagrams
         public static BasicNode CreateDiagramNavNode(CapsuleTag ownerTag)
         {
             BasicNode diagNavNode = new BasicNode(ownerTag);
-            diagNavNode.NodeType = NodeTypes.DiagramNav;
-            diagNavNode.Shape = NodeShapeFactory.CreateNodeShape(NodeTypes.DiagramNav);
+            diagNavNode.NodeType = NodeTypes.Diagram;
+            diagNavNode.Shape = NodeShapeFactory.CreateNodeShape(NodeTypes.Diagram);
             diagNavNode.Text = "Diagram";
             diagNavNode.Size = new SizeF(60, 60);
             diagNavNode.Label.Editable = false;
@@ -565,7 +565,7 @@ namespace GalraTia.Diagrams
         /// </summary>
         /// <param name="ownerTag">CapsuleTag of the capsule this node belongs to.</param>
         /// <returns>The newly created node ready to add to a go diagram.</returns>
-        public static BasicNode CreateLabelNode(CapsuleTag ownerTag)
+        public static BasicNode CreateLabelNode(CapsuleTag ownerTag = null)
         {
             BasicNode labelNode = new BasicNode(ownerTag);
             labelNode.NodeType = NodeTypes.Label;
@@ -589,7 +589,7 @@ namespace GalraTia.Diagrams
         /// </summary>
         /// <param name="ownerTag">CapsuleTag of the capsule this node belongs to.</param>
         /// <returns>The newly created node ready to add to a go diagram.</returns>
-        public static BasicNode CreateNote(CapsuleTag ownerTag)
+        public static BasicNode CreateNote(CapsuleTag ownerTag = null)
         {
             BasicNode note = new BasicNode(ownerTag);
             note.NodeType = NodeTypes.Note;
@@ -681,9 +681,9 @@ namespace GalraTia.Diagrams
             this.NodeType = nodestruct.NodeType;
             this.MemberName = nodestruct.MemberName;
             this.IsPrimary = nodestruct.IsPrimary;
-            // Transition (trigger) nodes are always primary, whatever was saved, so they never
+            // Trigger nodes are always primary, whatever was saved, so they never
             // load as ghosts.
-            if (this.NodeType == NodeTypes.Transition)
+            if (this.NodeType == NodeTypes.Trigger)
                 this.IsPrimary = true;
             this.ModelElement = nodestruct.ModelElement;
             this.OwnerTag = nodestruct.OwnerTag;
@@ -747,8 +747,8 @@ namespace GalraTia.Diagrams
                 this.Label.Position = nodestruct.LabelPosition;
             }
 
-            // DiagramNav nodes get their gradient fill again on every load.
-            if (this.NodeType == NodeTypes.DiagramNav)
+            // Diagram (navigation) nodes get their gradient fill again on every load.
+            if (this.NodeType == NodeTypes.Diagram)
             {
                 this.Shape.FillShadedGradient(Color.LightGreen, Color.LightYellow, 256);
             }
@@ -840,7 +840,7 @@ namespace GalraTia.Diagrams
 
                 // A diagram node from a different capsule shows that capsule's target name above
                 // its own text.
-                if (this.NodeType == NodeTypes.DiagramNav && this.OwnerTag != this.NodeDiagramCapsuleTag)
+                if (this.NodeType == NodeTypes.Diagram && this.OwnerTag != this.NodeDiagramCapsuleTag)
                 {
                     return this.OwnerTag.TargetName + "\r";
                 }
@@ -863,7 +863,7 @@ namespace GalraTia.Diagrams
 
         public override string GetCursorName(GoView view)
         {
-            if (this.NodeType == NodeTypes.Transition)
+            if (this.NodeType == NodeTypes.Trigger)
             {
                 return "move";
             }

@@ -13,6 +13,8 @@ namespace GarveRo.DiagramStyles
 		Macro,
 		Other,
 		// Kinds the style sheets give backgrounds to.
-		db, Trace, CDD, State, Dynamics, Specification
+		db, Trace, CDD, State, Dynamics, Specification,
+		// The backgrounds the link style preview draws on.
+		Sketch, StructureSketch
 	}
 }

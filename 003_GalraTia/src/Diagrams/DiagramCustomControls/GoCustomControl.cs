@@ -1,0 +1,136 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using GarveRo;
+using Northwoods.Go;
+
+namespace GalraTia.Diagrams.DiagramCustomControls
+{
+    /// <summary>A WinForms control of type T shown as a diagram object, one control per view.</summary>
+    [Serializable]
+    public class GoCustomControl<T> : GoControl, ICustomControl where T : Control, new()
+    {
+        public string ControlTypeDescription => typeof(T).Name;
+        public Type ControlType => typeof(T);
+        public Control CustomControl { get; private set; }
+        public ICustomControlInternal CustomControlInternal => CustomControl as ICustomControlInternal;
+        public Action PostCreateCustomControlAction { get; set; }
+        public IDiagramNode ContainerNode { get; set; }
+        public bool CaptionHidden { get; set; }
+
+        public override Control CreateControl(GoView view)
+        {
+            CustomControl = new T();
+            PostCreateCustomControlAction?.Invoke();
+            if (view is DiagramGoView dview && ContainerNode != null)
+                CustomControlInternal?.OnContainerControlCreated(dview, ContainerNode);
+            return CustomControl;
+        }
+    }
+
+    /// <summary>
+    /// A diagram node holding a custom control (T) below its caption; the caption can be hidden.
+    /// </summary>
+    [Serializable]
+    public class GoCustomControlNode<T> : BasicNode, ICustomControlNode where T : GoObject, ICustomControl, new()
+    {
+        private T _control;
+
+        public ICustomControl ContainedControl => _control;
+
+        public void Initialize(CapsuleTag capsuleTag, NodeTypes nodeType, string initialLabel)
+        {
+            OwnerTag = capsuleTag;
+            NodeType = nodeType;
+            Shape = new GoRectangle { BrushColor = Color.White, PenColor = Color.Gray };
+            Text = LabelText = initialLabel;
+            LabelSpot = TopLeft;
+            Resizable = true;
+            Size = new SizeF(200, 150);
+            MinWidth = 60;
+            MinHeight = 40;
+            MaxWidth = 2000;
+            MaxHeight = 2000;
+            _control = new T { ContainerNode = this };
+            Add(_control);
+            LayoutChildren(null);
+        }
+
+        public override void LayoutChildren(GoObject childchanged)
+        {
+            base.LayoutChildren(childchanged);
+            if (_control == null || Shape == null) return;
+            var top = CaptionHidden || Label == null ? Shape.Top : Label.Bottom;
+            _control.Bounds = new RectangleF(Shape.Left + 2, top + 2, Math.Max(1, Shape.Width - 4), Math.Max(1, Shape.Bottom - top - 4));
+        }
+
+        public void UpdateHeader(bool isHidden, bool isLoaded)
+        {
+            CaptionHidden = isHidden;
+            _control.CaptionHidden = isHidden;
+            if (Label != null) Label.Visible = !isHidden;
+            LayoutChildren(null);
+        }
+
+        public void Update(DiagramGoView view)
+        {
+            _control.CustomControlInternal?.OnUpdateContainerNode(view, this);
+        }
+
+        public void NotifyAppModeChanged(bool appMode)
+        {
+            (_control.CustomControl as IAppModeElement)?.AppModeChanged(appMode);
+        }
+    }
+
+    /// <summary>
+    /// Palette stand-in for a node holding a custom control: drawn as a plain shape with a caption,
+    /// it makes the real node (T) when dropped on a diagram.
+    /// </summary>
+    [Serializable]
+    public class SurrogateIconicNode<T> : GoBasicNode, ISurrogateIconicNode where T : GoObject, ICustomControlNode, new()
+    {
+        private readonly string _label;
+
+        public SurrogateIconicNode(NodeTypes nodeType, string label, GoShape shape)
+        {
+            ReplacementNodeType = nodeType;
+            _label = label;
+            Shape = shape;
+            Text = label;
+            Size = new SizeF(56, 56);
+        }
+
+        public NodeTypes ReplacementNodeType { get; }
+
+        public GoObject CreateReplacementNode(CapsuleTag capsuleTag)
+        {
+            var node = new T();
+            node.Initialize(capsuleTag, ReplacementNodeType, _label);
+            return node;
+        }
+    }
+
+    /// <summary>A button on a diagram.</summary>
+    public class ButtonControl : UserControl
+    {
+        public ButtonControl() { Controls.Add(new Button { Dock = DockStyle.Fill, Text = "Button" }); }
+    }
+
+    /// <summary>A slider on a diagram.</summary>
+    public class SliderControl : UserControl
+    {
+        public SliderControl() { Controls.Add(new TrackBar { Dock = DockStyle.Fill }); }
+    }
+
+    /// <summary>An image on a diagram.</summary>
+    public class ImageSelector : UserControl
+    {
+        public ImageSelector() { Controls.Add(new PictureBox { Dock = DockStyle.Fill, SizeMode = PictureBoxSizeMode.Zoom }); }
+    }
+
+    /// <summary>A set of charts on a diagram; the charts come with the results windows.</summary>
+    public class MultiChartControl : UserControl
+    {
+    }
+}
