@@ -5,6 +5,7 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using GalraTia;
 using GalraTia.Diagrams;
+using GalraTia.Diagrams.DiagramTools;
 using GalraTia.Undoable;
 using GarveRo;
 using Northwoods.Go.Svg;
@@ -101,6 +102,23 @@ namespace Tests.GalraTia
             Assert.Contains("Stock 1", svg);
             Assert.Contains("Flow 1", svg);
             File.Delete(path);
+        }
+
+        [Fact]
+        public void APaletteNodeToolAddsItsNodeWhereTheViewIsClickedUndoably()
+        {
+            var tool = new CreateNodeTool(_view, BasicNode.CreateStockNode());
+            _view.Tool = tool;
+            _view.LastInput.DocPoint = new PointF(120, 90);
+
+            tool.DoMouseUp();
+
+            Assert.IsType<StockVariable>(_person.GetVariable("Stock 1"));
+            Assert.Equal(120, _view.GetBasicNode(_view.MyDiagram.AllNodes.Single().PartID).Center.X, 3);
+            Assert.Same(_view.DefaultTool, _view.Tool);
+            _undo.Undo();
+            Assert.Null(_person.GetVariable("Stock 1"));
+            Assert.Empty(_view.MyDiagram.AllNodes);
         }
     }
 }

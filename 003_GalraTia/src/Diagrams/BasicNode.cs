@@ -242,7 +242,7 @@ namespace GalraTia.Diagrams
         /// </summary>
         /// <param name="ownerTag">CapsuleTag of the capsule this node belongs to.</param>
         /// <returns>The newly created node ready to add to a go diagram.</returns>
-        public static BasicNode CreateTableFunctionNode(CapsuleTag ownerTag)
+        public static BasicNode CreateTableFunctionNode(CapsuleTag ownerTag = null)
         {
             BasicNode tableNode = new BasicNode(ownerTag);
             tableNode.NodeType = NodeTypes.TableFunction;
@@ -456,7 +456,7 @@ namespace GalraTia.Diagrams
         /// Trigger nodes use a fixed 50 by 42 size with AutoRescales off,
         /// and a TriggerTextLabel placed below the shape.
         /// </summary>
-        public static BasicNode CreateTriggerNode(CapsuleTag ownerTag)
+        public static BasicNode CreateTriggerNode(CapsuleTag ownerTag = null)
         {
             BasicNode triggerNode = new BasicNode(ownerTag);
             triggerNode.NodeType = NodeTypes.Trigger;
@@ -478,7 +478,7 @@ namespace GalraTia.Diagrams
         /// </summary>
         /// <param name="ownerTag">CapsuleTag of the capsule this node belongs to.</param>
         /// <returns>The newly created node ready to add to a go diagram.</returns>
-        public static BasicNode CreateAggregateNode(CapsuleTag ownerTag)
+        public static BasicNode CreateAggregateNode(CapsuleTag ownerTag = null)
         {
             BasicNode aggNode = new BasicNode(ownerTag);
             aggNode.NodeType = NodeTypes.Aggregate;
@@ -504,7 +504,7 @@ namespace GalraTia.Diagrams
         /// </summary>
         /// <param name="ownerTag">CapsuleTag of the capsule this node belongs to.</param>
         /// <returns>The newly created node ready to add to a go diagram.</returns>
-        public static BasicNode CreateDataNode(CapsuleTag ownerTag)
+        public static BasicNode CreateDataNode(CapsuleTag ownerTag = null)
         {
             BasicNode dataNode = new BasicNode(ownerTag);
             dataNode.NodeType = NodeTypes.Data;
@@ -548,7 +548,7 @@ namespace GalraTia.Diagrams
         /// </summary>
         /// <param name="ownerTag">CapsuleTag of the capsule this node belongs to.</param>
         /// <returns>The newly created node ready to add to a go diagram.</returns>
-        public static BasicNode CreateDiagramNavNode(CapsuleTag ownerTag)
+        public static BasicNode CreateDiagramNavNode(CapsuleTag ownerTag = null)
         {
             BasicNode diagNavNode = new BasicNode(ownerTag);
             diagNavNode.NodeType = NodeTypes.Diagram;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Northwoods.Go;
 using GalraTia.Diagrams.DiagramTools;
-using GalraTia.Events;
 using GarveRo;
 
 namespace GalraTia.Diagrams.Palette
@@ -86,34 +85,34 @@ namespace GalraTia.Diagrams.Palette
 
                 // Remove palette tools that do not apply to the DiagramView's owner.
                 if (!(o is VCollection))
-                    RemoveNodeOfType(NodeTypes.StockNode);
+                    RemoveNodeOfType(NodeTypes.Stock);
                 // For Data Entities...
                 if (o.IsDataEntity)
                 {
                     // Data entities lose auxiliary, table function and flow tools, while every
                     // other owner loses the cloud tool, so each owner keeps exactly one of the
                     // two.
-                    RemoveNodeOfType(NodeTypes.AuxiliaryNode);
-                    RemoveNodeOfType(NodeTypes.TableFunctionNode);
+                    RemoveNodeOfType(NodeTypes.Auxiliary);
+                    RemoveNodeOfType(NodeTypes.TableFunction);
                     RemoveLinkToolNodeOfType(LinkTypes.Flow);
                 }
                 // For everything else besides Data Entities...
                 else
-                    RemoveNodeOfType(NodeTypes.CloudNode);
+                    RemoveNodeOfType(NodeTypes.Cloud);
 
                 // For VComponents and VUserMacros...
                 if (o is VComponent || o is VUserMacro)
                 {
                     // Components and user macros keep only the basic modelling tools.
-                    RemoveNodeOfType(NodeTypes.AggregateNode);
-                    RemoveNodeOfType(NodeTypes.AttributeNode);
-                    RemoveNodeOfType(NodeTypes.TriggerNode);
-                    RemoveNodeOfType(NodeTypes.DiagramNavNode);
-                    RemoveNodeOfType(NodeTypes.IconicIconPlot);
-                    RemoveNodeOfType(NodeTypes.IconicButton);
-                    RemoveNodeOfType(NodeTypes.IconicImage);
-                    RemoveNodeOfType(NodeTypes.IconicMultiSlider);
-                    RemoveNodeOfType(NodeTypes.NoteNode);
+                    RemoveNodeOfType(NodeTypes.Aggregate);
+                    RemoveNodeOfType(NodeTypes.Attribute);
+                    RemoveNodeOfType(NodeTypes.Trigger);
+                    RemoveNodeOfType(NodeTypes.Diagram);
+                    RemoveNodeOfType(NodeTypes.Plot);
+                    RemoveNodeOfType(NodeTypes.Button);
+                    RemoveNodeOfType(NodeTypes.ImageNode);
+                    RemoveNodeOfType(NodeTypes.MultiSlider);
+                    RemoveNodeOfType(NodeTypes.Note);
                 }
 
                 // Bounds are recomputed because removed tools would otherwise leave empty scroll
