@@ -89,6 +89,13 @@ namespace Tests.GalraTia
             Assert.Same(_person, _doc.ModelObj.EntityTypeByName("Person"));
         }
 
+        [Fact]
+        public void AnEntityTypesInspectorOpensWithTheBlankImagesItsDesignerNames()
+        {
+            var inspector = new EntityTypeInspectorPane(_doc, _person, _app);
+            Assert.Equal(8, AllControls(inspector).OfType<TabControl>().Single().ImageList.Images.Count);
+        }
+
         private static IEnumerable<Control> AllControls(Control c) =>
             new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(AllControls));
     }

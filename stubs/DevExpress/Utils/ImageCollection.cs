@@ -13,8 +13,9 @@ namespace DevExpress.Utils
         public ImageList ImageList { get; } = new ImageList { ColorDepth = ColorDepth.Depth32Bit };
         public ImageList.ImageCollection Images => ImageList.Images;
         public Size ImageSize { get => ImageList.ImageSize; set => ImageList.ImageSize = value; }
-        /// <summary>Designer-stored images: none are stored by this program, so nothing is read.</summary>
-        public ImageCollectionStreamer ImageStream { get; set; }
+        private ImageCollectionStreamer _stream;
+        /// <summary>Designer-stored images (the program's build makes blank placeholders).</summary>
+        public ImageCollectionStreamer ImageStream { get => _stream; set { _stream = value; if (value?.Images != null) ImageList.ImageStream = value.Images; } }
         public void AddImage(Image image) => Images.Add(image);
         public void AddImage(Image image, string key) => Images.Add(key, image);
         public void InsertGalleryImage(string name, string galleryPath, Image image, int index) => Images.Add(name, image ?? new Bitmap(ImageSize.Width, ImageSize.Height));
@@ -22,7 +23,9 @@ namespace DevExpress.Utils
         void ISupportInitialize.EndInit() { }
     }
 
+    [System.Serializable]
     public class ImageCollectionStreamer
     {
+        public ImageListStreamer Images;
     }
 }
