@@ -22,7 +22,7 @@ using Path = System.IO.Path;
 
 namespace GalraTia
 {
-    public class DataSourceBuiltinControl : UserControl, IDockableControl, IModelItemEditor, IUpdatableFromModel, IGuid
+    public partial class DataSourceBuiltinControl : UserControl, IDockableControl, IModelItemEditor, IUpdatableFromModel, IGuid
     {
         public static readonly int MaxRowNumberXlsx = 1048576;
         public static readonly int MaxRowNumberXls = 65536;

@@ -275,6 +275,10 @@ namespace GalraTia
         void DoUnloadAllReports();
         void DoLoadReport();
         void DoShowScenarioRoster();
+        void DoNewVisualizationViewer(DataVisualization.VisualizationManager.DataVisualizationsAdapterFactory factory);
+        void DoEditViewerName(VisualizationViewerDefinition viewer);
+        void DoRemoveVisualizationViewer(VisualizationViewerDefinition viewer);
+        void DoViewVisualizationsByViewer(VisualizationViewerDefinition viewer);
         List<object> DoScenarioView(string isrUid);
         void ShowItemInInspectorAndDiagram(string elementName, ModelTreeNodeType elementType, IModelTreeNode capsule);
         void EditItemAndShowInInspectorAndDiagram(string elementName, ModelTreeNodeType elementType, IModelTreeNode capsule);

@@ -1,8 +1,10 @@
 // Windows and view classes of the later 003 issues (diagrams and editors; results windows),
 // declared here only so the shared interfaces that name them compile. Their files stay out of
 // the build (README, "Left out of the build") and fill these in.
+using System.Collections.Generic;
 using System.Windows.Forms;
 using GarveRo;
+using SynoLio.Results;
 
 namespace GalraTia.Diagrams
 {
@@ -28,5 +30,30 @@ namespace GalraTia.DataVisualization.VisualizationManager
     public partial class DataVisualizationsManager
     {
         public DataVisualizationsManager(Model model) { }
+
+        public List<DataVisualizationsAdapterFactory> AdapterFactories { get; } = new List<DataVisualizationsAdapterFactory>();
     }
+
+    /// <summary>
+    /// Makes the viewers of one visualization definition and the panels that show a result
+    /// through them; the results windows supply the factories.
+    /// </summary>
+    public abstract class DataVisualizationsAdapterFactory
+    {
+        public VisualizationDefinition VisualizationDefinition { get; protected set; }
+        public string AdapterFactoryDescription => VisualizationDefinition.Name;
+        public IEnumerable<VisualizationViewerDefinition> Viewers => VisualizationDefinition.Viewers;
+        public abstract VisualizationViewerDefinition CreateNewViewer(string name);
+        public abstract IDockableControl CreateNewVisualizationPanel(ScenarioResult result, ModelDocument modelDoc, VisualizationViewerDefinition viewer);
+    }
+}
+
+namespace GalraTia
+{
+    public partial class DataSourceBuiltinControl : UserControl { }
+}
+
+namespace GalraTia.DataMapping
+{
+    public partial class DataSourceMappingControl : UserControl { }
 }

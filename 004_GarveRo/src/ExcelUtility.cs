@@ -34,6 +34,8 @@ namespace GarveRo
         /// The content of a cell as text: the text itself, a number in the invariant culture,
         /// "TRUE"/"FALSE" for a boolean, and "" for an empty or missing cell. Never null.
         /// </summary>
+        public static void OpenFile(string path) => System.Diagnostics.Process.Start(path);
+
         public static string ReadCellValue(Cell cell)
         {
             return cell?.Value?.ToString() ?? string.Empty;

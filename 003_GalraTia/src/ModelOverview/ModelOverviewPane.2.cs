@@ -266,9 +266,9 @@ namespace GalraTia.ModelOverview
       {
         // Only leaves whose parent is a visualization adapter factory open a panel. The leaf Tag
         // is assumed to be a VisualizationViewerDefinition.
-        if (focusedNode.ParentNode?.Tag is VisualizationManager.DataVisualizationsAdapterFactory)
+        if (focusedNode.ParentNode?.Tag is DataVisualization.VisualizationManager.DataVisualizationsAdapterFactory)
         {
-          VisualizationManager.DataVisualizationsAdapterFactory tag = (VisualizationManager.DataVisualizationsAdapterFactory) focusedNode.ParentNode?.Tag;
+          DataVisualization.VisualizationManager.DataVisualizationsAdapterFactory tag = (DataVisualization.VisualizationManager.DataVisualizationsAdapterFactory) focusedNode.ParentNode?.Tag;
           VisualizationViewerDefinition tag1 = (VisualizationViewerDefinition) focusedNode.Tag;
           this._app.RegisterNewDockablePanel(tag.CreateNewVisualizationPanel(this._modelDoc.CurrentResult, this._modelDoc, tag1));
         }
@@ -311,7 +311,7 @@ namespace GalraTia.ModelOverview
 
     private void NewEntityTypeMenuItem_Click(object sender, EventArgs e)
     {
-      this._app?.DoNewEntityTypeCmd((CapsuleTag) null);
+      this._app?.DoNewEntityTypeCmd(null);
     }
 
     private void ImportEntityTypesMenuItem_Click(object sender, EventArgs e)
@@ -444,7 +444,7 @@ namespace GalraTia.ModelOverview
       string label = TreeListUtils.GetLabel(this._rightClickedNode);
       // The name validator accepts only names not already used by a chart manager. The rename runs
       // as an undoable operation keyed by the old label.
-      using (ItemNameEditDialog itemNameEditDialog = new ItemNameEditDialog("Rename " + label, label, true, false, (Func<string, bool>) (name => this._modelDoc.ModelObj.GetChartManager(name) == null)))
+      using (ItemNameEditDialog itemNameEditDialog = new ItemNameEditDialog("Rename " + label, label, true, false, (Func<string, bool>) (name => this._modelDoc.ModelObj.ChartManagerByName(name) == null)))
       {
         itemNameEditDialog.ShowDialog((IWin32Window) this);
         if (itemNameEditDialog.DialogResult != DialogResult.OK)
@@ -500,6 +500,88 @@ namespace GalraTia.ModelOverview
         RenameInputDataSetOp undoableOperation = new RenameInputDataSetOp(this._modelDoc, tag.Name, itemNameEditDialog.ItemName);
         this._app.DoUndoableOperation((UndoableOperation) undoableOperation);
       }
+    }
+
+    private void EditToolStripMenuItem_Click(object sender, EventArgs e)
+    {
+      this._app.ShowModelConfigControl();
+    }
+
+    private void LoadResultToolStripMenuItem_Click(object sender, EventArgs e)
+    {
+      this._app.DoLoadScenarioResult();
+    }
+
+    private void OverviewToolStripMenuItem_Click(object sender, EventArgs e)
+    {
+      this._app.DoOverviewResults();
+    }
+
+    private void LoadReportToolStripMenuItem_Click(object sender, EventArgs e)
+    {
+      this._app.DoLoadReport();
+    }
+
+    private void RunRosterToolStripMenuItem_Click(object sender, EventArgs e)
+    {
+      this._app.DoShowScenarioRoster();
+    }
+
+    /// <summary>
+    /// A node focused from the keyboard is the one the context menu commands act on.
+    /// </summary>
+    private void ModelTreeView_AfterFocusNode(object sender, NodeEventArgs e)
+    {
+      this._rightClickedNode = e.Node;
+    }
+
+    private void ModelTreeView_MouseDown(object sender, MouseEventArgs e)
+    {
+      TreeListNode node = this.modelTreeView.CalcHitInfo(e.Location).Node;
+      if (node != null)
+        this.modelTreeView.FocusedNode = node;
+    }
+
+    /// <summary>
+    /// Only the files of a data set are dragged: dropped on another file of the same set, they take
+    /// its place.
+    /// </summary>
+    private void ModelTreeView_BeforeDragNode(object sender, BeforeDragNodeEventArgs e)
+    {
+      e.CanDrag = this.DataSetOf(e.Node) != null;
+    }
+
+    private void ModelTreeView_DragOver(object sender, DragEventArgs e)
+    {
+      TreeListNode target = this.DropTarget(e);
+      e.Effect = target != null ? DragDropEffects.Move : DragDropEffects.None;
+    }
+
+    private void ModelTreeView_DragDrop(object sender, DragEventArgs e)
+    {
+      TreeListNode target = this.DropTarget(e);
+      if (target == null)
+        return;
+      var dragged = (TreeListNode) e.Data.GetData(typeof (TreeListNode));
+      IModelDataSet dataSet = this.DataSetOf(target);
+      var from = (IModelDataSetFile) dragged.Tag;
+      var to = (IModelDataSetFile) target.Tag;
+      if (this.GetTopParent(target) == this.GetBuiltinNode(ModelOverviewPane.NodeKey.TimeSeriesData))
+        this._app.DoUndoableOperation(new Undoable.TimeSeriesData.ReorderFileInTimeSeriesDataSetOp(this._modelDoc, dataSet.Name, from, to));
+      else
+        this._app.DoUndoableOperation(new ReorderFileInDataSetOp(this._modelDoc, dataSet.Name, from, to));
+    }
+
+    private IModelDataSet DataSetOf(TreeListNode node)
+    {
+      return node?.Tag is IModelDataSetFile ? node.ParentNode?.Tag as IModelDataSet : null;
+    }
+
+    private TreeListNode DropTarget(DragEventArgs e)
+    {
+      var dragged = e.Data.GetData(typeof (TreeListNode)) as TreeListNode;
+      TreeListNode target = this.modelTreeView.CalcHitInfo(this.modelTreeView.PointToClient(new System.Drawing.Point(e.X, e.Y))).Node;
+      return dragged != null && target != dragged && this.DataSetOf(dragged) != null && target?.ParentNode == dragged.ParentNode ? target : null;
     }
   }
 }

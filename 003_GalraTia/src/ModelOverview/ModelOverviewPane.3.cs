@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 using ModelDataSet = GarveRo.ModelDataSet;
-using GalraTia.UI;
 using GalraTia.Undoable;
 using GalraTia.Properties;
 using RepointAtFileOp = GalraTia.Undoable.InputData.RepointAtFileOp;
@@ -290,7 +289,7 @@ namespace GalraTia.ModelOverview
 					};
 
 					//delete globalFile - file from the inputDatasets - in which it'a part
-					foreach (var nonsDataSet in _modelDoc.ModelObj.NonsystemDataSets)
+					foreach (var nonsDataSet in _modelDoc.ModelObj.InputDataSets.OfType<ModelDataSet>())
 					{
 						if (nonsDataSet.Files.Contains(file))
 						{
@@ -475,7 +474,7 @@ namespace GalraTia.ModelOverview
 
 								//delete globalFile datafile from model
 								ls.Add(new Undoable.RemoveBuiltinDataSetFileOp(_modelDoc, _modelDoc.ModelObj.GlobalDataSet, externalFile));
-								foreach (var nonsDataSet in _modelDoc.ModelObj.NonsystemDataSets)
+								foreach (var nonsDataSet in _modelDoc.ModelObj.InputDataSets.OfType<ModelDataSet>())
 								{
 									var foundInNonSFile = nonsDataSet.Files.Find(file => file == externalFile);
 									if (foundInNonSFile != null)

@@ -8,28 +8,15 @@ using System.Security;
 using System.Windows.Forms;
 using VentityGlobals;
 using GarveRo;
-using GarveRo.AppTypes.Reports;
 using GarveRo.DataEntityTypes;
 using GarveRo.Serial;
 using GarveRo.TimeSeriesData;
-using GarveRo.UnitsTools;
 using VenUtils;
-using VenUtils.Forms;
 using GalraTia.DataMapping;
-using GalraTia.Extensions;
 using GalraTia.Undoable;
-using GalraTia.Undoable.DataEntityTypes;
 using GalraTia.Undoable.TimeSeriesData;
 using SynoLio;
-using static GalraTia.TextTemplating.Directives.HostDirectiveEditor;
-using ModelDocument = GalraTia.ModelDocuments.ModelDocument;
-using GalraTia.DiagramViewer;
-using GalraTia.ValidationIssues;
-using GalraTia.TextTemplating;
-using GalraTia.Undoable.Templating;
 using DevExpress.XtraGrid.Columns;
-using GalraTia.Extensions.DevXGridExt;
-using GalraTia.DataImportExport.DataImport;
 
 namespace GalraTia.ModelOverview
 {
@@ -101,7 +88,7 @@ namespace GalraTia.ModelOverview
                                 var opItems = new List<UndoableOperation>();
                                 opItems.Add(new RemoveTimeSeriesDataSetFileOp(_modelDoc, _modelDoc.ModelObj.GlobalTimeSeriesDataSet, externalFile));
 
-                                foreach (var nonsystemDataSet in _modelDoc.ModelObj.NonsystemTimeSeriesDataSets)
+                                foreach (var nonsystemDataSet in _modelDoc.ModelObj.TimeSeriesDataSets.OfType<TimeSeriesDataSet>())
                                 {
                                     var sameModelDataFile = nonsystemDataSet.Files.Find(file => file == externalFile);
                                     if (sameModelDataFile != null)
@@ -149,7 +136,7 @@ namespace GalraTia.ModelOverview
 
                 // A file deleted from the global data set is also removed from every non-system
                 // set that lists it.
-                foreach (var nonsystemDataSet in _modelDoc.ModelObj.NonsystemTimeSeriesDataSets)
+                foreach (var nonsystemDataSet in _modelDoc.ModelObj.TimeSeriesDataSets.OfType<TimeSeriesDataSet>())
                 {
                     if (nonsystemDataSet.Files.Contains(dataFile))
                     {

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraTreeList.Nodes;
-using Ventity;
 using VentityGlobals;
 using GalraTia.DataVisualization.VisualizationManager;
 using GalraTia.Properties;
@@ -538,8 +537,8 @@ namespace GalraTia.ModelOverview
                 var exportItems = new ToolStripItem[]
                 {
                     new ToolStripMenuItem("As Excel - Tidy format", null, (o, ea) => _app.DoExportModelRun(result.UniqueID, "xlsx", ReportingStyle.Tidy)),
-                    new ToolStripMenuItem("As Excel - Time across the top", null, (o, ea) => _app.DoExportModelRun(result.UniqueID, "xlsx", ReportingStyle.TimeColumn)),
-                    new ToolStripMenuItem("As Excel - Time down the side", null, (o, ea) => _app.DoExportModelRun(result.UniqueID, "xlsx", ReportingStyle.TimeRow)),
+                    new ToolStripMenuItem("As Excel - Time across the top", null, (o, ea) => _app.DoExportModelRun(result.UniqueID, "xlsx", ReportingStyle.Horizontal)),
+                    new ToolStripMenuItem("As Excel - Time down the side", null, (o, ea) => _app.DoExportModelRun(result.UniqueID, "xlsx", ReportingStyle.Vertical)),
                     new ToolStripMenuItem("As CSV", null, (o, ea) => _app.DoExportModelRun(result.UniqueID, "csv", ReportingStyle.Tidy)),
                 };
                 export.DropDownItems.AddRange(exportItems);

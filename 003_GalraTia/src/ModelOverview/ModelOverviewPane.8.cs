@@ -4,13 +4,11 @@ using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
 using DevExpress.XtraTreeList.Nodes;
-using VE_Globals;
 using SynoLio.Results;
 using GalraTia.DataVisualization.VisualizationManager;
 using GalraTia.Undoable;
 using GarveRo;
 using GarveRo.Charting.Management;
-using GarveRo.Visualization;
 
 namespace GalraTia.ModelOverview
 {

@@ -12,19 +12,9 @@ using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.Nodes.Operations;
 using SynoLio.Results;
 using VentityGlobals;
-using VentityGlobals.Extensions;
 using GarveRo;
 using GarveRo.Charting.Management;
-using GarveRo.Runtime;
-using GarveRo.Runtime.RosterManagement;
-using GarveRo.Runtime.RunParams;
-using GarveRo.Runtime.ScenarioRuns;
-using VentityResults;
-using VentityResults.DataMapping;
-using VentityResults.Reports;
 using VenUtils;
-using VentityCapsuleEditorLauncher = GarveRo.CapsuleEditorLauncher;
-using TextSourceType = VenUtils.TextSource.TextSourceType;
 
 namespace GalraTia.ModelOverview {
     public partial class ModelOverviewPane : UserControl {
