@@ -4,25 +4,55 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using GarveRo;
+using SynoLio;
 using SynoLio.Results;
 
 namespace GalraTia.Diagrams
 {
-    public partial class DiagramForm : Form { }
-
     public partial class SingleNodeCopyInfo { }
 }
 
 namespace GalraTia.Diagrams.DiagramCustomControls
 {
-    public partial class MultiSliderControl : UserControl { }
+    public partial class MultiSliderControl : UserControl
+    {
+        public string BoundVar { get; private set; }
+        public bool IsSet { get; set; }
+        public void UpdateUnset() { }
+    }
 }
 
 namespace GalraTia.Plotting
 {
-    public partial class VLineChartView : UserControl { }
+    public partial class VLineChartView : UserControl, IDockableControl
+    {
+        public VLineChartView() { }
+        public VLineChartView(ModelDocument modelDoc, List<IModelTreeNode> chartedItems, IEnumerable<ScenarioResult> results, Capsule owner) { }
+        public VLineChartView(ModelDocument modelDoc, IModelTreeNode drillDownItem, List<IModelTreeNode> chartedItems, IEnumerable<ScenarioResult> results, Capsule owner, DrillDownType drillDown) { }
+        public PlotTypeEnum PlotType { get; set; }
+        public IAppCommandTarget App { get; set; }
+        public IWinStyleProxy WinProxy { get; set; }
+        public List<IModelTreeNode> ChartedItems { get; } = new List<IModelTreeNode>();
+        public int PartID { get; set; }
+        public void AddChartedItem(IModelTreeNode item) { }
+        public void Repopulate() { }
+        public void UpdateWindowDressing() { }
+        public bool Equals(IDockableControl panel) => ReferenceEquals(this, panel);
+    }
 
     public partial class VSeriesSettingsCollection { }
+}
+
+namespace GalraTia.DataVisualization.CausalTracing
+{
+    public partial class CausalTracingDiagram : UserControl, IDockableControl
+    {
+        public CausalTracingDiagram(IAppCommandTarget app, ModelDocument modelDoc, IModelTreeNode item, CausalTracingDiagramType diagramType) { }
+        public IAppCommandTarget App { get; set; }
+        public IWinStyleProxy WinProxy { get; set; }
+        public void UpdateWindowDressing() { }
+        public bool Equals(IDockableControl panel) => ReferenceEquals(this, panel);
+    }
 }
 
 namespace GalraTia.DataVisualization.VisualizationManager

@@ -58,7 +58,9 @@ namespace GarveRo
       Collection,
       // Kinds the style sheets and the diagram edits name.
       ProcEntryExit, JoinPseudostate, NoteNode, DOp, AssociationName, CD, Proc, BranchPseudostate, COp,
-      CSubtype, Hierarchy, TransPoint, PaoPr, ImageNode, TransActivityMessage, ModelEntitySubgraph
+      CSubtype, Hierarchy, TransPoint, PaoPr, ImageNode, TransActivityMessage, ModelEntitySubgraph,
+      // A chart definition's node, which the diagram window floats apart from plot nodes.
+      Chart
    }
    /// <summary>
    /// How a cause is linked to its use.

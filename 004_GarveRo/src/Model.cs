@@ -282,6 +282,13 @@ namespace GarveRo
             return GetModelItem(parentTag, nodeType.ToModelItemType(), itemName);
         }
 
+        /// <summary>The variable a name "Capsule.Variable" names, or null.</summary>
+        public Variable GetVariableUsingQualifiedName(string qualifiedName)
+        {
+            int dot = qualifiedName.LastIndexOf('.');
+            return dot < 0 ? null : AllCapsules.FirstOrDefault(c => c.Name == qualifiedName.Substring(0, dot))?.GetVariable(qualifiedName.Substring(dot + 1));
+        }
+
         /// <summary>
         /// Splits "reference.item" into the capsule the reference leads to and the item's name; a
         /// name without a reference stays in the context capsule.

@@ -365,12 +365,15 @@ namespace Northwoods.Go
             for (var o = obj; o != null && tip == null; o = o.Parent ?? (o.ParentNode != o ? o.ParentNode : null)) { tip = o.GetToolTip(this); tipObj = o; }
             if (tipObj != myToolTipObject) { myToolTipObject = tipObj; myToolTip.SetToolTip(this, tip ?? ""); }
         }
+        /// <summary>The cursor shown where no object or handle asks for another.</summary>
+        public new Cursor DefaultCursor { get => myDefaultCursor; set { myDefaultCursor = value; Cursor = value; } }
+        Cursor myDefaultCursor = Cursors.Default;
         Cursor CursorFor(GoObject obj)
         {
             foreach (var sel in Selection) if (CanResizeObject(sel) && HandleRects(sel).Values.Any(r => r.Contains(LastInput.DocPoint))) return Cursors.SizeAll;
             string name = null;
             for (var o = obj; o != null && name == null; o = o.Parent) name = o.GetCursorName(this);
-            switch (name) { case "move": return Cursors.SizeAll; case "hand": return Cursors.Hand; case "text": return Cursors.IBeam; case "crosshair": return Cursors.Cross; default: return Cursors.Default; }
+            switch (name) { case "move": return Cursors.SizeAll; case "hand": return Cursors.Hand; case "text": return Cursors.IBeam; case "crosshair": return Cursors.Cross; default: return DefaultCursor; }
         }
         protected override bool IsInputKey(Keys keyData) => (keyData & Keys.KeyCode) is Keys.Left or Keys.Right or Keys.Up or Keys.Down || base.IsInputKey(keyData);
         protected override void OnKeyDown(KeyEventArgs e)

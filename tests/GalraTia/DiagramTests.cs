@@ -120,5 +120,20 @@ namespace Tests.GalraTia
             Assert.Null(_person.GetVariable("Stock 1"));
             Assert.Empty(_view.MyDiagram.AllNodes);
         }
+
+        [Fact]
+        public void ADiagramFormOnAnEntityTypesMainDiagramShowsItsNodes()
+        {
+            _view.AddNewNode(NodeTypes.Stock, new PointF(100, 80));
+            _view.AddNewNode(NodeTypes.Auxiliary, new PointF(200, 80));
+
+            using (var form = new DiagramForm(_doc, _person, Diagram.BI_MAIN_NAME) { App = _view.App })
+            {
+                form.InitializeGoView();
+
+                Assert.Same(_person.GetDiagram(Diagram.BI_MAIN_NAME), form.MyView.MyDiagram);
+                Assert.Equal(new[] { "Auxiliary 1", "Stock 1" }, form.MyView.Document.OfType<BasicNode>().Select(n => n.MemberName).OrderBy(n => n));
+            }
+        }
     }
 }

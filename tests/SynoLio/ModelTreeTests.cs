@@ -64,6 +64,7 @@ namespace Tests.SynoLio
         [InlineData(typeof(VErrorStatus), "None Inform Warning Error")]
         [InlineData(typeof(global::SynoLio.ModelInput.DataSourceFormat), "File")]
         [InlineData(typeof(global::GarveRo.ActionTypes), "ProcessList")]
+        [InlineData(typeof(global::GarveRo.NodeTypes), "Plot")]
         public void AnAliasedValueShowsItsMainName(Type enumType, string mainNames)
         {
             // The main name of each group of aliases, as the display and the lineage show it.

@@ -97,7 +97,7 @@ namespace GalraTia.Diagrams
         }
         private void inspectMenuItem_Click(object sender, EventArgs e)
         {
-            App.DoInspectCapsuleCmd(MyOwner.MyTag, showIndexFirst: false);
+            App.DoInspectCapsuleCmd(MyOwner.MyTag, showDiagram: false);
         }
         private void renameDiagramToolStripMenuItem_Click(object sender, EventArgs e)
         {
@@ -172,7 +172,7 @@ namespace GalraTia.Diagrams
 
         private void button_Inspect_ItemClick(object sender, ItemClickEventArgs e)
         {
-            App.DoInspectCapsuleCmd(MyOwner.MyTag, showIndexFirst: false);
+            App.DoInspectCapsuleCmd(MyOwner.MyTag, showDiagram: false);
         }
 
         public bool HasSelections()
@@ -250,7 +250,7 @@ namespace GalraTia.Diagrams
                     toRef = string.IsNullOrEmpty(bnodet.ReferenceName) ? bnodet.MemberName : bnodet.ReferenceName + "." + bnodet.MemberName;
                 }
             }
-            NewFlowVarOp operation = new NewFlowVarOp(TheModelDoc, bn.OwnerTag, bn.MemberName, callback: null, fromNodeRef: fromRef, toNodeRef: toRef);
+            NewFlowVarOp operation = new NewFlowVarOp(TheModelDoc, bn.OwnerTag, bn.MemberName, fromStock: fromRef, toStock: toRef);
             // The flow variable must exist in the model before EditVariableNode opens it, so the
             // operation runs first.
             App.DoUndoableOperation(operation);

@@ -114,6 +114,7 @@ namespace DevExpress.XtraBars
 
     public class BarButtonItem : BarItem
     {
+        public int ImageIndex { get => ImageOptions.ImageIndex; set => ImageOptions.ImageIndex = value; }
         bool _down;
         public BarButtonItem() { }
         public BarButtonItem(BarManager manager, string caption) { Manager = manager; Caption = caption; manager?.Items.Add(this); }

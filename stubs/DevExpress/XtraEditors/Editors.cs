@@ -180,7 +180,11 @@ namespace DevExpress.XtraEditors
         void ISupportInitialize.EndInit() { }
     }
 
-    public class PopupContainerControl : Panel { }
+    public class PopupContainerControl : Panel, System.ComponentModel.ISupportInitialize
+    {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+    }
 
     public enum SplitPanelVisibility { Both, Panel1, Panel2 }
 
