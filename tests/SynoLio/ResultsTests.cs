@@ -24,7 +24,7 @@ namespace Tests.SynoLio
         /// </summary>
         private class RunningModel : RuntimeModel
         {
-            public RunningModel() : base(new RuntimeContext(), null, "Town", null, "", DateTime.Now, null, new ModelErrorKeeper(), new Globals())
+            public RunningModel() : base(new RuntimeContext(), "Town", "", null, new Globals())
             {
                 ApplyTimeControlToModel(new RuntimeContext().GetActiveTimeControl(new ModelRunConfig { FinalTime = 3, Timestep = 1, SaveTimeStep = 1 }));
             }

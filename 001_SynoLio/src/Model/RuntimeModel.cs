@@ -20,30 +20,21 @@ namespace SynoLio.Model
         private readonly Dictionary<uint, VE_EntityTypeBase>[] m_entitiesByUID;
         private List<ModelTimeAlignedInputData> m_alignedInput;
 
-        protected RuntimeModel(RuntimeContext runtimeContext, IRuntimeTaskBase task, string modelName, Version modelVersion, string userName,
-            DateTime started, int? randomSeed, ModelErrorKeeper errorKeeper, VentityRuntimeGlobalsBase globals)
+        protected RuntimeModel(RuntimeContext runtimeContext, string modelName, string userName, int? randomSeed, VentityRuntimeGlobalsBase globals)
         {
             MyRuntimeContext = runtimeContext;
-            MyTask = task;
             ModelName = modelName;
-            ModelVersion = modelVersion;
             UserName = userName;
-            Started = started;
             RandomSeed = randomSeed;
             MyVentityRandomServer = VentityRandomServer.GetRandomServer(randomSeed);
-            ErrorKeeper = errorKeeper;
             Globals = globals;
             EntitiesByType = globals.EntityTypes.Select(t => new List<VE_EntityTypeBase>()).ToArray();
             m_entitiesByUID = globals.EntityTypes.Select(t => new Dictionary<uint, VE_EntityTypeBase>()).ToArray();
         }
 
         public RuntimeContext MyRuntimeContext { get; }
-        public IRuntimeTaskBase MyTask { get; }
         public string ModelName { get; }
-        public Version ModelVersion { get; }
         public string UserName { get; }
-        public DateTime Started { get; }
-        public ModelErrorKeeper ErrorKeeper { get; }
         public VentityRuntimeGlobalsBase Globals { get; }
 
         /// <summary>

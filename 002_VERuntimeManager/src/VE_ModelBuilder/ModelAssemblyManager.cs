@@ -453,8 +453,8 @@ namespace VE_RuntimeManager.VE_ModelBuilder
                 Line($"public {ClassName(collection)} {MainCollectionField(collection)};");
             foreach (var literal in m_adapter.ModelDefinition.LiteralStrings.LiteralUserStrings)
                 Line($"public LiteralValue {LiteralStringManager.GCVariableName(AttributeLiteralNormalizer.Normalize(literal))};");
-            Line("public VE_RuntimeModel(RuntimeContext runtimeContext, IRuntimeTaskBase task, string modelName, System.Version modelVersion, string userName, System.DateTime started, int? randomSeed, ModelErrorKeeper errorKeeper, VentityRuntimeGlobalsBase globals)");
-            Line(": base(runtimeContext, task, modelName, modelVersion, userName, started, randomSeed, errorKeeper, globals)");
+            Line("public VE_RuntimeModel(RuntimeContext runtimeContext, string modelName, string userName, int? randomSeed, VentityRuntimeGlobalsBase globals)");
+            Line(": base(runtimeContext, modelName, userName, randomSeed, globals)");
             Line("{");
             foreach (var literal in m_adapter.ModelDefinition.LiteralStrings.LiteralUserStrings)
                 Line($"{LiteralStringManager.GCVariableName(AttributeLiteralNormalizer.Normalize(literal))} = new LiteralValue(runtimeContext, {Literal(literal)});");
@@ -561,7 +561,7 @@ namespace VE_RuntimeManager.VE_ModelBuilder
             }
             Line("}");
             Line("public override RuntimeModel NewRuntimeModel(RuntimeContext runtimeContext, IRuntimeTaskBase task, string modelName, System.Version modelVersion, string userName, System.DateTime started, object tag, int? randomSeed, ModelErrorKeeper errorKeeper)");
-            Line("{ return new VE_RuntimeModel(runtimeContext, task, modelName, modelVersion, userName, started, randomSeed, errorKeeper, this); }");
+            Line("{ return new VE_RuntimeModel(runtimeContext, modelName, userName, randomSeed, this); }");
             Line("}");
         }
 
