@@ -9,6 +9,9 @@ using GalraTia.AutoCompletion;
 using GalraTia.ItemEditor;
 using GalraTia.Undoable;
 using GarveRo;
+using GarveRo.DataEntityTypes;
+using SynoLio;
+using SynoLio.Variables;
 using Xunit;
 
 namespace Tests.GalraTia
@@ -100,6 +103,51 @@ namespace Tests.GalraTia
             equation.SelectionStart = equation.Text.Length;
             equation.ShowAutoC();
             Assert.Equal(new[] { "Savings" }, equation.AutoCItems);
+        }
+
+        /// <summary>
+        /// Sales over input "Sales" (None) and Sales Raw, and a data file mapping the input field
+        /// to Person with its units and interpolation.
+        /// </summary>
+        private (DataVariable, DataVariableEditPane, System.Data.DataRow) DataVariablePane()
+        {
+            var sales = new DataVariable("Sales") { InputVarName = "Sales", Units = "Dollars", InterpolationMethod = DataInterpolationType.None };
+            _person.AddItem(sales);
+            _person.AddItem(new DataVariable("Sales Raw") { InputVarName = "Sales", Units = "Dollars", InterpolationMethod = DataInterpolationType.Raw });
+            var mapping = new EntityTypeMapping("Shop", "Person");
+            var row = mapping.MappingDataTable.Rows.Add();
+            (row["dataEntityFieldName"], row["dataFieldUnits"], row["dataInterpolationType"]) = ("Sales", "Dollars", "None");
+            _doc.ModelObj.GlobalTimeSeriesDataSet.Files.Add(new ExternalDataSetFile { Mapping = new ModelDataFileMapping("Shop") { Mappings = new ListOfMappings { mapping } } });
+            return (sales, new DataVariableEditPane((IAppCommandTarget)new App(_undo).GetTransparentProxy(), _doc, _person, sales), row);
+        }
+
+        [Fact]
+        public void ADataVariablesInterpolationRenamesItAndItsMappingInOneUndoableStep()
+        {
+            var (sales, pane, row) = DataVariablePane();
+            var before = _undo.NextUndoableInfo;
+
+            AllControls(pane).OfType<ComboBox>().Single().SelectedValue = DataInterpolationType.Nearest;
+
+            Assert.Equal(("Sales Nearest", DataInterpolationType.Nearest, "Nearest"), (sales.Name, sales.InterpolationMethod, row["dataInterpolationType"]));
+            _undo.Undo();
+            Assert.Equal(("Sales", DataInterpolationType.None, "None"), (sales.Name, sales.InterpolationMethod, row["dataInterpolationType"]));
+            Assert.Same(before, _undo.NextUndoableInfo);
+        }
+
+        [Fact]
+        public void ADataVariablesUnitsReachTheVariablesOfItsInputAndItsMappingInOneUndoableStep()
+        {
+            var (sales, pane, row) = DataVariablePane();
+            var before = _undo.NextUndoableInfo;
+
+            AllControls(pane).OfType<TextBox>().Single(t => t.Name == "unitsField").Text = "Euros";
+            pane.CommitChanges();
+
+            Assert.Equal(("Euros", "Euros", "Euros"), (sales.Units, _person.GetVariable("Sales Raw").Units, row["dataFieldUnits"]));
+            _undo.Undo();
+            Assert.Equal(("Dollars", "Dollars", "Dollars"), (sales.Units, _person.GetVariable("Sales Raw").Units, row["dataFieldUnits"]));
+            Assert.Same(before, _undo.NextUndoableInfo);
         }
 
         private static System.Collections.Generic.IEnumerable<Control> AllControls(Control c) =>

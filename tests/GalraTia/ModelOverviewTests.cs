@@ -10,6 +10,7 @@ using GalraTia;
 using GalraTia.ModelOverview;
 using GalraTia.Undoable;
 using GarveRo;
+using SynoLio;
 using Xunit;
 
 namespace Tests.GalraTia
@@ -23,16 +24,19 @@ namespace Tests.GalraTia
         private readonly ModelOverviewPane _pane;
 
         /// <summary>
-        /// The program's command target, recording each command the pane hands it.
+        /// The program's command target, recording each command the pane hands it and doing its
+        /// undoable operations.
         /// </summary>
         private class App : RealProxy
         {
             private readonly List<string> _commands;
-            public App(List<string> commands) : base(typeof(IAppCommandTarget)) { _commands = commands; }
+            private readonly UndoManager _undo;
+            public App(List<string> commands, UndoManager undo) : base(typeof(IAppCommandTarget)) { _commands = commands; _undo = undo; }
             public override IMessage Invoke(IMessage msg)
             {
                 var call = (IMethodCallMessage)msg;
                 _commands.Add(call.MethodName);
+                if (call.MethodName == nameof(IAppCommandTarget.DoUndoableOperation)) _undo.Do((IUndoable)call.Args[0]);
                 return new ReturnMessage(null, null, 0, call.LogicalCallContext, call);
             }
         }
@@ -43,7 +47,7 @@ namespace Tests.GalraTia
             _undo.Do(new NewComponentOp(_doc, "Crane"));
             _undo.Do(new NewMacroOp(_doc, "Tide"));
             _undo.Do(new NewBuiltinDataSetOp(_doc));
-            _pane = new ModelOverviewPane((IAppCommandTarget)new App(_commands).GetTransparentProxy()) { ModelDoc = _doc };
+            _pane = new ModelOverviewPane((IAppCommandTarget)new App(_commands, _undo).GetTransparentProxy()) { ModelDoc = _doc };
         }
 
         private TreeList Tree => (TreeList)typeof(ModelOverviewPane).GetField("modelTreeView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_pane);
@@ -63,6 +67,31 @@ namespace Tests.GalraTia
             Assert.Contains(_doc.ModelObj.InputDataSets.Single().Name, All(Tree.Nodes).Select(n => n.GetDisplayText(0)));
             Assert.Contains("Run Control", Tree.Nodes.Cast<TreeListNode>().Select(n => n.GetDisplayText(0)));
         }
+
+        [Fact]
+        public void ADataFileDroppedOnAnotherOfItsSetTakesItsPlace()
+        {
+            var dataSet = _doc.ModelObj.InputDataSets.Single();
+            _undo.Do(new AddBuiltinFileToDataSetOp(_doc, dataSet.Name));
+            _undo.Do(new AddBuiltinFileToDataSetOp(_doc, dataSet.Name));
+            var (first, second) = (dataSet.Files[0], dataSet.Files[1]);
+            _pane.RepopulateView();
+            Tree.ExpandAll();
+            var nodes = All(Tree.Nodes).Where(n => n.Tag is IModelDataSetFile).ToList();
+            var data = new DataObject();
+            data.SetData(typeof(TreeListNode), nodes[0]);
+            var target = ((TreeView)Tree).Nodes.Cast<TreeNode>().SelectMany(AllShown).Single(n => n.Tag == nodes[1]).Bounds;
+            var at = Tree.PointToScreen(new System.Drawing.Point(target.Left + 2, target.Top + 2));
+
+            typeof(Control).GetMethod("OnDragDrop", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(Tree, new object[] { new DragEventArgs(data, 0, at.X, at.Y, DragDropEffects.Move, DragDropEffects.Move) });
+
+            Assert.Equal(new[] { second, first }, dataSet.Files);
+            _undo.Undo();
+            Assert.Equal(new[] { first, second }, dataSet.Files);
+        }
+
+        private static IEnumerable<TreeNode> AllShown(TreeNode n) => new[] { n }.Concat(n.Nodes.Cast<TreeNode>().SelectMany(AllShown));
 
         [Fact]
         public void TheRunControlMenusEditReachesTheCommandTarget()

@@ -1,4 +1,5 @@
 using System;
+using SynoLio.Variables;
 
 namespace SynoLio.Utils
 {
@@ -8,5 +9,14 @@ namespace SynoLio.Utils
     [AttributeUsage(AttributeTargets.Field)]
     public abstract class EnumFieldAttribute : Attribute
     {
+    }
+
+    public static class EnumFieldAttributeExtension
+    {
+        /// <summary>
+        /// The label attribute of an interpolation type.
+        /// </summary>
+        public static DataInterpolationTypeFields GetFields(this DataInterpolationType value) =>
+            (DataInterpolationTypeFields)Attribute.GetCustomAttribute(typeof(DataInterpolationType).GetField(value.ToString()), typeof(DataInterpolationTypeFields));
     }
 }

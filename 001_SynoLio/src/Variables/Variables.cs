@@ -1,4 +1,5 @@
 using System;
+using SynoLio.Utils;
 
 namespace SynoLio.Variables
 {
@@ -15,16 +16,26 @@ namespace SynoLio.Variables
 
     /// <summary>
     /// How a data variable reads its input series between the data points: Locked, Raw (the
-    /// points as given) or Nearest. RAW is another name for Raw; ToString gives "Raw" (checked on
-    /// Mono, whose Enum.ToString picks among aliases by a binary search over the sorted values, so
-    /// keep Raw declared before RAW and the numbers as they are). Enum.GetValues lists Raw twice.
+    /// points as given) or Nearest; None names the variable after its bare input name, which a
+    /// run reads as Locked. Each value's label is what a mapping's interpolation column names it.
+    /// No aliases: Mono's Enum.ToString picks among values of one number by a binary search,
+    /// which a new member can turn.
     /// </summary>
     public enum DataInterpolationType
     {
+        [DataInterpolationTypeFields(InterpolationTypeLabel = "Locked")]
         Locked = 0,
+        [DataInterpolationTypeFields(InterpolationTypeLabel = "Raw")]
         Raw = 1,
-        RAW = Raw,
+        [DataInterpolationTypeFields(InterpolationTypeLabel = "Nearest")]
         Nearest = 2,
+        [DataInterpolationTypeFields(InterpolationTypeLabel = "None")]
+        None = 3,
+    }
+
+    public class DataInterpolationTypeFields : EnumFieldAttribute
+    {
+        public string InterpolationTypeLabel { get; set; }
     }
 
     [Serializable]

@@ -71,6 +71,11 @@ namespace VentityGlobals
         public static int DaysInUse { get; set; }
         public static int TrialDays { get; set; }
 
+        /// <summary>
+        /// The size an item editor pane opens at.
+        /// </summary>
+        public static System.Drawing.Size DefaultEditorSize { get; } = new System.Drawing.Size(360, 260);
+
         public static Version AppVersion { get; } = EntryAssembly.GetName().Version;
         public static string AppVersionStr => AppVersion.ToString();
 

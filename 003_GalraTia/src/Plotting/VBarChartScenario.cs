@@ -126,7 +126,7 @@ namespace GalraTia.Plotting
         {
             if (variable is DataVariable dataVariable)
             {
-                if (dataVariable.InterpolationMethod == DataInterpolationType.NoneRawData)
+                if (dataVariable.InterpolationMethod == DataInterpolationType.Raw)
                 {
                     viewType = ViewType.Point;
                 }

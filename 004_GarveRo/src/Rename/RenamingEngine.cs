@@ -79,6 +79,7 @@ namespace GarveRo.Rename {
         case ModelTreeNodeType.TableFunction:
         case ModelTreeNodeType.AuxiliaryVariable:
         case ModelTreeNodeType.InputVariable:
+        case ModelTreeNodeType.DataVariable:
         case ModelTreeNodeType.FlowVariable:
         case ModelTreeNodeType.StockVariable:
           Variable varObj = (Variable)item;

@@ -635,13 +635,13 @@ namespace GarveRo.Serial
             }
             catch (ArgumentException)
             {
-                dataVar.InterpolationMethod = DataInterpolationType.RAW;        // Just use raw type when illegal values are stored.
+                dataVar.InterpolationMethod = DataInterpolationType.Raw;        // Just use raw type when illegal values are stored.
             }
             dataVar.InputVarName = (string)elem.Element(Names.InputVarName_El);
             dataVar.Units = (string)elem.Element(Names.Units_El);
             dataVar.Description = (string)elem.Element(Names.Description_El);
             dataVar.IsDataVariable = true;
-            if (dataVar.InterpolationMethod.Equals(DataInterpolationType.RAW))
+            if (dataVar.InterpolationMethod.Equals(DataInterpolationType.Raw))
                 dataVar.IsRawDataVariable = true;
                 return dataVar;
         }

@@ -1,7 +1,8 @@
 // Stand-in for DevExpress.XtraTreeList.TreeList, written from this program's callers: a tree of
 // TreeListNodes with cell values per column, shown by the WinForms TreeView it derives from (the
 // first column's text, the select image, the state image and check boxes); focus, hit testing,
-// node iteration and the events the program handles.
+// node iteration, dragging a node (as a TreeListNode in the drag data) and the events the
+// program handles.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -222,7 +223,12 @@ namespace DevExpress.XtraTreeList
             var node = (e.Item as TreeNode)?.Tag as TreeListNode;
             var args = new BeforeDragNodeEventArgs(node) { CanDrag = OptionsDragAndDrop.DragNodesMode != DragNodesMode.None };
             BeforeDragNode?.Invoke(this, args);
-            if (args.CanDrag) base.OnItemDrag(e);
+            if (!args.CanDrag) return;
+            base.OnItemDrag(e);
+            // The drop handlers read the dragged node from the data as a TreeListNode.
+            var data = new DataObject();
+            data.SetData(typeof(TreeListNode), node);
+            DoDragDrop(data, DragDropEffects.Move | DragDropEffects.Copy);
         }
 
         protected override void OnMouseDoubleClick(MouseEventArgs e)
