@@ -37,8 +37,8 @@ namespace GalraTia
     /// </summary>
     public enum InclusionRemovalChoice
     {
-        Remove   = 0,
-        Preserve = 1,
+        DeleteInclusions = 0,
+        RetainInclusions = 1,
         Cancel   = 2,
     }
 

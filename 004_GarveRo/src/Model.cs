@@ -454,6 +454,8 @@ namespace GarveRo
             m_diagramStyles.Add(styleSheet);
         }
 
+        public void RemoveDiagramStyle(DiagramStyleSheet styleSheet) => m_diagramStyles.Remove(styleSheet);
+
         public void SelectStyleSheet(string name)
         {
             CurrentStyleSheet = m_diagramStyles.FirstOrDefault(s => s.Name == name) ?? CurrentStyleSheet;

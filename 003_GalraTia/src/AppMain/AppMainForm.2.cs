@@ -414,6 +414,13 @@ namespace GalraTia.AppMain
             paletteProxy.SetTabText(styleChooserTabText);
         }
 
+        public void DoApplyModelStyleSheet(string styleSheetName)
+        {
+            var styleSheet = _styleSheetMgr.GetStyleSheet(styleSheetName);
+            if (styleSheet != null)
+                DoUndoableOperation(new ApplyModelStyleSheetOp(ModelDoc, styleSheet));
+        }
+
         private void ViewHelpToolStripMenuItem_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
             DoViewHelpCmd();
