@@ -7,11 +7,6 @@ using GarveRo;
 using SynoLio;
 using SynoLio.Results;
 
-namespace GalraTia.Diagrams
-{
-    public partial class SingleNodeCopyInfo { }
-}
-
 namespace GalraTia.Diagrams.DiagramCustomControls
 {
     public partial class MultiSliderControl : UserControl

@@ -60,7 +60,9 @@ namespace GarveRo
       ProcEntryExit, JoinPseudostate, NoteNode, DOp, AssociationName, CD, Proc, BranchPseudostate, COp,
       CSubtype, Hierarchy, TransPoint, PaoPr, ImageNode, TransActivityMessage, ModelEntitySubgraph,
       // A chart definition's node, which the diagram window floats apart from plot nodes.
-      Chart
+      Chart,
+      // Kinds the diagram view's paste names, which this model's diagrams do not hold.
+      AuxDynamic, Schedule, Converter, Variable, Link
    }
    /// <summary>
    /// How a cause is linked to its use.

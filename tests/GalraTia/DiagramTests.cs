@@ -9,6 +9,7 @@ using GalraTia.Diagrams.DiagramTools;
 using GalraTia.Undoable;
 using GarveRo;
 using Northwoods.Go.Svg;
+using SynoLio;
 using Xunit;
 
 namespace Tests.GalraTia
@@ -134,6 +135,116 @@ namespace Tests.GalraTia
                 Assert.Same(_person.GetDiagram(Diagram.BI_MAIN_NAME), form.MyView.MyDiagram);
                 Assert.Equal(new[] { "Auxiliary 1", "Stock 1" }, form.MyView.Document.OfType<BasicNode>().Select(n => n.MemberName).OrderBy(n => n));
             }
+        }
+
+        private DiagramGoView ViewOf(Capsule owner, string diagramName) =>
+            new DiagramGoView { App = _view.App, TheModelDoc = _doc, MyOwner = owner, MyDiagram = owner.GetDiagram(diagramName) };
+
+        /// <summary>Draws and copies a stock drained by a flow into a cloud, the flow's rate reading the stock.</summary>
+        private void CopyStockWithOutflow()
+        {
+            var stock = _view.AddNewNode(NodeTypes.Stock, new PointF(100, 100));
+            _view.CreateNewFlowAndLink(stock, null, "Outflow", new Point(100, 100), new Point(300, 100));
+            _person.GetVariable("Stock 1").EquationText = "100";
+            _person.GetVariable("Outflow").EquationText = "Stock 1 * 0.1";
+            _view.SelectAll();
+            _view.EditCopy();
+        }
+
+        [Fact]
+        public void NodesPastedIntoAnotherEntityTypesDiagramMakeTheirItemsThereInOneUndoableStep()
+        {
+            CopyStockWithOutflow();
+            _undo.Do(new NewEntityTypeOp(_doc, "Town"));
+            var town = _doc.ModelObj.EntityTypeByName("Town");
+            var townView = ViewOf(town, Diagram.BI_MAIN_NAME);
+
+            townView.DoPaste(false);
+
+            Assert.Equal("100", town.GetVariable("Stock 1").EquationText);
+            Assert.Equal("Stock 1", ((FlowVariable)town.GetVariable("Outflow")).FromStock);
+            Assert.Equal(new[] { NodeTypes.Cloud, NodeTypes.Flow, NodeTypes.Stock }, townView.MyDiagram.AllNodes.Select(n => n.NodeType).OrderBy(t => t.ToString()).ToArray());
+            Assert.Equal(LinkTypes.FlowDirection, townView.MyDiagram.AllLinks.Single().LinkType);
+            _doc.ModelObj.MyModelChecker.CheckWholeModel();
+            Assert.All(town.AllVariables, v => Assert.True(v.ErrorStatus < VErrorStatus.Error));
+            _undo.Undo();
+            Assert.Empty(town.AllVariables);
+            Assert.Empty(townView.MyDiagram.AllNodes);
+            _undo.Redo();
+            Assert.Equal(2, town.AllVariables.Count());
+            Assert.Equal(3, townView.MyDiagram.AllNodes.Count());
+        }
+
+        [Fact]
+        public void PastingAsNewMakesCopiesUnderNewNamesThatNameEachOther()
+        {
+            CopyStockWithOutflow();
+
+            _view.DoPaste(true);
+
+            var flow = (FlowVariable)_person.GetVariable("Outflow 2");
+            Assert.Equal("Stock 2", flow.FromStock);
+            Assert.Equal("Stock 2 * 0.1", flow.EquationText);
+            Assert.Equal(6, _view.Document.OfType<BasicNode>().Count());
+        }
+
+        [Fact]
+        public void CutNodesPastedIntoAnotherDiagramOfTheEntityTypeBringTheirItemsBack()
+        {
+            CopyStockWithOutflow();
+            _view.EditCut();
+            Assert.Null(_person.GetVariable("Stock 1"));
+            _undo.Do(new NewDiagramOp(_doc, _person.MyTag, "Second"));
+            var second = ViewOf(_person, "Second");
+
+            second.DoPaste(false);
+
+            Assert.Equal("Stock 1", ((FlowVariable)_person.GetVariable("Outflow")).FromStock);
+            Assert.Equal(3, second.MyDiagram.AllNodes.Count());
+        }
+
+        [Fact]
+        public void PastingNodesOfItemsThatAreThereLeavesTheItemsAndCopiesATrigger()
+        {
+            _view.AddNewNode(NodeTypes.Stock, new PointF(100, 100));
+            _person.GetVariable("Stock 1").Units = "people";
+            _undo.Do(new NewTriggerOp(_doc, _person.MyTag, "Alarm", 1, "", System.DateTime.MinValue, default, null, null));
+            var trigger = (BasicNode)_view.CreateNode(NodeTypes.Trigger, _person.MyTag, "Alarm", "", new PointF(100, 200), false, SizeF.Empty);
+            _undo.Do(new NewNodeOp(_doc, trigger.NodeToStruct(), Diagram.BI_MAIN_NAME, _person.MyTag));
+            _view.UpdateForModelChanges();
+            _view.SelectAll();
+            _view.EditCopy();
+
+            _view.DoPaste(false);
+
+            Assert.Single(_person.AllVariables);
+            Assert.Equal(new[] { "Alarm", "Alarm 2" }, _person.AllTriggers.Select(t => t.Name).OrderBy(n => n));
+            Assert.Equal(4, _view.MyDiagram.AllNodes.Count());
+            _undo.Undo();
+            Assert.Equal("people", _person.GetVariable("Stock 1").Units);
+            Assert.Single(_person.AllTriggers);
+        }
+
+        [Fact]
+        public void TheDiagramDrawsToAPngImageShowingItsNodes()
+        {
+            var stock = _view.AddNewNode(NodeTypes.Stock, new PointF(100, 80)).Bounds;
+            _view.Size = new Size(300, 200);
+            var path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".png");
+
+            using (var bmp = new Bitmap(_view.ClientSize.Width, _view.ClientSize.Height))
+            {
+                _view.DrawToBitmap(bmp, _view.ClientRectangle);
+                bmp.Save(path, System.Drawing.Imaging.ImageFormat.Png);
+            }
+
+            using (var png = new Bitmap(path))
+            {
+                Assert.Equal(Color.White.ToArgb(), png.GetPixel(250, 150).ToArgb());
+                Assert.Contains(from x in Enumerable.Range((int)stock.Left, (int)stock.Width) from y in Enumerable.Range((int)stock.Top, (int)stock.Height)
+                                select png.GetPixel(x, y).ToArgb(), argb => argb != Color.White.ToArgb());
+            }
+            File.Delete(path);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace VenUtils
 {
@@ -20,6 +21,20 @@ namespace VenUtils
                 return true;
             double allowed = isPercent ? Math.Max(Math.Abs(value1), Math.Abs(value2)) * tolerance / 100.0 : tolerance;
             return Math.Abs(value1 - value2) <= allowed;
+        }
+
+        /// <summary>
+        /// Cells of a grid (x, y >= 0) in square rings of growing distance from the origin, up to
+        /// maxDistance cells out.
+        /// </summary>
+        public static IEnumerable<(int X, int Y)> SpaceTraversalCoords(int maxDistance = 50)
+        {
+            for (int d = 0; d <= maxDistance; d++)
+                for (int i = 0; i <= d; i++)
+                {
+                    yield return (i, d);
+                    if (i != d) yield return (d, i);
+                }
         }
     }
 

@@ -20,6 +20,7 @@ namespace GalraTia.Diagrams
 
         public LinkTypes LinkType { get; set; }
         public CapsuleTag OwnerTag { get; set; }
+        public string DiagramName { get; set; }
         public NodeAlignment FromAlignment { get; set; }
         public NodeAlignment ToAlignment { get; set; }
         /// <summary>Fraction along the aligned side; negative leaves the end point to the port.</summary>
@@ -33,6 +34,9 @@ namespace GalraTia.Diagrams
             if (midLabel != null) MidLabel = midLabel;
             CalculateStroke();
         }
+
+        /// <summary>Makes a link just made between two nodes of a model's diagram a flow pipe.</summary>
+        public void SetupNewLink(ModelDocument modelDoc) => LinkType = LinkTypes.FlowDirection;
 
         public void ApplyLinkStyle(DiagramLinkStyle style)
         {

@@ -1,7 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using GarveRo;
+using GarveRo.Parsing;
+using GarveRo.Rename;
 using SynoLio;
 using VenUtils;
 using GalraTia.Undoable;
@@ -94,6 +97,113 @@ namespace GalraTia.Diagrams
                 Document.Add(link);
                 link.SetupNewLink(GetBasicNode(linkstruct.LabelNodeID), linkstruct.PartID);
             }
+        }
+
+        /// <summary>What the last copy took, for a paste into any diagram.</summary>
+        private static List<IDiagramItemCopyData> _copiedItems;
+
+        /// <summary>
+        /// Records the selected nodes (a flow pipe stands for its flow's node) with their items, a
+        /// flow's ends, and the links into them with the nodes they come from.
+        /// </summary>
+        public override void EditCopy()
+        {
+            var nodes = Selection.Select(o => o is DiagramLink l ? l.MidLabel : o).OfType<BasicNode>().Distinct().ToList();
+            if (!nodes.Any()) return;
+            var links = Document.OfType<DiagramLink>().ToList();
+            SingleNodeCopyInfo Info(BasicNode n) => new SingleNodeCopyInfo(n, n.NodeType == NodeTypes.Auxiliary && (TheModelDoc.ModelObj.CapsuleByTag(n.OwnerTag).GetVariable(n.MemberName) as AuxiliaryVariable)?.IsConstant == true);
+            NodeCopyData Data(BasicNode n) => new NodeCopyData
+            {
+                DiagramCapsuleTag = MyOwner.MyTag, DiagramName = MyDiagram.Name, Node = Info(n), NodeMemberOwnerTag = n.OwnerTag, Text = n.LabelText,
+                Item = n.NodeType.HasCorrespondingModelItemType() ? TheModelDoc.ModelObj.GetModelItem(n.OwnerTag, n.NodeType, n.MemberName) : null,
+            };
+            _copiedItems = new List<IDiagramItemCopyData>();
+            foreach (var node in nodes)
+            {
+                var data = Data(node);
+                var pipe = links.FirstOrDefault(l => l.MidLabel == node);
+                if (pipe != null) { data.FromNode = Info((BasicNode)pipe.FromNode); data.ToNode = Info((BasicNode)pipe.ToNode); }
+                foreach (var link in links.Where(l => l.ToNode == node && l.MidLabel == null))
+                {
+                    data.SourceNodes.Add(Data((BasicNode)link.FromNode));
+                    _copiedItems.Add(new LinkCopyData { DiagramCapsuleTag = MyOwner.MyTag, DiagramName = MyDiagram.Name, LinkType = link.LinkType, FromPartID = ((BasicNode)link.FromNode).PartID, ToPartID = node.PartID });
+                }
+                _copiedItems.Add(data);
+            }
+        }
+
+        /// <summary>
+        /// The ops making the copied items this capsule lacks, or all of them with pasteAsNew, under
+        /// free names, their equations naming the new names; the copy data is pointed at the new items.
+        /// </summary>
+        private List<UndoableOperation> MakePastedItems(List<NodeCopyData> nodeDataList, bool pasteAsNew)
+        {
+            var model = TheModelDoc.ModelObj;
+            var made = new Dictionary<IModelTreeNode, (CapsuleTag from, string name, NodeCopyData data)>();
+            bool IsFree(string n) => made.Values.All(m => m.name != n) && MyOwner.GetVariable(n) == null && MyOwner.GetAttribute(n) == null && MyOwner.GetTrigger(n) == null;
+            foreach (var data in nodeDataList.Where(d => d.Item != null && string.IsNullOrEmpty(d.Node.ReferenceName)))
+            {
+                if (!pasteAsNew && model.GetModelItem(MyOwner.MyTag, data.Node.NodeType, data.Item.Name) != null) continue;
+                if (!made.ContainsKey(data.Item))
+                    made[data.Item] = (data.NodeMemberOwnerTag, !pasteAsNew && IsFree(data.Item.Name) ? data.Item.Name
+                        : data.Item.Name.TrimEnd("0123456789".ToCharArray()).Trim().CreateUniqueName(IsFree, false, 2, " "), data);
+                data.Node.MemberName = data.Text = made[data.Item].name;
+                data.NodeMemberOwnerTag = MyOwner.MyTag;
+            }
+            var descriptors = made.Where(m => m.Key.Name != m.Value.name).Select(m => new RenameDescriptor(m.Value.from, m.Key.TargetTreeNodeType, m.Key.Name, m.Value.name)).ToList();
+            string EndStock(SingleNodeCopyInfo end) => end?.NodeType == NodeTypes.Stock ? nodeDataList.FirstOrDefault(d => d.Node.PartID == end.PartID)?.Node.MemberName : null;
+            var ops = new List<UndoableOperation>();
+            foreach (var m in made)
+            {
+                var (from, name, data) = m.Value;
+                string Eq(string text) => RenamingEngine.UpdateExpression(text, descriptors, model, model.CapsuleByTag(from), ParseEngine.ParseForNumericExpression, out var renamed) ? renamed : text;
+                switch (m.Key)
+                {
+                    case StockVariable s: ops.Add(new NewStockVarOp(TheModelDoc, MyOwner.MyTag, name, s.Units, Eq(s.EquationText), s.Description)); break;
+                    case FlowVariable f: ops.Add(new NewFlowVarOp(TheModelDoc, MyOwner.MyTag, name, f.Units, EndStock(data.FromNode), EndStock(data.ToNode), Eq(f.EquationText), f.Description)); break;
+                    case AuxiliaryVariable a: ops.Add(new NewAuxiliaryVarOp(TheModelDoc, MyOwner.MyTag, name, a.Units, Eq(a.EquationText), a.IsConstant, a.Description)); break;
+                    case VAttribute a: ops.Add(new NewAttributeOp(TheModelDoc, MyOwner.MyTag, name, a.BaseTypeName, a.IsKey, a.AutoIncrement, a.IsUnique, a.IsMappingAttribute, a.Description, Eq(a.EquationText))); break;
+                    case Trigger t: ops.Add(new NewTriggerOp(TheModelDoc, MyOwner.MyTag, name, t.SequenceNumber, t.ConditionExpression, t.TimeToTrigger, t.ScheduleType, t.ActionRefToInvoke, t.Description)); break;
+                    default: throw new NotImplementedException($"Pasting a copy of {m.Key.TargetTreeNodeType} \"{m.Key.Name}\" needs an undoable op that makes one with its contents.");
+                }
+            }
+            return ops;
+        }
+
+        /// <summary>How far the copied nodes move to land together in the first empty space of this diagram.</summary>
+        private SizeF CalculateProperOffset(IEnumerable<IDiagramNodeCopyData> nodeDataList)
+        {
+            var rects = nodeDataList.Select(d => new RectangleF(d.Node.Center.X - d.Node.Width / 2, d.Node.Center.Y - d.Node.Height / 2, d.Node.Width, d.Node.Height)).ToList();
+            if (!rects.Any()) return SizeF.Empty;
+            var bounds = rects.Aggregate(RectangleF.Union);
+            var space = FindEmptySpace(bounds.Size);
+            return new SizeF(space.X - bounds.X, space.Y - bounds.Y);
+        }
+
+        private static PointF OffsetCenter(SingleNodeCopyInfo node, SizeF offset) => node.Center + offset;
+
+        /// <summary>A cloud at an end of a pasted flow whose node was not pasted with it.</summary>
+        private BasicNode CreateFlowEndNode(NodeCopyData nodeData, bool isFrom, SizeF offset, List<UndoableOperation> undoableOps)
+        {
+            var node = (BasicNode)CreateNode(NodeTypes.Cloud, MyOwner.MyTag, "", "", OffsetCenter(isFrom ? nodeData.FromNode : nodeData.ToNode, offset), false, SizeF.Empty);
+            Document.Add(node);
+            undoableOps.Add(new NewNodeOp(TheModelDoc, node.NodeToStruct(), MyDiagram.Name, MyOwner.MyTag));
+            return node;
+        }
+
+        /// <summary>
+        /// The reference path for a node of an item shown on a diagram of another capsule: this
+        /// capsule's reference to that capsule, made (with the ops) when there is none.
+        /// </summary>
+        private string GetReferenceName(CapsuleTag diagramCapsuleTag, string referenceName, List<UndoableOperation> undoableOps)
+        {
+            if (diagramCapsuleTag == MyOwner.MyTag || !string.IsNullOrEmpty(referenceName)) return referenceName;
+            var name = MyOwner.AllReferences.FirstOrDefault(r => r.BaseTypeTag == diagramCapsuleTag)?.Name
+                       ?? undoableOps.OfType<NewReferenceOp>().FirstOrDefault(op => op.BaseTypeTag == diagramCapsuleTag)?.ReferenceName;
+            if (name != null) return name;
+            name = diagramCapsuleTag.TargetName.CreateUniqueName(n => MyOwner.GetReference(n) == null && MyOwner.GetVariable(n) == null && MyOwner.GetAttribute(n) == null, true, 2, " ");
+            undoableOps.Add(new NewReferenceOp(TheModelDoc, MyOwner.MyTag, name, diagramCapsuleTag));
+            return name;
         }
     }
 }

@@ -92,8 +92,17 @@ namespace GalraTia.Diagrams
         public void DoReverseFlowDirection(int partID) =>
             throw new NotImplementedException("Reversing a flow needs an undoable op that swaps the flow link's ends and the flow's from and to stocks.");
 
-        public void DoPaste(bool pasteAsNew) =>
-            throw new NotImplementedException("Pasting needs the copy-data classes and the view's paste (diagramGoView.cs, out of the build).");
+        /// <summary>
+        /// Pastes the copied nodes in one undoable step. Items this capsule lacks (all of them with
+        /// pasteAsNew) are made here under free names; the other nodes show the items already here.
+        /// </summary>
+        public void DoPaste(bool pasteAsNew)
+        {
+            if (_copiedItems == null) return;
+            var dataList = _copiedItems.Select(d => d is NodeCopyData n ? n.Clone() : d).ToList();
+            PasteToSameCapsule(dataList, MakePastedItems(dataList.OfType<NodeCopyData>().ToList(), pasteAsNew));
+            UpdateForModelChanges();
+        }
 
         public void EmbedControl(VLineChartView chart, PointF pos) =>
             throw new NotImplementedException("Embedding a chart needs the results windows' line chart and a plot node made from the model.");

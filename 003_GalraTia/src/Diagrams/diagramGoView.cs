@@ -12,7 +12,6 @@ namespace GalraTia.Diagrams
 	using GarveRo.Charting;
 	using SynoLio;
 	using VE_RuntimeManager;
-	using VE_RuntimeManager.Equations.Parsing;
 	using VenUtils;
 	using GalraTia.Undoable;
 
@@ -97,7 +96,7 @@ namespace GalraTia.Diagrams
 		}
 
 		/// <summary>Paste (clone) the given set of node data to the current diagram.</summary>
-		private void PasteToSameCapsule(List<IDiagramItemCopyData> dataList)
+		private void PasteToSameCapsule(List<IDiagramItemCopyData> dataList, IEnumerable<UndoableOperation> itemOps)
 		{
 			//a. identify and paste nodes
 
@@ -107,15 +106,15 @@ namespace GalraTia.Diagrams
 			var positionOffsetValue = CalculateProperOffset(dataList.OfType<IDiagramNodeCopyData>());
 			var nodesAdded        = new Dictionary<int, Tuple<string, BasicNode>>();
 			var middleLabelNodes  = new Dictionary<int, Tuple<string, string>>();
-			var undoableOpList    = new List<UndoableOperation>();
+			var undoableOpList    = new List<UndoableOperation>(itemOps);
 			// && binds tighter than ||, so an Aux node counts as non-positional only when it is
 			// constant. AuxDynamic, Chart and Schedule nodes always count.
-			Func<NodeCopyData, bool> isNonPositionalNode = n => n.Node.NodeType == NodeTypes.Aux && n.Node.IsConstant || n.Node.NodeType == NodeTypes.AuxDynamic 
+			Func<NodeCopyData, bool> isNonPositionalNode = n => n.Node.NodeType == NodeTypes.Auxiliary && n.Node.IsConstant || n.Node.NodeType == NodeTypes.AuxDynamic 
 			                                                                                                          || n.Node.NodeType == NodeTypes.Chart 
 			                                                                                                          || n.Node.NodeType == NodeTypes.Schedule;
-			//First pass for regular nodes (nonposition node, mid nodes and end nodes)
+			//First pass for regular nodes (nonposition node and end nodes; flows come in the second pass)
 			foreach (var nodeData in nodeDataList.Where(n => n.Node.NodeType != NodeTypes.Image && n.Node.NodeType != NodeTypes.Button && n.Node.NodeType != NodeTypes.Slider && n.Node.NodeType != NodeTypes.MultiChart &&
-			                                                 n.Node.NodeType != NodeTypes.MultiSlider && n.Node.NodeType != NodeTypes.TextBox)
+			                                                 n.Node.NodeType != NodeTypes.MultiSlider && n.Node.NodeType != NodeTypes.RichText && n.FromNode == null)
 			                       .OrderBy(n => isNonPositionalNode(n) || (n as NodeCopyData).Node.NodeType == NodeTypes.Converter ? 2 : 1))
 			{
 				//Copy Pasting Triggers (Two different implementation in two sections, since we need to create Undoable
@@ -126,7 +125,7 @@ namespace GalraTia.Diagrams
 					// suffix, or from 2 when none is found.
 					var baseName  = nodeData.Node.MemberName.TrimEnd(("0123456789").ToCharArray()).Trim() + " ";
 					var startVal  = MyOwner.AllTriggers.Select(t => t.Name).GetHighestNumericSuffix(baseName) ?? 2;
-					var oldStuff  = baseName.CreateUniqueName(n => MyOwner.AllTriggers.Select(t => t.Name).Contains(n), true, startVal);
+					var oldStuff  = baseName.CreateUniqueName(n => !MyOwner.AllTriggers.Select(t => t.Name).Contains(n), false, startVal);
 					var myTrigger = MyOwner.GetTrigger(nodeData.Node.MemberName);
 					undoableOpList.Add(new NewTriggerOp(TheModelDoc, MyOwner.MyTag, oldStuff, 1, myTrigger.ConditionExpression,
 					                                    myTrigger.TimeToTrigger, myTrigger.ScheduleType, myTrigger.ActionRefToInvoke, myTrigger.Description));
@@ -150,7 +149,7 @@ namespace GalraTia.Diagrams
 			}
 
 			//Second pass for position nodes and middle partial nodes with links end points
-			foreach (var nodeData in nodeDataList.Where(n => n.Node.NodeType == NodeTypes.Converter || n.Node.NodeType == NodeTypes.StockFlowVariable || n.Node.NodeType == NodeTypes.Variable || n.Node.NodeType == NodeTypes.Link)
+			foreach (var nodeData in nodeDataList.Where(n => n.Node.NodeType == NodeTypes.Converter || n.Node.NodeType == NodeTypes.Flow && n.FromNode != null || n.Node.NodeType == NodeTypes.Variable || n.Node.NodeType == NodeTypes.Link)
 				                   .OrderBy     (n => n.Node.NodeType == NodeTypes.Converter ? 1 : 2))
 			{
 				if (isNonPositionalNode(nodeData))
@@ -177,7 +176,7 @@ namespace GalraTia.Diagrams
 					// flow reached twice does not get a second link.
 					if (!nodesAdded.ContainsKey(nodeData.Node.PartID))     //middle label not already added in nodeAdded dictionary then add the middle label in nodesAdded
 					{
-						var middleNode = (BasicNode) CreateNode(NodeTypes.MidLabel, MyOwner.MyTag, nodeData.Node.MemberName, string.Empty, OffsetCenter(nodeData.Node, positionOffsetValue), false,
+						var middleNode = (BasicNode) CreateNode(NodeTypes.Flow, MyOwner.MyTag, nodeData.Node.MemberName, string.Empty, OffsetCenter(nodeData.Node, positionOffsetValue), false,
 						                                        new SizeF(nodeData.Node.Width, nodeData.Node.Height));
 						newLink.MidLabel = middleNode;
 						Document.Add(newLink);
@@ -191,18 +190,18 @@ namespace GalraTia.Diagrams
 					}
 					// UOI ends are never recorded, so a later flow touching the same copied end
 					// creates its own UOI node.
-					if (fromNode.NodeType != NodeTypes.UOI && !nodesAdded.ContainsKey(nodeData.FromNode.PartID))
+					if (fromNode.NodeType != NodeTypes.Cloud && !nodesAdded.ContainsKey(nodeData.FromNode.PartID))
 					{
 						nodesAdded[nodeData.FromNode.PartID] = Tuple.Create<string, BasicNode>(nodeData.FromNode.MemberName, fromNode);
 					}
-					if (toNode.NodeType   != NodeTypes.UOI && !nodesAdded.ContainsKey(nodeData.ToNode.PartID)) //end label not already added then add to nodesAdded
+					if (toNode.NodeType   != NodeTypes.Cloud && !nodesAdded.ContainsKey(nodeData.ToNode.PartID)) //end label not already added then add to nodesAdded
 					{
 						nodesAdded[nodeData.ToNode.PartID] = Tuple.Create<string, BasicNode>(nodeData.ToNode.MemberName, toNode);
 					}
 				}
 			}
 			//b. identify and paste links
-			foreach (var nodeData in nodeDataList.Where(n => n.Node.NodeType == NodeTypes.Aux || n.Node.NodeType == NodeTypes.AuxDynamic || n.Node.NodeType == NodeTypes.Chart || n.Node.NodeType == NodeTypes.Schedule))
+			foreach (var nodeData in nodeDataList.Where(n => n.Node.NodeType == NodeTypes.Auxiliary || n.Node.NodeType == NodeTypes.AuxDynamic || n.Node.NodeType == NodeTypes.Chart || n.Node.NodeType == NodeTypes.Schedule))
 			{
 				// Only links ending at this parameter or observer node are considered for
 				// rewiring.
@@ -212,7 +211,7 @@ namespace GalraTia.Diagrams
 					var nodeToLinkTo = nodesAdded[nodeData.Node.PartID].Item2;
 					foreach (var srcData in nodeData.SourceNodes)
 					{
-						var linkToConnect = linkList.FirstOrDefault(l => l.ToPartID == srcData.Node.PartID);
+						var linkToConnect = linkList.FirstOrDefault(l => l.FromPartID == srcData.Node.PartID);
 						if (linkToConnect != null)
 						{
 							// The source was not part of the copied set, so a new node referring
@@ -264,16 +263,16 @@ namespace GalraTia.Diagrams
 				if (capsVar != null)
 				{
 					var modelItemLocator = new ModelItemLocator(MyOwner.MyTag, capsVar.TargetTreeNodeType, pasteNode.MemberName);
-					// Units and description are recorded as changes from an empty string so that
-					// undo clears them on the pasted variable.
+					// Units and description are recorded as changes from their values, so that
+					// undo leaves them as they were on a variable that was there before.
 					if (!string.IsNullOrEmpty(capsVar?.Units))
 					{
-						var undoableLabelChange = new ChangeModelItemPropertyOp<Variable, string>(TheModelDoc, modelItemLocator, string.Empty, capsVar.Units, (v, p) => v.Units = p);
+						var undoableLabelChange = new ChangeModelItemPropertyOp<Variable, string>(TheModelDoc, modelItemLocator, capsVar.Units, capsVar.Units, (v, p) => v.Units = p);
 						undoableOpList.Add(undoableLabelChange);
 					}
 					if (!string.IsNullOrEmpty(capsVar?.Description))
 					{
-						var undoableDescriptionChange = new ChangeModelItemPropertyOp<Variable, string>(TheModelDoc, modelItemLocator, string.Empty, capsVar.Description, (v, p) => v.Description = p);
+						var undoableDescriptionChange = new ChangeModelItemPropertyOp<Variable, string>(TheModelDoc, modelItemLocator, capsVar.Description, capsVar.Description, (v, p) => v.Description = p);
 						undoableOpList.Add(undoableDescriptionChange);
 					}
 					switch (capsVar.TargetTreeNodeType)
