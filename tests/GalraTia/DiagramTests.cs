@@ -106,6 +106,22 @@ namespace Tests.GalraTia
         }
 
         [Fact]
+        public void AnAppliedStyleSheetRestylesTheDiagramAndUndoRestoresIt()
+        {
+            var stock = _view.AddNewNode(NodeTypes.Stock, new PointF(100, 80));
+            var sheet = _doc.ModelObj.CurrentStyleSheet.Clone();
+            sheet.Name = "Red stocks";
+            sheet.UpdatePrimaryNodeStyle(new global::GarveRo.DiagramStyles.DiagramNodeStyle(NodeTypes.Stock) { PenColor = Color.Red });
+
+            _undo.Do(new ApplyModelStyleSheetOp(_doc, sheet));
+            _view.UpdateForModelChanges();
+            Assert.Equal(Color.Red.ToArgb(), _view.GetBasicNode(stock.PartID).Pen.Color.ToArgb());
+            _undo.Undo();
+            _view.UpdateForModelChanges();
+            Assert.NotEqual(Color.Red.ToArgb(), _view.GetBasicNode(stock.PartID).Pen.Color.ToArgb());
+        }
+
+        [Fact]
         public void APaletteNodeToolAddsItsNodeWhereTheViewIsClickedUndoably()
         {
             var tool = new CreateNodeTool(_view, BasicNode.CreateStockNode());
@@ -240,9 +256,10 @@ namespace Tests.GalraTia
 
             using (var png = new Bitmap(path))
             {
-                Assert.Equal(Color.White.ToArgb(), png.GetPixel(250, 150).ToArgb());
+                var background = png.GetPixel(250, 150).ToArgb();
+                Assert.Equal(_view.BackColor.ToArgb(), background);
                 Assert.Contains(from x in Enumerable.Range((int)stock.Left, (int)stock.Width) from y in Enumerable.Range((int)stock.Top, (int)stock.Height)
-                                select png.GetPixel(x, y).ToArgb(), argb => argb != Color.White.ToArgb());
+                                select png.GetPixel(x, y).ToArgb(), argb => argb != background);
             }
             File.Delete(path);
         }

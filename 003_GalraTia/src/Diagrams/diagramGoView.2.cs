@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using GarveRo;
+using GarveRo.DiagramStyles;
 using GarveRo.Parsing;
 using GarveRo.Rename;
 using SynoLio;
@@ -96,6 +97,24 @@ namespace GalraTia.Diagrams
                 var link = new DiagramLink { FromPort = from.Port, ToPort = to.Port, LinkType = linkstruct.LinkType, OwnerTag = MyOwner.MyTag };
                 Document.Add(link);
                 link.SetupNewLink(GetBasicNode(linkstruct.LabelNodeID), linkstruct.PartID);
+            }
+            ApplyStyleSheet(TheModelDoc.ModelObj.CurrentStyleSheet);
+        }
+
+        /// <summary>Styles the nodes and links the sheet has styles for, and the background as a stock-and-flow diagram's.</summary>
+        private void ApplyStyleSheet(DiagramStyleSheet sheet)
+        {
+            if (sheet == null) return;
+            BackColor = sheet.GetBackgroundStyle(DiagramTypes.Dynamics)?.BackgroundColor ?? BackColor;
+            foreach (var node in Document.OfType<IDiagramNode>())
+            {
+                var style = node.IsGhost ? sheet.GetGhostNodeStyle(node.NodeType) : sheet.GetPrimaryNodeStyle(node.NodeType);
+                if (style != null) node.ApplyNodeStyle(style);
+            }
+            foreach (var link in Document.OfType<DiagramLink>())
+            {
+                var style = sheet.GetLinkStyle(link.LinkType);
+                if (style != null) link.ApplyLinkStyle(style);
             }
         }
 
