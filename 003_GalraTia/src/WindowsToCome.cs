@@ -7,16 +7,6 @@ using GarveRo;
 using SynoLio;
 using SynoLio.Results;
 
-namespace GalraTia.Diagrams.DiagramCustomControls
-{
-    public partial class MultiSliderControl : UserControl
-    {
-        public string BoundVar { get; private set; }
-        public bool IsSet { get; set; }
-        public void UpdateUnset() { }
-    }
-}
-
 namespace GalraTia.Plotting
 {
     public partial class VLineChartView : UserControl, IDockableControl

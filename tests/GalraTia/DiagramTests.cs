@@ -54,19 +54,23 @@ namespace Tests.GalraTia
         [InlineData(NodeTypes.Stock, typeof(StockVariable))]
         [InlineData(NodeTypes.Flow, typeof(FlowVariable))]
         [InlineData(NodeTypes.Auxiliary, typeof(AuxiliaryVariable))]
+        [InlineData(NodeTypes.TableFunction, typeof(TableFunction))]
+        [InlineData(NodeTypes.Aggregate, typeof(AggregateVariable))]
+        [InlineData(NodeTypes.Attribute, typeof(VAttribute))]
+        [InlineData(NodeTypes.Trigger, typeof(Trigger))]
         public void AddingANodeMakesTheItemAndTheNodeUndoably(NodeTypes nodeType, System.Type itemType)
         {
             var node = _view.AddNewNode(nodeType, new PointF(100, 80));
 
             Assert.Equal(nodeType + " 1", node.MemberName);
-            Assert.IsType(itemType, _person.GetVariable(node.MemberName));
+            Assert.IsType(itemType, _doc.ModelObj.GetModelItem(_person.MyTag, nodeType, node.MemberName));
             Assert.Equal(nodeType, _view.MyDiagram.AllNodes.Single().NodeType);
             Assert.Equal(100, node.Center.X, 3);
             Assert.Equal(80, node.Center.Y, 3);
 
             _undo.Undo();
             _view.UpdateForModelChanges();
-            Assert.Null(_person.GetVariable(node.MemberName));
+            Assert.Null(_doc.ModelObj.GetModelItem(_person.MyTag, nodeType, node.MemberName));
             Assert.Empty(_view.MyDiagram.AllNodes);
             Assert.Empty(_view.Document.OfType<BasicNode>());
         }
@@ -78,7 +82,7 @@ namespace Tests.GalraTia
             _view.AddNewNode(NodeTypes.Auxiliary, new PointF(200, 80));
 
             _view.Selection.Add(stock);
-            _view.EditDelete();
+            _view.DeleteSelectedItems(true);
 
             Assert.Null(_person.GetVariable("Stock 1"));
             Assert.Equal(new[] { "Auxiliary 1" }, _view.Document.OfType<BasicNode>().Select(n => n.MemberName));
@@ -136,6 +140,24 @@ namespace Tests.GalraTia
             _undo.Undo();
             Assert.Null(_person.GetVariable("Stock 1"));
             Assert.Empty(_view.MyDiagram.AllNodes);
+        }
+
+        [Fact]
+        public void PaletteLinkToolsDrawAFlowWithItsVariableAndAnInformationLinkUndoably()
+        {
+            var stock = _view.AddNewNode(NodeTypes.Stock, new PointF(100, 80));
+            var aux = _view.AddNewNode(NodeTypes.Auxiliary, new PointF(300, 80));
+
+            new CreateLinkTool(_view, true).DoNewLink(stock.Port, aux.Port);
+            new CreateLinkTool(_view, false).DoNewLink(_view.GetBasicNode(stock.PartID).Port, _view.GetBasicNode(aux.PartID).Port);
+
+            Assert.Equal("Stock 1", ((FlowVariable)_person.GetVariable("Flow 1")).FromStock);
+            Assert.Equal("FlowDirection Information", string.Join(" ", _view.MyDiagram.AllLinks.Select(l => l.LinkType)));
+            Assert.Equal("Flow 1", _view.MyDiagram.GetNode(_view.MyDiagram.AllLinks.First().LabelNodeID).MemberName);
+            _undo.Undo();
+            _undo.Undo();
+            Assert.Null(_person.GetVariable("Flow 1"));
+            Assert.Empty(_view.MyDiagram.AllLinks);
         }
 
         [Fact]
@@ -205,11 +227,12 @@ namespace Tests.GalraTia
         }
 
         [Fact]
-        public void CutNodesPastedIntoAnotherDiagramOfTheEntityTypeBringTheirItemsBack()
+        public void CutNodesPastedIntoAnotherDiagramOfTheEntityTypeMoveThere()
         {
             CopyStockWithOutflow();
             _view.EditCut();
-            Assert.Null(_person.GetVariable("Stock 1"));
+            Assert.Empty(_view.MyDiagram.AllNodes);
+            Assert.NotNull(_person.GetVariable("Stock 1"));
             _undo.Do(new NewDiagramOp(_doc, _person.MyTag, "Second"));
             var second = ViewOf(_person, "Second");
 

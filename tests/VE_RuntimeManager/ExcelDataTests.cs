@@ -115,12 +115,12 @@ namespace Tests.VE_RuntimeManager
             return (ModelInputData)manager.GetModelInputData(_context, _model.GlobalDataSet.UniqueID, new RuntimeAdapter(_model, false));
         }
 
-        private static Dictionary<string, string> SavingsAtStart(ModelInputData input, RuntimeAdapter adapter)
+        private static Dictionary<string, double> SavingsAtStart(ModelInputData input, RuntimeAdapter adapter)
         {
             int savings = adapter.VariableIndexesByEntityType["person"]["savings"];
             return input.MapEntitiesByEntityTypeName["person"].Entities.Values
-                .Where(e => (e.Time ?? 0) == 0 && e.VariableValues.ContainsKey(savings))
-                .ToDictionary(e => e.EntityKey.Name, e => e.VariableValues[savings]);
+                .Where(e => (e.Time ?? 0) == 0 && e.VariableValues.Any(v => v.Item1 == savings))
+                .ToDictionary(e => e.EntityKey.Name, e => e.VariableValues.Single(v => v.Item1 == savings).Item2);
         }
 
         [Theory]
@@ -133,7 +133,7 @@ namespace Tests.VE_RuntimeManager
             var input = Load(path);
 
             var savings = SavingsAtStart(input, new RuntimeAdapter(_model, false));
-            Assert.Equal(new Dictionary<string, string> { ["p1"] = "10", ["p2"] = "20" }, savings);
+            Assert.Equal(new Dictionary<string, double> { ["p1"] = 10, ["p2"] = 20 }, savings);
         }
 
         [Fact]
@@ -157,7 +157,7 @@ namespace Tests.VE_RuntimeManager
                 workbook.Save();
             }
             Assert.False(ExcelDataLoader.LoadExcelFileFromDataSet(path, _model, new ModelInputData(_context)));
-            Assert.Equal("99", SavingsAtStart(Load(path), adapter)["p1"]);
+            Assert.Equal(99, SavingsAtStart(Load(path), adapter)["p1"]);
         }
 
         [Fact]

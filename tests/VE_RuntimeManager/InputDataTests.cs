@@ -60,7 +60,7 @@ namespace Tests.VE_RuntimeManager
             Assert.Equal(new[] { "p1", "p2" }, people.Select(p => p.EntityKey.Name));
             Assert.Equal("Blue", people[1].AttributeValues[Index(adapter.AttributeIndexesByEntityType, "color")]);
             Assert.Equal("p1", people[0].AttributeValues[Index(adapter.AttributeIndexesByEntityType, "id")]);
-            Assert.Equal(20.0, double.Parse(people[1].VariableValues[Index(adapter.VariableIndexesByEntityType, "savings")]));
+            Assert.Equal(Tuple.Create(Index(adapter.VariableIndexesByEntityType, "savings"), 20.0), people[1].VariableValues.Single());
             Assert.Equal(new[] { 0.0 }, input.SortedKeysOfMapEntitiesByTime);
             Assert.Same(input, manager.GetModelInputData(_context, _model.GlobalDataSet.UniqueID, adapter));
         }
@@ -100,8 +100,8 @@ namespace Tests.VE_RuntimeManager
             var input = (ModelInputData)data.Single();
             int savings = Index(adapter.VariableIndexesByEntityType, "savings");
             var entities = input.MapEntitiesByEntityTypeName["person"].Entities.Values;
-            Assert.Equal("42", entities.Single(e => e.EntityKey.Name == "p1").VariableValues[savings]);
-            Assert.Equal("9", entities.Single(e => e.Time == 5.0).VariableValues[savings]);
+            Assert.Equal(Tuple.Create(savings, 42.0), entities.Single(e => e.EntityKey.Name == "p1").VariableValues.Single());
+            Assert.Equal(Tuple.Create(savings, 9.0), entities.Single(e => e.Time == 5.0).VariableValues.Single());
             Assert.Equal(new[] { 0.0, 5.0 }, input.SortedKeysOfMapEntitiesByTime);
             Assert.Contains("person", input.SingularEntityTypes);
             Assert.Empty(gui.GetInitialModelInputDataForSlider());

@@ -191,10 +191,7 @@ namespace SynoLio.Model
                     foreach (var value in record.AttributeValues)
                         entity.SetAttribute(value.Key, value.Value);
                     foreach (var value in record.VariableValues)
-                    {
-                        if (double.TryParse(value.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out var number))
-                            entity.SetVariable(value.Key, number);
-                    }
+                        entity.SetVariable(value.Item1, value.Item2);
                     foreach (var value in record.TableFunctionValues)
                         SetTableFunction(entity, value.Key, value.Value);
                 }

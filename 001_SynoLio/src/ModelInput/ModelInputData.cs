@@ -133,8 +133,22 @@ namespace SynoLio.ModelInput
                 entity.AttributeValues[index.Value] = value;
             else if ((index = FindFieldIndex(TableFunctionsByEntityType, entity.EntityTypeName, fieldName)) != null)
                 entity.TableFunctionValues[index.Value] = value;
-            else if ((index = FindFieldIndex(VariableIndexesByEntityType, entity.EntityTypeName, fieldName)) != null)
-                entity.VariableValues[index.Value] = value;
+            else if ((index = FindFieldIndex(VariableIndexesByEntityType, entity.EntityTypeName, fieldName)) != null
+                     && double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var number))
+            {
+                entity.VariableValues.RemoveAll(v => v.Item1 == index.Value);
+                entity.VariableValues.Add(Tuple.Create(index.Value, number));
+                if (MapEntitiesByEntityTypeName.TryGetValue(entity.EntityTypeName, out var bucket))
+                    bucket.VariableNames[fieldName] = index.Value;
+            }
+        }
+
+        /// <summary>Adds an empty record set for an entity type that has none.</summary>
+        public void AddEntityTypeToInputMap(string entityType)
+        {
+            var typeName = VarNameNormalizer.FromUserInputForm(entityType);
+            if (!MapEntitiesByEntityTypeName.ContainsKey(typeName))
+                MapEntitiesByEntityTypeName.Add(typeName, new FastInputEntityType(typeName));
         }
 
         /// <summary>
@@ -258,11 +272,13 @@ namespace SynoLio.ModelInput
 
         public string Name { get; }
         public Dictionary<EntityKey, FastInputEntity> Entities { get; } = new Dictionary<EntityKey, FastInputEntity>();
+        /// <summary>The variables the records give values to: normalized name to runtime index.</summary>
+        public Dictionary<string, int> VariableNames { get; } = new Dictionary<string, int>();
     }
 
     /// <summary>
     /// One input record: an entity at an input time with the values given for its fields, by the
-    /// fields' runtime indexes (values as text, converted when the model reads them).
+    /// fields' runtime indexes (attribute and table function values as text).
     /// </summary>
     public class FastInputEntity
     {
@@ -283,7 +299,8 @@ namespace SynoLio.ModelInput
         public DateTime? CalendarTime { get; }
         public int SourceId { get; }
         public Dictionary<int, string> AttributeValues { get; } = new Dictionary<int, string>();
-        public Dictionary<int, string> VariableValues { get; } = new Dictionary<int, string>();
+        /// <summary>Variable values as numbers, by runtime index.</summary>
+        public List<Tuple<int, double>> VariableValues { get; } = new List<Tuple<int, double>>();
         public Dictionary<int, string> TableFunctionValues { get; } = new Dictionary<int, string>();
     }
 

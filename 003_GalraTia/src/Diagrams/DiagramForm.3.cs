@@ -51,6 +51,8 @@ namespace GalraTia.Diagrams
 
         public DiagramGoView MyView => diagramGoView1;
 
+        public ContextMenuStrip DiagramMultiSliderStrip => contextMenu_MultiSlider;
+
         public InputDataFromGuiManager MyInputDataFromGuiManager => (TheModelDoc.CurrentRuntimeContext.MyModelInputDataManager as ModelInputDataManager)?.MyInputDataFromGuiManager;
 
         /// <summary>Gives the view its diagram and shows the diagram's nodes and the header grids.</summary>
@@ -164,13 +166,13 @@ namespace GalraTia.Diagrams
 
         private void NewNoteMenuItem_Click(object sender, EventArgs e) => diagramGoView1.AddDiagramOnlyNode(NodeTypes.Note, ClickPoint);
 
-        // New control nodes: the view makes no button, image, multi-slider or chart node from the model yet.
-        private void newButtonMenuItem_Click(object sender, EventArgs e) => throw new NotImplementedException("new button node");
+        private void newButtonMenuItem_Click(object sender, EventArgs e) => diagramGoView1.AddControlNode(NodeTypes.Button, name => new VButton(name), ClickPoint);
 
-        private void newImageMenuItem_Click(object sender, EventArgs e) => throw new NotImplementedException("new image node");
+        private void newImageMenuItem_Click(object sender, EventArgs e) => diagramGoView1.AddControlNode(NodeTypes.Image, name => new VImage(name), ClickPoint);
 
-        private void newMultiSliderMenuItem_Click(object sender, EventArgs e) => throw new NotImplementedException("new multi-slider node");
+        private void newMultiSliderMenuItem_Click(object sender, EventArgs e) => diagramGoView1.AddControlNode(NodeTypes.MultiSlider, name => new VMultiSlider(name), ClickPoint);
 
+        // A chart node needs the results windows' line chart.
         private void NewChartMenuItem_Click(object sender, EventArgs e) => throw new NotImplementedException("new chart node");
 
         private void createVariableMenuItem_Click(object sender, EventArgs e)
@@ -230,6 +232,76 @@ namespace GalraTia.Diagrams
         private void convertToPrimaryMenuItem_Click(object sender, EventArgs e) => diagramGoView1.ConvertToPrimary(PrimarySelection);
 
         private void lineChartMenuItem_Click(object sender, EventArgs e) => App.DoLinePlotCmd((ICausalTreeNode)GetItemFromNode(PrimarySelection), MyOwner.MyTag);
+
+        /// <summary>
+        /// Shows the menu for a right click at a point of the view: the diagram's menu on the
+        /// background, the menu for several objects when more than one is selected, else the menu
+        /// of the node's kind (a flow link has its flow's).
+        /// </summary>
+        public void ShowContextMenu(GoObject obj, Point viewPoint)
+        {
+            var selected = diagramGoView1.Selection.ToList();
+            if (obj != null && selected.Count > 1)
+                UpdateMultipleObjsContextMenuItems(selected);
+            var menu = obj == null ? contextMenu_DiagramViewBackground : selected.Count > 1 ? contextMenu_MultipleObjs : NodeContextMenu(GetNodeOfSelection());
+            menu?.Show(diagramGoView1, viewPoint);
+        }
+
+        private ContextMenuStrip NodeContextMenu(IDiagramNode bnode)
+        {
+            switch (bnode?.NodeType)
+            {
+                case NodeTypes.Stock:
+                case NodeTypes.Auxiliary:
+                case NodeTypes.Aggregate:
+                case NodeTypes.Data:
+                case NodeTypes.TableFunction:
+                    UpdateItemNodeMenuItems(bnode, createVariableMenuItem, editVariableMenuItem, editVariableReferenceMenuItem, showPrimaryVariableNodeMenuItem, convertVariableToPrimaryMenuItem);
+                    showBaseVarForAggMenuItem.Visible = bnode.NodeType == NodeTypes.Aggregate;
+                    preFlowItemsDivider.Visible = addInflowMenuItem.Visible = addOutflowMenuItem.Visible = bnode.NodeType == NodeTypes.Stock;
+                    return contextMenu_VariableNode;
+                case NodeTypes.Flow:
+                    UpdateItemNodeMenuItems(bnode, createFlowMenuItem, editFlowMenuItem, editFlowReferenceMenuItem, showPrimaryFlowNodeMenuItem, convertFlowToPrimaryMenuItem);
+                    return contextMenu_FlowNode;
+                case NodeTypes.Attribute:
+                    UpdateItemNodeMenuItems(bnode, createAttributeMenuItem, editAttributeMenuItem, editAttributeReferenceMenuItem, showPrimaryAttributeNodeMenuItem, convertAttributeToPrimaryMenuItem);
+                    return contextMenu_AttributeNode;
+                case NodeTypes.Trigger:
+                    UpdateTriggerContextMenuItems(bnode);
+                    return contextMenu_TriggerNode;
+                case NodeTypes.Cloud: return contextMenu_CloudNode;
+                case NodeTypes.Diagram: return contextMenu_Groups;
+                case NodeTypes.Label:
+                case NodeTypes.Note: return contextMenu_NoteOrLabel;
+                case NodeTypes.Slider: return contextMenu_Slider;
+                case NodeTypes.RichText: return contextMenu_Text;
+                case NodeTypes.Plot:
+                case NodeTypes.Chart:
+                case NodeTypes.Button:
+                case NodeTypes.Image:
+                case NodeTypes.MultiSlider:
+                case NodeTypes.MultiChart:
+                    DiagramControlStripUpdate(bnode.PartID, bnode.NodeType);
+                    return bnode.NodeType == NodeTypes.Button ? contextMenu_Button : bnode.NodeType == NodeTypes.Image ? contextMenu_Image
+                        : bnode.NodeType == NodeTypes.MultiSlider ? contextMenu_MultiSlider : bnode.NodeType == NodeTypes.MultiChart ? contextMenu_MultiChart : contextMenu_Plots;
+                default: return null;
+            }
+        }
+
+        /// <summary>
+        /// Create shows for a node whose item is missing, edit for one whose item exists; edit
+        /// reference for a node reached through a reference; show and convert to primary for a
+        /// node of this capsule's item that is not its primary node.
+        /// </summary>
+        private void UpdateItemNodeMenuItems(IDiagramNode bnode, ToolStripItem create, ToolStripItem edit, ToolStripItem editReference, ToolStripItem showPrimary, ToolStripItem convertToPrimary)
+        {
+            var hasItem = GetItemFromNode(bnode) != null;
+            var isReference = !string.IsNullOrEmpty(bnode.ReferenceName);
+            create.Visible = !hasItem && !isReference;
+            edit.Visible = hasItem;
+            editReference.Visible = isReference;
+            showPrimary.Visible = convertToPrimary.Visible = hasItem && !isReference && !bnode.IsPrimary;
+        }
 
         /// <summary>A click on a row of a header grid selects the nodes of its attribute or reference.</summary>
         private void SelectNodesOfRow(DataGridView grid, DataGridViewCellMouseEventArgs e, ModelTreeNodeType itemType)

@@ -1,5 +1,7 @@
+using System.Windows.Forms;
 using GarveRo;
 using Northwoods.Go;
+using GalraTia.Diagrams.DiagramCustomControls;
 
 namespace GalraTia.Diagrams
 {
@@ -56,8 +58,18 @@ namespace GalraTia.Diagrams
                 case NodeTypes.Diagram: return BasicNode.CreateDiagramNavNode(ownerTag);
                 case NodeTypes.Label: return BasicNode.CreateLabelNode(ownerTag);
                 case NodeTypes.Note: return BasicNode.CreateNote(ownerTag);
+                case NodeTypes.Button: return CreateControlNode<ButtonControl>(nodeType, ownerTag);
+                case NodeTypes.Image: return CreateControlNode<ImageSelector>(nodeType, ownerTag);
+                case NodeTypes.MultiSlider: return CreateControlNode<MultiSliderControl>(nodeType, ownerTag);
                 default: return null;
             }
+        }
+
+        private static IDiagramNode CreateControlNode<T>(NodeTypes nodeType, CapsuleTag ownerTag) where T : Control, new()
+        {
+            var node = new GoCustomControlNode<GoCustomControl<T>>();
+            node.Initialize(ownerTag, nodeType, "");
+            return node;
         }
     }
 }

@@ -54,12 +54,19 @@ namespace GalraTia.Diagrams
         /// </summary>
         public BasicNode AddNewNode(NodeTypes nodeType, PointF center)
         {
-            var name = nodeType.ToString().CreateUniqueName(n => MyOwner.GetVariable(n) == null && MyOwner.GetAttribute(n) == null, false, 1, " ");
+            var name = nodeType.ToString().CreateUniqueName(n => MyOwner.GetVariable(n) == null && MyOwner.GetAttribute(n) == null && MyOwner.GetTrigger(n) == null, false, 1, " ");
             UndoableOperation itemOp;
             switch (nodeType)
             {
                 case NodeTypes.Stock: itemOp = new NewStockVarOp(TheModelDoc, MyOwner.MyTag, name); break;
                 case NodeTypes.Flow: itemOp = new NewFlowVarOp(TheModelDoc, MyOwner.MyTag, name); break;
+                case NodeTypes.TableFunction: itemOp = new NewTableFunctionOp(TheModelDoc, MyOwner.MyTag, name); break;
+                case NodeTypes.Aggregate: itemOp = new NewAggregateVarOp(TheModelDoc, MyOwner.MyTag, name); break;
+                case NodeTypes.Attribute: itemOp = new NewAttributeOp(TheModelDoc, MyOwner.MyTag, name); break;
+                case NodeTypes.Trigger:
+                    var t = new Trigger(name);
+                    itemOp = new NewTriggerOp(TheModelDoc, MyOwner.MyTag, name, t.SequenceNumber, t.ConditionExpression, t.TimeToTrigger, t.ScheduleType, t.ActionRefToInvoke, t.Description);
+                    break;
                 default: itemOp = new NewAuxiliaryVarOp(TheModelDoc, MyOwner.MyTag, name); break;
             }
             var node = (BasicNode)CreateNode(nodeType, MyOwner.MyTag, name, "", center, false, SizeF.Empty);
@@ -68,14 +75,8 @@ namespace GalraTia.Diagrams
             return GetBasicNode(node.PartID);
         }
 
-        /// <summary>Deleting a variable's node deletes the variable with all its nodes, undoably.</summary>
-        public override void DeleteSelection(GoSelection sel)
-        {
-            var ops = sel.OfType<BasicNode>().Where(n => MyOwner.GetVariable(n.MemberName) != null).Select(n => n.MemberName).Distinct()
-                .Select(name => (UndoableOperation)new DeleteVariableOp(TheModelDoc, MyOwner.MyTag, name)).ToList();
-            if (ops.Any()) App.DoUndoableOperation(new CompoundUndoableOp("Delete", ops));
-            UpdateForModelChanges();
-        }
+        /// <summary>Delete and cut take the selected nodes out of this diagram only; the items stay in the model.</summary>
+        public override void DeleteSelection(GoSelection sel) => DeleteSelectedItems(false);
 
         /// <summary>Shows the diagram's nodes and links as the model now holds them.</summary>
         public void UpdateForModelChanges()

@@ -9,12 +9,15 @@ using GalraTia.Plotting;
 using GalraTia.Undoable;
 using Northwoods.Go;
 using Northwoods.Go.Svg;
+using SynoLio;
+using VenUtils;
 
 namespace GalraTia.Diagrams
 {
     /// <summary>
     /// The view's window-side members: its form and palette, application and SyntheSim modes,
-    /// deleting from the model, new flows, export to a file.
+    /// deleting from the model or the diagram, new flows and control nodes, reversing flows,
+    /// primary nodes, context menus, export to a file.
     /// </summary>
     public partial class DiagramGoView
     {
@@ -40,7 +43,10 @@ namespace GalraTia.Diagrams
         public void DeleteSelectedItems(bool fromModel)
         {
             if (!fromModel)
-                throw new NotImplementedException("Removing nodes from the diagram only needs an undoable op that takes a node out of a diagram.");
+            {
+                RemoveSelectionFromDiagram();
+                return;
+            }
             var ops = new List<UndoableOperation>();
             foreach (var n in Selection.OfType<BasicNode>().Where(n => CanDeleteNodeTypeFromModel(n.NodeType)).GroupBy(n => n.MemberName).Select(g => g.First()))
             {
@@ -52,6 +58,25 @@ namespace GalraTia.Diagrams
                     ops.Add(new DeleteTriggerOp(TheModelDoc, MyOwner.MyTag, n.MemberName));
             }
             if (ops.Any()) App.DoUndoableOperation(new CompoundUndoableOp("Delete", ops));
+            UpdateForModelChanges();
+        }
+
+        /// <summary>
+        /// Takes the selected nodes and links out of this diagram only, with the links at those
+        /// nodes and the links' label nodes; the model items stay. One undoable step.
+        /// </summary>
+        private void RemoveSelectionFromDiagram()
+        {
+            var nodeIDs = new HashSet<int>(Selection.OfType<IDiagramNode>().Select(n => n.PartID));
+            var linkIDs = new HashSet<int>(Selection.OfType<DiagramLink>().Select(l => l.PartID));
+            var links = MyDiagram.AllLinks.Where(l => linkIDs.Contains(l.PartID) || nodeIDs.Contains(l.FromNode) || nodeIDs.Contains(l.ToNode) || nodeIDs.Contains(l.LabelNodeID)).ToList();
+            nodeIDs.UnionWith(links.Select(l => l.LabelNodeID));
+            var removed = new Diagram(MyDiagram.Name);
+            foreach (var id in nodeIDs.Where(MyDiagram.HasNode))
+                removed.AddNode(MyDiagram.GetNode(id));
+            links.ForEach(removed.AddLink);
+            App.DoUndoableOperation(new CompoundUndoableOp("Remove from Diagram", new[] { new ChangeModelItemPropertyOp<Diagram, bool>(TheModelDoc, MyDiagram.ToLocator(), false, true,
+                (diagram, remove) => { if (remove) diagram.RemoveContent(removed); else diagram.UpdateContent(removed); }) }));
             UpdateForModelChanges();
         }
 
@@ -89,8 +114,24 @@ namespace GalraTia.Diagrams
             UpdateForModelChanges();
         }
 
-        public void DoReverseFlowDirection(int partID) =>
-            throw new NotImplementedException("Reversing a flow needs an undoable op that swaps the flow link's ends and the flow's from and to stocks.");
+        /// <summary>Swaps the ends of a flow link and the from and to stocks of its flow, in one undoable step.</summary>
+        public void DoReverseFlowDirection(int partID)
+        {
+            var link = MyDiagram.GetLink(partID);
+            var reversed = link;
+            reversed.FromNode = link.ToNode;
+            reversed.ToNode = link.FromNode;
+            reversed.FromPort = link.ToPort;
+            reversed.ToPort = link.FromPort;
+            var ops = new List<UndoableOperation> { new ChangeModelItemPropertyOp<Diagram, Link>(TheModelDoc, MyDiagram.ToLocator(), link, reversed, (diagram, l) => diagram.UpdateLink(l)) };
+            if (MyOwner.GetVariable(MyDiagram.GetNode(link.LabelNodeID).MemberName) is FlowVariable flow)
+            {
+                ops.Add(new ChangeModelItemPropertyOp<FlowVariable, string>(TheModelDoc, flow.ToLocator(), flow.FromStock, flow.ToStock, (v, p) => v.FromStock = p));
+                ops.Add(new ChangeModelItemPropertyOp<FlowVariable, string>(TheModelDoc, flow.ToLocator(), flow.ToStock, flow.FromStock, (v, p) => v.ToStock = p));
+            }
+            App.DoUndoableOperation(new CompoundUndoableOp("Reverse Flow", ops));
+            UpdateForModelChanges();
+        }
 
         /// <summary>
         /// Pastes the copied nodes in one undoable step. Items this capsule lacks (all of them with
@@ -107,8 +148,58 @@ namespace GalraTia.Diagrams
         public void EmbedControl(VLineChartView chart, PointF pos) =>
             throw new NotImplementedException("Embedding a chart needs the results windows' line chart and a plot node made from the model.");
 
-        public void ConvertToPrimary(IDiagramNode node) =>
-            throw new NotImplementedException("Making a node primary needs an undoable op that moves the item's home to this diagram.");
+        /// <summary>
+        /// Makes this diagram's node the item's primary node, so the item's home is this diagram;
+        /// the item's other primary nodes stop being primary. One undoable step.
+        /// </summary>
+        public void ConvertToPrimary(IDiagramNode node)
+        {
+            UndoableOperation SetPrimary(Diagram diagram, Node old, bool isPrimary)
+            {
+                var changed = old;
+                changed.IsPrimary = isPrimary;
+                return new ChangeModelItemPropertyOp<Diagram, Node>(TheModelDoc, diagram.ToLocator(), old, changed, (d, n) => d.UpdateNode(n));
+            }
+            var ops = (from diagram in TheModelDoc.ModelObj.CapsuleByTag(node.OwnerTag).AllDiagrams
+                       from old in diagram.GetCapsuleItemNodes(node.OwnerTag, node.MemberName, new[] { node.NodeType })
+                       where old.IsPrimary && !(diagram == MyDiagram && old.PartID == node.PartID)
+                       select SetPrimary(diagram, old, false)).ToList();
+            ops.Add(SetPrimary(MyDiagram, MyDiagram.GetNode(node.PartID), true));
+            App.DoUndoableOperation(new CompoundUndoableOp("Convert to Primary", ops));
+            UpdateForModelChanges();
+        }
+
+        /// <summary>
+        /// A new control (button, image, multi-slider) with a free name: its definition in the
+        /// capsule and its node here, made in one undoable step.
+        /// </summary>
+        public void AddControlNode(NodeTypes nodeType, Func<string, IModelTreeNode> makeDefinition, PointF center)
+        {
+            var name = nodeType.ToString().CreateUniqueName(nn => TheModelDoc.ModelObj.GetModelItem(MyOwner.MyTag, nodeType, nn) == null);
+            var node = CreateNode(nodeType, MyOwner.MyTag, name, "", center, false, SizeF.Empty);
+            App.DoUndoableOperation(new CompoundUndoableOp("Create " + name, new List<UndoableOperation>
+            {
+                new AddControlDefinitionToCapsuleOp(TheModelDoc, MyOwner.MyTag, makeDefinition(name)),
+                new NewNodeOp(TheModelDoc, node.NodeToStruct(), MyDiagram.Name, MyOwner.MyTag)
+            }));
+            UpdateForModelChanges();
+        }
+
+        /// <summary>A right click on an object selects it, if it is not selected, and shows its menu.</summary>
+        protected override void OnObjectContextClicked(GoObjectEventArgs e)
+        {
+            base.OnObjectContextClicked(e);
+            var obj = PickObject(true, false, e.DocPoint, true) ?? e.GoObject;
+            if (!Selection.Contains(obj))
+                Selection.Select(obj);
+            MyForm?.ShowContextMenu(obj, e.ViewPoint);
+        }
+
+        protected override void OnBackgroundContextClicked(GoInputEventArgs e)
+        {
+            base.OnBackgroundContextClicked(e);
+            MyForm?.ShowContextMenu(null, e.ViewPoint);
+        }
 
         /// <summary>Saves the diagram as SVG, or the view as a PNG image, to a file the user picks.</summary>
         public void ExportDiagramToFile(string defaultName)

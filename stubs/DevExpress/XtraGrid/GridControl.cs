@@ -1,9 +1,10 @@
 // Stand-in for DevExpress.XtraGrid.GridControl and Views.Grid.GridView (with its options, events,
 // hit info and export), written from this program's callers: the WinForms DataGridView shows the data
 // source; the view names the columns (made from the data when it has none), reads and writes cells by
-// row handle, styles and custom-draws cells while the grid paints them, shows a cell's repository item
-// as an editor over the cell when clicked, raises the row menu on a right click and exports to .xlsx
-// (through the spreadsheet stand-in) and .csv. Master-detail is not shown: no detail views are made.
+// row handle, styles and custom-draws cells while the grid paints them (a track bar cell as a slider),
+// shows a cell's repository item as an editor over the cell when clicked, raises the row menu on a
+// right click and exports to .xlsx (through the spreadsheet stand-in) and .csv. Master-detail is not
+// shown: no detail views are made.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -50,10 +51,16 @@ namespace DevExpress.XtraGrid
                 if (col == null) { shown.Visible = MainView.Columns.Count == 0; continue; }
                 shown.HeaderText = string.IsNullOrEmpty(col.Caption) ? col.FieldName : col.Caption;
                 shown.Visible = col.Visible || col.VisibleIndex >= 0;
-                shown.ReadOnly = !col.OptionsColumn.AllowEdit || !MainView.OptionsBehavior.Editable;
+                shown.ReadOnly = !col.OptionsColumn.AllowEdit || col.OptionsColumn.ReadOnly || !MainView.OptionsBehavior.Editable;
+                shown.MinimumWidth = Math.Max(2, col.MinWidth);
+                shown.FillWeight = Math.Max(1, col.Width);
                 if (col.VisibleIndex >= 0 && col.VisibleIndex < Columns.Count) shown.DisplayIndex = col.VisibleIndex;
             }
         }
+        /// <summary>The record navigator; it is never shown here.</summary>
+        public Control EmbeddedNavigator { get; } = new Control { Visible = false };
+        public void BeginUpdate() => SuspendLayout();
+        public void EndUpdate() { ResumeLayout(); Refresh(); }
         void ISupportInitialize.BeginInit() { }
         void ISupportInitialize.EndInit() { }
     }
@@ -207,6 +214,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             grid.CellFormatting += (s, e) => { if (e.RowIndex >= 0) Style(e.RowIndex, e.CellStyle); };
             grid.CellPainting += (s, e) =>
             {
+                if (e.RowIndex >= 0 && e.ColumnIndex >= 0 && CustomDrawCell == null) { PaintTrackBar(e); return; }
                 if (e.RowIndex < 0 || e.ColumnIndex < 0 || CustomDrawCell == null) return;
                 e.Paint(e.ClipBounds, DataGridViewPaintParts.Background | DataGridViewPaintParts.SelectionBackground | DataGridViewPaintParts.Border);
                 var look = new AppearanceObject { Font = e.CellStyle.Font, ForeColor = e.CellStyle.ForeColor, BackColor = e.CellStyle.BackColor };
@@ -215,6 +223,23 @@ namespace DevExpress.XtraGrid.Views.Grid
                 e.Handled = args.Handled;
             };
             grid.CellClick += (s, e) => { if (e.RowIndex >= 0 && e.ColumnIndex >= 0) ShowEditor(e.RowIndex, e.ColumnIndex); };
+        }
+
+        /// <summary>A cell whose editor is a track bar shows one: a groove with a thumb at the cell's value.</summary>
+        void PaintTrackBar(DataGridViewCellPaintingEventArgs e)
+        {
+            var column = ColumnAt(e.ColumnIndex);
+            if (column?.ColumnEdit == null) return;
+            var args = new CustomRowCellEditEventArgs(e.RowIndex, column, column.ColumnEdit);
+            CustomRowCellEdit?.Invoke(this, args);
+            if (!(args.RepositoryItem is RepositoryItemTrackBar bar) || !int.TryParse(Convert.ToString(e.Value), out var value)) return;
+            e.Paint(e.ClipBounds, DataGridViewPaintParts.Background | DataGridViewPaintParts.SelectionBackground | DataGridViewPaintParts.Border);
+            var r = Rectangle.Inflate(e.CellBounds, -6, 0);
+            var f = bar.Maximum > bar.Minimum ? Math.Max(0, Math.Min(1, (value - bar.Minimum) / (float)(bar.Maximum - bar.Minimum))) : 0;
+            int y = r.Top + r.Height / 2, x = r.Left + (int)(f * r.Width);
+            e.Graphics.DrawLine(SystemPens.ControlDark, r.Left, y, r.Right, y);
+            e.Graphics.FillRectangle(SystemBrushes.ControlDarkDark, x - 3, y - 6, 6, 12);
+            e.Handled = true;
         }
 
         /// <summary>Applies Appearance.Row and the RowStyle handlers' colours to a cell being painted.</summary>

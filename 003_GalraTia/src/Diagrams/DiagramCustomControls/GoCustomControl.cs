@@ -46,7 +46,7 @@ namespace GalraTia.Diagrams.DiagramCustomControls
             Text = LabelText = initialLabel;
             LabelSpot = TopLeft;
             Resizable = true;
-            Size = new SizeF(200, 150);
+            Shape.Size = new SizeF(200, 150);
             MinWidth = 60;
             MinHeight = 40;
             MaxWidth = 2000;
@@ -60,6 +60,8 @@ namespace GalraTia.Diagrams.DiagramCustomControls
         {
             base.LayoutChildren(childchanged);
             if (_control == null || Shape == null) return;
+            // The caption sits inside the shape, at its top left, so the node is its shape.
+            if (Label != null) Label.Position = new PointF(Shape.Left + 2, Shape.Top + 2);
             var top = CaptionHidden || Label == null ? Shape.Top : Label.Bottom;
             _control.Bounds = new RectangleF(Shape.Left + 2, top + 2, Math.Max(1, Shape.Width - 4), Math.Max(1, Shape.Bottom - top - 4));
         }

@@ -9,7 +9,6 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using SynoLio.Results;
 using VE_RuntimeManager;
-using GalraTia.Controls;
 using GarveRo;
 
 namespace GalraTia.Diagrams.DiagramCustomControls

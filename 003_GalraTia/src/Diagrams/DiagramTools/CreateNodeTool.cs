@@ -5,7 +5,7 @@ namespace GalraTia.Diagrams.DiagramTools
 {
     /// <summary>
     /// Armed by a click on a palette node: the next click in the diagram view adds a node of that
-    /// kind there, through the view's undoable AddNewNode.
+    /// kind there, with its item or control definition, undoably.
     /// </summary>
     public class CreateNodeTool : GoTool
     {
@@ -18,7 +18,19 @@ namespace GalraTia.Diagrams.DiagramTools
 
         public override void DoMouseUp()
         {
-            ((DiagramGoView)View).AddNewNode(_nodeType, LastInput.DocPoint);
+            var view = (DiagramGoView)View;
+            var pt = LastInput.DocPoint;
+            switch (_nodeType)
+            {
+                case NodeTypes.Cloud:
+                case NodeTypes.Note:
+                case NodeTypes.Diagram: view.AddDiagramOnlyNode(_nodeType, pt); break;
+                case NodeTypes.Button: view.AddControlNode(NodeTypes.Button, name => new VButton(name), pt); break;
+                case NodeTypes.ImageNode: view.AddControlNode(NodeTypes.Image, name => new VImage(name), pt); break;
+                case NodeTypes.MultiSlider: view.AddControlNode(NodeTypes.MultiSlider, name => new VMultiSlider(name), pt); break;
+                case NodeTypes.Plot: throw new System.NotImplementedException("A plot node needs the results windows' line chart.");
+                default: view.AddNewNode(_nodeType, pt); break;
+            }
             StopTool();
         }
     }

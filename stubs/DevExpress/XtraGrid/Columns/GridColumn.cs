@@ -16,6 +16,11 @@ namespace DevExpress.XtraGrid.Columns
         public OptionsColumn OptionsColumn { get; } = new OptionsColumn();
         /// <summary>The repository item whose editor edits the column's cells (null: the grid's own text editing).</summary>
         public DevExpress.XtraEditors.Repository.RepositoryItem ColumnEdit { get; set; }
+        /// <summary>Shown column widths; the grid sizes its columns to fill.</summary>
+        public int Width { get; set; } = 75;
+        public int MinWidth { get; set; } = 20;
+        public object Tag { get; set; }
+        public DevExpress.Utils.AppearanceObject AppearanceHeader { get; } = new DevExpress.Utils.AppearanceObject();
     }
 
     /// <summary>
@@ -25,5 +30,8 @@ namespace DevExpress.XtraGrid.Columns
     {
         /// <summary>Whether the user may edit cells of the column; columns are editable unless told otherwise.</summary>
         public bool AllowEdit { get; set; } = true;
+        public bool ReadOnly { get; set; }
+        /// <summary>The grid has no column chooser, so this changes nothing.</summary>
+        public bool AllowShowHide { get; set; } = true;
     }
 }
