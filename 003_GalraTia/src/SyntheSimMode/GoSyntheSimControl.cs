@@ -7,11 +7,6 @@ using static Northwoods.Go.GoObject;
 
 namespace GalraTia.SyntheSimMode
 {
-    public interface ISynthesimControl
-    {
-        IDiagramNode RelatedNode { get; }
-    }
-
     public abstract class GoSyntheSimControl<T> : GoCustomControl<T>, ISynthesimControl where T : Control, new()
     {
         private IDiagramNode mRelatedNode;
