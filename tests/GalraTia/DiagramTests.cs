@@ -94,6 +94,22 @@ namespace Tests.GalraTia
         }
 
         [Fact]
+        public void ANodeShowsTheErrorOfItsItemAfterTheModelIsChecked()
+        {
+            var aux = _view.AddNewNode(NodeTypes.Auxiliary, new PointF(100, 80));
+            var stock = _view.AddNewNode(NodeTypes.Stock, new PointF(200, 80));
+            _person.GetVariable(aux.MemberName).EquationText = "2";
+
+            _doc.ModelObj.MyModelChecker.CheckWholeModel();
+            _view.UpdateErrorGlyphs();
+
+            Assert.Contains("\"Stock 1\" Error", _doc.ModelObj.MyModelChecker.GetErrorsAsString());
+            Assert.True(_view.GetBasicNode(stock.PartID).IsShowingGlyph);
+            Assert.Equal(VErrorStatus.Error, _view.GetBasicNode(stock.PartID).ErrorStatus);
+            Assert.NotEqual(VErrorStatus.Error, _view.GetBasicNode(aux.PartID).ErrorStatus);
+        }
+
+        [Fact]
         public void TheDiagramExportsAsSvgNamingItsNodes()
         {
             _view.AddNewNode(NodeTypes.Stock, new PointF(100, 80));

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using GarveRo;
+using GarveRo.Checking;
 using GalraTia.Diagrams.Palette;
 using GalraTia.Plotting;
 using GalraTia.Undoable;
@@ -199,6 +200,18 @@ namespace GalraTia.Diagrams
         {
             base.OnBackgroundContextClicked(e);
             MyForm?.ShowContextMenu(null, e.ViewPoint);
+        }
+
+        /// <summary>Each node of a model item shows the worst error the model's last check found for that item.</summary>
+        public void UpdateErrorGlyphs()
+        {
+            var errors = TheModelDoc.ModelObj.ErrorKeeper.ErrorsOfType<VModelDefinitionError>();
+            foreach (var node in Document.OfType<BasicNode>().Where(n => n.NodeType.HasCorrespondingModelItemType()))
+            {
+                var item = TheModelDoc.ModelObj.GetModelItem(node.OwnerTag, node.NodeType, node.MemberName);
+                node.ErrorStatus = errors.Where(e => item != null && e.SourceItem == item).Select(e => e.Severity).DefaultIfEmpty(VErrorStatus.None).Max();
+            }
+            Invalidate();
         }
 
         /// <summary>Saves the diagram as SVG, or the view as a PNG image, to a file the user picks.</summary>
