@@ -94,6 +94,22 @@ namespace Tests.GalraTia
         }
 
         [Fact]
+        public void MovingANodeWithTheArrowKeysMovesItInTheModelUndoably()
+        {
+            var stock = _view.AddNewNode(NodeTypes.Stock, new PointF(100, 80));
+            _view.Selection.Select(stock);
+            var before = _view.MyDiagram.GetNode(stock.PartID).LocationX;
+
+            typeof(Northwoods.Go.GoView).GetMethod("DoKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(_view, new object[] { new System.Windows.Forms.KeyEventArgs(System.Windows.Forms.Keys.Right) });
+
+            var moved = _view.MyDiagram.GetNode(stock.PartID);
+            Assert.True(moved.LocationX > before);
+            _undo.Undo();
+            Assert.Equal(before, _view.MyDiagram.GetNode(stock.PartID).LocationX, 3);
+        }
+
+        [Fact]
         public void ANodeShowsTheErrorOfItsItemAfterTheModelIsChecked()
         {
             var aux = _view.AddNewNode(NodeTypes.Auxiliary, new PointF(100, 80));

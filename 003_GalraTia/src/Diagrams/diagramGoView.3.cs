@@ -186,6 +186,26 @@ namespace GalraTia.Diagrams
             UpdateForModelChanges();
         }
 
+        /// <summary>Moved or resized nodes are written to the model's diagram as one undoable step.</summary>
+        protected override void OnSelectionMoved(EventArgs evt)
+        {
+            base.OnSelectionMoved(evt);
+            StoreSelectedNodes("Move");
+        }
+
+        protected override void OnObjectResized(GoSelectionEventArgs evt)
+        {
+            base.OnObjectResized(evt);
+            StoreSelectedNodes("Resize");
+        }
+
+        private void StoreSelectedNodes(string opName)
+        {
+            var ops = Selection.OfType<BasicNode>().Where(n => MyDiagram.HasNode(n.PartID))
+                .Select(n => (UndoableOperation)new ChangeModelItemPropertyOp<Diagram, Node>(TheModelDoc, MyDiagram.ToLocator(), MyDiagram.GetNode(n.PartID), n.NodeToStruct(), (d, node) => d.UpdateNode(node))).ToList();
+            if (ops.Any()) App.DoUndoableOperation(new CompoundUndoableOp(opName, ops));
+        }
+
         /// <summary>A right click on an object selects it, if it is not selected, and shows its menu.</summary>
         protected override void OnObjectContextClicked(GoObjectEventArgs e)
         {
