@@ -28,18 +28,6 @@ namespace GalraTia.Plotting
     public partial class VSeriesSettingsCollection { }
 }
 
-namespace GalraTia.DataVisualization.CausalTracing
-{
-    public partial class CausalTracingDiagram : UserControl, IDockableControl
-    {
-        public CausalTracingDiagram(IAppCommandTarget app, ModelDocument modelDoc, IModelTreeNode item, CausalTracingDiagramType diagramType) { }
-        public IAppCommandTarget App { get; set; }
-        public IWinStyleProxy WinProxy { get; set; }
-        public void UpdateWindowDressing() { }
-        public bool Equals(IDockableControl panel) => ReferenceEquals(this, panel);
-    }
-}
-
 namespace GalraTia.DataVisualization.VisualizationManager
 {
     public partial class DataVisualizationsManager

@@ -54,6 +54,14 @@ namespace VentityGlobals
         }
 
         /// <summary>
+        /// The same on the Always channel.
+        /// </summary>
+        public void AppendWithTimestamp(string message)
+        {
+            AppendWithTimestamp(Channel.Always, message);
+        }
+
+        /// <summary>
         /// Appends the message as one line, without a timestamp.
         /// </summary>
         public void AppendLine(string message)

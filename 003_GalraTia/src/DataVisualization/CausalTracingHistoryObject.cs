@@ -1,5 +1,5 @@
 using GalraTia.DataVisualization.CausalTracing;
-using static GalraTia.DataVisualization.CausalTracing.CausalTracingTreeNode;
+using GalraTia.DataVisualization.CausalTracing.CausalTracingTreeNode;
 
 namespace GalraTia.DataVisualization
 {

@@ -487,7 +487,7 @@ namespace GalraTia.DataVisualization
             });
 
             // Within each component, elements are listed in this order: attributes, auxiliaries,
-            // table functions, stocks each followed by their flows, data variables, aggregates,
+            // table functions, stocks each followed by their flows, other flows, data variables, aggregates,
             // references, triggers.
             foreach (var capsule in _modelDoc.ModelObj.AllCapsules)
             {
@@ -557,10 +557,9 @@ namespace GalraTia.DataVisualization
                         childTable.Rows.Add(componentParentName, capsule.Name, stockVar.Name
                             , stockVar.TargetTreeNodeType.ToString(), stockVar.EquationText
                             , stockVar.Units, "", stockVar.Description);
-                        // Flows are never listed on their own, only right after a stock they
-                        // connect to: inflows first, then outflows. A flow joining two stocks of
-                        // this capsule appears twice. A flow tied to no stock, or only to a hidden
-                        // macro stock, never appears.
+                        // Flows are listed right after a stock they connect to: inflows first,
+                        // then outflows. A flow joining two stocks of this capsule appears twice.
+                        // A flow tied only to a hidden macro stock never appears.
                         foreach (var flowVar in capsule.AllVariables.OfType<FlowVariable>()
                             .Where(m => m.ToStock == stockVar.Name).ToList())
                         {
@@ -586,6 +585,18 @@ namespace GalraTia.DataVisualization
                                     , flowVar.Description);
                             }
                         }
+                    }
+                }
+
+                // Flows tied to no stock of this capsule (from cloud to cloud).
+                foreach (var flowVar in UnstockedFlows(capsule))
+                {
+                    if (!flowVar.IsMacroVariable ||
+                        _modelDoc.UserPrefs.MacroVarsInInspectors)
+                    {
+                        childTable.Rows.Add(componentParentName, capsule.Name, flowVar.Name
+                            , flowVar.TargetTreeNodeType.ToString(), flowVar.EquationText
+                            , flowVar.Units, "", flowVar.Description);
                     }
                 }
 
@@ -642,6 +653,12 @@ namespace GalraTia.DataVisualization
             // Only the master table is returned. It still belongs to dataSet, so the grid can
             // reach the relation and the child rows through parentTable.DataSet.
             return parentTable;
+        }
+
+        private static IEnumerable<FlowVariable> UnstockedFlows(Capsule capsule)
+        {
+            var stocks = capsule.AllVariables.OfType<StockVariable>().Select(m => m.Name).ToList();
+            return capsule.AllVariables.OfType<FlowVariable>().Where(m => !stocks.Contains(m.ToStock) && !stocks.Contains(m.FromStock)).ToList();
         }
 
         /// <summary>
@@ -735,6 +752,16 @@ namespace GalraTia.DataVisualization
                                     , flowVar.Units, "Outflow (" + stockVar.Name + ")", flowVar.Description);
                             }
                         }
+                    }
+                }
+
+                foreach (var flowVar in UnstockedFlows(capsule))
+                {
+                    if (!flowVar.IsMacroVariable ||
+                        modelDocument.UserPrefs.MacroVarsInInspectors)
+                    {
+                        parentTable.Rows.Add(capsule.Name, componentParentName, componentType, otherProps, flowVar.Name, flowVar.TargetTreeNodeType.ToString(), flowVar.EquationText
+                            , flowVar.Units, "", flowVar.Description);
                     }
                 }
 
@@ -854,9 +881,9 @@ namespace GalraTia.DataVisualization
 
         public bool Equals(IDockableControl panel)
         {
-            // Panes match on model name alone, regardless of view type. A flat pane and a
-            // hierarchical pane of the same model therefore compare equal.
-            if (panel is EquationReviewOverviewPane && ((EquationReviewOverviewPane)panel).ModelDocument.ModelName == ModelDocument.ModelName) return true;
+            // Panes match on model name and view type.
+            if (panel is EquationReviewOverviewPane && ((EquationReviewOverviewPane)panel).ModelDocument.ModelName == ModelDocument.ModelName
+                && ((EquationReviewOverviewPane)panel)._equationsViewType == _equationsViewType) return true;
         
             return false;
         }

@@ -109,6 +109,30 @@ namespace DevExpress.Spreadsheet
 
         public Cell this[int rowIndex, int columnIndex] => new Cell(Sheet.Cell(rowIndex + 1, columnIndex + 1));
 
+        /// <summary>
+        /// Writes the table's rows from (firstRowIndex, firstColumnIndex), after a row of its
+        /// column names when addHeader; empty fields stay blank.
+        /// </summary>
+        public void Import(System.Data.DataTable table, bool addHeader, int firstRowIndex, int firstColumnIndex)
+        {
+            int row = firstRowIndex + 1;
+            if (addHeader)
+            {
+                for (int c = 0; c < table.Columns.Count; c++)
+                    Sheet.Cell(row, firstColumnIndex + c + 1).Value = table.Columns[c].ColumnName;
+                row++;
+            }
+            foreach (System.Data.DataRow dataRow in table.Rows)
+            {
+                for (int c = 0; c < table.Columns.Count; c++)
+                {
+                    var value = dataRow[c];
+                    Sheet.Cell(row, firstColumnIndex + c + 1).Value = value is DBNull ? Blank.Value : XLCellValue.FromObject(value);
+                }
+                row++;
+            }
+        }
+
         public CellCollection Cells { get; }
         public RowCollection Rows { get; }
         public ColumnCollection Columns { get; }

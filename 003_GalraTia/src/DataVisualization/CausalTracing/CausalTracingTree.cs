@@ -45,29 +45,29 @@ namespace GalraTia.DataVisualization.CausalTracing
       {
          switch (modelTreeNode.TargetTreeNodeType)
          {
-            case ModelTreeNodeType.kAction:
+            case ModelTreeNodeType.Action:
                return ImageIds.IndexOf(ImageKeeper.MI16_ACTION);
             case ModelTreeNodeType.kActionGroup:
                return ImageIds.IndexOf(ImageKeeper.MI16_ACTION);
-            case ModelTreeNodeType.kAggregate:
+            case ModelTreeNodeType.Aggregate:
                return ImageIds.IndexOf(ImageKeeper.MI16_AGGREGATE);
-            case ModelTreeNodeType.kAttribute:
+            case ModelTreeNodeType.Attribute:
                return ImageIds.IndexOf(ImageKeeper.MI16_ATTRIBUTE);
-            case ModelTreeNodeType.kAuxillary:
+            case ModelTreeNodeType.Auxiliary:
                return ImageIds.IndexOf(ImageKeeper.MI16_AUXILIARY);
-            case ModelTreeNodeType.kCollection:
+            case ModelTreeNodeType.Collection:
                return ImageIds.IndexOf(ImageKeeper.MI16_COLLECTION);
-            case ModelTreeNodeType.kDataVariable:
+            case ModelTreeNodeType.DataVariable:
                return ImageIds.IndexOf(ImageKeeper.MI16_DATA_VARIABLE);
-            case ModelTreeNodeType.kEntityType:
+            case ModelTreeNodeType.EntityType:
                return ImageIds.IndexOf(ImageKeeper.MI16_ENTITY_TYPE);
-            case ModelTreeNodeType.kFlow:
+            case ModelTreeNodeType.Flow:
                return ImageIds.IndexOf(ImageKeeper.MI16_FLOW);
-            case ModelTreeNodeType.kStock:
+            case ModelTreeNodeType.Stock:
                return ImageIds.IndexOf(ImageKeeper.MI16_STOCK);
-            case ModelTreeNodeType.kTableFunction:
+            case ModelTreeNodeType.TableFunction:
                return ImageIds.IndexOf(ImageKeeper.MI16_TABLE_FUNC);
-            case ModelTreeNodeType.kTrigger:
+            case ModelTreeNodeType.Trigger:
                return ImageIds.IndexOf(ImageKeeper.MI16_TRIGGER);
          }
 
@@ -93,13 +93,13 @@ namespace GalraTia.DataVisualization.CausalTracing
          }   
          switch (modelTreeNode.TargetTreeNodeType)
          {
-            case ModelTreeNodeType.kAction:
+            case ModelTreeNodeType.Action:
                return CTDCOLOR_ACTION;
-            case ModelTreeNodeType.kCollection:
+            case ModelTreeNodeType.Collection:
                return CTDCOLOR_COLLECTION;
-            case ModelTreeNodeType.kEntityType:
+            case ModelTreeNodeType.EntityType:
                return CTDCOLOR_ENTITTY;
-            case ModelTreeNodeType.kTrigger:
+            case ModelTreeNodeType.Trigger:
                return CTDCOLOR_TRIGGER;
          }
          return Color.Empty;
@@ -163,7 +163,6 @@ namespace GalraTia.DataVisualization.CausalTracing
                MenuBuilder.AddDataTableMenuItems(App, _modelDocument, _contextMenuVariable, e.Menu);
                MenuBuilder.AddCausalTracingTableMenuItem(App, _modelDocument, _contextMenuVariable, e.Menu);
             }
-            MenuBuilder.AddCausalTracingTableMenuItem(App ,_modelDocument, _contextMenuVariable, e.Menu);
             MenuBuilder.AddCausalTreeMenuItems(App, _contextMenuVariable, e.Menu);
          }
       }

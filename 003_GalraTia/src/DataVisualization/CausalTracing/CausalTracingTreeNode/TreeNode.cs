@@ -80,18 +80,18 @@ namespace GalraTia.DataVisualization.CausalTracing.CausalTracingTreeNode
 
             if(type.Equals(TreeNodeType.Use))
             {
-                Port.FromSpot = GoObject.Right;
-                Port.ToSpot = GoObject.Left;
+                Port.FromSpot = GoObject.MiddleRight;
+                Port.ToSpot = GoObject.MiddleLeft;
             }
             else if (type.Equals(TreeNodeType.Cause))
             {
-                Port.FromSpot = GoObject.Left;
-                Port.ToSpot = GoObject.Right;
+                Port.FromSpot = GoObject.MiddleLeft;
+                Port.ToSpot = GoObject.MiddleRight;
             }
             else if(type.Equals(TreeNodeType.Root))
             {
-                Port.FromSpot = GoObject.Bottom;
-                Port.ToSpot = GoObject.Top;
+                Port.FromSpot = GoObject.MiddleBottom;
+                Port.ToSpot = GoObject.MiddleTop;
             }
             
 
@@ -117,16 +117,16 @@ namespace GalraTia.DataVisualization.CausalTracing.CausalTracingTreeNode
                     Add(image);
                     switch (tree.TargetTreeNodeType)
                     {
-                        case ModelTreeNodeType.CTActions:
+                        case ModelTreeNodeType.Action:
                             Shape.BrushColor = CausalTracingTree.CTDCOLOR_ACTION;
                             break;
-                        case ModelTreeNodeType.CTConversions:
+                        case ModelTreeNodeType.Trigger:
                             Shape.BrushColor = CausalTracingTree.CTDCOLOR_TRIGGER;
                             break;
-                        case ModelTreeNodeType.CTEntities:
+                        case ModelTreeNodeType.EntityType:
                             Shape.BrushColor = CausalTracingTree.CTDCOLOR_ENTITTY;
                             break;
-                        case ModelTreeNodeType.CTCollections:
+                        case ModelTreeNodeType.Collection:
                             Shape.BrushColor = CausalTracingTree.CTDCOLOR_COLLECTION;
                             break;
                     }
@@ -200,7 +200,7 @@ namespace GalraTia.DataVisualization.CausalTracing.CausalTracingTreeNode
                     // image is top left
                     image.SetSpotLocation(GoObject.TopLeft, shape, GoObject.TopLeft, margin.Width / 2, margin.Height / 2);
                     // after image is placed, the label's location to the right of it
-                    label.SetSpotLocation(GoObject.Right, shape, GoObject.Right, -(margin.Width / 2), 0);
+                    label.SetSpotLocation(GoObject.MiddleRight, shape, GoObject.MiddleRight, -(margin.Width / 2), 0);
                 }
 
                 // make the port large enough to enclose the node
@@ -209,7 +209,7 @@ namespace GalraTia.DataVisualization.CausalTracing.CausalTracingTreeNode
 
             // The port is centered in every case, including when there is no label. The handle is
             // placed last so it follows the final shape bounds.
-            if (Port != null) Port.SetSpotLocation(GoObject.Center, shape, GoObject.Center);
+            if (Port != null) Port.SetSpotLocation(GoObject.Middle, shape, GoObject.Middle);
 
             SetSpotLocation();
         }
@@ -219,7 +219,7 @@ namespace GalraTia.DataVisualization.CausalTracing.CausalTracingTreeNode
             GoObject handle = FindHandle();
             if (handle != null)
             {
-                handle.SetSpotLocation(GoObject.Center, Shape, PortPosition);
+                handle.SetSpotLocation(GoObject.Middle, Shape, PortPosition);
             }
         }
 
