@@ -439,6 +439,8 @@ namespace GarveRo
         public ModelScenarioRoster ScenarioRoster { get; set; } = new ModelScenarioRoster();
         public ModelDataStyleCollection DataStyleCollection { get; set; } = new ModelDataStyleCollection();
         public bool ActionLoggingEnabled { get; set; }
+        /// <summary>What each action reads, listed when the model is checked.</summary>
+        public Calculation.ActionPrerequisitesTable ActionPrerequisites { get; } = new Calculation.ActionPrerequisitesTable("ActionPrerequisites");
         public List<string> PreviousModelNamespaces { get; } = new List<string>();
         public Dictionary<string, object> PreviousInjectorExecutables { get; } = new Dictionary<string, object>();
 

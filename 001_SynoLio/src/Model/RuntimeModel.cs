@@ -338,7 +338,7 @@ namespace SynoLio.Model
 
         /// <summary>
         /// What actions did, when ActionLoggingEnabled: the time, the action, the entity that ran
-        /// it and the entity it made or changed.
+        /// it, the entity it made or changed, and the clock time it was logged at.
         /// </summary>
         public DataTable ActionLog { get; } = NewActionLog();
 
@@ -351,6 +351,7 @@ namespace SynoLio.Model
             log.Columns.Add("Entity Type", typeof(string));
             log.Columns.Add("Entity", typeof(string));
             log.Columns.Add("Affected Entity", typeof(string));
+            log.Columns.Add("ClockTime", typeof(DateTime));
             return log;
         }
 
@@ -360,7 +361,7 @@ namespace SynoLio.Model
                 return;
             var uids = MyRuntimeContext.RuntimeUIDManager;
             ActionLog.Rows.Add(RTModel_CurrentTimeStamp, RTModel_CurrentSimDateTime, actionName, invoker?.TypeInformation.EntityTypeName,
-                invoker == null ? null : uids.UIDName(invoker.EntityUID), affected == null ? null : uids.UIDName(affected.EntityUID));
+                invoker == null ? null : uids.UIDName(invoker.EntityUID), affected == null ? null : uids.UIDName(affected.EntityUID), DateTime.Now);
         }
 
         /// <summary>

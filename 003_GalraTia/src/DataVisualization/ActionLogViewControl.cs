@@ -34,7 +34,7 @@ namespace GalraTia.DataVisualization
             actionLogGridControl.DataSource = _scenario.DataReport.GetActionLogDataTable();
             actionLogGridView.Columns["ClockTime"].DisplayFormat.FormatType = FormatType.DateTime;
             // Shows seven fractional-second digits; the Excel export shows only three.
-            actionLogGridView.Columns["ClockTime"].DisplayFormat.FormatString = "MM/dd/yyyy hh:mm:ss.fffffff";
+            actionLogGridView.Columns["ClockTime"].DisplayFormat.FormatString = "MM/dd/yyyy HH:mm:ss.fffffff";
         }
 
         /// <summary>
@@ -87,9 +87,8 @@ namespace GalraTia.DataVisualization
         }
         public bool Equals(IDockableControl panel)
         {
-            // Panels match on type and model document alone, so logs of two scenarios of the same
-            // model count as equal.
-            if (panel is ActionLogViewControl == true && (_modelDoc == (panel as ActionLogViewControl)._modelDoc))
+            // Panels match on type, model document and scenario.
+            if (panel is ActionLogViewControl == true && (_modelDoc == (panel as ActionLogViewControl)._modelDoc) && _scenario == (panel as ActionLogViewControl)._scenario)
                 return true;
 
             return false;

@@ -51,6 +51,35 @@ namespace GarveRo.Validation
                 .Concat(variables.Where(v => !(v is FlowVariable)))
                 .Concat(capsules.SelectMany(c => c.AllAttributes.Cast<IModelTreeNode>().Concat(c.AllReferences).Concat(c.AllTriggers)))
                 .Concat(capsules).ToList());
+            ListActionPrerequisites();
+        }
+
+        /// <summary>
+        /// Lists in the model's ActionPrerequisites what each action's expressions read, and what
+        /// that reads in turn, down to stocks (known at the start of a time step); each item once
+        /// an action.
+        /// </summary>
+        private void ListActionPrerequisites()
+        {
+            var table = _model.ActionPrerequisites;
+            table.Clear();
+            foreach (var action in _model.AllCapsules.OfType<VAction>())
+            {
+                table.AddContext(0, action.Name);
+                AddPrerequisites(table, action, 1, new HashSet<ICausalTreeNode> { action });
+            }
+        }
+
+        private static void AddPrerequisites(ActionPrerequisitesTable table, ICausalTreeNode item, int depth, HashSet<ICausalTreeNode> listed)
+        {
+            foreach (var cause in item.AllCauses.Select(c => c.MyCausalElement).ToList())
+            {
+                if (cause == null || !listed.Add(cause))
+                    continue;
+                table.AddVariable(depth, cause.FullName);
+                if (!(cause is StockVariable))
+                    AddPrerequisites(table, cause, depth + 1, listed);
+            }
         }
 
         public void CheckItems(IEnumerable<IModelTreeNode> items)

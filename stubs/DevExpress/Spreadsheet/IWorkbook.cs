@@ -31,6 +31,18 @@ namespace DevExpress.Spreadsheet
             Worksheets.Add();
         }
 
+        /// <summary>
+        /// The workbook of an .xlsx file, all its sheets; the first is active.
+        /// </summary>
+        public Workbook(string fileName)
+        {
+            // Read into memory, so that saving back to the same file does not read the file it overwrites.
+            Book = new XLWorkbook(new MemoryStream(File.ReadAllBytes(fileName)));
+            Worksheets = new WorksheetCollection(Book);
+            foreach (var sheet in Book.Worksheets)
+                Worksheets.Add(sheet);
+        }
+
         internal XLWorkbook Book { get; }
 
         public WorksheetCollection Worksheets { get; }

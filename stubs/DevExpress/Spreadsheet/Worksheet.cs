@@ -1,4 +1,4 @@
-// Stand-in for DevExpress.Spreadsheet.Worksheet (and the workbook's sheet list, rows, columns and comments), written from this program's callers.
+// Stand-in for DevExpress.Spreadsheet.Worksheet (and the workbook's sheet list, rows, columns and comments; a table import), written from this program's callers.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -60,6 +60,11 @@ namespace DevExpress.Spreadsheet
             return sheet;
         }
 
+        internal void Add(IXLWorksheet sheet)
+        {
+            _sheets.Add(new Worksheet(sheet));
+        }
+
         public void Remove(Worksheet sheet)
         {
             if (_sheets.Remove(sheet))
@@ -110,8 +115,9 @@ namespace DevExpress.Spreadsheet
         public Cell this[int rowIndex, int columnIndex] => new Cell(Sheet.Cell(rowIndex + 1, columnIndex + 1));
 
         /// <summary>
-        /// Writes the table's rows from (firstRowIndex, firstColumnIndex), after a row of its
-        /// column names when addHeader; empty fields stay blank.
+        /// Writes the table from the zero-based (row, column) on: the column names first when addHeader,
+        /// then a row for each data row; numbers, dates and booleans keep their type (dates before 1900,
+        /// which a sheet cannot hold, are written as text), nulls stay blank.
         /// </summary>
         public void Import(System.Data.DataTable table, bool addHeader, int firstRowIndex, int firstColumnIndex)
         {
@@ -127,7 +133,11 @@ namespace DevExpress.Spreadsheet
                 for (int c = 0; c < table.Columns.Count; c++)
                 {
                     var value = dataRow[c];
-                    Sheet.Cell(row, firstColumnIndex + c + 1).Value = value is DBNull ? Blank.Value : XLCellValue.FromObject(value);
+                    var cell = Sheet.Cell(row, firstColumnIndex + c + 1);
+                    if (value is DateTime date) cell.Value = date.Year >= 1900 ? date : (XLCellValue)date.ToString();
+                    else if (value is bool flag) cell.Value = flag;
+                    else if (value is IConvertible && !(value is string) && !(value is DBNull)) cell.Value = Convert.ToDouble(value);
+                    else cell.Value = value is DBNull ? Blank.Value : (XLCellValue)value.ToString();
                 }
                 row++;
             }
@@ -194,6 +204,11 @@ namespace DevExpress.Spreadsheet
         }
 
         public Column this[int index] => new Column(_sheet.Sheet.Column(index + 1));
+
+        /// <summary>
+        /// The zero-based index of the last column holding a value; -1 for an empty sheet.
+        /// </summary>
+        public int LastUsedIndex => (_sheet.Sheet.LastColumnUsed()?.ColumnNumber() ?? 0) - 1;
     }
 
     /// <summary>
@@ -206,6 +221,15 @@ namespace DevExpress.Spreadsheet
         internal Column(IXLColumn column)
         {
             _column = column;
+        }
+
+        /// <summary>
+        /// The number format of the column's cells.
+        /// </summary>
+        public string NumberFormat
+        {
+            get { return _column.Style.NumberFormat.Format; }
+            set { _column.Style.NumberFormat.Format = value; }
         }
 
         /// <summary>

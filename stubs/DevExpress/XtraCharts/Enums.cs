@@ -1,7 +1,7 @@
 // Stand-in for the DevExpress.XtraCharts enumerations (DashStyle, MarkerKind, ViewType, ScaleMode, AggregateFunction,
 // NumericMeasureUnit, NumericGridAlignment, DateTimeMeasureUnit, DateTimeGridAlignment, PaneSizeMode, PaneLayoutDirection,
 // RectangleGradientMode, LegendAlignmentHorizontal, LegendAlignmentVertical, LegendDirection, AxisAlignment, FillMode,
-// ChartTitleDockStyle, ScrollBarAlignment), written from this program's callers.
+// ChartTitleDockStyle, ScrollBarAlignment, DateTimeFormat), written from this program's callers.
 //
 // Members are those the callers name. The chart settings are written with XmlSerializer as attributes, which needs the
 // value of every such property to be a named member; the four enums that no caller names a member of therefore hold one
@@ -64,4 +64,7 @@ namespace DevExpress.XtraCharts
 
     /// <summary>Side of the pane a scroll bar is drawn on.</summary>
     public enum ScrollBarAlignment { Near = 0 }
+
+    /// <summary>Preset formats of date-time values.</summary>
+    public enum DateTimeFormat { General, LongDate, LongTime, MonthDay, YearMonth, QuarterAndYear, ShortDate, ShortTime, FullLongTime }
 }

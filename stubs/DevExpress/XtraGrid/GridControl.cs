@@ -1,6 +1,6 @@
 // Stand-in for DevExpress.XtraGrid.GridControl and Views.Grid.GridView (with its options, events,
 // hit info and export), written from this program's callers: the WinForms DataGridView shows the data
-// source; the view names the columns (made from the data when it has none), reads and writes cells by
+// source; the view names the columns (made from the data when it has none) and formats their cells, reads and writes cells by
 // row handle, styles and custom-draws cells while the grid paints them (a track bar cell as a slider),
 // shows a cell's repository item as an editor over the cell when clicked, raises the row menu on a
 // right click and exports to .xlsx (through the spreadsheet stand-in) and .csv. Master-detail is not
@@ -39,6 +39,13 @@ namespace DevExpress.XtraGrid
         public GridLevelNode LevelTree { get; } = new GridLevelNode();
         public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
         public ToolTipController ToolTipController { get => _toolTips; set { _toolTips = value; value?.AddClientControl(this); } }
+        /// <summary>A view with no columns gets one for each field of the new data source.</summary>
+        protected override void OnDataSourceChanged(EventArgs e)
+        {
+            if (MainView != null && MainView.Columns.Count == 0 && DataSource != null)
+                foreach (PropertyDescriptor field in ListBindingHelper.GetListItemProperties(DataSource)) MainView.Columns.AddField(field.Name);
+            base.OnDataSourceChanged(e);
+        }
         /// <summary>Shows the view's columns (caption, order, visibility, editing) over the bound ones.</summary>
         protected override void OnDataBindingComplete(DataGridViewBindingCompleteEventArgs e)
         {
@@ -211,7 +218,13 @@ namespace DevExpress.XtraGrid.Views.Grid
                 PopupMenuShowing(this, args);
                 if (args.Menu.Items.Count > 0) args.Menu.Show(grid, e.Location);
             };
-            grid.CellFormatting += (s, e) => { if (e.RowIndex >= 0) Style(e.RowIndex, e.CellStyle); };
+            grid.CellFormatting += (s, e) =>
+            {
+                if (e.RowIndex < 0) return;
+                Style(e.RowIndex, e.CellStyle);
+                var format = e.ColumnIndex < 0 ? null : ColumnAt(e.ColumnIndex)?.DisplayFormat;
+                if (format != null && format.FormatType != FormatType.None && !string.IsNullOrEmpty(format.FormatString)) { e.Value = format.GetDisplayText(e.Value); e.FormattingApplied = true; }
+            };
             grid.CellPainting += (s, e) =>
             {
                 if (e.RowIndex >= 0 && e.ColumnIndex >= 0 && CustomDrawCell == null) { PaintTrackBar(e); return; }

@@ -20,6 +20,8 @@ namespace DevExpress.XtraGrid.Columns
         public int Width { get; set; } = 75;
         public int MinWidth { get; set; } = 20;
         public object Tag { get; set; }
+        /// <summary>How the column's cells read (format type, string and provider).</summary>
+        public DevExpress.Utils.FormatInfo DisplayFormat { get; } = new DevExpress.Utils.FormatInfo();
         public DevExpress.Utils.AppearanceObject AppearanceHeader { get; } = new DevExpress.Utils.AppearanceObject();
     }
 
