@@ -15,6 +15,7 @@ namespace SynoLio.Naming
     public static partial class NamingService
     {
         private const string CollectionPrefix = "Coll_";
+        public const string COLLECTION_VAR_PREFIX = CollectionPrefix;
         private const string KeySeparator = "_by_";
 
         /// <summary>

@@ -26,6 +26,7 @@ namespace SynoLio.Results
 
     public string EntityTypeName { get; }
     public string[] AttributeNames { get; }
+    public int NumberOfAttributes => AttributeNames.Length;
 
     /// <summary>
     /// The attribute names as runtime names ("Home City" gives "home_city"), in the order of
@@ -37,6 +38,11 @@ namespace SynoLio.Results
     public PM_EntityData[] Entities => m_entities.ToArray();
 
     public IEnumerable<string> EntityNames => m_entities.Select(e => e.UniqueName);
+
+    /// <summary>
+    /// The entity of this unique name; null when the run had none.
+    /// </summary>
+    public PM_EntityData GetEntityData(string entityName) => m_entities.FirstOrDefault(e => e.UniqueName == entityName);
 
     /// <summary>
     /// The distinct values of each attribute over all entities, in the order first seen.

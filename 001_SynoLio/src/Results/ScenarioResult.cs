@@ -117,5 +117,26 @@ namespace SynoLio.Results
             EntityTypes.TryGetValue(entityTypeName, out var typeData);
             return typeData;
         }
+
+        /// <summary>
+        /// Shows or hides this run's data as the criteria say: the run itself when args name its
+        /// scenario, else each entity, which is shown when every attribute took a tracked value.
+        /// </summary>
+        public void ApplyCriteria(DataVisibilityCriteria criteria, VisibilityCriteriaChangedEventArgs args)
+        {
+            if (args is Scenario_VisibilityCriteriaChangedEventArgs scenarioArgs)
+            {
+                ScenarioIsVisible = criteria.IsScenarioTracked(scenarioArgs.ScenarioName);
+                return;
+            }
+            foreach (var type in EntityTypes.Values)
+            {
+                foreach (var entity in type.Entities)
+                {
+                    entity.IsSelected = Enumerable.Range(0, type.NumberOfAttributes).All(i =>
+                        entity.AttrValueLogs?[i].Values.DefaultIfEmpty(string.Empty).Any(v => criteria.AreDataTracked(type.EntityTypeName, type.AttributeNames[i], v)) ?? true);
+                }
+            }
+        }
     }
 }

@@ -53,13 +53,7 @@ namespace VentityGlobals
             Append(channel, "[" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "] " + message);
         }
 
-        /// <summary>
-        /// The same on the Always channel.
-        /// </summary>
-        public void AppendWithTimestamp(string message)
-        {
-            AppendWithTimestamp(Channel.Always, message);
-        }
+        public void AppendWithTimestamp(string message) => AppendWithTimestamp(Channel.Always, message);
 
         /// <summary>
         /// Appends the message as one line, without a timestamp.

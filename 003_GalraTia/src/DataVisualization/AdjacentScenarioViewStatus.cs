@@ -1,9 +1,8 @@
 using System.Data;
 using SynoLio.Attributes;
-using SynoLio.Attributes.ValueLog;
+using static SynoLio.Attributes.ValueLog;
 using SynoLio.Results;
 using SynoLio.Naming;
-using SynoLio.Database;
 using SynoLio.Variables;
 
 namespace GalraTia.DataVisualization
@@ -30,11 +29,14 @@ namespace GalraTia.DataVisualization
         #endregion
 
         bool VariableIsConstant;
+        // The last time slice of the adjacent timeline, whose slices the rows are.
+        int LastSlice;
 
         //Constructor
         public AdjacentScenarioViewStatus(int columnNumber, ScenarioResult scenarioResult, string entityTypeName, string variableName, int numberOfKeyAttributes, string[] keyAttributeNames, SingleDataGridScenarioViewControl parentControl)
         {
             myParentControl = parentControl;
+            ColumnNumber = columnNumber;
 
             //get essential data: the entity type data, the location of the variable to be pulled, whether any key attributes need to be written, and where they are.
             EntityTypeData = scenarioResult.ModelData.GetEntityTypeData(entityTypeName);
@@ -67,14 +69,14 @@ namespace GalraTia.DataVisualization
             //now calculate a time offset which will move the data to the correct time.
             if (!DataIsMissing)
             {
-                // Positive when this scenario starts after the adjacent timeline. With a
-                // fractional time step the gap is turned into a count of steps, e.g. a 3-unit gap
-                // at step 0.5 gives an offset of 6.
+                // Positive when this scenario starts after the adjacent timeline. The gap is
+                // turned into a count of steps, e.g. a 3-unit gap at step 0.5 gives an offset of 6.
                 double fallof = scenarioResult.RelativeStartTime - myParentControl.Adjacent_StartTime;
-                if (myParentControl.Adjacent_TimeStep < 1 && myParentControl.Adjacent_TimeStep > 0)
+                if (myParentControl.Adjacent_TimeStep > 0)
                     fallof = fallof / myParentControl.Adjacent_TimeStep;                
                 // Truncated toward zero, so a fractional remainder of a step is dropped.
                 StartTimeOffset = (int)fallof;
+                LastSlice = (int)Math.Round((myParentControl.Adjacent_EndTime - myParentControl.Adjacent_StartTime) / myParentControl.Adjacent_TimeStep);
             }
             // get key attributes (if they exist)
             KeyAttributeNames = keyAttributeNames;
@@ -115,11 +117,11 @@ namespace GalraTia.DataVisualization
             {
                 //if the entity is there, we need to set its status, which tells the viewer how to update rows.
                 //are we in the entity's lifespan?
-                if (CurrentEntityData.ActiveStart > myParentControl.Adjacent_StartTime)
+                if (CurrentEntityData.ActiveStart + StartTimeOffset > 0)
                 {
                     ViewerStatus = AdjacentViewerStatus.LateStart;
                 }
-                else if (CurrentEntityData.ActiveEnd + StartTimeOffset < myParentControl.Adjacent_EndTime)
+                else if (CurrentEntityData.ActiveEnd + StartTimeOffset < LastSlice)
                 {
                     ViewerStatus = AdjacentViewerStatus.EarlyDemise;
                 }
@@ -138,7 +140,8 @@ namespace GalraTia.DataVisualization
         }//AdjacentScenarioViewStatus.GetNextEntity() - fill the Current Entity Data based on the entity name. 
 
         /// <summary>
-        /// Returns true only when a value was written into ColumnNumber of the row.
+        /// Returns true only when a value was written into ColumnNumber of the row. The time is
+        /// the row's time slice on the adjacent timeline (0 at Adjacent_StartTime).
         /// </summary>
         public bool UpdateRow(DataRow dataRow, double time)
         {
@@ -155,7 +158,7 @@ namespace GalraTia.DataVisualization
                     if (time < EntityStartTime) { return false; }
 
                     //since this entity now has values, it has moved either to the EarlyDemise or Perfect status.
-                    if (StartTimeOffset + CurrentEntityData.ActiveEnd < myParentControl.Adjacent_EndTime)
+                    if (StartTimeOffset + CurrentEntityData.ActiveEnd < LastSlice)
                     {
                         ViewerStatus = AdjacentViewerStatus.EarlyDemise;
                     }
@@ -175,9 +178,7 @@ namespace GalraTia.DataVisualization
                     break;
             }//end switch
 
-            // StartTimeOffset is added again here on top of EntityStartTime, which already
-            // includes it.
-            if (time >= (StartTimeOffset + EntityStartTime))
+            if (time >= EntityStartTime)
             {
                 //only write values if the time stamps match.
                 if (!VariableIsConstant)

@@ -12,7 +12,6 @@ using SynoLio;
 using SortOrder = System.Windows.Forms.SortOrder;
 using DevExpress.XtraGrid;
 using SynoLio.Results;
-using SynoLio.Enumerations;
 using SynoLio.Naming;
 using VentityGlobals;
 
@@ -418,7 +417,6 @@ namespace GalraTia.DataVisualization
         {
           attrNode.Checked = true;
           _nodesLoading = false;
-          mTreeList.EndUpdate();
         }
       }
     }
@@ -1070,7 +1068,8 @@ namespace GalraTia.DataVisualization
     {
       HashSet<int> indexes = new HashSet<int>();
       int minSearchRange = mTreeList.GetNodeIndex(parentNode.Nodes.FirstNode);
-      int maxSearchRange = mTreeList.GetNodeIndex(parentNode.Nodes.LastNode);
+      // Exclusive, as Random.Next's upper bound is.
+      int maxSearchRange = mTreeList.GetNodeIndex(parentNode.Nodes.LastNode) + 1;
       Random r = new Random();
       while (indexes.Count < totalNumberOfNodes)
       {
@@ -1082,15 +1081,16 @@ namespace GalraTia.DataVisualization
 
     /// <summary>
     /// Splits the index range into equal sections and samples up to totalNumberOfSectionNodes from
-    /// each one. With first index 0, last 999 and 5 sections, sectionStep is ceil(999 / 5) = 200.
-    /// The sections are [0,200), [200,400) ... [800,999), and each gives 100 indexes, for 500 in
+    /// each one. With first index 0, last 999 and 5 sections, sectionStep is ceil(1000 / 5) = 200.
+    /// The sections are [0,200), [200,400) ... [800,1000), and each gives 100 indexes, for 500 in
     /// all.
     /// </summary>
     private HashSet<int> GetIndexesFromClusterSampling(TreeListNode parentNode, int sections, int totalNumberOfSectionNodes)
     {
       HashSet<int> indexes = new HashSet<int>();
       int minSearchRange = mTreeList.GetNodeIndex(parentNode.Nodes.FirstNode);
-      int maxSearchRange = mTreeList.GetNodeIndex(parentNode.Nodes.LastNode);
+      // Exclusive, as Random.Next's upper bound is.
+      int maxSearchRange = mTreeList.GetNodeIndex(parentNode.Nodes.LastNode) + 1;
       Random r = new Random();
       int totalNumberOfNodes = maxSearchRange - minSearchRange;
       int sectionStep;

@@ -22,7 +22,6 @@ namespace GalraTia.DataVisualization
 		{
 			base.InitLayout();
 			StateImageClick += LockingTreeList_StateImageClick;
-			NodeChanged += LockingTreeList_NodeChanged;
 		}
 
 		/// <summary>
@@ -32,16 +31,6 @@ namespace GalraTia.DataVisualization
 		protected override TreeListNode CreateNode(int nodeID, TreeListNodes owner, object tag)
 		{
 			return new LockableListTreeNode(nodeID, owner);
-		}
-
-		void LockingTreeList_NodeChanged(object sender, NodeChangedEventArgs e)
-		{
-			if (e.ChangeType == NodeChangeTypeEnum.CheckedState)
-			{
-				// Any checked-state change clears the state image, so checking or unchecking a
-				// node drops its lock icon and leaves it not lockable.
-				e.Node.StateImageIndex = LockableListTree.NoLockImageStateindex;
-			}
 		}
 
 		void LockingTreeList_StateImageClick(object sender, NodeClickEventArgs e)

@@ -74,6 +74,12 @@ namespace DevExpress.XtraTreeList
 
         public TreeListNode AppendNode(object nodeData, TreeListNode parentNode, object tag = null) =>
             (parentNode?.Nodes ?? Nodes).Add(nodeData as object[] ?? new[] { nodeData }, tag);
+        public TreeListNode AppendNode(object nodeData, TreeListNode parentNode, CheckState checkState)
+        {
+            var node = AppendNode(nodeData, parentNode);
+            node.CheckState = checkState;
+            return node;
+        }
         public TreeListNode AppendNode(object nodeData, int parentNodeId) =>
             AppendNode(nodeData, FindNodeByID(parentNodeId));
 
