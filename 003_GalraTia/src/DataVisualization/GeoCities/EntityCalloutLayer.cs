@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using DevExpress.XtraMap;
 
 namespace GalraTia.DataVisualization.GeoCities
@@ -96,9 +97,9 @@ namespace GalraTia.DataVisualization.GeoCities
 
                 foreach (var kvp in e.InfoValues)
                 {
-                    // Each info value array is indexed by the current time slice, so a series
-                    // shorter than the slice count throws here.
-                    text = text.Replace("{" + kvp.Key + "}", kvp.Value[_timeslice].ToString());
+                    // Each info value array is indexed by the current time slice; a shorter one
+                    // (an attribute's values) gives its last value, as in the entity's Update.
+                    text = ReplaceName(text, kvp.Key, kvp.Value[Math.Min(_timeslice, kvp.Value.Length - 1)]);
                 }
 
                 // Built-in placeholders are replaced after the info values, so an info key with
@@ -118,11 +119,15 @@ namespace GalraTia.DataVisualization.GeoCities
                     text = area.Attributes.FirstOrDefault(a => a.Name.Equals("TextPattern"))?.Value as string ?? string.Empty;
                     foreach (var kvp in area.Attributes)
                     {
-                        text = text.Replace("{" + kvp.Name + "}", kvp.Value.ToString());
+                        text = ReplaceName(text, kvp.Name, kvp.Value);
                     }
                 }
             }
             return text;
         }
+
+        // Keys are trimmed when the tooltip is parsed, so "{ Name }" stands for Name too.
+        private static string ReplaceName(string text, string name, object value) =>
+            Regex.Replace(text, @"\{\s*" + Regex.Escape(name) + @"\s*\}", _ => value.ToString());
     }
 }

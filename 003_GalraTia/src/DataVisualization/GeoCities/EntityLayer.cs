@@ -38,11 +38,11 @@ namespace GalraTia.DataVisualization.GeoCities
         }
 
         /// <summary>
-        /// Active range is half-open: with ActiveStart 3 and ActiveEnd 7, slices 3 to 6 are active.
+        /// Active range is inclusive, as the run saves it: with ActiveStart 3 and ActiveEnd 7, slices 3 to 7 are active.
         /// </summary>
         protected bool IsEntityActive(GeoCitiesEntityWrapper e, int timeslice)
         {
-            return e.ActiveStart <= timeslice && e.ActiveEnd > timeslice;
+            return e.ActiveStart <= timeslice && e.ActiveEnd >= timeslice;
         }
 
         /// <summary>

@@ -73,14 +73,13 @@ namespace GalraTia.DataVisualization.GeoCities
                 EntityName = m.EntityName;
             }
 
+            // A missing key keeps the prior value.
             var color = ColorValues;
-            // TryGetValue sets the out value to null when the key is missing, so the prior value
-            // set above does not survive and a missing key clears the setting.
-            m.MappedVariables.TryGetValue("color", out color);
+            if (m.MappedVariables.TryGetValue("color", out var mappedColor)) color = mappedColor;
             ColorValues = color;
             
             var uniqueid = UniqueIdName;
-            m.MappedVariables.TryGetValue("uniqueid", out uniqueid);
+            if (m.MappedVariables.TryGetValue("uniqueid", out var mappedId)) uniqueid = mappedId;
             UniqueIdName = uniqueid;
         }
 

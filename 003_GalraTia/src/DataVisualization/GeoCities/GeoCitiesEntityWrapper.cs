@@ -219,11 +219,12 @@ namespace GalraTia.DataVisualization.GeoCities
                 List<object> vals = new List<object>();
                 foreach (var kvp in InfoValues)
                 {
-                    // Unlike the numeric series, info arrays are indexed directly, so one shorter
-                    // than the slice throws here.
-                    CurrentInfoValues[kvp.Key] = kvp.Value[_currentTimeSlice];
+                    // As for the numeric series, a slice past the end gives the last value; an
+                    // attribute's array holds its distinct values, mostly one.
+                    var value = kvp.Value[Math.Min(_currentTimeSlice, kvp.Value.Length - 1)];
+                    CurrentInfoValues[kvp.Key] = value;
                     InfoValueIndexes[kvp.Key] = i++;
-                    vals.Add(kvp.Value[_currentTimeSlice]);
+                    vals.Add(value);
                 }
                 // Only refreshed when InfoValues is set; otherwise the earlier snapshot stays.
                 _values = vals.ToArray();

@@ -1,6 +1,5 @@
 using DevExpress.Map;
 using DevExpress.Utils;
-using DevExpress.Utils.Serializing;
 using DevExpress.XtraEditors;
 using DevExpress.XtraMap;
 using System;
@@ -10,6 +9,7 @@ using System.ComponentModel.Design;
 using System.Drawing;
 using System.Drawing.Design;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using VentityGlobals;
 using GarveRo;
@@ -229,7 +229,8 @@ namespace GalraTia.DataVisualization.GeoCities
             if (!(setting is ItemEntitySettings geoCitiesEntitySetting))
                 return;
             Name = geoCitiesEntitySetting.LayerName;
-            ToolTipPattern = (geoCitiesEntitySetting.TooltipPattern ?? "");
+            // Names in braces are trimmed, as the adapter trims the info keys: "{ Name }" shows Name.
+            ToolTipPattern = Regex.Replace(geoCitiesEntitySetting.TooltipPattern ?? "", @"\{\s*(.*?)\s*\}", "{$1}");
             MarkerType = geoCitiesEntitySetting.MarkerType;
             ItemStyle.StrokeWidth = geoCitiesEntitySetting.StrokeWidth;
             ItemStyle.Stroke = geoCitiesEntitySetting.StrokeColor;
@@ -290,10 +291,10 @@ namespace GalraTia.DataVisualization.GeoCities
         public string MarkerType { get; set; }
         public override void FromMapping(VisualizationMappingDefinition m)
         {
-            LatitudeValues = m.MappedVariables["latitude"];
+            if (m.MappedVariables.TryGetValue("latitude", out var latitude)) LatitudeValues = latitude;
             // The key is spelled "longtitude" here and in UpdateMapping; both have to match the
             // stored mapping.
-            LongitudeValues = m.MappedVariables["longtitude"];
+            if (m.MappedVariables.TryGetValue("longtitude", out var longitude)) LongitudeValues = longitude;
             // Size is optional, so SizeValues is null when no size variable is mapped.
             m.MappedVariables.TryGetValue("size", out var res);
             SizeValues = res;
