@@ -27,7 +27,7 @@ namespace Tests.GalraTia
         public MapViewTests()
         {
             var model = _doc.ModelObj;
-            var truck = new EntityType("truck");
+            var truck = new EntityType("Delivery Truck");
             model.AddEntityType(truck);
             truck.AddItem(new VAttribute("Name", isKey: true));
             truck.AddItem(new StockVariable("Lat"));
@@ -39,10 +39,10 @@ namespace Tests.GalraTia
             file.IsActive = true;
             foreach (var (name, lat, lon) in new[] { ("Ann", 10.0, 20.0), ("Bob", -5.0, 7.0) })
             {
-                var row = file.Data["truck"].AddInputData(name);
+                var row = file.Data["Delivery Truck"].AddInputData(name);
                 row["Name"] = name;
-                row[file.Data["truck"].GetColumnForItem("Lat")] = lat;
-                row[file.Data["truck"].GetColumnForItem("Lon")] = lon;
+                row[file.Data["Delivery Truck"].GetColumnForItem("Lat")] = lat;
+                row[file.Data["Delivery Truck"].GetColumnForItem("Lon")] = lon;
                 row.Enabled = true;
             }
             model.GlobalDataSet.Files.Add(file);
@@ -55,7 +55,7 @@ namespace Tests.GalraTia
 
         private ItemEntityLayer Layer(ItemEntitySettings settings)
         {
-            settings.EntityName = "truck";
+            settings.EntityName = "delivery_truck";
             settings.LatitudeValues = "Lat";
             settings.LongitudeValues = "Lon";
             var layer = new ItemEntityLayer(new GeoCitiesModelAdapter(_result, null).GetEntities(settings));
@@ -129,7 +129,7 @@ namespace Tests.GalraTia
         {
             var factory = new GeoCitiesAdapterFactory(_doc.ModelObj);
             var viewer = factory.CreateNewViewer("Trucks");
-            var mapping = viewer.AddNewMapping("truck", "Trucks");
+            var mapping = viewer.AddNewMapping("delivery_truck", "Trucks");
             mapping.MappedVariables["latitude"] = "Lat";
             mapping.MappedVariables["longtitude"] = "Lon";
 

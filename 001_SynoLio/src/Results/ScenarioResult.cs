@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SynoLio.Model;
+using SynoLio.Naming;
 
 namespace SynoLio.Results
 {
@@ -112,10 +113,11 @@ namespace SynoLio.Results
         public bool ScenarioIsVisible { get; set; } = true;
         public int TotalEntities => EntityTypes.Values.Sum(t => t.Entities.Length);
 
+        /// <summary>The entity type's data by its name or by its runtime name ("Delivery Truck" or "delivery_truck").</summary>
         public PM_EntityTypeData GetEntityTypeData(string entityTypeName)
         {
             EntityTypes.TryGetValue(entityTypeName, out var typeData);
-            return typeData;
+            return typeData ?? EntityTypes.Values.FirstOrDefault(t => t.EntityTypeName.FromUserInputForm(false) == entityTypeName.FromUserInputForm(false));
         }
 
         /// <summary>
