@@ -65,7 +65,8 @@ namespace GalraTia
         AddedModelRunResults   = 2,
         AddedModelReport       = 3,
         RemovedModelReport     = 4,
-        RenamedModelReport     = 5
+        RenamedModelReport     = 5,
+        InitializeModel        = 6
     }
 
     /// <summary>

@@ -28,29 +28,6 @@ namespace GalraTia.Plotting
     public partial class VSeriesSettingsCollection { }
 }
 
-namespace GalraTia.DataVisualization.VisualizationManager
-{
-    public partial class DataVisualizationsManager
-    {
-        public DataVisualizationsManager(Model model) { }
-
-        public List<DataVisualizationsAdapterFactory> AdapterFactories { get; } = new List<DataVisualizationsAdapterFactory>();
-    }
-
-    /// <summary>
-    /// Makes the viewers of one visualization definition and the panels that show a result
-    /// through them; the results windows supply the factories.
-    /// </summary>
-    public abstract class DataVisualizationsAdapterFactory
-    {
-        public VisualizationDefinition VisualizationDefinition { get; protected set; }
-        public string AdapterFactoryDescription => VisualizationDefinition.Name;
-        public IEnumerable<VisualizationViewerDefinition> Viewers => VisualizationDefinition.Viewers;
-        public abstract VisualizationViewerDefinition CreateNewViewer(string name);
-        public abstract IDockableControl CreateNewVisualizationPanel(ScenarioResult result, ModelDocument modelDoc, VisualizationViewerDefinition viewer);
-    }
-}
-
 namespace GalraTia
 {
     public partial class DataSourceBuiltinControl : UserControl { }

@@ -60,9 +60,10 @@ namespace GLlib
             int vertexShader = GL.CreateShader(ShaderType.VertexShader);
             int fragmentShader = GL.CreateShader(ShaderType.FragmentShader);
 
-            // Load them.
-            GL.ShaderSource(vertexShader, vp);
-            GL.ShaderSource(fragmentShader, fp);
+            // Load them. Desktop GLSL takes the sources' precision qualifiers from version 1.30 on;
+            // without a version line Mesa refuses them.
+            GL.ShaderSource(vertexShader, "#version 130\n" + vp);
+            GL.ShaderSource(fragmentShader, "#version 130\n" + fp);
 
             // Compile them
             GL.CompileShader(vertexShader);

@@ -198,6 +198,7 @@ namespace DevExpress.XtraBars
         public object EditValue { get; set; }
         public int EditWidth { get; set; }
         public bool AutoFillWidth { get; set; }
+        public DevExpress.Utils.HorzAlignment CaptionAlignment { get; set; }
         public event EventHandler EditValueChanged;
         protected override ToolStripItem MakeShown(bool inMenu) => new ToolStripLabel();
     }

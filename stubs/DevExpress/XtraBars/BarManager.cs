@@ -47,18 +47,22 @@ namespace DevExpress.XtraBars
         public void SetPopupContextMenu(Control control, PopupMenu menu) => control.ContextMenuStrip = menu.MakeStrip();
 
         void ISupportInitialize.BeginInit() { }
-        /// <summary>Puts each bar's tool strip into the dock control of its side.</summary>
+        /// <summary>Puts each bar's tool strip into the dock control of its side; several bars on the top or
+        /// bottom stack in rows, row 0 at the form's edge.</summary>
         void ISupportInitialize.EndInit()
         {
-            foreach (var bar in Bars)
+            foreach (var bar in Bars.OrderBy(b => b.DockStyle == BarDockStyle.Bottom ? -b.DockRow : b.DockRow).ThenBy(b => b.DockCol))
             {
                 bar.Manager = this;
                 var side = bar.DockStyle == BarDockStyle.Bottom ? DockStyle.Bottom : bar.DockStyle == BarDockStyle.Left ? DockStyle.Left
                     : bar.DockStyle == BarDockStyle.Right ? DockStyle.Right : DockStyle.Top;
                 var dock = DockControls.FirstOrDefault(d => d.Dock == side);
                 if (dock == null) continue;
+                var rows = side == DockStyle.Top || side == DockStyle.Bottom;
+                if (rows) bar.Strip.Dock = DockStyle.Top;
                 dock.Controls.Add(bar.Strip);
-                dock.Height = side == DockStyle.Top || side == DockStyle.Bottom ? bar.Strip.PreferredSize.Height : dock.Height;
+                dock.Controls.SetChildIndex(bar.Strip, 0);
+                dock.Height = rows ? Bars.Where(b => b.Strip.Parent == dock && b.Shown).Sum(b => b.Strip.PreferredSize.Height) : dock.Height;
             }
         }
     }
@@ -83,7 +87,8 @@ namespace DevExpress.XtraBars
         public int DockRow { get; set; }
         public int Offset { get; set; }
         public int BarItemHorzIndent { get; set; }
-        public bool Visible { get => Strip.Visible; set => Strip.Visible = value; }
+        public bool Visible { get => Shown; set => Strip.Visible = Shown = value; }
+        internal bool Shown { get; private set; } = true;
         public BarOptions OptionsBar { get; } = new BarOptions();
         public LinksInfo LinksPersistInfo => _links ?? (_links = new LinksInfo(l => l.Item.AddTo(Strip.Items, l.BeginGroup, false)));
         LinksInfo _links;
@@ -103,6 +108,7 @@ namespace DevExpress.XtraBars
     public class LinkPersistInfo
     {
         public LinkPersistInfo(BarItem item, bool beginGroup = false) { Item = item; BeginGroup = beginGroup; }
+        public LinkPersistInfo(BarLinkUserDefines userDefines, BarItem item, BarItemPaintStyle paintStyle) : this(item) { }
         public BarItem Item { get; }
         public bool BeginGroup { get; }
     }

@@ -188,10 +188,28 @@ namespace DevExpress.XtraEditors
 
     public enum SplitPanelVisibility { Both, Panel1, Panel2 }
 
+    public enum SplitFixedPanel { None, Panel1, Panel2 }
+
+    /// <summary>A panel of a SplitContainerControl, filling its side of the splitter.</summary>
+    public class SplitGroupPanel : Panel, ISupportInitialize
+    {
+        void ISupportInitialize.BeginInit() { }
+        void ISupportInitialize.EndInit() { }
+    }
+
     public class SplitContainerControl : SplitContainer
     {
+        public SplitContainerControl() { base.Panel1.Controls.Add(Panel1); base.Panel2.Controls.Add(Panel2); }
+        public new SplitGroupPanel Panel1 { get; } = new SplitGroupPanel { Dock = DockStyle.Fill };
+        public new SplitGroupPanel Panel2 { get; } = new SplitGroupPanel { Dock = DockStyle.Fill };
+        public new SplitFixedPanel FixedPanel { get => (SplitFixedPanel)base.FixedPanel; set => base.FixedPanel = (FixedPanel)value; }
         public bool Horizontal { get => Orientation == Orientation.Vertical; set => Orientation = value ? Orientation.Vertical : Orientation.Horizontal; }
-        public int SplitterPosition { get => SplitterDistance; set => SplitterDistance = value; }
+        /// <summary>The size of the fixed panel when Panel2 is fixed, otherwise of Panel1.</summary>
+        public int SplitterPosition
+        {
+            get => FixedPanel == SplitFixedPanel.Panel2 ? Width - SplitterDistance - SplitterWidth : SplitterDistance;
+            set => SplitterDistance = FixedPanel == SplitFixedPanel.Panel2 ? Math.Max(0, Width - value - SplitterWidth) : value;
+        }
         public SplitPanelVisibility PanelVisibility
         {
             get => Panel1Collapsed ? SplitPanelVisibility.Panel2 : Panel2Collapsed ? SplitPanelVisibility.Panel1 : SplitPanelVisibility.Both;

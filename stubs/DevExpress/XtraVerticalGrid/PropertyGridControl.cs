@@ -43,7 +43,10 @@ namespace DevExpress.XtraVerticalGrid
         public EditorRow GetRowByFieldName(string fieldName) =>
             SelectedObject != null && TypeDescriptor.GetProperties(SelectedObject)[fieldName] != null ? new EditorRow(fieldName) : null;
 
-        public BaseRow FocusedRow => SelectedGridItem?.PropertyDescriptor == null ? null : new EditorRow(SelectedGridItem.PropertyDescriptor.Name);
+        /// <summary>The selected row; a nested row's field name is its path, as "Entities.Truck.Color".</summary>
+        public BaseRow FocusedRow => SelectedGridItem?.PropertyDescriptor == null ? null : new EditorRow(FieldPath(SelectedGridItem));
+        static string FieldPath(GridItem item) =>
+            item.Parent?.PropertyDescriptor == null ? item.PropertyDescriptor.Name : FieldPath(item.Parent) + "." + item.PropertyDescriptor.Name;
         public void ExpandAllRows() => ExpandAllGridItems();
         public void UpdateRows() => Refresh();
         public void PostEditor() { }
@@ -109,7 +112,7 @@ namespace DevExpress.XtraVerticalGrid.Rows
 
     public class BaseRow
     {
-        public BaseRow(string fieldName) { Name = "row" + fieldName; Properties = new RowProperties { FieldName = fieldName, Caption = fieldName }; }
+        public BaseRow(string fieldName) { Name = "row" + fieldName.Replace('.', '_'); Properties = new RowProperties { FieldName = fieldName, Caption = fieldName }; }
         public string Name { get; set; }
         public RowProperties Properties { get; }
         public bool Enabled { get; set; } = true;

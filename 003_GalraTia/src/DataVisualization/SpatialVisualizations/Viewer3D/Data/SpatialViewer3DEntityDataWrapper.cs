@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SynoLio;
-using SynoLio.Mapper;
 using SynoLio.Results;
 using GarveRo;
 
@@ -34,12 +33,12 @@ namespace GalraTia.DataVisualization.SpatialVisualizations.Viewer3D.Data
             // loop can cost quadratic time on non-indexed collections.
             for (var i = 0; i < Capacity; i++)
             {
-                // Active covers the half-open range [activeStart, activeEnd). Date is startDate
+                // Active covers activeStart to activeEnd, both included. Date is startDate
                 // plus i steps; with a 30 minute delta, point 4 falls 2 hours after the start.
                 Add(new EntitySpatialPoint
                 {
                     Index = i,
-                    Active = i >= activeStart && i < activeEnd,
+                    Active = i >= activeStart && i <= activeEnd,
                     X = xVariable.ElementAt(i),
                     Y = yVariable.ElementAt(i),
                     Z = zVariable.ElementAt(i),

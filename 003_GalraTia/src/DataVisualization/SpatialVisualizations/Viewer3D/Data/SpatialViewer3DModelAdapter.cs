@@ -4,7 +4,7 @@ using System.Linq;
 using SynoLio;
 using SynoLio.Results;
 using GarveRo;
-using ISpatialEntityExtractor = GalraTia.DataVisualization.SpatialVisualizations.Viewer3D.Data.ISpatialEntityExtractor;
+using ISpatialEntityExtractor = GalraTia.DataVisualization.SpatialVisualizations.ISpatialEntityExtractor;
 
 namespace GalraTia.DataVisualization.SpatialVisualizations.Viewer3D.Data
 {
@@ -32,14 +32,13 @@ namespace GalraTia.DataVisualization.SpatialVisualizations.Viewer3D.Data
 
             foreach (var visualizationMappingDefinition in VisualizationMappings)
             {
-                // A mapping with any unbound variable ends the whole loop, not just this mapping,
-                // so later mappings add no entities.
+                // A mapping with any unbound variable adds no entities.
                 if (visualizationMappingDefinition.MappedVariables.Any(mv => mv.Value == null))
-                    return;
+                    continue;
                 var edata = new SpatialViewer3DEntityDataAdapter(visualizationMappingDefinition, startTime,
                     isr.CalendarTimeStep);
                 var typeDefinition = visualizationMappingDefinition.EntityType;
-                var typeData = isr.ModelData.GetEntityTypeData(typeDefinition.RuntimeTypeName);
+                var typeData = isr.ModelData.GetEntityTypeData(typeDefinition.Name);
                 if (typeData != null)
                 {
                     // The time base is stored only when at least one entity type has data;

@@ -11,9 +11,9 @@ namespace GalraTia.DataVisualization.SpatialVisualizations.Viewer3D.Data
     /// </summary>
     public class EntitySpatialPoint : Entity3DPoint
     {
-        public double Size;
-        public int Index;
-        public DateTime Date;
+        public double Size { get; set; }
+        public int Index { get; set; }
+        public DateTime Date { get; set; }
 
         public override string ToString()
         {

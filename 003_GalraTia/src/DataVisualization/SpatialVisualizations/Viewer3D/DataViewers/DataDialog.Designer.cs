@@ -76,7 +76,7 @@ namespace GalraTia.DataVisualization.SpatialVisualizations.Viewer3D.DataViewers
             // 
             // colWeight
             // 
-            this.colWeight.FieldName = "Weight";
+            this.colWeight.FieldName = "Size";
             this.colWeight.Name = "colWeight";
             this.colWeight.OptionsColumn.AllowEdit = false;
             this.colWeight.Visible = true;

@@ -177,8 +177,7 @@ namespace GalraTia.DataVisualization.SpatialVisualizations.Viewer3D.DataViewers
                 diagram.AxisY.ConstantLines.Add(new ConstantLine(VariableName + " at current date",
                     (EntityData.Location[Index] as EntitySpatialPoint).Size));
             }
-            // No marker is drawn at index 0.
-            if (Index > 0)
+            if (Index >= 0)
                 diagram.AxisX.ConstantLines.Add(new ConstantLine("Current date",
                     (EntityData.Location[Index] as EntitySpatialPoint).Date));
         }

@@ -49,17 +49,12 @@ namespace GalraTia.DataVisualization.SpatialVisualizations.Viewer3D.GLLib
 
         public override void HorizontalMove(float linear)
         {
-            // horizontal
+            // horizontal: camera and target move along Right, which turns with the camera.
             Vector3 dirToCamera;
-            Vector3.Subtract(ref _lookAt, ref _position, out dirToCamera);
-            dirToCamera.Normalize();
-            // When the view has no X component, X is forced to 1 so that a sideways move still
-            // happens. Only X changes, for both the camera and the target.
-            if (dirToCamera.X == 0) dirToCamera.X = 1;
-            Vector3.Multiply(ref dirToCamera, linear * HSpeed, out dirToCamera);
-            Vector3 temp = new Vector3(_position.X + dirToCamera.X, _position.Y, _position.Z);
+            Vector3.Multiply(ref _right, linear * HSpeed, out dirToCamera);
+            Vector3 temp = new Vector3(_position.X + dirToCamera.X, _position.Y, _position.Z + dirToCamera.Z);
             _position = temp;
-            temp = new Vector3(_lookAt.X + dirToCamera.X, _lookAt.Y, _lookAt.Z);
+            temp = new Vector3(_lookAt.X + dirToCamera.X, _lookAt.Y, _lookAt.Z + dirToCamera.Z);
             _lookAt = temp;
 
         }

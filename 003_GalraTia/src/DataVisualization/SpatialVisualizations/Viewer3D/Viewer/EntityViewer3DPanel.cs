@@ -45,7 +45,7 @@ namespace GalraTia.DataVisualization.SpatialVisualizations.Viewer3D.Viewer
 				var changeType = ((ModelDataChangedEventArgs) args).ChangeType;
 				// The selection is cleared only when the current result is no longer among the
 				// model's run results.
-				if (changeType == ModelDataChangeType.RemovedModelRunResults &&
+				if (changeType == ModelDataChangeType.RemovedModelRunResults && _currenResult != null &&
 				    (_modelDoc.ModelRunResults.All(r => r.UniqueID != _currenResult.UniqueID)))
 				{
 					_currenResult = null;
@@ -72,9 +72,9 @@ namespace GalraTia.DataVisualization.SpatialVisualizations.Viewer3D.Viewer
 					glControl1.Refresh();
 				}
 			};
-			// Both start from the same value; with the Timer's default 100 ms interval that is 1.
-			runProgressBarEditItem.EditValue = _timer.Interval / 100;
-			_currentRunPosition = _timer.Interval / 100;
+			// Both start at the first time step.
+			runProgressBarEditItem.EditValue = 0;
+			_currentRunPosition = 0;
 			scenePropertiesControl1.SceneProperties = _sceneProperties;
 			scenePropertiesControl1.PropertiesChangedEventHandler += (args) => SyncMappings(true);
 			// The designer presses the overview button, and this switches the initial state to
@@ -200,9 +200,9 @@ namespace GalraTia.DataVisualization.SpatialVisualizations.Viewer3D.Viewer
 				{
 					runProgressBarEditItem.Enabled = true;
 					riRunTrackBar.Minimum = 0;
-					// The last step index is IndexRange - 2, but never below 1. IndexRange 10
-					// gives 8, and IndexRange 2 or less gives 1.
-					riRunTrackBar.Maximum = Math.Max(1, _adapter.IndexRange - 2);
+					// The last step index is IndexRange - 1, but never below 1. IndexRange 10
+					// gives 9, and IndexRange 2 or less gives 1.
+					riRunTrackBar.Maximum = Math.Max(1, _adapter.IndexRange - 1);
 
 					// The bounds are a square centred on the origin, sized by the largest absolute
 					// X or Z over all locations. For example, X in [-3, 8] and Z in [-5, 2] give
@@ -506,16 +506,13 @@ namespace GalraTia.DataVisualization.SpatialVisualizations.Viewer3D.Viewer
 				return;
 			}
 
-			// Row names are "rowEntities_<name>", optionally followed by "_<suffix>".
-			// "rowEntities_Truck_Color" and "rowEntities_Truck" both give "Truck".
-			// "rowEntities_A_B_C" gives "A_B".
-			var firstId = rowName.IndexOf('_');
-			var lastId = rowName.LastIndexOf('_');
-			var entityName = firstId != lastId
-				? rowName.Substring(firstId + 1, (lastId - firstId) - 1)
-				: rowName.Substring(firstId + 1);
+			// Row names are "rowEntities_<name>", optionally followed by "_<suffix>": "rowEntities_Truck_Color"
+			// and "rowEntities_Truck" both give "Truck". Names may hold "_", so the longest name that fits wins.
+			var entity = _sceneProperties.Entities.GetEnumerable()
+				.Where(p => rowName == "rowEntities_" + p.Name || rowName.StartsWith("rowEntities_" + p.Name + "_"))
+				.OrderByDescending(p => p.Name.Length).FirstOrDefault();
 			VisualizationMappingDefinition toRemove =
-				_viewer.Mappings.FirstOrDefault(t => t.EntityName == entityName);
+				_viewer.Mappings.FirstOrDefault(t => t.Guid == entity?.MappingGuid);
 			if (toRemove == null)
 			{
 				return;
