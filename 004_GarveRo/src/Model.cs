@@ -469,7 +469,7 @@ namespace GarveRo
         public void RemoveManagedChartDef(string name) => m_managedChartDefs.RemoveAll(c => c.Name == name);
         public IEnumerable<ChartManagerDefinition> ChartManagers => m_chartManagers;
         public void AddChartManager(ChartManagerDefinition manager, int? index = null) => m_chartManagers.Insert(index ?? m_chartManagers.Count, manager);
-        public ChartManagerDefinition ChartManagerByName(string name) => m_chartManagers.FirstOrDefault(m => m.Name == name);
+        public ChartManagerDefinition GetChartManager(string name) => m_chartManagers.FirstOrDefault(m => m.Name == name);
         /// <summary>
         /// Takes the chart manager out and returns where it was (-1 when it is not there).
         /// </summary>

@@ -172,8 +172,7 @@ namespace GalraTia.Diagrams
 
         private void newMultiSliderMenuItem_Click(object sender, EventArgs e) => diagramGoView1.AddControlNode(NodeTypes.MultiSlider, name => new VMultiSlider(name), ClickPoint);
 
-        // A chart node needs the results windows' line chart.
-        private void NewChartMenuItem_Click(object sender, EventArgs e) => throw new NotImplementedException("new chart node");
+        private void NewChartMenuItem_Click(object sender, EventArgs e) => diagramGoView1.AddControlNode(NodeTypes.Plot, name => new GarveRo.Charting.VChartDefinition(name), ClickPoint);
 
         private void createVariableMenuItem_Click(object sender, EventArgs e)
         {

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using GarveRo;
+using GarveRo.Charting;
 using GarveRo.Checking;
 using GalraTia.Diagrams.Palette;
 using GalraTia.Plotting;
@@ -146,8 +147,22 @@ namespace GalraTia.Diagrams
             UpdateForModelChanges();
         }
 
-        public void EmbedControl(VLineChartView chart, PointF pos) =>
-            throw new NotImplementedException("Embedding a chart needs the results windows' line chart and a plot node made from the model.");
+        /// <summary>
+        /// Pins a chart to this diagram: a plot node at pos showing a chart definition in this capsule, a copy of the
+        /// chart's definition or one of its variables and kind, made in one undoable step.
+        /// </summary>
+        public void EmbedControl(VLineChartView chart, PointF pos)
+        {
+            AddControlNode(NodeTypes.Plot, name =>
+            {
+                if (chart.ChartDefinition != null)
+                    return new VChartDefinition(name, chart.ChartDefinition);
+                var chartDef = new VChartDefinition(name, chart.ChartType);
+                chartDef.AddChartedItemRange(chart.ChartedItems);
+                return chartDef;
+            }, pos);
+            chart.PartID = 0;
+        }
 
         /// <summary>
         /// Makes this diagram's node the item's primary node, so the item's home is this diagram;

@@ -444,7 +444,7 @@ namespace GalraTia.ModelOverview
       string label = TreeListUtils.GetLabel(this._rightClickedNode);
       // The name validator accepts only names not already used by a chart manager. The rename runs
       // as an undoable operation keyed by the old label.
-      using (ItemNameEditDialog itemNameEditDialog = new ItemNameEditDialog("Rename " + label, label, true, false, (Func<string, bool>) (name => this._modelDoc.ModelObj.ChartManagerByName(name) == null)))
+      using (ItemNameEditDialog itemNameEditDialog = new ItemNameEditDialog("Rename " + label, label, true, false, (Func<string, bool>) (name => this._modelDoc.ModelObj.GetChartManager(name) == null)))
       {
         itemNameEditDialog.ShowDialog((IWin32Window) this);
         if (itemNameEditDialog.DialogResult != DialogResult.OK)

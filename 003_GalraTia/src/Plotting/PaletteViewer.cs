@@ -3,6 +3,7 @@ using DevExpress.XtraEditors;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Windows.Forms;
 
 namespace GalraTia.Plotting
 {
@@ -22,8 +23,7 @@ namespace GalraTia.Plotting
         [STAThread]
         public static void Main(string[] args)
         {
-            var viewer = new PaletteViewer();
-            viewer.Show();
+            Application.Run(new PaletteViewer());
         }
 
         /// <summary>

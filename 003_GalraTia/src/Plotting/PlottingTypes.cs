@@ -16,6 +16,7 @@ public enum PlotTypeEnum
     Causes           = 1,
     Uses             = 2,
     BarChartVariable = 3,
+    ChartedSelection = 4,
 }
 
 /// <summary> Delegate SettingsChangedHandler. </summary>

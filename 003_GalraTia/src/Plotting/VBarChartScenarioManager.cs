@@ -13,7 +13,6 @@ using GarveRo.Charting;
 using SynoLio;
 using SynoLio.Results;
 
-using GalraTia.CompositeClasses;
 using VenUtils.ExtensionMethods;
 
 
@@ -89,7 +88,7 @@ namespace GalraTia.Plotting
                 // IsPlottedSeriesLimitation, so every later call returns after the first scenario
                 // until the flag is cleared elsewhere. The first scenario is always processed,
                 // even at the cap.
-                if (counterScenarios > 0 && sr.ModelData.ScenarioIsVisible && _myOwnerVBarChartView.CounterOfPlottedSeries == 500)
+                if (counterScenarios > 0 && sr.ModelData.ScenarioIsVisible && _myOwnerVBarChartView.CounterOfPlottedSeries >= VBarChartView.MaxNumberOfSeries)
                 {
                     _myOwnerVBarChartView.IsPlottedSeriesLimitation = true;
                     FullDisplayRequired = true;
@@ -163,7 +162,7 @@ namespace GalraTia.Plotting
         {
             // A chart definition with its own data styles takes precedence; an absent or empty
             // collection falls back to the model-wide styles.
-            VSeriesHelperStyleObject seriesBarHelperStyleObject = (vChartDefinition.DataStyleCollection != null && vChartDefinition.DataStyleCollection.DataStyles.Count > 0) ?
+            VSeriesHelperStyleObject seriesBarHelperStyleObject = (vChartDefinition?.DataStyleCollection != null && vChartDefinition.DataStyleCollection.DataStyles.Count > 0) ?
                 new VSeriesHelperStyleObject(vChartDefinition, barChartScenario)
                 :
                 new VSeriesHelperStyleObject(modelDataStyles, barChartScenario);
@@ -268,18 +267,11 @@ namespace GalraTia.Plotting
 
                     for (Int32 i = 0; i < count; i++)
                     {
-                        Series? series = null;
-                        // Chart series are matched to visibility entries by position, so this
-                        // assumes the control's series were added in the same scenario and
-                        // collection order as the loop below walks them. Entries beyond the
-                        // control's series count are skipped.
-                        if (XtraChartControl?.Series.Count > counter)
-                        {
-                            series = XtraChartControl.Series[counter];
-                        }
+                        // Each visibility entry belongs to the collection's own series item at the
+                        // same index (the chart holds only the visible series, so its positions
+                        // differ once any series is hidden).
+                        Series? series = seriesCollection.SeriesItems[i];
 
-                        // The new value is written to the collection's own series item at the same
-                        // index, not to the chart series that was compared.
                         if (series != null && series.Visible != visibility[i])
                         {
                             seriesCollection.SeriesItems[i].Visible = visibility[i];

@@ -11,22 +11,11 @@ using SynoLio;
 using SynoLio.Attributes;
 using VenUtils;
 using VenUtils.ExtensionMethods;
-using VentityGlobals.Utilities;
 using GalraTia.Diagrams;
 using GalraTia.ModelChangeDescriptors;
 using GarveRo;
 using GarveRo.Charting;
-using GarveRo.ExtensionMethods;
 using SynoLio.Results;
-using GarveRo.ResultsOperations.GenericResultsOperations;
-using GarveRo.ResultsOperations.GenericResultsOperations.DoubleResultsOperations;
-using GarveRo.ResultsOperations.GenericResultsOperations.IntResultsOperations;
-using GarveRo.ResultsOperations.GenericResultsOperations.TimeSpanResultsOperations;
-using GarveRo.ResultsOperations.GenericResultsOperations.TimeSpanResultsOperations.SumResultsOperations;
-using DevExpress.XtraCharts.Native;
-using GarveRo.ResultsOperations.GenericResultsOperations.DoubleResultsOperations.SubtractResultsOperation;
-using GalraTia.Utility;
-using Point = DevExpress.XtraCharts.Native.Point;
 
 namespace GalraTia.Plotting
 {
@@ -198,6 +187,7 @@ namespace GalraTia.Plotting
 
             _chartScenarioManager = new VBarChartScenarioManager(this, _xtraChartControl);
             _xtraChartControl.Legend.Visibility = DefaultBoolean.False;
+            _xtraChartControl.Annotations.Add(new TextAnnotation("SeriesLimit", $"Only the first {MaxNumberOfSeries} series are shown") { Visible = false });
         }
 
 
@@ -227,13 +217,13 @@ namespace GalraTia.Plotting
             {
                 return;
             }
-            // The flag stays set until bw_RunWorkerCompleted clears it, so calls made while a
-            // redraw is pending return here without queuing another pass.
-            _isRepopulating = true;
             if (App == null)
             {
                 return;
             }
+            // The flag stays set until bw_RunWorkerCompleted clears it, so calls made while a
+            // redraw is pending return here without queuing another pass.
+            _isRepopulating = true;
             // Subscribing here rather than in the constructor lets App be assigned after
             // construction, and the flag keeps the handler from being attached twice.
             if (!_subscribed)
@@ -550,6 +540,10 @@ namespace GalraTia.Plotting
 
         private VChartDefinition GetChartDefinition()
         {
+            if (ChartDefinition == null)
+            {
+                return null;
+            }
             if (EntityCapsule?.MyTag != null)
             {
                 var capsule = ModelDoc.ModelObj.CapsuleByTag(EntityCapsule?.MyTag);

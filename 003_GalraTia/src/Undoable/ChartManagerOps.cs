@@ -28,7 +28,7 @@ namespace GalraTia.Undoable
 
         protected override IEnumerable<IModelChangeDescriptor> UndoOp()
         {
-            ModelDoc.ModelObj.RemoveChartManager(ModelDoc.ModelObj.ChartManagerByName(_name));
+            ModelDoc.ModelObj.RemoveChartManager(ModelDoc.ModelObj.GetChartManager(_name));
             return new[] { ModelChangeDescriptor.UNKNOWN };
         }
     }
@@ -51,7 +51,7 @@ namespace GalraTia.Undoable
 
         protected override IEnumerable<IModelChangeDescriptor> DoOp()
         {
-            _deleted = ModelDoc.ModelObj.ChartManagerByName(_name);
+            _deleted = ModelDoc.ModelObj.GetChartManager(_name);
             _index = ModelDoc.ModelObj.RemoveChartManager(_deleted);
             return new[] { ModelChangeDescriptor.UNKNOWN };
         }
@@ -82,7 +82,7 @@ namespace GalraTia.Undoable
 
         private IEnumerable<IModelChangeDescriptor> Rename(string fromName, string toName)
         {
-            ModelDoc.ModelObj.ChartManagerByName(fromName).Name = toName;
+            ModelDoc.ModelObj.GetChartManager(fromName).Name = toName;
             return new[] { ModelChangeDescriptor.UNKNOWN };
         }
     }
@@ -116,7 +116,7 @@ namespace GalraTia.Undoable
         public override string Description => "Create " + _title;
 
         private FolderItem<ChartSpecifier> ParentFolder =>
-            (FolderItem<ChartSpecifier>)ModelDoc.ModelObj.ChartManagerByName(_chartMgrName).RootFolder.GetDescendant(_parentPath);
+            (FolderItem<ChartSpecifier>)ModelDoc.ModelObj.GetChartManager(_chartMgrName).RootFolder.GetDescendant(_parentPath);
 
         protected override IEnumerable<IModelChangeDescriptor> DoOp()
         {

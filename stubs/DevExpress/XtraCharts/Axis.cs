@@ -1,4 +1,5 @@
-// Stand-in for DevExpress.XtraCharts Axis, AxisX, AxisY, SecondaryAxisX, SecondaryAxisY and the secondary axis collections,
+// Stand-in for DevExpress.XtraCharts Axis, AxisXBase, AxisYBase, AxisX, AxisY, SecondaryAxisX, SecondaryAxisY, the secondary
+// axis collections, ConstantLine and ConstantLineCollection,
 // written from this program's callers.
 using System.Collections.Generic;
 using System.Drawing;
@@ -42,10 +43,30 @@ namespace DevExpress.XtraCharts
         public Tickmarks Tickmarks { get; } = new Tickmarks();
         public GridLines GridLines { get; } = new GridLines();
         public CustomAxisLabelCollection CustomLabels { get; } = new CustomAxisLabelCollection();
+        public ConstantLineCollection ConstantLines { get; } = new ConstantLineCollection();
+        /// <summary>The panes the axis is shown in, as the designer writes them ("-1": all); kept, not used.</summary>
+        public string VisibleInPanesSerializable { get; set; }
+    }
+
+    /// <summary>An X axis (primary or secondary).</summary>
+    public abstract class AxisXBase : Axis
+    {
+        protected AxisXBase(string name) : base(name)
+        {
+        }
+    }
+
+    /// <summary>A Y axis (primary or secondary); its grid lines show unless turned off.</summary>
+    public abstract class AxisYBase : Axis
+    {
+        protected AxisYBase(string name) : base(name)
+        {
+            GridLines.Visible = true;
+        }
     }
 
     /// <summary>The primary X axis of an XY diagram.</summary>
-    public class AxisX : Axis
+    public class AxisX : AxisXBase
     {
         public AxisX() : base("Axis X")
         {
@@ -53,7 +74,7 @@ namespace DevExpress.XtraCharts
     }
 
     /// <summary>The primary Y axis of an XY diagram.</summary>
-    public class AxisY : Axis
+    public class AxisY : AxisYBase
     {
         public AxisY() : base("Axis Y")
         {
@@ -61,7 +82,7 @@ namespace DevExpress.XtraCharts
     }
 
     /// <summary>An additional X axis of an XY diagram.</summary>
-    public class SecondaryAxisX : Axis
+    public class SecondaryAxisX : AxisXBase
     {
         public SecondaryAxisX(string name) : base(name)
         {
@@ -69,8 +90,12 @@ namespace DevExpress.XtraCharts
     }
 
     /// <summary>An additional Y axis of an XY diagram.</summary>
-    public class SecondaryAxisY : Axis
+    public class SecondaryAxisY : AxisYBase
     {
+        public SecondaryAxisY() : base("Secondary AxisY 1")
+        {
+        }
+
         public SecondaryAxisY(string name) : base(name)
         {
         }
@@ -97,5 +122,23 @@ namespace DevExpress.XtraCharts
         {
             base.Add(axis);
         }
+    }
+
+    /// <summary>A line drawn across the diagram at one value of an axis (a number or a date), with its name beside it.</summary>
+    public class ConstantLine
+    {
+        public ConstantLine(string name, object axisValue)
+        {
+            Name = name;
+            AxisValue = axisValue;
+        }
+
+        public string Name { get; set; }
+        public object AxisValue { get; set; }
+    }
+
+    /// <summary>The constant lines of an axis, in order.</summary>
+    public class ConstantLineCollection : List<ConstantLine>
+    {
     }
 }

@@ -1,5 +1,7 @@
 // Stand-in for DevExpress.XtraCharts Diagram, XYDiagram2D, XYDiagram and SimpleDiagram (with the pane layout and the
 // scrolling and zooming options), written from this program's callers.
+using System.ComponentModel;
+
 namespace DevExpress.XtraCharts
 {
     /// <summary>The area of a chart the series are drawn in (base of the diagram kinds).</summary>
@@ -32,7 +34,7 @@ namespace DevExpress.XtraCharts
     }
 
     /// <summary>An XY diagram with a primary and any number of secondary axes in each direction.</summary>
-    public class XYDiagram : XYDiagram2D
+    public class XYDiagram : XYDiagram2D, ISupportInitialize
     {
         /// <summary>Whether the X axis runs vertically and the Y axis horizontally.</summary>
         public bool Rotated { get; set; }
@@ -40,6 +42,16 @@ namespace DevExpress.XtraCharts
         public AxisY AxisY { get; } = new AxisY();
         public SecondaryAxisXCollection SecondaryAxesX { get; } = new SecondaryAxisXCollection();
         public SecondaryAxisYCollection SecondaryAxesY { get; } = new SecondaryAxisYCollection();
+        /// <summary>The panes besides the default one; the visible panes share the diagram's height (or width) by weight.</summary>
+        public XYDiagramPaneCollection Panes { get; } = new XYDiagramPaneCollection();
+
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
+        }
     }
 
     /// <summary>How the panes of a diagram are arranged.</summary>

@@ -1,7 +1,7 @@
 // Stand-in for the DevExpress.XtraCharts enumerations (DashStyle, MarkerKind, ViewType, ScaleMode, AggregateFunction,
 // NumericMeasureUnit, NumericGridAlignment, DateTimeMeasureUnit, DateTimeGridAlignment, PaneSizeMode, PaneLayoutDirection,
 // RectangleGradientMode, LegendAlignmentHorizontal, LegendAlignmentVertical, LegendDirection, AxisAlignment, FillMode,
-// ChartTitleDockStyle, ScrollBarAlignment, DateTimeFormat), written from this program's callers.
+// ChartTitleDockStyle, ScrollBarAlignment, ScaleType, ChartElementVisibility, DateTimeFormat), written from this program's callers.
 //
 // Members are those the callers name. The chart settings are written with XmlSerializer as attributes, which needs the
 // value of every such property to be a named member; the four enums that no caller names a member of therefore hold one
@@ -15,7 +15,13 @@ namespace DevExpress.XtraCharts
     public enum MarkerKind { Circle = 0 }
 
     /// <summary>Kind of series view a chart shows.</summary>
-    public enum ViewType { Line = 0 }
+    public enum ViewType { Line = 0, Bar = 1, Point = 2, Spline = 3 }
+
+    /// <summary>Kind of a series' arguments; Auto takes it from the first point.</summary>
+    public enum ScaleType { Auto = 0, Numerical = 1, DateTime = 2, Qualitative = 3 }
+
+    /// <summary>Whether a chart element (a pane) is shown.</summary>
+    public enum ChartElementVisibility { Visible = 0, Hidden = 1 }
 
     /// <summary>How axis values are laid out on the scale.</summary>
     public enum ScaleMode { Automatic = 0, Continuous = 1, Manual = 2 }
@@ -54,7 +60,7 @@ namespace DevExpress.XtraCharts
     public enum LegendDirection { TopToBottom = 0 }
 
     /// <summary>Side of the diagram an axis is drawn on.</summary>
-    public enum AxisAlignment { Near = 0 }
+    public enum AxisAlignment { Near = 0, Zero = 1 }
 
     /// <summary>How a rectangle is filled; Gradient and Hatch take their settings from the fill style's Options.</summary>
     public enum FillMode { Solid = 0, Gradient = 1, Hatch = 2 }

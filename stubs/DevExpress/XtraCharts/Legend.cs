@@ -8,6 +8,7 @@ namespace DevExpress.XtraCharts
     /// <summary>The legend of a chart: where it sits, how it looks, and how its items are drawn.</summary>
     public class Legend
     {
+        public string Name { get; set; } = "Default Legend";
         public DefaultBoolean Visibility { get; set; } = DefaultBoolean.Default;
         public LegendAlignmentHorizontal AlignmentHorizontal { get; set; } = LegendAlignmentHorizontal.RightOutside;
         public LegendAlignmentVertical AlignmentVertical { get; set; } = LegendAlignmentVertical.Top;

@@ -1,5 +1,7 @@
-// Stand-in for DevExpress.XtraCharts XYDiagramPaneBase, XYDiagramPane, XYDiagramDefaultPane and ScrollBarOptions,
+// Stand-in for DevExpress.XtraCharts XYDiagramPaneBase, XYDiagramPane, XYDiagramDefaultPane, XYDiagramPaneCollection and
+// ScrollBarOptions,
 // written from this program's callers.
+using System.Collections.Generic;
 using System.Drawing;
 
 namespace DevExpress.XtraCharts
@@ -23,12 +25,18 @@ namespace DevExpress.XtraCharts
         public Color BorderColor { get; set; } = Color.Empty;
         public Shadow Shadow { get; } = new Shadow();
         public ScrollBarOptions ScrollBarOptions { get; } = new ScrollBarOptions();
+        /// <summary>A hidden pane takes no room and its series are not drawn.</summary>
+        public ChartElementVisibility Visibility { get; set; } = ChartElementVisibility.Visible;
     }
 
     /// <summary>A pane added to an XY diagram besides its default pane.</summary>
     public class XYDiagramPane : XYDiagramPaneBase
     {
         public XYDiagramPane() : base("Pane 1")
+        {
+        }
+
+        public XYDiagramPane(string name) : base(name)
         {
         }
     }
@@ -39,6 +47,11 @@ namespace DevExpress.XtraCharts
         public XYDiagramDefaultPane() : base("Default Pane")
         {
         }
+    }
+
+    /// <summary>The panes an XY diagram has besides its default pane, in order.</summary>
+    public class XYDiagramPaneCollection : List<XYDiagramPane>
+    {
     }
 
     /// <summary>Look and place of a pane's scroll bars.</summary>

@@ -1,8 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
+using GalraTia.Plotting;
 using GarveRo;
 using Northwoods.Go;
+using SynoLio;
+using SynoLio.Results;
 
 namespace GalraTia.Diagrams.DiagramCustomControls
 {
@@ -32,7 +37,7 @@ namespace GalraTia.Diagrams.DiagramCustomControls
     /// A diagram node holding a custom control (T) below its caption; the caption can be hidden.
     /// </summary>
     [Serializable]
-    public class GoCustomControlNode<T> : BasicNode, ICustomControlNode where T : GoObject, ICustomControl, new()
+    public class GoCustomControlNode<T> : BasicNode, ICustomControlNode, INotifyResultsChanged where T : GoObject, ICustomControl, new()
     {
         private T _control;
 
@@ -83,6 +88,11 @@ namespace GalraTia.Diagrams.DiagramCustomControls
         {
             (_control.CustomControl as IAppModeElement)?.AppModeChanged(appMode);
         }
+
+        public void NotifyResultsChanged(IEnumerable<ScenarioResult> results)
+        {
+            (_control.CustomControl as INotifyResultsChanged)?.NotifyResultsChanged(results);
+        }
     }
 
     /// <summary>
@@ -131,8 +141,41 @@ namespace GalraTia.Diagrams.DiagramCustomControls
         public ImageSelector() { Controls.Add(new PictureBox { Dock = DockStyle.Fill, SizeMode = PictureBoxSizeMode.Zoom }); }
     }
 
-    /// <summary>A set of charts on a diagram; the charts come with the results windows.</summary>
-    public class MultiChartControl : UserControl
+    /// <summary>
+    /// The charts of a multi-chart on a diagram, one under the other; when the multi-chart names an entity, each
+    /// chart shows that entity only.
+    /// </summary>
+    public class MultiChartControl : UserControl, ICustomControlInternal, INotifyResultsChanged
     {
+        private readonly TableLayoutPanel _charts = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 1 };
+
+        public MultiChartControl() { Controls.Add(_charts); }
+
+        public IEnumerable<VLineChartView> Charts => _charts.Controls.OfType<VLineChartView>();
+
+        public void OnContainerControlCreated(DiagramGoView view, IDiagramNode containerNode) => OnUpdateContainerNode(view, containerNode);
+
+        public void OnUpdateContainerNode(DiagramGoView view, IDiagramNode containerNode)
+        {
+            var capsule = view.TheModelDoc.ModelObj.CapsuleByTag(containerNode.OwnerTag);
+            var multiChart = capsule?.GetMultiChart(containerNode.MemberName);
+            if (multiChart == null) return;
+            foreach (var chart in Charts.ToList()) chart.Dispose();
+            _charts.RowStyles.Clear();
+            _charts.RowCount = multiChart.Chartlist.Count;
+            foreach (var chartDef in multiChart.Chartlist)
+            {
+                var chart = new VLineChartView(view.TheModelDoc, new List<IModelTreeNode>(), view.TheModelDoc.ModelRunResults, capsule) { Dock = DockStyle.Fill, UniqueEntityName = multiChart.AssociatedEntity };
+                chart.SetPropertiesToView(chartDef);
+                chart.App = view.App;
+                _charts.RowStyles.Add(new RowStyle(SizeType.Percent, 100f / multiChart.Chartlist.Count));
+                _charts.Controls.Add(chart);
+            }
+        }
+
+        public void NotifyResultsChanged(IEnumerable<ScenarioResult> results)
+        {
+            foreach (var chart in Charts) chart.NotifyResultsChanged(results);
+        }
     }
 }

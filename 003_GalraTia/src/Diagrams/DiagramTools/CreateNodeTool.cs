@@ -28,7 +28,7 @@ namespace GalraTia.Diagrams.DiagramTools
                 case NodeTypes.Button: view.AddControlNode(NodeTypes.Button, name => new VButton(name), pt); break;
                 case NodeTypes.ImageNode: view.AddControlNode(NodeTypes.Image, name => new VImage(name), pt); break;
                 case NodeTypes.MultiSlider: view.AddControlNode(NodeTypes.MultiSlider, name => new VMultiSlider(name), pt); break;
-                case NodeTypes.Plot: throw new System.NotImplementedException("A plot node needs the results windows' line chart.");
+                case NodeTypes.Plot: view.AddControlNode(NodeTypes.Plot, name => new GarveRo.Charting.VChartDefinition(name), pt); break;
                 default: view.AddNewNode(_nodeType, pt); break;
             }
             StopTool();
