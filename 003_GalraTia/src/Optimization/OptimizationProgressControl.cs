@@ -91,7 +91,8 @@ namespace GalraTia.Optimization
       _finished = true;
       _refresh = true;
       _modelDoc = modelDoc;
-      modelDoc.ModelOutputDataChanged += ModelDocOnModelOutputDataChanged;
+      if (modelDoc != null)
+        modelDoc.ModelOutputDataChanged += ModelDocOnModelOutputDataChanged;
     }
 
     void ModelDocOnModelOutputDataChanged(object sender, EventArgs eventArgs)
@@ -186,7 +187,7 @@ namespace GalraTia.Optimization
         col.DisplayFormat.FormatString = i == 0 || col.FieldName == "Seed" ? "d" : "n12";
         // Skips Iteration and Payoff, and stops before Seed, so each field column gets the tag
         // that was built with it.
-        if (i > 1 && fieldInfoTags != null && i < fieldInfos!.Length + 1)
+        if (i > 1 && fieldInfoTags != null && i < fieldInfoTags.Length + 2)
           col.Tag = fieldInfoTags[i - 2];
       }
     }
@@ -489,10 +490,10 @@ namespace GalraTia.Optimization
           foreach (var vals in item2.Value.Item3)
           {
             // A parameter column is added to the entity type the first time it is used, before a
-            // value is written to it.
+            // value is written to it. It holds numbers, as the data set's own value columns do.
             if (!et.Columns.Contains(vals.Key))
             {
-              et.Columns.Add(vals.Key);
+              et.Columns.Add(vals.Key, typeof(double));
             }
             data[vals.Key] = vals.Value;
           }
@@ -508,16 +509,18 @@ namespace GalraTia.Optimization
     /// </summary>
     public static void ExportCsvUsingParallelBuilders(string filename, RuntimeTaskReportOptimization report)
     {
-      var fileContent = new StringBuilder("Run,IsImprovement,Seed,");
+      var fileContent = new StringBuilder("Run,IsImprovement,Seed,Payoff,");
       fileContent.Append(
         string.Concat(report.FieldInfos.Select(t => t.DisplayName).Select(x => x + ",").ToArray()));
       fileContent.AppendLine();
       File.WriteAllText(filename, fileContent.ToString());
+      if (report.Records.Count == 0)
+        return;
 
       const int tasksCount = 4;
       var sample = report.Records.First();
       var sampleRecordStringLength = new StringBuilder(sample.Iteration + "," + sample.IsImprovement +
-                                                       "," + sample.Seed + ",");
+                                                       "," + sample.Seed + "," + sample.Payoff + ",");
       foreach (var value in sample.FieldValues)
         sampleRecordStringLength.Append(value).Append(",");
 
@@ -552,14 +555,14 @@ namespace GalraTia.Optimization
         {
           // Once a builder holds more than recordsPerBuilder records, writing moves on to the
           // task's next builder.
-          if (recordsSoFar++ > recordsPerBuilder && j < sbs[i].Length)
+          if (recordsSoFar++ > recordsPerBuilder && j < sbs[i].Length - 1)
           {
             sb = sbs[i][++j];
             recordsSoFar = 0;
           }
           var record = report.Records[k];
           sb.Append(record.Iteration).Append(",").Append(record.IsImprovement).Append(",");
-          sb.Append(record.Seed).Append(",");
+          sb.Append(record.Seed).Append(",").Append(record.Payoff).Append(",");
           foreach (var value in record.FieldValues)
             sb.Append(value).Append(",");
           sb.AppendLine();

@@ -227,6 +227,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             };
             grid.CellPainting += (s, e) =>
             {
+                // A column's tooltip goes to its header as the header is painted.
+                if (e.RowIndex < 0 && e.ColumnIndex >= 0 && ColumnAt(e.ColumnIndex)?.ToolTip is string tip && Grid.Columns[e.ColumnIndex].ToolTipText != tip) Grid.Columns[e.ColumnIndex].ToolTipText = tip;
                 if (e.RowIndex >= 0 && e.ColumnIndex >= 0 && CustomDrawCell == null) { PaintTrackBar(e); return; }
                 if (e.RowIndex < 0 || e.ColumnIndex < 0 || CustomDrawCell == null) return;
                 e.Paint(e.ClipBounds, DataGridViewPaintParts.Background | DataGridViewPaintParts.SelectionBackground | DataGridViewPaintParts.Border);

@@ -23,6 +23,9 @@ namespace DevExpress.XtraGrid.Columns
         /// <summary>How the column's cells read (format type, string and provider).</summary>
         public DevExpress.Utils.FormatInfo DisplayFormat { get; } = new DevExpress.Utils.FormatInfo();
         public DevExpress.Utils.AppearanceObject AppearanceHeader { get; } = new DevExpress.Utils.AppearanceObject();
+        /// <summary>Shown over the column's header.</summary>
+        public string ToolTip { get; set; }
+        public string GetTextCaption() => string.IsNullOrEmpty(Caption) ? FieldName : Caption;
     }
 
     /// <summary>
