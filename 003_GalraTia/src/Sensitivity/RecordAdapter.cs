@@ -43,9 +43,10 @@ namespace GalraTia.Sensitivity
                         values[j] = _report.Records[j].Values[varIndex][i];
                 }
 
-                // Sorting lets each band be read by index: the band edges are order statistics of
-                // the runs at this time.
-                Array.Sort(values);
+                // Sorting a copy lets each band be read by index (the band edges are order
+                // statistics of the runs at this time) and keeps each run's slot for the next step.
+                double[] sorted = (double[])values.Clone();
+                Array.Sort(sorted);
                 for (var index = 0; index < series.OfType<ConfidenceBoundsSeries>().Count(); index++)
                 {
                     var s = (ConfidenceBoundsSeries)series[index];
@@ -54,8 +55,8 @@ namespace GalraTia.Sensitivity
                     double percent = (1000 - s.Percentile) / 2.0;
                     double minIndex = (int)(percent * (_report.Records.Count - 1) / 1000.0);
                     double maxIndex = (int)((1000.0 - percent) * (_report.Records.Count - 1) / 1000.0);
-                    double min = values[(int)minIndex];
-                    double max = values[(int)maxIndex];
+                    double min = sorted[(int)minIndex];
+                    double max = sorted[(int)maxIndex];
                     var point = _report.IsRelativeTime
                         ? new SeriesPoint(_report.SaveTimeStamps[i], new[] { min, max })
                         : new SeriesPoint(_report.SaveTimeSlices[i], new[] { min, max });
@@ -94,7 +95,8 @@ namespace GalraTia.Sensitivity
                     VarIndex = varIndex,
                     Iteration = record.Iteration
                 };
-                double[] vars = record.Values[varIndex];
+                // A run without values for the variable gets an empty series.
+                double[] vars = record.Values[varIndex] ?? new double[0];
                 var points = new SeriesPoint[vars.Length];
                 if (_report.IsRelativeTime)
                 {

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using DevExpress.XtraVerticalGrid.Rows;
 using DevExpress.XtraVerticalGrid.Events;
 using DevExpress.XtraVerticalGrid;
-using GalraTia.VentityPropertyGrid;
 
 namespace GalraTia.Sensitivity
 {

@@ -30,13 +30,12 @@ namespace GalraTia.Sensitivity
         /// </summary>
         public override string GetToolTipText(RuntimeTaskReportSensitivity report, CrosshairElement crossElement)
         {
-            // No separator is written between the variable name and its value.
-            var res = $"Run {Iteration}\n{report.FieldInfos[VarIndex].VariableName}{crossElement.SeriesPoint.Values[0]:#.4}";
+            var res = $"Run {Iteration}\n{report.FieldInfos[VarIndex].VariableName}:{crossElement.SeriesPoint.Values[0]:0.####}";
             for (int i = 0; i < report.ParamInfos.Length; i++)
             {
                 string varname = report.ParamInfos[i].VariableName;
                 double value = Parameters[i];
-                res += $"\n{varname}:{value:#.4}";
+                res += $"\n{varname}:{value:0.####}";
             }
 
             return res;
@@ -52,19 +51,16 @@ namespace GalraTia.Sensitivity
     /// </summary>
     class ConfidenceBoundsSeries : SensitivitySeriesBase
     {
-        /// <summary>
-        /// The color argument is not applied to the series.
-        /// </summary>
         public ConfidenceBoundsSeries(string name, int percentile, Color color)
         {
             Percentile = percentile;
             Name = name;
-            View = new RangeAreaSeriesView();
+            View = new RangeAreaSeriesView { Color = color };
         }
 
         public override string GetToolTipText(RuntimeTaskReportSensitivity report, CrosshairElement crossElement)
         {
-            return $"{Name} lo:{crossElement.SeriesPoint.Values[0]:#.3} hi:{crossElement.SeriesPoint.Values[1]:#.3}";
+            return $"{Name} lo:{crossElement.SeriesPoint.Values[0]:0.###} hi:{crossElement.SeriesPoint.Values[1]:0.###}";
         }
 
         /// <summary>

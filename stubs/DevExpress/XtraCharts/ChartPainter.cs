@@ -690,7 +690,8 @@ namespace DevExpress.XtraCharts
                 _g.DrawLine(pen, lineX, pane.Rect.Top, lineX, pane.Rect.Bottom);
             var scale = hits[0].x;
             string header = scale.Label(scale.Value(hits[0].p.Argument));
-            var lines = new[] { header }.Concat(elements.Select(e => e.LabelElement.Text ?? string.Empty)).ToList();
+            // A text may hold several lines.
+            var lines = new[] { header }.Concat(elements.Select(e => e.LabelElement.Text ?? string.Empty)).SelectMany(l => l.Split('\n')).ToList();
             Font font = _chart.Font;
             float width = lines.Max(l => _g.MeasureString(l, font).Width) + 20, height = lines.Count * (font.Height + 1) + 6;
             float bx = lineX + 10 + width > pane.Rect.Right ? lineX - 10 - width : lineX + 10;
@@ -699,12 +700,14 @@ namespace DevExpress.XtraCharts
                 _g.FillRectangle(back, bx, by, width, height);
             _g.DrawRectangle(Pens.Gray, bx, by, width, height);
             _g.DrawString(header, font, Brushes.Black, bx + 4, by + 3);
+            float ly = by + 3 + font.Height + 1;
             for (int i = 0; i < elements.Count; i++)
             {
-                float ly = by + 3 + (i + 1) * (font.Height + 1);
+                string text = elements[i].LabelElement.Text ?? string.Empty;
                 using (var brush = new SolidBrush(SeriesColor(elements[i].Series)))
                     _g.FillRectangle(brush, bx + 4, ly + 3, 8, font.Height - 6);
-                _g.DrawString(elements[i].LabelElement.Text ?? string.Empty, font, Brushes.Black, bx + 16, ly);
+                _g.DrawString(text, font, Brushes.Black, bx + 16, ly);
+                ly += text.Split('\n').Length * (font.Height + 1);
             }
         }
     }

@@ -73,9 +73,8 @@ namespace GalraTia.Sensitivity.SensitivityExport
             bool absoluteTimeStamp = (report.TimeStamp != null);
             int Timecount = (absoluteTimeStamp) ? report.SaveTimeStamps.Length : report.SaveTimeSlices.Length;
 
-            // The file is opened for append, so exporting to an existing file adds sections after
-            // its current content.
-            using (System.IO.StreamWriter fs = new System.IO.StreamWriter(fileName, true, Encoding.UTF8, 65536))
+            // An existing file is overwritten.
+            using (System.IO.StreamWriter fs = new System.IO.StreamWriter(fileName, false, Encoding.UTF8, 65536))
             {
                 foreach (KeyValuePair<string, SensitivityEntityType> entityTypeConfig in entityTypes)
                 {
@@ -111,15 +110,15 @@ namespace GalraTia.Sensitivity.SensitivityExport
                                 {
                                     fs.Write(runIndex.Key + "," + report.SaveTimeSlices[t] + "," + entityIndex.Key);
                                 }
-                                foreach (var p in entityIndex.Value.Parameters)
+                                // Cells follow the header; one the entity lacks is left empty.
+                                foreach (string parameter in entityTypeConfig.Value.Parameters)
                                 {
-                                    fs.Write("," + p.Value);
+                                    fs.Write("," + (entityIndex.Value.Parameters.TryGetValue(parameter, out var p) ? p.ToString() : ""));
                                 }
-                                foreach (var f in entityIndex.Value.Fields)
+                                foreach (string field in entityTypeConfig.Value.Fields)
                                 {
-                                    // Each field array must have at least Timecount entries, one
-                                    // per saved time.
-                                    fs.Write("," + f.Value[t]);
+                                    // Each field array holds one entry per saved time.
+                                    fs.Write("," + (entityIndex.Value.Fields.TryGetValue(field, out var f) && f != null ? f[t].ToString() : ""));
                                 }
                                 fs.Write("\r\n");
                             }
@@ -196,12 +195,15 @@ namespace GalraTia.Sensitivity.SensitivityExport
                     {
                         foreach (var entityIndex in runIndex.Value[entityTypeConfig.Key].Entities)
                         {
+                            // s counts the saved times, which index the field arrays.
+                            int s = -1;
                             for (int t = 0; t < report.TimeCount; t++)
                             {
                                 // A zero flag marks a time that was not saved, so no row is
                                 // written for it.
                                 if (report.HasSaveTimes[t] == 0)
                                     continue;
+                                s++;
 
                                 cols =0;
                                 sheet[tabnumber,cols++].Value=runIndex.Key;
@@ -217,13 +219,17 @@ namespace GalraTia.Sensitivity.SensitivityExport
                                 }
                                 sheet[tabnumber,cols++].Value=entityIndex.Key;
 
-                                foreach (var p in entityIndex.Value.Parameters)
+                                foreach (string parameter in entityTypeConfig.Value.Parameters)
                                 {
-                                    sheet[tabnumber,cols++].Value=p.Value;
+                                    if (entityIndex.Value.Parameters.TryGetValue(parameter, out var p))
+                                        sheet[tabnumber,cols].Value=p;
+                                    cols++;
                                 }
-                                foreach (var f in entityIndex.Value.Fields)
+                                foreach (string field in entityTypeConfig.Value.Fields)
                                 {
-                                    sheet[tabnumber,cols++].Value=f.Value[t];
+                                    if (entityIndex.Value.Fields.TryGetValue(field, out var f) && f != null)
+                                        sheet[tabnumber,cols].Value=f[s];
+                                    cols++;
                                 }
                
                                 tabnumber++;
@@ -294,8 +300,9 @@ namespace GalraTia.Sensitivity.SensitivityExport
                 {
                     foreach (KeyValuePair<string, SensitivityEntity> ee in si.Entities)
                     {
-                        // get value in the results.
-                        var index = ee.Value.ParameterIndexes[parameter];
+                        // get value in the results; an entity has only the parameters that name it.
+                        if (!ee.Value.ParameterIndexes.TryGetValue(parameter, out var index))
+                            continue;
                         var value = record.Parameters[index];
                         ee.Value.Parameters.Add(parameter, value);
                     }
@@ -304,7 +311,8 @@ namespace GalraTia.Sensitivity.SensitivityExport
                 {
                     foreach (var ee in si.Entities)
                     {
-                        var i = ee.Value.FieldIndexes[field];
+                        if (!ee.Value.FieldIndexes.TryGetValue(field, out var i))
+                            continue;
                         double[] values = record.Values[i];
                         ee.Value.Fields.Add(field, values);
                     }
