@@ -37,7 +37,7 @@ namespace SynoLio.Results
     public string[] VariableNames { get; }
     public PM_EntityData[] Entities => m_entities.ToArray();
 
-    public IEnumerable<string> EntityNames => m_entities.Select(e => e.UniqueName);
+    public string[] EntityNames => m_entities.Select(e => e.UniqueName).ToArray();
 
     /// <summary>
     /// The entity of this unique name; null when the run had none.

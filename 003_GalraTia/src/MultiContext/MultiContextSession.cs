@@ -13,6 +13,7 @@ using VE_RuntimeManager ;
 using VE_RuntimeManager.ModelInput ;
 
 using GalraTia.Sensitivity ;
+using GalraTia.Sensitivity.SensitivityExport ;
 
 using GarveRo ;
 using GarveRo.Adapter ;
@@ -234,13 +235,14 @@ namespace GalraTia.MultiContext {
             // Format matching is exact and case-sensitive, so "CSV" is rejected.
             if ( ! new[] { "csv" , "xlsx" }.Contains ( outputformat ) ) { throw new Exception ( "Exported format not supported" ) ; }
 
+            // The file is not opened after writing: sessions run without a window.
             TabularFileReporter.CreateReport ( this.MyScenarioResult ,
                                                filepath ,
                                                null ,
                                                null ,
                                                outputformat ,
                                                default ( ReportingStyle ) ,
-                                               true ) ;
+                                               false ) ;
             this.ExportStatus = MultiContextStatus.OK;
 
             return 0;
@@ -250,7 +252,7 @@ namespace GalraTia.MultiContext {
         /// Asynch: Export the sensitivity results to the specified format
         /// </summary>
         /// <param name="filepath">output filepath</param>
-        /// <param name="outputformat">supported outputformats: csv strings, "tidy"</param>
+        /// <param name="outputformat">supported outputformat: "csv"</param>
         /// <param name="guid">runtask scenario guid -- this is currently not in use.</param>
         /// <returns></returns>
         /// <exception cref="Exception">Exception on failure</exception>
@@ -284,13 +286,19 @@ namespace GalraTia.MultiContext {
             ExportStatus = MultiContextStatus.Saving;
             if ( report == null ) { throw new Exception("There are no reports to export"); }
 
-            // The format must be "csv" or "tidy" exactly. "tidy" writes nothing and still ends
-            // with ExportStatus OK.
+            // The format must be "csv" or "tidy" exactly; "tidy" is the tidy CSV the main window's export writes.
             switch (outputformat) {
                 case "csv":
                     SensitivityReportControl.ExportCsv(filepath, report);
                     break;
                 case "tidy":
+                    RuntimeTaskReportSensitivity.SetTimeSlices(report);
+                    var entityTypes = SensitivityExportUtility.GetSensitivityEntityTypes(report);
+                    var runs = report.Records.ToDictionary(r => r.Iteration, r => {
+                        var types = SensitivityExportUtility.CloneEntityTypes(entityTypes);
+                        SensitivityExportUtility.FillEntityTypeWithData(r, types);
+                        return types; });
+                    SensitivityExportUtility.WriteFile(filepath, true, entityTypes, runs, report);
                     break;
                 default:
                     throw new Exception($"Exported format '{outputformat}' not supported");
