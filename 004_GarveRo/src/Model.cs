@@ -504,6 +504,8 @@ namespace GarveRo
 
         public void RemoveUnit(string name) => m_units.RemoveAll(u => u.Name == name);
 
+        public VUnit GetUnit(string name) => m_units.FirstOrDefault(u => u.Name == name);
+
         public void AddUnit(VUnit unit)
         {
             if (m_units.All(u => u.Name != unit.Name))

@@ -69,6 +69,26 @@ namespace VenUtils
         }
 
         /// <summary>
+        /// Splits at each delimiter and keeps the delimiters as tokens of their own, so operands
+        /// (empty ones too) sit at even indexes: "a*(b" gives "a", "*", "", "(", "b".
+        /// </summary>
+        public static string[] SplitWithDelimiters(this string text, char[] delimiters)
+        {
+            var parts = new List<string>();
+            int start = 0;
+            for (int i = 0; i < text.Length; i++)
+            {
+                if (Array.IndexOf(delimiters, text[i]) < 0)
+                    continue;
+                parts.Add(text.Substring(start, i - start));
+                parts.Add(text[i].ToString());
+                start = i + 1;
+            }
+            parts.Add(text.Substring(start));
+            return parts.ToArray();
+        }
+
+        /// <summary>
         /// Splits a camel-case name into words: "AuxiliaryVariable" gives "Auxiliary Variable",
         /// "VElementVariable" gives "V Element Variable". Letter case is kept.
         /// </summary>

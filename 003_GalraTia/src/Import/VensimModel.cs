@@ -1,11 +1,14 @@
+using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 
 using VenBaseGlobal;
 using VenUtils;
 using GalraTia.Undoable;
 using GarveRo;
-using GarveRo.Undoable;
 
 using static VenUtils.StringUtils;
 
@@ -378,9 +381,8 @@ namespace GalraTia.Import
 
       private void ParseIntegParams(string integParams, out IList<string> inflows, out IList<string> outflows, out string initExpr)
       {
-         // Only the first comma splits flows from the initial value. Any later comma-separated
-         // parts are ignored.
-         var integParts = integParams.Split(',');
+         // The first comma splits flows from the initial value, which keeps any commas of its own.
+         var integParts = integParams.Split(new[] { ',' }, 2);
          initExpr = integParts.Length > 1 ? integParts[1].Trim() : "";
 
          // Splitting on '+' and '-' gives alternating sign and term tokens. A leading sign leaves
@@ -589,7 +591,7 @@ namespace GalraTia.Import
                      // Extra flows take their equation from the first flow's name, not its text,
                      // so they always track its value. They get a numbered name that is not yet
                      // used in this entity type.
-                     var nextFlowName = CreateUniqueName(flowVar.Name, (name) => entType.GetVariable(name) == null, applyFirstNumbering: true);
+                     var nextFlowName = flowVar.Name.CreateUniqueName((name) => entType.GetVariable(name) == null, applyFirstNumbering: true);
                      var anotherFlowVar = new FlowVariable(nextFlowName)
                      {
                         EquationText = flowVar.Name,  // alas, this must be name of other flow since the semantics of a Flow Variable include the values of the outflows (and appropos given the Vensim INTEG semantics with reversed sign for output perspective of a stock)
