@@ -49,6 +49,24 @@ namespace Tests.VE_RuntimeManager
         }
 
         [Fact]
+        public void AnEquationReadsAnotherSingularEntityTypeAndTheModelClockByTheirNames()
+        {
+            _model.EntityTypeByName("Model").AddItem(new AuxiliaryVariable("Time"));
+            var town = new EntityType("Town") { IsSingular = true };
+            _model.AddEntityType(town);
+            town.AddItem(new AuxiliaryVariable("Rate") { EquationText = "2" });
+            var shop = new EntityType("Shop") { IsSingular = true };
+            _model.AddEntityType(shop);
+            shop.AddItem(new AuxiliaryVariable("Sales") { EquationText = "Town.Rate * 2 + Model.Time" });
+            _model.RunConfigs.Add(new ModelRunConfig { Name = "Base", FinalTime = 3, Timestep = 1, SaveTimeStep = 1 });
+
+            var result = ModelRuns.Run(_model);
+
+            Assert.True(result.RanSuccessfully, string.Join("\n", result.ModelErrors));
+            Assert.Equal(new double[] { 4, 5, 6, 7 }, Series(result, "Shop", "Sales").Take(4));
+        }
+
+        [Fact]
         public void ABuiltInMacroAndATableFunctionGiveTheValuesOfTheirDefinitions()
         {
             var town = _model.EntityTypeByName("Model");
