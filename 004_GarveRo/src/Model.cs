@@ -254,6 +254,12 @@ namespace GarveRo
             !item.Parent.Children.Any(c => c != item && c.Name.FromUserInputForm() == name.FromUserInputForm());
 
         /// <summary>
+        /// Whether a new item of the model (an entity type, component or macro) can take a name.
+        /// </summary>
+        public static bool IsNameAvailableFor(Model model, ModelTreeNodeType itemType, string name) =>
+            !model.Children.Any(c => c.Name.FromUserInputForm() == name.FromUserInputForm());
+
+        /// <summary>
         /// An item of the given type and name: a capsule itself when the type is a capsule type,
         /// else the child of that name in the tagged capsule; a model map by its name.
         /// </summary>
@@ -281,6 +287,8 @@ namespace GarveRo
         {
             return GetModelItem(parentTag, nodeType.ToModelItemType(), itemName);
         }
+
+        public IModelTreeNode GetModelItem(ModelItemLocator itemLoc) => GetModelItem(itemLoc.ParentTag, itemLoc.ItemType, itemLoc.ItemName);
 
         /// <summary>The variable a name "Capsule.Variable" names, or null.</summary>
         public Variable GetVariableUsingQualifiedName(string qualifiedName)

@@ -79,6 +79,8 @@ namespace Tests.GalraTia
             ["attribute with its surrogates"] = (() => new CompoundUndoableOp(new[] { new NewAttributeOp(_doc, _personTag, "Job") }
                     .Concat(UndoableFactory.MakeOpsToCreateAllSurrogatesForItem(_doc, _personTag, "Job", ModelTreeNodeType.Attribute))),
                 () => Assert.Single(_doc.ModelObj.EntityTypeByName("City").GetAction("Found").GetSurrogatesFor(_personTag, "Job", ModelTreeNodeType.Attribute))),
+            ["delete action"] = (() => new DeleteActionOp(_doc, CapsuleTag.NewForEntityType("City"), "Found"),
+                () => Assert.Null(_doc.ModelObj.EntityTypeByName("City").GetAction("Found"))),
             ["built-in data file"] = (() => new AddBuiltinFileToDataSetOp(_doc, _doc.ModelObj.InputDataSets.Single().Name),
                 () => Assert.Single(_doc.ModelObj.InputDataSets.Single().Files)),
         };

@@ -26,7 +26,6 @@ using GarveRo;
 using VE_RuntimeManager;
 using VenUtils;
 using GalraTia.AppMain.WinFinders;
-using GalraTia.SimpleEditors;
 using GalraTia.Units;
 using Northwoods.Go.Svg;
 using Northwoods.Go.Xml;

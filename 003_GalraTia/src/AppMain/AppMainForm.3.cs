@@ -20,7 +20,7 @@ public partial class AppMainForm : System.Windows.Forms.Form, IAppCommandTarget,
       VenUtils.StringUtils.GetHighestNumericSuffix(ModelDoc.ModelObj.ChartManagers.Select(item => item.Name),
         baseName) ?? 1;
     string newChartMgrName = VenUtils.StringUtils.CreateUniqueName(baseName,
-      name => ModelDoc.ModelObj.GetChartManager(name) == null, startIdx: startIdx);
+      name => ModelDoc.ModelObj.GetChartManager(name) == null, nextSuffix: startIdx);
 
     // The manager exists only after this operation runs, so the lookup and selection have to come
     // after it.

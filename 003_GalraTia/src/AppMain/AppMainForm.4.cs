@@ -10,19 +10,10 @@ using GarveRo.Serial;
 using VenUtils;
 using VentityGlobals;
 using GalraTia.Diagrams;
-using GalraTia.Diagrams.Browsers;
 using GalraTia.Diagrams.ModelMaps;
-using GalraTia.Diagrams.NodeSupport;
-using GalraTia.Dialog;
-using GalraTia.Validation;
 using GalraTia.Inspector;
-using GalraTia.Overview;
-using GalraTia.Print;
 using GalraTia.Properties;
 using GalraTia.Undoable;
-using GalraTia.Search;
-using GalraTia.Script;
-using GalraTia.WinSupport;
 using DevExpress.XtraBars.Docking;
 using VE_RuntimeManager;
 using GalraTia.ItemEditor;
@@ -269,7 +260,7 @@ namespace GalraTia.AppMain {
 				// "CarID3" or "CarID4", depending on how CreateUniqueName counts.
 				int nameIndex = entType.AllAttributes.Select(item => item.Name).GetHighestNumericSuffix(keyAttrName) ?? 2;
 				keyAttrName = keyAttrName.CreateUniqueName((name) => entType.GetAttribute(name) == null, 
-					includeBaseName: true, index: nameIndex);
+					tryBaseNameFirst: true, nextSuffix: nameIndex);
 			}
 			// The reference-condition and action key ops are added after the new key attribute, so
 			// the attribute already exists when they run.
@@ -491,7 +482,7 @@ namespace GalraTia.AppMain {
 				// trying until GetAttribute returns null, so a taken name is never used.
 				int uniqueSuffix = parent.AllAttributes.Select(item => item.Name).GetHighestNumericSuffix(initialName) ?? 1;
 				attrName = initialName.CreateUniqueName((name) => parent.GetAttribute(name) == null, 
-					includeBaseName: true, index: uniqueSuffix);
+					tryBaseNameFirst: true, nextSuffix: uniqueSuffix);
 			}
 			
 			var undoableOps = new List<UndoableOperation>();

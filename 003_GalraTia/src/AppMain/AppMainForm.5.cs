@@ -279,7 +279,7 @@ namespace GalraTia.AppMain
             var action = ModelDoc.ModelObj.CapsuleByTag(actionTag) as VAction;
             // Only allocation actions have allocation configs. Any other action type, or a missing
             // action, does nothing.
-            if (action == null || action.ActionType != ActionTypes.Allocation)
+            if (action == null || action.ActionType != ActionTypes.Allocate)
                 return;
 
             // There is one palette per action and config index. If that palette is already open,

@@ -20,6 +20,19 @@ namespace GalraTia.Undoable
 	}
 
 	/// <summary>
+	/// Deletes an action and its Action diagram nodes.
+	/// </summary>
+	public class DeleteActionOp : DeleteItemAndNodesOpBase
+	{
+		public DeleteActionOp( ModelDocument modelDoc, CapsuleTag capsuleTag, string actionName )
+			: base( modelDoc, capsuleTag, actionName, NodeTypes.Action ) { }
+
+		protected override IModelTreeNode RetrieveItemFromParent( Capsule parent, string itemName ) => parent.GetAction( itemName );
+		protected override void RemoveItemFromParent( Capsule parent, string itemName ) => parent.RemoveAction( itemName );
+		protected override void RestoreItemToParent( Capsule parent, IModelTreeNode item ) => parent.AddItem( item as VAction );
+	}
+
+	/// <summary>
 	/// Deletes an entity type with the nodes that show it or its items in the diagrams of the
 	/// other capsules (and the links at those nodes), and its nodes and links in the model maps;
 	/// undo puts all of them back.
