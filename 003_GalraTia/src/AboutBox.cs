@@ -24,7 +24,7 @@ namespace GalraTia
 
             // The build number of the entry assembly is read as a count of days from the start of
             // 2000. That count gives the build date shown below.
-            Version ver = System.Reflection.Assembly.GetEntryAssembly().GetName().Version;
+            Version ver = VentityGlobals.AppGlobals.AppVersion;
             DateTime d = new DateTime(2000, 1, 1);
             d = d.AddDays(ver.Build);
             string licenseMessage = "";

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
+using Infralution.Licensing;
 using Infralution.Licensing.Forms;
 using VentityGlobals;
 
@@ -34,6 +35,17 @@ namespace GalraTia
 	</AuthenticatedLicenseParameters>", AppGlobals._licenseFile);
 
         public static AuthenticatedLicense License;
+
+        /// <summary>
+        /// The licence check at start: reads the installed licence through MyLicenseProvider; only
+        /// an authenticated one lifts LicenseType from NotActivated.
+        /// </summary>
+        public static void CheckLicense ()
+        {
+            License = MyLicenseProvider.GetLicense ();
+            AppGlobals.LicenseType = License != null && MyLicenseProvider.IsAuthenticated (License)
+                ? AppGlobals.TypeOfLicense.Commercial : AppGlobals.TypeOfLicense.NotActivated;
+        }
 
         public VentityAuthenticatedLicenseInstallForm ()
         {

@@ -76,6 +76,14 @@ namespace VentityGlobals
         /// </summary>
         public static System.Drawing.Size DefaultEditorSize { get; } = new System.Drawing.Size(360, 260);
 
+        /// <summary>
+        /// The licence file the licence provider reads, the serial number of an installed
+        /// licence, and a website the licence form links to instead of the vendor's page.
+        /// </summary>
+        public static string _licenseFile => Path.Combine(AppInfo.AppDataDirPath, AppInfo.AppName + ".lic");
+        public static int serialno;
+        public static string Website;
+
         public static Version AppVersion { get; } = EntryAssembly.GetName().Version;
         public static string AppVersionStr => AppVersion.ToString();
 
