@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using VenUtils.Storable;
@@ -17,6 +18,9 @@ namespace GalraTia
 
         public IEnumerable<string> RecentModelPaths => _modelPaths;
 
+        /// <summary> Raised after the list changed. </summary>
+        public event EventHandler Changed;
+
         /// <summary>
         /// Puts the model file first; an entry of the same file moves up, and the oldest falls off
         /// past the limit.
@@ -27,13 +31,19 @@ namespace GalraTia
             _modelPaths.Insert(0, modelPath);
             if (_modelPaths.Count > MAX_RECENT_MODELS)
                 _modelPaths.RemoveRange(MAX_RECENT_MODELS, _modelPaths.Count - MAX_RECENT_MODELS);
+            Changed?.Invoke(this, EventArgs.Empty);
         }
 
-        public void RemoveRecentModel(string modelPath) => _modelPaths.Remove(modelPath);
+        public void RemoveRecentModel(string modelPath)
+        {
+            _modelPaths.Remove(modelPath);
+            Changed?.Invoke(this, EventArgs.Empty);
+        }
 
         public void PopulateFromSettingsList(IEnumerable<StorableMap> settingsList)
         {
             _modelPaths.Clear();
+            Changed?.Invoke(this, EventArgs.Empty);
             foreach (var path in settingsList.Select(map => map.GetString(MODEL_PATH_KEY)).Where(p => p != null).Reverse())
                 AddRecentModel(path);
         }

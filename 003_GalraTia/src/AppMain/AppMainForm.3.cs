@@ -128,7 +128,7 @@ public partial class AppMainForm : System.Windows.Forms.Form, IAppCommandTarget,
     var activeChartMgrPane = _windowKeeper.ActivePalette as ChartManager.ChartManagerPane
                              ?? _windowKeeper.GetWindowPanes(
                                new WinFinders.WinFinderByTypes(
-                                 allowSubclasses: false, exactTypeMatchesWinning: true,
+                                 closeIfNotFound: false, displayPanesOnly: true,
                                  typeof(ChartManager.ChartManagerPane))).OfType<ChartManager.ChartManagerPane>()
                              .LastOrDefault();
     if (activeChartMgrPane == null)
@@ -173,7 +173,7 @@ public partial class AppMainForm : System.Windows.Forms.Form, IAppCommandTarget,
     // activated.
     ChartManager.ChartManagerPane chartMgrPane = _windowKeeper.GetWindowPanes(
         new WinFinders.WinFinderByTypes(
-          allowSubclasses: false, exactTypeMatchesWinning: true, typeof(ChartManager.ChartManagerPane)))
+          closeIfNotFound: false, displayPanesOnly: true, typeof(ChartManager.ChartManagerPane)))
       .OfType<ChartManager.ChartManagerPane>()
       .FirstOrDefault(win => ReferenceEquals(win.TargetChartMgr, chartMgr));
     if (chartMgrPane == null) { return; }

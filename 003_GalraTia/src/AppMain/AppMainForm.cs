@@ -498,16 +498,16 @@ namespace GalraTia.AppMain
 
         private T GetSinglePalettePane<T>() where T : Control
         {
-            // open: false and desiredExactType: true are passed for every single pane lookup; with
+            // closeIfNotFound: false and displayPanesOnly: true (palettes only) are passed for every single pane lookup; with
             // several matches only the first is used.
-            IList<Control> panes = _windowKeeper.GetWindowPanes(new WinFinderByTypes(open: false, desiredExactType: true, typeof(T)));
+            IList<Control> panes = _windowKeeper.GetWindowPanes(new WinFinderByTypes(closeIfNotFound: false, displayPanesOnly: true, typeof(T)));
 
             return panes.Count > 0 ? (T)panes[0] : null;
         }
 
         private IEnumerable<T> GetMultiplePalettePanes<T>() where T : Control
         {
-            return _windowKeeper.GetWindowPanes(new WinFinderByTypes(open: false, desiredExactType: true, typeof(T))).Select(control => (T)control);
+            return _windowKeeper.GetWindowPanes(new WinFinderByTypes(closeIfNotFound: false, displayPanesOnly: true, typeof(T))).Select(control => (T)control);
         }
 
         private ModelOverviewPane GetModelOverviewPane()
@@ -631,7 +631,7 @@ namespace GalraTia.AppMain
 
             // Only open windows implementing IUpdatableFromModel are told about the changes, and
             // they receive the same change list as the event.
-            foreach (var doc in _windowKeeper.GetWindowPanes(new WinFinderByTypes(open: true, desiredExactType: true, typeof(IUpdatableFromModel))))
+            foreach (var doc in _windowKeeper.GetWindowPanes(new WinFinderByTypes(closeIfNotFound: true, displayPanesOnly: true, typeof(IUpdatableFromModel))))
             {
                 ((IUpdatableFromModel)doc).UpdateForModelChanges(e.Changes);
             }
@@ -686,7 +686,7 @@ namespace GalraTia.AppMain
 
             // Open and closed grid views both receive the criteria so they stay consistent with
             // the results.
-            foreach (var control in _windowKeeper.GetWindowPanes(new WinFinderByTypes(open: false, desiredExactType: true, typeof(SingleDataGridScenarioViewControl))))
+            foreach (var control in _windowKeeper.GetWindowPanes(new WinFinderByTypes(closeIfNotFound: false, displayPanesOnly: true, typeof(SingleDataGridScenarioViewControl))))
             {
                 ((SingleDataGridScenarioViewControl)control).ApplyCriteria(criteria, args);
             }

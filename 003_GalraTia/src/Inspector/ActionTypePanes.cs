@@ -130,6 +130,8 @@ namespace GalraTia.Inspector
 
         protected abstract string PaletteTitle { get; }
 
+        internal VAction TargetAction => _action;
+
         public IAppCommandTarget App { get; set; }
 
         public IWinStyleProxy WinProxy
@@ -178,6 +180,8 @@ namespace GalraTia.Inspector
         }
 
         protected override string PaletteTitle => "Allocation";
+
+        internal int AllocCfgIndex => _allocCfgIndex;
 
         public override bool Equals(IDockableControl panel) =>
             panel is ActionTypeAllocatePane other && other._action == _action && other._allocCfgIndex == _allocCfgIndex;

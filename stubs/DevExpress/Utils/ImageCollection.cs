@@ -1,5 +1,6 @@
-// Stand-in for DevExpress.Utils.ImageCollection (and ImageCollectionStreamer), written from this
-// program's callers: a list of images of one size, held in a WinForms ImageList.
+// Stand-in for DevExpress.Utils.ImageCollection (and ImageCollectionStreamer) and DevExpress.Images'
+// ImageResourceCache, written from this program's callers: a list of images of one size, held in a
+// WinForms ImageList; the library's stock images are blank placeholders.
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -27,5 +28,15 @@ namespace DevExpress.Utils
     public class ImageCollectionStreamer
     {
         public ImageListStreamer Images;
+    }
+}
+
+namespace DevExpress.Images
+{
+    public class ImageResourceCache
+    {
+        public static ImageResourceCache Default { get; } = new ImageResourceCache();
+        /// <summary>A blank 16x16 image in place of the stock image at the path.</summary>
+        public Image GetImage(string path) => new Bitmap(16, 16);
     }
 }

@@ -1,10 +1,13 @@
 // Stand-in for DevExpress.XtraBars' items (BarItem, BarButtonItem, BarCheckItem, BarStaticItem,
 // BarSubItem, BarEditItem and their enums and click events), written from this program's callers.
 // An item describes a command; each bar or menu it is linked into shows it as a WinForms ToolStripItem.
+// A toolbar button shows its glyph alone, or its caption when the glyph is blank (a placeholder); an
+// edit item shows its repository item's editor.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using DevExpress.XtraEditors.Repository;
 
@@ -67,7 +70,8 @@ namespace DevExpress.XtraBars
         public BarShortcut ItemShortcut { get; set; }
         public string ShortcutKeyDisplayString { get; set; }
         public BarItemLinkAlignment Alignment { get; set; }
-        public BarItemPaintStyle PaintStyle { get; set; }
+        public BarItemPaintStyle PaintStyle { get => _paintStyle; set { _paintStyle = value; Update(); } }
+        BarItemPaintStyle _paintStyle;
         public IEnumerable<BarItemLink> Links => Shown.Select(s => new BarItemLink(this));
 
         public event ItemClickEventHandler ItemClick;
@@ -107,9 +111,21 @@ namespace DevExpress.XtraBars
                 s.Enabled = Enabled;
                 s.Visible = Visibility == BarItemVisibility.Always || Visibility == BarItemVisibility.OnlyInRuntime;
                 s.Image = ImageOptions.Image ?? Manager?.ImageAt(ImageOptions.ImageIndex);
-                s.DisplayStyle = s.Image != null && !(s is ToolStripMenuItem) && !(s is ToolStripLabel) ? ToolStripItemDisplayStyle.Image : ToolStripItemDisplayStyle.ImageAndText;
+                s.DisplayStyle = s.Image != null && !IsBlank(s.Image) && !(s is ToolStripMenuItem) && !(s is ToolStripLabel) ? ToolStripItemDisplayStyle.Image : ToolStripItemDisplayStyle.ImageAndText;
             }
         }
+
+        static readonly ConditionalWeakTable<Image, object> BlankImages = new ConditionalWeakTable<Image, object>();
+
+        /// <summary>Whether every pixel of the image is transparent.</summary>
+        static bool IsBlank(Image image) => (bool)BlankImages.GetValue(image, i =>
+        {
+            using (var bitmap = new Bitmap(i))
+                for (int x = 0; x < bitmap.Width; x++)
+                    for (int y = 0; y < bitmap.Height; y++)
+                        if (bitmap.GetPixel(x, y).A != 0) return false;
+            return true;
+        });
     }
 
     public class BarButtonItem : BarItem
@@ -191,15 +207,75 @@ namespace DevExpress.XtraBars
 
     public class BarLinkContainerItem : BarSubItem { }
 
-    /// <summary>An editor in a bar: shown by its caption; the value is kept in EditValue.</summary>
+    /// <summary>An editor in a bar: the editor of its repository item (with the caption before it when the paint style
+    /// shows captions), holding EditValue; an edit by the user or by code raises EditValueChanged.</summary>
     public class BarEditItem : BarItem
     {
-        public RepositoryItem Edit { get; set; }
-        public object EditValue { get; set; }
+        RepositoryItem _edit; object _editValue;
+        public RepositoryItem Edit { get => _edit; set { _edit = value; foreach (var host in Shown.OfType<ToolStripControlHost>()) ShowEditor(host); Update(); } }
+        public object EditValue
+        {
+            get => _editValue;
+            set
+            {
+                if (Equals(_editValue, value)) return;
+                _editValue = value;
+                foreach (var host in Shown.OfType<ToolStripControlHost>()) ShowValue(host.Control.Controls[0]);
+                EditValueChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
         public int EditWidth { get; set; }
         public bool AutoFillWidth { get; set; }
         public DevExpress.Utils.HorzAlignment CaptionAlignment { get; set; }
         public event EventHandler EditValueChanged;
-        protected override ToolStripItem MakeShown(bool inMenu) => new ToolStripLabel();
+
+        protected override ToolStripItem MakeShown(bool inMenu)
+        {
+            var host = new ToolStripControlHost(new EditorPanel()) { AutoSize = false };
+            ShowEditor(host);
+            return host;
+        }
+
+        void ShowEditor(ToolStripControlHost host)
+        {
+            var panel = host.Control;
+            foreach (var old in panel.Controls.Cast<Control>().ToList()) old.Dispose();
+            var editor = Edit?.MakeEditor() ?? new TextBox();
+            editor.Dock = DockStyle.Fill;
+            ShowValue(editor);
+            if (editor is TrackBar bar) bar.ValueChanged += (s, e) => EditValue = bar.Value;
+            else if (editor is NumericUpDown spin) spin.ValueChanged += (s, e) => EditValue = spin.Value;
+            else if (editor is CheckBox check) check.CheckedChanged += (s, e) => EditValue = check.Checked;
+            else if (!(editor is ProgressBar)) editor.TextChanged += (s, e) => EditValue = editor.Text;
+            panel.Controls.Add(editor);
+            panel.Controls.Add(new Label { AutoSize = true, Dock = DockStyle.Left, TextAlign = System.Drawing.ContentAlignment.MiddleLeft });
+        }
+
+        void ShowValue(Control editor)
+        {
+            if (editor is TrackBar bar) bar.Value = Math.Max(bar.Minimum, Math.Min(bar.Maximum, Convert.ToInt32(_editValue ?? 0)));
+            else if (editor is NumericUpDown spin) spin.Value = Math.Max(spin.Minimum, Math.Min(spin.Maximum, Convert.ToDecimal(_editValue ?? 0m)));
+            else if (editor is ProgressBar progress) progress.Value = Math.Max(progress.Minimum, Math.Min(progress.Maximum, Convert.ToInt32(_editValue ?? 0)));
+            else if (editor is CheckBox check) check.Checked = Convert.ToBoolean(_editValue ?? false);
+            else editor.Text = _editValue?.ToString();
+        }
+
+        /// <summary>The editor and its caption; the tool strip lays it out at the size the item gives it.</summary>
+        class EditorPanel : Panel
+        {
+            public override Size GetPreferredSize(Size proposedSize) => Size;
+        }
+
+        internal override void Update()
+        {
+            base.Update();
+            foreach (var host in Shown.OfType<ToolStripControlHost>())
+            {
+                var caption = host.Control.Controls[1];
+                caption.Text = Caption;
+                var shown = caption.Visible = PaintStyle == BarItemPaintStyle.Caption || PaintStyle == BarItemPaintStyle.CaptionGlyph;
+                host.Size = new Size((EditWidth > 0 ? EditWidth : 100) + (shown ? caption.PreferredSize.Width : 0), host.Control.Controls[0] is TrackBar ? 32 : 22);
+            }
+        }
     }
 }

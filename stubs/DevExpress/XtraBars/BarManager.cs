@@ -1,6 +1,7 @@
 // Stand-in for DevExpress.XtraBars (BarManager, Bar, BarDockControl, PopupMenu, PopupControlContainer,
 // LinkPersistInfo), written from this program's callers: a bar becomes a WinForms ToolStrip in the
-// dock control on its side of the form; a popup menu becomes a ContextMenuStrip.
+// dock control on its side of the form; a popup menu becomes a ContextMenuStrip. The manager clicks
+// the item whose shortcut is pressed anywhere in its form.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -51,6 +52,18 @@ namespace DevExpress.XtraBars
         /// bottom stack in rows, row 0 at the form's edge.</summary>
         void ISupportInitialize.EndInit()
         {
+            foreach (var item in Items.Where(i => i.Manager == null)) { item.Manager = this; item.Update(); }
+            if (Form is Form form)
+            {
+                form.KeyPreview = true;
+                form.KeyDown += (s, e) =>
+                {
+                    var item = Items.FirstOrDefault(i => i.ItemShortcut?.Key == e.KeyData && i.Enabled && i.Visibility != BarItemVisibility.Never);
+                    if (item == null) return;
+                    e.Handled = e.SuppressKeyPress = true;
+                    item.PerformClick();
+                };
+            }
             foreach (var bar in Bars.OrderBy(b => b.DockStyle == BarDockStyle.Bottom ? -b.DockRow : b.DockRow).ThenBy(b => b.DockCol))
             {
                 bar.Manager = this;
@@ -109,6 +122,11 @@ namespace DevExpress.XtraBars
     {
         public LinkPersistInfo(BarItem item, bool beginGroup = false) { Item = item; BeginGroup = beginGroup; }
         public LinkPersistInfo(BarLinkUserDefines userDefines, BarItem item, BarItemPaintStyle paintStyle) : this(item) { }
+        /// <summary>A width given for an edit item is its editor's width.</summary>
+        public LinkPersistInfo(BarLinkUserDefines userDefines, BarItem item, string keyTip, bool beginGroup, bool mostRecentlyUsed, bool visible, int width) : this(item, beginGroup)
+        {
+            if (item is BarEditItem edit && width > 0) edit.EditWidth = width;
+        }
         public BarItem Item { get; }
         public bool BeginGroup { get; }
     }

@@ -1,7 +1,8 @@
 // Stand-in for DevExpress.XtraBars.Docking (DockManager, DockPanel, DockingStyle, the docking options
 // and events), written from this program's callers: a panel docks to one side of the manager's form
 // (with a splitter to size it) or floats in a small tool window of its own; its caption bar closes it,
-// and a double click on the caption bar floats a docked panel or docks a floating one back.
+// and a double click on the caption bar floats a docked panel or docks a floating one back. Panels docked
+// as tabs are the pages of a tab container panel made where the first of them was.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -36,16 +37,24 @@ namespace DevExpress.XtraBars.Docking
         public List<string> TopZIndexControls { get; } = new List<string>();
         public List<DockPanel> Panels { get; } = new List<DockPanel>();
         /// <summary>The panel that last had the focus; setting it brings the panel (or its floating window) to the front.</summary>
-        public DockPanel ActivePanel { get => _active; set { _active = value; value?.FindForm()?.Activate(); value?.Focus(); } }
+        public DockPanel ActivePanel
+        {
+            get => _active;
+            set { _active = value; if (value?.Parent is TabPage page) ((TabControl)page.Parent).SelectedTab = page; value?.FindForm()?.Activate(); value?.Focus(); }
+        }
         DockPanel _active;
         public event DockPanelEventHandler ClosedPanel;
         public event DockingEventHandler Docking;
         public event EndDockingEventHandler EndDocking;
 
         /// <summary>A new, shown panel at the given side of the form, or floating.</summary>
-        public DockPanel AddPanel(DockingStyle dock)
+        public DockPanel AddPanel(DockingStyle dock) => AddPanel(dock, null);
+
+        /// <summary>A new panel; floating, it takes the place and size of the floating window of the given panel.</summary>
+        internal DockPanel AddPanel(DockingStyle dock, DockPanel like)
         {
             var panel = new DockPanel(this);
+            if (like?.Dock == DockingStyle.Float && like.FindForm() is Form floating) { panel.FloatSize = floating.ClientSize; panel.FloatLocation = floating.Location; }
             Panels.Add(panel);
             panel.Enter += (s, e) => _active = panel;
             panel.DockTo(dock);
@@ -87,6 +96,8 @@ namespace DevExpress.XtraBars.Docking
         readonly Label _caption = new Label { Dock = DockStyle.Top, Height = 20, TextAlign = ContentAlignment.MiddleLeft, BackColor = SystemColors.ActiveCaption, ForeColor = SystemColors.ActiveCaptionText };
         readonly Splitter _splitter = new Splitter();
         Form _floatForm;
+        TabControl _tabs;
+        DockPanel _container;
         DockingStyle _lastSide = DockingStyle.Left;
 
         public DockPanel() : this(null) { }
@@ -104,8 +115,9 @@ namespace DevExpress.XtraBars.Docking
         public DockManager DockManager { get; }
         /// <summary>Where the callers put the panel's content.</summary>
         public Panel ControlContainer { get; } = new Panel { Dock = DockStyle.Fill };
-        public override string Text { get => base.Text; set { base.Text = _caption.Text = value; if (_floatForm != null) _floatForm.Text = value; } }
-        public string TabText { get; set; }
+        public override string Text { get => base.Text; set { base.Text = _caption.Text = value; if (_floatForm != null) _floatForm.Text = value; ShowTabText(); } }
+        public string TabText { get => _tabText; set { _tabText = value; ShowTabText(); } }
+        string _tabText;
         public Image Image { get; set; }
         public Size FloatSize { get; set; } = new Size(400, 300);
         public Point FloatLocation { get; set; }
@@ -141,11 +153,55 @@ namespace DevExpress.XtraBars.Docking
             foreach (var fill in form.Controls.Cast<Control>().Where(c => c.Dock == DockStyle.Fill && c != this).ToList()) fill.BringToFront();
         }
 
-        /// <summary>Hides the panel; the manager's ClosedPanel handlers decide whether it is disposed.</summary>
-        public void Close() { if (DockManager != null) DockManager.Closed(this); else Detach(); }
+        /// <summary>Docks this panel as a tab of the given panel's tab container (made where that panel is when it has
+        /// none), at the index given; it becomes the selected tab.</summary>
+        public void DockAsTab(DockPanel panel, int index)
+        {
+            var container = panel._container;
+            if (container == null)
+            {
+                container = DockManager.AddPanel(panel.Dock, panel);
+                container._tabs = new TabControl { Dock = DockStyle.Fill };
+                container._tabs.SelectedIndexChanged += (s, e) => container.Text = container._tabs.SelectedTab?.Text;
+                container.ControlContainer.Controls.Add(container._tabs);
+                panel.JoinTabs(container, 0);
+            }
+            JoinTabs(container, index);
+        }
+
+        void JoinTabs(DockPanel container, int index)
+        {
+            Detach();
+            _container = container;
+            _caption.Visible = false;
+            base.Dock = DockStyle.Fill;
+            var page = new TabPage();
+            page.Controls.Add(this);
+            container._tabs.TabPages.Insert(Math.Min(index, container._tabs.TabCount), page);
+            ShowTabText();
+            container._tabs.SelectedTab = page;
+            container.Text = page.Text;
+        }
+
+        void ShowTabText() { if (Parent is TabPage page) page.Text = TabText ?? Text; }
+
+        /// <summary>Hides the panel (a tab container closes its selected tab); the manager's ClosedPanel handlers decide
+        /// whether it is disposed.</summary>
+        public void Close()
+        {
+            if (_tabs?.SelectedTab?.Controls[0] is DockPanel tab) { tab.Close(); return; }
+            if (DockManager != null) DockManager.Closed(this); else Detach();
+        }
 
         internal void Detach()
         {
+            if (_container != null)
+            {
+                var container = _container;
+                _container = null;
+                if (Parent is TabPage page) { page.Controls.Remove(this); container._tabs.TabPages.Remove(page); page.Dispose(); }
+                if (container._tabs.TabCount == 0 && !container.Disposing) container.Close();
+            }
             Parent?.Controls.Remove(this);
             _splitter.Parent?.Controls.Remove(_splitter);
             if (_floatForm == null) return;

@@ -31,17 +31,17 @@ internal class WinFinderByTypes : WinFinder
 
     /// <summary> Creates a finder that matches panes of the given types.
     /// </summary>
-    /// <param name="findsViews"> If set to <c>true</c> [finds views]. </param>
-    /// <param name="findsPalettes"> If set to <c>true</c> [finds palettes]. </param>
-    /// <param name="winTypes"> The window types to match. </param>
-    public WinFinderByTypes(bool findsViews, bool findsPalettes, params Type[] winTypes)
+    /// <param name="closeIfNotFound"> If set to <c>true</c> [finds views] (the name the callers use). </param>
+    /// <param name="displayPanesOnly"> If set to <c>true</c> [finds palettes]. </param>
+    /// <param name="paneTypes"> The window types to match. </param>
+    public WinFinderByTypes(bool closeIfNotFound, bool displayPanesOnly, params Type[] paneTypes)
     {
         // Copies the params array into a list so later changes by the caller to that array do not
         // change what this finder matches. An empty type list makes both tests return false for
         // every pane.
-        this._winTypes = new List<Type>(winTypes);
-        this._findsViews = findsViews;
-        this._findsPalettes = findsPalettes;
+        this._winTypes = new List<Type>(paneTypes);
+        this._findsViews = closeIfNotFound;
+        this._findsPalettes = displayPanesOnly;
     }
 
     /// <summary> Test method. </summary>

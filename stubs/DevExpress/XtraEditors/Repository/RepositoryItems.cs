@@ -97,17 +97,22 @@ namespace DevExpress.XtraEditors.Repository
         public int Minimum { get; set; }
         public int Maximum { get; set; } = 100;
         public bool ShowTitle { get; set; }
+        internal override Control MakeEditor() => new ProgressBar { Minimum = Minimum, Maximum = Maximum };
     }
 
     public class RepositoryItemMarqueeProgressBar : RepositoryItem
     {
         public bool Stopped { get; set; }
+        internal override Control MakeEditor() => new ProgressBar { Style = ProgressBarStyle.Marquee, MarqueeAnimationSpeed = Stopped ? 0 : 100 };
     }
 
     public class RepositoryItemTrackBar : RepositoryItem
     {
-        public int Minimum { get; set; }
-        public int Maximum { get; set; } = 10;
+        int _minimum, _maximum = 10;
+        event Action RangeChanged;
+        /// <summary>A change of the range reaches the editors made from this item.</summary>
+        public int Minimum { get => _minimum; set { _minimum = value; RangeChanged?.Invoke(); } }
+        public int Maximum { get => _maximum; set { _maximum = value; RangeChanged?.Invoke(); } }
         public int TickFrequency { get; set; } = 1;
         public TickStyle TickStyle { get; set; } = TickStyle.BottomRight;
         public bool ShowValueToolTip { get; set; }
@@ -147,6 +152,11 @@ namespace DevExpress.XtraEditors.Repository
         {
             var bar = new TrackBarControl { Minimum = Minimum, Maximum = Math.Max(Minimum, Maximum), AutoSize = false };
             bar.Properties.Assign(this);
+            RangeChanged += () =>
+            {
+                bar.Properties.Minimum = Minimum; bar.Properties.Maximum = Maximum;
+                bar.Minimum = Minimum; bar.Maximum = Math.Max(Minimum, Maximum);
+            };
             return bar;
         }
     }
