@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using GalraTia;
 using VenUtils.Storable;
 using VentityGlobals;
@@ -51,5 +53,25 @@ namespace Tests.GalraTia
             Assert.Equal(new[] { "m5", "m12", "m11", "m10" }, recentAgain.RecentModelPaths.Take(4).Select(p => Path.GetFileNameWithoutExtension(p)));
             Assert.Equal(recent.RecentModelPaths, recentAgain.RecentModelPaths);
         }
+
+        [Fact]
+        public void TheModelPreferencesDialogWritesTheModelsPreferencesOnOkOnly()
+        {
+            var prefs = new ModelUserState("Harbour");
+            foreach (var (button, expected) in new[] { ("Cancel", true), ("OK", false) })
+                using (var dlg = new ModelPreferencesDialog("Harbour", prefs))
+                {
+                    dlg.Show();
+                    var checks = AllControls(dlg).OfType<CheckBox>().ToList();
+                    Assert.True(checks.Single(c => c.Text.StartsWith("Warn about circular")).Checked);
+                    checks.ForEach(c => c.Checked = !c.Checked);
+                    AllControls(dlg).OfType<Button>().Single(b => b.Text == button).PerformClick();
+                    Assert.Equal(expected, new ModelUserState("Harbour").CircularityWarnings);
+                    Assert.Equal(!expected, new ModelUserState("Harbour").MacroVarsInInspectors);
+                }
+        }
+
+        private static IEnumerable<Control> AllControls(Control c) =>
+            new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(AllControls));
     }
 }

@@ -395,7 +395,7 @@ namespace GalraTia.AppMain {
 		}
 
 
-		public void DoOpenDiagram(CapsuleTag parentTag, string diagramName) {
+		public void DoOpenDiagram(CapsuleTag parentTag, string diagramName = "Main") {
 			// An already open view for this diagram is brought forward instead of opening a second
 			// one.
 			if ( _windowKeeper.Activate(new DiagramViewFinder(parentTag, diagramName)) )

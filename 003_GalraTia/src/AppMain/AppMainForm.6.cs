@@ -79,7 +79,7 @@ namespace GalraTia.AppMain
             Focus();
 
             //Create an object that implements IModelRunnerAdapter and can be used during model runs
-            IModelExecutionAdapter rta = new RuntimeAdapter(ModelDoc.ModelObj, ModelDoc.UserPrefs.MacroVarsInInspectors);
+            IRuntimeAdapter rta = new RuntimeAdapter(ModelDoc.ModelObj, ModelDoc.UserPrefs.MacroVarsInInspectors);
 
             //Create a new run context
             var inputData = ModelDoc.CurrentRuntimeContext.MyModelInputDataManager as ModelInputDataManager;
@@ -133,8 +133,8 @@ namespace GalraTia.AppMain
                         // dispatch code to RuntimeMgrStarter
                         // -generate model implementation
 
-                        RuntimeManager.Instance.ProcessAndRunAdapter(rta, ModelDoc.CurrentRuntimeContext,
-                            progReportHandler: new TaskProgressKeeperEntryHandler());
+                        foreach (var isr in RuntimeManager.Instance.Run(ModelDoc.CurrentRuntimeContext, rta, this))
+                            Invoke(new Action(() => ModelDoc.AddModelRunResults(isr, ShouldOverWriteResults(), runNameTextBox.EditValue as string)));
 
                         // The dialog may already have been closed by the user or disposed. The
                         // guard avoids invoking on a dead handle. Close is marshalled because this
@@ -155,7 +155,7 @@ namespace GalraTia.AppMain
                         // This runs on success, failure and exception alike, so runtime resources
                         // are always released and the printing hook is restored. Without it a
                         // failed run would leave the hook removed.
-                        RuntimeManager.Instance.ReleaseResource();
+                        RuntimeManager.Instance.InitializeAbortFlag();
                         if (PrintingLibHack.RequirePrintingLibHack())
                             PrintingLibHack.HookPrintingLib();
                     }
@@ -219,7 +219,7 @@ namespace GalraTia.AppMain
                         if (rta.LastMemTabularResults != null)
                         {
                             //files are named by model + xlsx
-                            var filename = ModelDoc.ModelFile?.Replace(".vmodel", "_MTR.xlsx").Replace(' ', '_');
+                            var filename = Path.GetFileName(ModelDoc.ModelFile)?.Replace("." + GarveRo.Serial.ModelSerializer.MODEL_EXT, "_MTR.xlsx").Replace(' ', '_');
                             // Without a storage directory the Excel results file is not written at
                             // all. The clipboard and progress dialog updates still happen.
                             if (!string.IsNullOrEmpty(ModelDoc.StorageDirPath))
@@ -299,8 +299,8 @@ namespace GalraTia.AppMain
             smp.AddItems(
                               MakeRunResultMenuItem("View Data", (o, ea) => DoViewModelRun(isr.UniqueID)),
                               MakeRunResultMenuItem("View Pivot Grid Data", (o, ea) => DoPivotViewModelRun(isr.UniqueID)),
-                              MakeRunResultMenuItem("Export Data to Excel", (o, ea) => DoExportModelRun(isr.UniqueID, "xlsx", ReportingStyle.PerScenario)),
-                              MakeRunResultMenuItem("Export Data to CSV", (o, ea) => DoExportModelRun(isr.UniqueID, "csv", ReportingStyle.PerScenario)),
+                              MakeRunResultMenuItem("Export Data to Excel", (o, ea) => DoExportModelRun(isr.UniqueID, "xlsx", ReportingStyle.Old)),
+                              MakeRunResultMenuItem("Export Data to CSV", (o, ea) => DoExportModelRun(isr.UniqueID, "csv", ReportingStyle.Old)),
                               MakeRunResultMenuItem("Save Run", (o, ea) => DoSaveModelRunToDisk(isr.UniqueID)),
                               MakeRunResultMenuItem("Causal Tracing", (o, ea) => DoViewCausalTracingTableRun(isr.ScenarioName, null, true)));
 
