@@ -8,6 +8,5 @@ namespace VE_RuntimeManager
         Horizontal,
         Vertical,
         Tidy,
-        Old = Horizontal,
     }
 }

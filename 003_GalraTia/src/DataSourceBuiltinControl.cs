@@ -1,10 +1,8 @@
-using DevExpress.Data.Linq;
 using DevExpress.Spreadsheet;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraSpreadsheet;
 using DevExpress.XtraTab;
-using Infralution.Licensing.Forms;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -557,7 +555,7 @@ namespace GalraTia
         private void SaveLayout()
         {
             // Layouts are saved only when the runtime settings allow it.
-            if (!RuntimeManager.RuntimeSettings.Settings.BuiltinGridViewSettings.EnableGridViewLayoutSave)
+            if (!RuntimeSettings.Settings.BuiltinGridViewSettings.EnableGridViewLayoutSave)
             {
                 return;
             }

@@ -237,7 +237,7 @@ namespace GalraTia
         /// <summary>
         /// Defaults to the Old reporting style when the caller does not choose one.
         /// </summary>
-        void DoExportModelRun(string isr, string format, VE_RuntimeManager.ReportingStyle style = VE_RuntimeManager.ReportingStyle.Old);
+        void DoExportModelRun(string isr, string format, VE_RuntimeManager.ReportingStyle style = VE_RuntimeManager.ReportingStyle.Horizontal);
         string DoSaveModelRunToDisk(string isr);
         void DoModelRunDiff(string isr1, string isr2);
         void   DoUnloadModelRun(string isr, bool removeFromDisk);

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using Timer = System.Windows.Forms.Timer;
 using DevExpress.XtraEditors;
 using SynoLio;
 using SynoLio.Model;
@@ -19,8 +20,8 @@ namespace GalraTia
         private DevExpress.XtraEditors.ProgressBarControl _runProgressBar;
         private DevExpress.XtraEditors.ProgressBarControl _totalProgressBar;
         private DevExpress.XtraEditors.LabelControl _modelNameLabel;
-        private DevExpress.XtraEditors.LabelControl _currentStatusLabel;
-        private DevExpress.XtraEditors.SimpleButton cancelButton;
+        internal DevExpress.XtraEditors.LabelControl _currentStatusLabel;
+        internal DevExpress.XtraEditors.SimpleButton cancelButton;
 
         public ModelRunProgressBar(int numRuns)
         {

@@ -254,7 +254,8 @@ namespace GarveRo
             !item.Parent.Children.Any(c => c != item && c.Name.FromUserInputForm() == name.FromUserInputForm());
 
         /// <summary>
-        /// Whether a new item of the model (an entity type, component or macro) can take a name.
+        /// Whether a new capsule of the given type can take the name in the model: no item of the
+        /// model has it (compared as runtime names).
         /// </summary>
         public static bool IsNameAvailableFor(Model model, ModelTreeNodeType itemType, string name) =>
             !model.Children.Any(c => c.Name.FromUserInputForm() == name.FromUserInputForm());
@@ -359,6 +360,8 @@ namespace GarveRo
         public DefaultTimeSeriesDataSet DefaultTimeSeriesDataSet { get; } = new DefaultTimeSeriesDataSet();
         public IModelDataSet ActiveDataSet { get; set; }
         public IModelDataSet ActiveTimeSeriesDataSet { get; set; }
+        /// <summary>The data entity types made from data file mappings.</summary>
+        public List<DataEntityTypes.ModelDataEntityType> DataEntityTypes { get; } = new List<DataEntityTypes.ModelDataEntityType>();
 
         /// <summary>
         /// Fired by the edits of the input and time series data sets, for the views that list them.

@@ -110,6 +110,17 @@ namespace VenUtils
             return string.Join("\\", parts);
         }
 
+        /// <summary>
+        /// The path when it is an existing directory, else its nearest existing parent; null when
+        /// none exists.
+        /// </summary>
+        public static string ExistingDirOrParent(this string path)
+        {
+            while (!string.IsNullOrEmpty(path) && !Directory.Exists(path))
+                path = Path.GetDirectoryName(path);
+            return string.IsNullOrEmpty(path) ? null : path;
+        }
+
         private static bool IsRooted(string path)
         {
             return path.StartsWith("/") || path.StartsWith("\\") || (path.Length >= 2 && path[1] == ':');

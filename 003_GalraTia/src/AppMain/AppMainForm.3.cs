@@ -362,7 +362,7 @@ public partial class AppMainForm : System.Windows.Forms.Form, IAppCommandTarget,
 
 
   /// <summary>
-  /// Splits the mapping rows into key fields (EntityAttribute rows with a non-blank dataFieldName)
+  /// Splits the mapping rows into key fields (Key rows with a non-blank dataFieldName)
   /// and other named fields, then compares the keys as sets with the entity type's key attributes.
   /// Example: model keys {Id, Site}, mapping keys {Id} → false; model {Id}, mapping {Id, Site} →
   /// false.
@@ -384,7 +384,7 @@ public partial class AppMainForm : System.Windows.Forms.Form, IAppCommandTarget,
       if (dataRow.Field<string>("dataFieldType") != null)
       {
         string dataFieldType = dataRow.Field<string>("dataFieldType");
-        VE_RuntimeManager.DataLoaders.DataFieldType isKey = VE_RuntimeManager.DataLoaders.DataFieldType.EntityAttribute;
+        VE_RuntimeManager.DataLoaders.DataFieldType isKey = VE_RuntimeManager.DataLoaders.DataFieldType.Key;
         if (dataFieldType.Equals(isKey.ToString(), StringComparison.OrdinalIgnoreCase))
         {
           if (!string.IsNullOrWhiteSpace(dataRow.Field<string>("dataFieldName")))
@@ -459,27 +459,27 @@ public partial class AppMainForm : System.Windows.Forms.Form, IAppCommandTarget,
       string dataFieldType = dataRow.Field<string>("dataFieldType");
       string dataFieldDescription = dataRow.Field<string>("dataFieldDescription");
 
-      // Rows with no field type or no entity field name are skipped, and so are DropCoordinate
+      // Rows with no field type or no entity field name are skipped, and so are Skip
       // rows. Field types are matched to the enum names ignoring case, and any unknown type is
       // silently ignored.
       if (!string.IsNullOrWhiteSpace(dataFieldType) && !string.IsNullOrWhiteSpace(dataEntityFieldName))
       {
-        VE_RuntimeManager.DataLoaders.DataFieldType notUsed = VE_RuntimeManager.DataLoaders.DataFieldType.DropCoordinate;
+        VE_RuntimeManager.DataLoaders.DataFieldType notUsed = VE_RuntimeManager.DataLoaders.DataFieldType.Skip;
 
         if (!dataFieldType.Equals(notUsed.ToString(), StringComparison.OrdinalIgnoreCase))
         {
-          VE_RuntimeManager.DataLoaders.DataFieldType isKey = VE_RuntimeManager.DataLoaders.DataFieldType.EntityAttribute;
+          VE_RuntimeManager.DataLoaders.DataFieldType isKey = VE_RuntimeManager.DataLoaders.DataFieldType.Key;
 
           if (dataFieldType.Equals(isKey.ToString(), StringComparison.OrdinalIgnoreCase))
           {
-            // EntityAttribute rows become key attributes and InputAttribute rows become non-key
+            // Key rows become key attributes and Attribute rows become non-key
             // attributes.
             this.MakeAttribute(newEntityType.MyTag, dataEntityFieldName, dataFieldDescription, true);
           }
           else
           {
             VE_RuntimeManager.DataLoaders.DataFieldType isInput =
-              VE_RuntimeManager.DataLoaders.DataFieldType.InputAttribute;
+              VE_RuntimeManager.DataLoaders.DataFieldType.Attribute;
 
             if (dataFieldType.Equals(isInput.ToString(), StringComparison.OrdinalIgnoreCase))
             {
@@ -488,7 +488,7 @@ public partial class AppMainForm : System.Windows.Forms.Form, IAppCommandTarget,
             else
             {
               VE_RuntimeManager.DataLoaders.DataFieldType isData =
-                VE_RuntimeManager.DataLoaders.DataFieldType.DataVariable;
+                VE_RuntimeManager.DataLoaders.DataFieldType.Variable;
 
               if (dataFieldType.Equals(isData.ToString(), StringComparison.OrdinalIgnoreCase))
               {

@@ -230,8 +230,8 @@ namespace GalraTia.AppMain
                             // text while it is still open.
                             if (mrpb != null && !mrpb.IsDisposed)
                             {
-                                if (copiedToClipboard) mrpb.label1.Text += "\n\nResults copied to clipboard!";
-                                mrpb.btnCancel.Text = "View Results";
+                                if (copiedToClipboard) mrpb._currentStatusLabel.Text += "\n\nResults copied to clipboard!";
+                                mrpb.cancelButton.Text = "View Results";
                             }
                         }
                     }
@@ -299,8 +299,8 @@ namespace GalraTia.AppMain
             smp.AddItems(
                               MakeRunResultMenuItem("View Data", (o, ea) => DoViewModelRun(isr.UniqueID)),
                               MakeRunResultMenuItem("View Pivot Grid Data", (o, ea) => DoPivotViewModelRun(isr.UniqueID)),
-                              MakeRunResultMenuItem("Export Data to Excel", (o, ea) => DoExportModelRun(isr.UniqueID, "xlsx", ReportingStyle.Old)),
-                              MakeRunResultMenuItem("Export Data to CSV", (o, ea) => DoExportModelRun(isr.UniqueID, "csv", ReportingStyle.Old)),
+                              MakeRunResultMenuItem("Export Data to Excel", (o, ea) => DoExportModelRun(isr.UniqueID, "xlsx", ReportingStyle.Horizontal)),
+                              MakeRunResultMenuItem("Export Data to CSV", (o, ea) => DoExportModelRun(isr.UniqueID, "csv", ReportingStyle.Horizontal)),
                               MakeRunResultMenuItem("Save Run", (o, ea) => DoSaveModelRunToDisk(isr.UniqueID)),
                               MakeRunResultMenuItem("Causal Tracing", (o, ea) => DoViewCausalTracingTableRun(isr.ScenarioName, null, true)));
 

@@ -123,7 +123,7 @@ namespace GalraTia.AppMain
             return filePath;
         }
 
-        public void DoExportModelRun(string isrUid, string format, ReportingStyle style = ReportingStyle.Old)
+        public void DoExportModelRun(string isrUid, string format, ReportingStyle style = ReportingStyle.Horizontal)
         {
             var isr = ModelDoc.ModelRunResults.FirstOrDefault(t => t.UniqueID.Equals(isrUid));
             if (isr == null || !CheckResultConsistency(isr))

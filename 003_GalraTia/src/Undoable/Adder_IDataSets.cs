@@ -147,7 +147,7 @@ namespace GalraTia.Undoable
         protected override IEnumerable<IModelChangeDescriptor> DoOp()
         {
             if (NewSelectedStatus != DataNodeEnabledStatus.Preserve)
-            { File.IsActive = NewSelectedStatus == DataNodeEnabledStatus.Enabled; }
+            { File.IsActive = NewSelectedStatus == DataNodeEnabledStatus.Enable; }
 
             return new[] {ModelChangeDescriptor.UNKNOWN};
         }
@@ -157,7 +157,7 @@ namespace GalraTia.Undoable
             // Undo writes the opposite of the requested state instead of a saved one. If the file
             // already had the requested state, Undo flips it away from where it started.
             if (NewSelectedStatus != DataNodeEnabledStatus.Preserve)
-            { File.IsActive = NewSelectedStatus != DataNodeEnabledStatus.Enabled; }
+            { File.IsActive = NewSelectedStatus != DataNodeEnabledStatus.Enable; }
 
             return new[] {ModelChangeDescriptor.UNKNOWN};
         }

@@ -6,7 +6,6 @@ namespace GalraTia.Undoable;
 public enum DataNodeEnabledStatus
 {
     Enable   = 0,
-    Enabled  = Enable,
     Disable  = 1,
     Preserve = 2,
 }

@@ -3,8 +3,8 @@
 // source; the view names the columns (made from the data when it has none) and formats their cells, reads and writes cells by
 // row handle, styles and custom-draws cells while the grid paints them (a track bar cell as a slider),
 // shows a cell's repository item as an editor over the cell when clicked, raises the row menu on a
-// right click and exports to .xlsx (through the spreadsheet stand-in) and .csv. Master-detail is not
-// shown: no detail views are made.
+// right click, selects rows, saves and restores its column layout as XML and exports to .xlsx (through the
+// spreadsheet stand-in) and .csv. Master-detail is not shown: no detail views are made.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -12,6 +12,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using DevExpress.Utils;
 using DevExpress.Utils.Drawing;
 using DevExpress.Utils.Menu;
@@ -189,6 +190,28 @@ namespace DevExpress.XtraGrid.Views.Grid
             CellValueChanged?.Invoke(this, new CellValueChangedEventArgs(rowHandle, column, value));
         }
         public void MoveLast() => FocusedRowHandle = RowCount - 1;
+        public void SelectRow(int rowHandle) { if (rowHandle >= 0 && rowHandle < RowCount) Grid.Rows[rowHandle].Selected = true; }
+        public void UnselectRow(int rowHandle) { if (rowHandle >= 0 && rowHandle < RowCount) Grid.Rows[rowHandle].Selected = false; }
+        public void SelectAll() => Grid?.SelectAll();
+        public void ClearSelection() => Grid?.ClearSelection();
+
+        /// <summary>Writes each column's field, place, visibility and width as XML.</summary>
+        public void SaveLayoutToXml(string path) =>
+            new XElement("Layout", Grid.Columns.Cast<DataGridViewColumn>().Select(c => new XElement("Column", new XAttribute("Field", c.DataPropertyName),
+                new XAttribute("Index", c.DisplayIndex), new XAttribute("Visible", c.Visible), new XAttribute("Width", c.Width)))).Save(path);
+
+        /// <summary>Gives the grid's columns of the saved fields their saved place, visibility and width.</summary>
+        public void RestoreLayoutFromXml(string path)
+        {
+            foreach (var saved in XElement.Load(path).Elements("Column"))
+            {
+                var col = Grid.Columns.Cast<DataGridViewColumn>().FirstOrDefault(c => c.DataPropertyName == (string)saved.Attribute("Field"));
+                if (col == null) continue;
+                col.DisplayIndex = Math.Min((int)saved.Attribute("Index"), Grid.Columns.Count - 1);
+                col.Visible = (bool)saved.Attribute("Visible");
+                col.Width = (int)saved.Attribute("Width");
+            }
+        }
         public void BeginUpdate() { }
         public void EndUpdate() => Grid?.Refresh();
         public void Invalidate() { if (!_styling) Grid?.Invalidate(); }

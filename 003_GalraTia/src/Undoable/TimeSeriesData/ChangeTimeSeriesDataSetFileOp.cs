@@ -25,7 +25,7 @@ namespace GalraTia.Undoable.TimeSeriesData
         {
             if ( NewSelectedStatus != DataNodeEnabledStatus.Preserve )
             {
-                File.IsActive = NewSelectedStatus == DataNodeEnabledStatus.Enabled;
+                File.IsActive = NewSelectedStatus == DataNodeEnabledStatus.Enable;
             }
             return new[] { ModelChangeDescriptor.UNKNOWN };
         }
@@ -38,7 +38,7 @@ namespace GalraTia.Undoable.TimeSeriesData
         {
             if ( NewSelectedStatus != DataNodeEnabledStatus.Preserve )
             {
-                File.IsActive = NewSelectedStatus != DataNodeEnabledStatus.Enabled;
+                File.IsActive = NewSelectedStatus != DataNodeEnabledStatus.Enable;
             }
             return new[] { ModelChangeDescriptor.UNKNOWN };
         }
