@@ -48,7 +48,7 @@ namespace Northwoods.Go
 
     /// <summary>The objects a view shows: enumerates the top-level objects of all layers, bottom to top.</summary>
     [Serializable]
-    public class GoDocument : IEnumerable<GoObject>
+    public class GoDocument : IGoCollection
     {
         [NonSerialized] internal readonly List<GoView> Views = new List<GoView>();
         readonly List<GoLayer> myLayers = new List<GoLayer>();

@@ -1,7 +1,8 @@
 // Stand-in for Northwoods.Go's GoView on a WinForms Control: paints its document's layers with
 // GDI+, zooms (DocScale), scrolls (DocPosition), shows and snaps to a grid, keeps the selection
 // with handles, runs the mouse tools, edits text in place, copies and pastes, takes dropped
-// objects; plus GoSelection, GoGrid, the view's event args and enums, and GoContextMenu.
+// objects, makes bitmaps of objects (metafiles not offered); plus GoSelection, GoGrid, the view's
+// event args and enums, and GoContextMenu.
 // Written from this program's callers; own code.
 using System;
 using System.Collections.Generic;
@@ -239,6 +240,44 @@ namespace Northwoods.Go
                 foreach (var obj in layer)
                     if (obj.Visible && RectangleF.Inflate(obj.Bounds, 10, 10).IntersectsWith(clip)) obj.Paint(g, this);
         }
+        /// <summary>A picture of coll's objects within bounds (document coordinates) at scale; paper fills the view's background colour.</summary>
+        public Bitmap GetBitmapFromCollection(IGoCollection coll, RectangleF bounds, float scale, bool paper)
+        {
+            var bmp = new Bitmap(Math.Max(1, (int)Math.Ceiling(bounds.Width * scale)), Math.Max(1, (int)Math.Ceiling(bounds.Height * scale)));
+            using (var g = Graphics.FromImage(bmp))
+            {
+                g.Clear(paper ? BackColor : Color.Transparent);
+                g.SmoothingMode = SmoothingMode.AntiAlias;
+                g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
+                g.ScaleTransform(scale, scale);
+                g.TranslateTransform(-bounds.X, -bounds.Y);
+                var objs = coll.Where(o => o.CanView() && o.Printable).ToList();
+                foreach (var obj in objs) obj.Paint(g, this);
+                // Controls are windows, not painted by their objects: draw each into the picture.
+                IEnumerable<GoObject> All(GoObject o) => o is GoGroup gr ? gr.SelectMany(All).Prepend(o) : new[] { o };
+                foreach (var gc in objs.SelectMany(All).OfType<GoControl>().Where(o => o.CanView()))
+                {
+                    var c = gc.GetControl(this);
+                    if (c != null && c.Width > 0 && c.Height > 0) using (var img = PictureOf(c)) g.DrawImage(img, gc.Bounds);
+                }
+            }
+            return bmp;
+        }
+        // Mono's DrawToBitmap draws the control alone, so its children are drawn over it, bottom one first.
+        static Bitmap PictureOf(Control c)
+        {
+            var bmp = new Bitmap(Math.Max(1, c.Width), Math.Max(1, c.Height));
+            c.DrawToBitmap(bmp, new Rectangle(Point.Empty, bmp.Size));
+            using (var g = Graphics.FromImage(bmp))
+                foreach (var child in c.Controls.Cast<Control>().Where(x => x.Visible).Reverse())
+                    using (var img = PictureOf(child)) g.DrawImage(img, child.Left, child.Top);
+            return bmp;
+        }
+        // libgdiplus records no metafile contents and saves metafiles as PNG, so neither is offered.
+        public System.Drawing.Imaging.Metafile GetMetafileFromCollection(IGoCollection coll, RectangleF bounds, float scale, bool paper)
+            => throw new NotSupportedException("Diagrams cannot be exported as EMF or WMF here; export them as SVG or PNG.");
+        public void SaveMetafile(System.Drawing.Imaging.Metafile mf, string path)
+            => throw new NotSupportedException("Diagrams cannot be exported as EMF or WMF here; export them as SVG or PNG.");
         protected virtual void PaintSelection(Graphics g)
         {
             foreach (var obj in Selection)

@@ -5,9 +5,11 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using GalraTia;
 using GalraTia.Diagrams;
+using GalraTia.Diagrams.DiagramCustomControls;
 using GalraTia.Diagrams.DiagramTools;
 using GalraTia.Undoable;
 using GarveRo;
+using Northwoods.Go;
 using Northwoods.Go.Svg;
 using SynoLio;
 using Xunit;
@@ -318,5 +320,41 @@ namespace Tests.GalraTia
             }
             File.Delete(path);
         }
+
+        [Fact]
+        public void ExportedPicturesOfADiagramShowItsButton()
+        {
+            using (var form = new System.Windows.Forms.Form { Size = new Size(600, 500) })
+            {
+                form.Controls.Add(_view);
+                form.Show();
+                _view.AddControlNode(NodeTypes.Button, name => new VButton(name), new PointF(200, 150));
+                var control = (GoControl)_view.Document.OfType<ICustomControlNode>().Single().ContainedControl;
+                System.Windows.Forms.Application.DoEvents();
+                var path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".svg");
+
+                var exporter = new GoSvgWriter();
+                exporter.AddTransformer(new GeneratorGoCustomControlNode<GoCustomControlNode<GoCustomControl<ButtonControl>>>());
+                exporter.View = _view;
+                exporter.Generate(path);
+
+                var svg = System.Xml.Linq.XDocument.Load(path);
+                File.Delete(path);
+                Assert.Contains(svg.Descendants(), e => e.Name.LocalName == "tspan" && e.Value == "Button1");
+                var image = svg.Descendants().Single(e => e.Name.LocalName == "image");
+                Assert.Equal(control.Left, float.Parse(image.Attribute("x").Value, System.Globalization.CultureInfo.InvariantCulture), 1);
+                var png = System.Convert.FromBase64String(image.Attribute("href").Value.Substring("data:image/png;base64,".Length));
+                using (var picture = new Bitmap(new MemoryStream(png)))
+                    Assert.True(Colours(picture, new Rectangle(Point.Empty, picture.Size)) > 2);
+
+                var rect = _view.Document.ComputeBounds();
+                using (var bitmap = _view.GetBitmapFromCollection(_view.Document, rect, 1f, true))
+                    Assert.True(Colours(bitmap, Rectangle.Round(new RectangleF(control.Left - rect.X, control.Top - rect.Y, control.Width, control.Height))) > 2);
+                Assert.Throws<System.NotSupportedException>(() => _view.GetMetafileFromCollection(_view.Document, rect, 1f, true));
+            }
+        }
+
+        private static int Colours(Bitmap b, Rectangle r)
+            => (from x in Enumerable.Range(r.X, r.Width) from y in Enumerable.Range(r.Y, r.Height) select b.GetPixel(x, y).ToArgb()).Distinct().Count();
     }
 }
