@@ -39,7 +39,7 @@ namespace SynoLio
     /// </summary>
     public interface IModelSaveList : ICloneable
     {
-        string Name { get; }
+        string Name { get; set; }
         string Guid { get; }
         List<IModelSaveListItem> Items { get; }
         bool SaveMacroVariables { get; }

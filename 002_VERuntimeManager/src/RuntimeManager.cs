@@ -104,6 +104,7 @@ namespace VE_RuntimeManager
                     ExceptionDispatchInfo.Capture(exception).Throw();
                 }
                 // Only reached when Run returned without throwing.
+                irta.LastMemTabularResults = scenarioResult;
                 yield return scenarioResult!;
                 if (_abort)
                 {
@@ -174,6 +175,7 @@ namespace VE_RuntimeManager
         public void Abort()
         {
             _abort = true;
+            if (_currentTask is { } task) task.Adapter.IsEnabled = false;
             _currentTask?.Abort();
         }
 

@@ -358,10 +358,13 @@ namespace GarveRo
         public GlobalTimeSeriesDataSet GlobalTimeSeriesDataSet { get; set; }
         public DefaultModelDataSet DefaultDataSet { get; } = new DefaultModelDataSet();
         public DefaultTimeSeriesDataSet DefaultTimeSeriesDataSet { get; } = new DefaultTimeSeriesDataSet();
+        /// <summary>
+        /// Data entity types made from data source mappings.
+        /// </summary>
+        public List<DataEntityTypes.ModelDataEntityType> DataEntityTypes { get; } = new List<DataEntityTypes.ModelDataEntityType>();
+        public HarvestSchemaDesign HarvestSchemaDesign { get; } = new HarvestSchemaDesign();
         public IModelDataSet ActiveDataSet { get; set; }
         public IModelDataSet ActiveTimeSeriesDataSet { get; set; }
-        /// <summary>The data entity types made from data file mappings.</summary>
-        public List<DataEntityTypes.ModelDataEntityType> DataEntityTypes { get; } = new List<DataEntityTypes.ModelDataEntityType>();
 
         /// <summary>
         /// Fired by the edits of the input and time series data sets, for the views that list them.

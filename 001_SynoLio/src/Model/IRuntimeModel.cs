@@ -53,7 +53,7 @@ namespace SynoLio.Model
     /// <summary>
     /// Thrown when a run is stopped on request.
     /// </summary>
-    public class RuntimeAbortException : Exception
+    public class RuntimeAbortException : VenUtils.RuntimeExceptionBase
     {
         public RuntimeAbortException() : base("The run was aborted.")
         {

@@ -14,6 +14,15 @@ namespace VenUtils.ExtensionMethods
                 action();
         }
 
+        /// <summary>Posts the action to the control's thread, or runs it at once when already on it.</summary>
+        public static void BeginInvokeIfRequired(this Control control, Action action)
+        {
+            if (control.InvokeRequired)
+                control.BeginInvoke(action);
+            else
+                action();
+        }
+
         /// <summary>Whether the span holds a part of a day (hours, minutes, ...), not whole days only.</summary>
         public static bool HasDayFractions(this TimeSpan span) => span.Ticks % TimeSpan.TicksPerDay != 0;
     }

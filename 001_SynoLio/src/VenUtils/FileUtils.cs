@@ -121,6 +121,17 @@ namespace VenUtils
             return string.IsNullOrEmpty(path) ? null : path;
         }
 
+        /// <summary>
+        /// The full path of a file stored relative to the base directory (as GetRelativePath gives
+        /// it); a rooted path is returned as it is.
+        /// </summary>
+        public static string GetAbsolutePath(string filePath, string baseDirPath)
+        {
+            if (string.IsNullOrEmpty(filePath) || string.IsNullOrEmpty(baseDirPath) || IsRooted(filePath))
+                return filePath;
+            return Path.GetFullPath(Path.Combine(baseDirPath, filePath.Replace('\\', Path.DirectorySeparatorChar)));
+        }
+
         private static bool IsRooted(string path)
         {
             return path.StartsWith("/") || path.StartsWith("\\") || (path.Length >= 2 && path[1] == ':');

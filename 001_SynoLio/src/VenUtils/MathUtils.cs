@@ -58,9 +58,20 @@ namespace VenUtils
     /// Thrown when a run that is part of an analysis (sensitivity or optimization) fails, to end
     /// the analysis with the failure's message.
     /// </summary>
-    public class RuntimeOptimizationException : Exception
+    public class RuntimeOptimizationException : RuntimeExceptionBase
     {
         public RuntimeOptimizationException(string message)
+            : base(message)
+        {
+        }
+    }
+
+    /// <summary>
+    /// Base of the exceptions a run throws to end itself; the main window leaves them alone.
+    /// </summary>
+    public class RuntimeExceptionBase : Exception
+    {
+        public RuntimeExceptionBase(string message)
             : base(message)
         {
         }

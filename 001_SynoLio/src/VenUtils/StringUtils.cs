@@ -120,5 +120,10 @@ namespace VenUtils
         {
             return dateTime.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture);
         }
+
+        /// <summary>
+        /// Eleven random lower-case letters and digits, e.g. to set a backup file's name apart.
+        /// </summary>
+        public static string GetRandomString() => System.IO.Path.GetRandomFileName().Replace(".", "");
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Reflection;
+using GarveRo.FolderHierarchy;
 using VentityGlobals;
 
 namespace GalraTia.AppMain;

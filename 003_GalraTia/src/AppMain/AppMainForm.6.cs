@@ -196,13 +196,13 @@ namespace GalraTia.AppMain
 					{
 						var e = new VRunConfigError(VErrorStatus.Error,
 							"Harvest Schema design space is not fully partitioned - no scnearios to run. Please ensure all pipeline model collections/ entity type are referenced in the harvest schema");
-						ModelDoc.ModelObj.ErrorKeeper.AddError(e);
+						ModelDoc.ModelObj.ErrorKeeper.Add(e);
 					}
 					else
 					{
 						var e = new VRunConfigError(VErrorStatus.Error,
 							"Unexpected exception - nothing to run, consider saving your model for diagnostic");
-						ModelDoc.ModelObj.ErrorKeeper.AddError(e);
+						ModelDoc.ModelObj.ErrorKeeper.Add(e);
 					}
 				}
 

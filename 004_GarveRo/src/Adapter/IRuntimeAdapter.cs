@@ -13,5 +13,13 @@ namespace GarveRo.Adapter
 		/// </summary>
 		List<string> LibraryDependencies { get; }
 		List<string> NamespaceIncludes { get; }
+		/// <summary>
+		/// Cleared when the run over this adapter is aborted.
+		/// </summary>
+		bool IsEnabled { get; set; }
+		/// <summary>
+		/// The last result the run gave, kept in memory for the clipboard and the results workbook.
+		/// </summary>
+		SynoLio.Results.ScenarioResult LastMemTabularResults { get; set; }
 	}
 }

@@ -36,6 +36,8 @@ namespace GarveRo.Adapter
         public VErrorStatus ErrorStatus { get; set; }
         public bool SaveMacroVariables { get; set; }
         public string ModelNamespaceSuffix { get; private set; }
+        public bool IsEnabled { get; set; } = true;
+        public SynoLio.Results.ScenarioResult LastMemTabularResults { get; set; }
 
         readonly List<string> m_namespaceIncludes = new List<string>(AppGlobals.DefaultCodeNamespaces);
 

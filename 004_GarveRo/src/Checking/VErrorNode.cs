@@ -81,8 +81,8 @@ namespace GarveRo.Checking
         //---------------------------------------------------------------------------------------------------------------------
         private readonly string _sourceDescription;
         /// <summary>
-        /// Run configuration errors are always created with Warn severity and have no model tree
-        /// node as their source.
+        /// Run configuration errors made for a config have Warn severity; none has a model tree
+        /// node as its source.
         /// </summary>
         private readonly string _errorDescription;
         //---------------------------------------------------------------------------------------------------------------------
@@ -91,6 +91,15 @@ namespace GarveRo.Checking
         {
             // For example cfgName Base gives: Run Configuration "Base".
             _sourceDescription = "Run Configuration \"" + cfgName + "\"";
+            _errorDescription = errorDescription;
+        }
+        /// <summary>
+        /// An error of the run as a whole, of the given severity, not tied to one config.
+        /// </summary>
+        public VRunConfigError (VErrorStatus severity, string errorDescription) :
+                 base (severity)
+        {
+            _sourceDescription = "Run Configuration";
             _errorDescription = errorDescription;
         }
         //---------------------------------------------------------------------------------------------------------------------
