@@ -79,7 +79,7 @@ namespace GalraTia
                     string newModelPath = location + "\\" + name;
                     return !Directory.Exists(newModelPath) && !File.Exists(newModelPath);
                 },
-                tryBaseNameFirst: !customNameProvided,
+                tryBaseNameFirst: customNameProvided,
                 nextSuffix: suffixNum,
                 suffixSeparator: " ",
                 false
