@@ -30,10 +30,26 @@ namespace GalraTia
             _timer = new Timer { Interval = TIMER_UPDATE_INTERVAL };
             _timer.Tick += TimerOnTick;
             _currentStatusLabel.Text = "Model compiling...";
+            // Shown modally too, so the timer starts with the window and stops when it closes.
+            Shown += (s, e) => _timer.Start();
+            FormClosed += (s, e) => _timer.Stop();
+        }
+
+        private VE_RuntimeManager.RuntimeTaskBase _task;
+
+        /// <summary>
+        /// The run manager began the task; its model is read once its run has made it.
+        /// </summary>
+        public void RunStarted(VE_RuntimeManager.RuntimeTaskBase task)
+        {
+            if (_task != null)
+                _totalProgressBar.Position++;
+            _task = task;
         }
 
         private void TimerOnTick(object sender, EventArgs eventArgs)
         {
+            _model = _task?.Model;
             if (_model == null)
             {
                 return;

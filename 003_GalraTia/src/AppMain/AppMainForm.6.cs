@@ -114,6 +114,8 @@ namespace GalraTia.AppMain
                 DoShowTaskProgressPane(true);
             }
 
+            abortModelToolButton.Enabled = true; // Stop Simulation works while the run goes
+
             // The run executes on a thread-pool task so the UI thread stays free to pump the
             // progress dialog and the abort button. The captured locals are written on the worker
             // and read only inside the Invoke callback below, which runs after the worker has

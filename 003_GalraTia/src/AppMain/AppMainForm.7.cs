@@ -40,6 +40,8 @@ namespace GalraTia.AppMain
         #region IRuntimeAccessibleApp Methods
         public void RuntimeTaskCreated(object task)
         {
+            // The run progress window, when one is open, follows the task's model.
+            BeginInvoke(new Action(() => Application.OpenForms.OfType<ModelRunProgressBar>().ToList().ForEach(bar => bar.RunStarted(task as RuntimeTaskBase))));
             // The task-progress list is notified even when optimization progress panels are turned
             // off; the two settings are independent.
             if (VE_RuntimeManager.RuntimeSettings.Settings.SimulationSettings.ShowTaskProgress)

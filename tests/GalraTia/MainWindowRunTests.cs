@@ -1,0 +1,150 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DevExpress.XtraBars;
+using GalraTia;
+using GalraTia.AppMain;
+using GalraTia.DataMapping;
+using GalraTia.RunConfig;
+using ClosedXML.Excel;
+using GarveRo;
+using SynoLio;
+using SynoLio.Results;
+using VE_RuntimeManager;
+using Xunit;
+
+namespace Tests.GalraTia
+{
+    /// <summary>
+    /// Runs and data sources driven from the main window as its menu items and panes drive them.
+    /// </summary>
+    [Collection("Model documents")]
+    public class MainWindowRunTests
+    {
+        private static T Field<T>(AppMainForm form, string name) =>
+            (T)typeof(AppMainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+
+        private static void Handler(AppMainForm form, string name) =>
+            typeof(AppMainForm).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, null });
+
+        private static IEnumerable<Control> All(Control control) =>
+            control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+
+        private static void WaitFor(Func<bool> done)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!done() && clock.Elapsed < TimeSpan.FromSeconds(60))
+                Application.DoEvents();
+        }
+
+        /// <summary>
+        /// People whose Savings earn a tenth a year, Ann with 100 in the built-in table.
+        /// </summary>
+        private static AppMainForm OpenSavers()
+        {
+            var dir = AppDataFolder.NewModelDir("Savers");
+            var doc = ModelDocument.MakeEmptyModelAtDir("Savers", dir);
+            var person = new EntityType("Person");
+            doc.ModelObj.AddEntityType(person);
+            person.AddItem(new VAttribute("Id", isKey: true));
+            person.AddItem(new StockVariable("Savings") { EquationText = "0" });
+            person.AddItem(new FlowVariable("Interest") { EquationText = "Savings * 0.1", ToStock = "Savings" });
+            var file = BuiltinDataSetFile.makeNew(doc.ModelObj);
+            file.IsActive = true;
+            var row = file.Data["Person"].AddInputData("Ann");
+            row["Id"] = "Ann";
+            row[file.Data["Person"].GetColumnForItem("Savings")] = 100.0;
+            row.Enabled = true;
+            doc.ModelObj.GlobalDataSet.Files.Add(file);
+            doc.ModelObj.ActiveDataSet = doc.ModelObj.GlobalDataSet;
+            doc.ModelObj.RunConfigs.Clear();
+            doc.ModelObj.RunConfigs.Add(new ModelRunConfig { Name = "Base", FinalTime = 4, Timestep = 1, FinalSaveTime = 4, SaveTimeStep = 1 });
+            doc.Save();
+            var form = new AppMainForm(dir + Path.DirectorySeparatorChar) { Size = new System.Drawing.Size(1400, 900) };
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        [Fact]
+        public void ARunConfiguredAndStartedFromTheToolbarIsNamedOverwrittenAndListedInTheResultsMenu()
+        {
+            RuntimeSettings.Settings.SimulationSettings.ShowGuiProgress = true;
+            try
+            {
+                using (var form = OpenSavers())
+                {
+                    Handler(form, "ConfigureRunMenuItem_ItemClick");
+                    Assert.Single(Application.OpenForms.Cast<Form>().SelectMany(All).OfType<ModelMultiRunConfigurationContol>());
+
+                    Field<BarEditItem>(form, "runNameTextBox").EditValue = "Rich";
+                    ScenarioResult first = null;
+                    foreach (var overwrite in new[] { false, false, true })
+                    {
+                        first = first ?? form.ModelDoc.ModelRunResults.FirstOrDefault();
+                        Field<BarCheckItem>(form, "overwriteCheckBox").Checked = overwrite;
+                        int runs = form.ModelDoc.ModelRunResults.Count();
+                        Handler(form, "RunModelToolButton_ItemClick");
+                        WaitFor(() => !Field<BarItem>(form, "abortModelToolButton").Enabled);
+                        Assert.Equal(overwrite ? runs : runs + 1, form.ModelDoc.ModelRunResults.Count());
+                    }
+
+                    var results = form.ModelDoc.ModelRunResults.ToList();
+                    // Without the run roster a name is not numbered; overwriting replaces the first of that name.
+                    Assert.Equal(new[] { "Rich Base", "Rich Base" }, results.Select(r => r.ScenarioName));
+                    Assert.DoesNotContain(first, results);
+                    var savings = results[1].ModelData.GetEntityTypeData("Person");
+                    Assert.Equal(146.41, savings.Entities.Single().VariableValues(savings.GetVariableIndex("Savings").Value)[4], 6);
+                    var menu = Field<BarSubItem>(form, "mnuViewModelRunResults");
+                    Assert.Equal(new[] { "Rich Base", "Rich Base" }, menu.ItemLinks.Select(l => l.Item.Caption));
+                    Assert.Empty(Application.OpenForms.OfType<ModelRunProgressBar>());
+                }
+            }
+            finally
+            {
+                RuntimeSettings.Settings.SimulationSettings.ShowGuiProgress = false;
+                // The run manager keeps the app of its last run for later runs given none; this window is gone.
+                typeof(RuntimeManager).GetProperty("App", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            }
+        }
+
+        [Fact]
+        public void ABuiltInTableOpensAndAnExcelFileMappedFromTheWindowMakesItsDataEntityType()
+        {
+            using (var form = OpenSavers())
+            {
+                var builtin = form.ModelDoc.ModelObj.GlobalDataSet.Files.OfType<BuiltinDataSetFile>().Single();
+                form.ActivateOrCloseControlByGuid(typeof(DataSourceBuiltinControl), builtin.UniqueID, true, false);
+                Assert.Single(Application.OpenForms.Cast<Form>().SelectMany(All).OfType<DataSourceBuiltinControl>());
+
+                var path = Path.Combine(form.ModelDoc.StorageDirPath, "Prices.xlsx");
+                using (var workbook = new XLWorkbook())
+                {
+                    var sheet = workbook.AddWorksheet("Market");
+                    sheet.Cell(1, 1).Value = "DateTime";
+                    sheet.Cell(1, 2).Value = "Region";
+                    sheet.Cell(1, 3).Value = "Price";
+                    sheet.Cell(2, 1).Value = 0;
+                    sheet.Cell(2, 2).Value = "North";
+                    sheet.Cell(2, 3).Value = 10;
+                    workbook.SaveAs(path);
+                }
+                var file = new ExternalDataSetFile(path, form.ModelDoc.StorageDirPath) { IsActive = true };
+                form.ModelDoc.ModelObj.GlobalTimeSeriesDataSet.Files.Add(file);
+                form.DoShowDataSourceMappingControl(file);
+                var mapper = Application.OpenForms.Cast<Form>().SelectMany(All).OfType<DataSourceMappingControl>().Single();
+                All(mapper).OfType<TextBox>().Single().Text = "Market";
+                form.DoCreateDataEntityTypesOfMapping(file.Mapping);
+
+                var market = form.ModelDoc.ModelObj.EntityTypeByName("Market");
+                Assert.True(market.IsDataEntity);
+                Assert.Equal(new[] { "Region" }, market.KeyAttributes.Select(a => a.Name));
+                Assert.Equal(new[] { "Price Raw" }, market.AllVariables.Select(v => v.Name));
+            }
+        }
+    }
+}
