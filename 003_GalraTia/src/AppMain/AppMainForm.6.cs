@@ -136,7 +136,11 @@ namespace GalraTia.AppMain
                         // -generate model implementation
 
                         foreach (var isr in RuntimeManager.Instance.Run(ModelDoc.CurrentRuntimeContext, rta, this))
-                            Invoke(new Action(() => ModelDoc.AddModelRunResults(isr, ShouldOverWriteResults(), runNameTextBox.EditValue as string)));
+                            Invoke(new Action(() =>
+                            {
+                                ModelDoc.AddModelRunResults(isr, ShouldOverWriteResults(), runNameTextBox.EditValue as string);
+                                if (isr.SensitivityReport != null) ModelDoc.AddReport(isr.SensitivityReport, ShouldOverWriteResults(), runNameTextBox.EditValue as string);
+                            }));
 
                         // The dialog may already have been closed by the user or disposed. The
                         // guard avoids invoking on a dead handle. Close is marshalled because this
