@@ -485,7 +485,7 @@ namespace GalraTia.AppMain
             }
 
             if (v != null)
-                v.Activate();
+                _windowKeeper.Activate(new WinFinderByContent(v));
 
 
 

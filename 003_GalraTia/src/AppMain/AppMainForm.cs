@@ -331,6 +331,8 @@ namespace GalraTia.AppMain
         public AppMainForm()
         {
             InitializeComponent();
+            // Mono lays out no docked child of an auto-sized form once it is shown.
+            AutoSize = false;
 
             syntheSimModeToolStripMenuItem.Visibility = BarItemVisibility.Never;
 

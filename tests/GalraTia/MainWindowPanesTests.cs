@@ -1,0 +1,190 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using GalraTia;
+using GalraTia.AppMain;
+using GalraTia.AppMain.WinFinders;
+using GalraTia.DataVisualization;
+using GalraTia.StyleSheet;
+using GalraTia.Units;
+using GalraTia.Diagrams;
+using GalraTia.Diagrams.DiagramTools;
+using GalraTia.ModelOverview;
+using GalraTia.Undoable;
+using GarveRo;
+using Xunit;
+
+namespace Tests.GalraTia
+{
+    /// <summary>
+    /// Diagrams and panes opened and driven from the main window's menus and toolbar.
+    /// </summary>
+    [Collection("Model documents")]
+    public class MainWindowPanesTests
+    {
+        private static void Call(AppMainForm form, string handler) =>
+            typeof(AppMainForm).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, null });
+
+        private static T Field<T>(object owner, string name) =>
+            (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+
+        private static IList<Control> Open(AppMainForm form, Type paneType) =>
+            Field<AppWinKeeper>(form, "_windowKeeper").GetWindowPanes(new WinFinderByTypes(false, true, paneType));
+
+        private static DiagramForm ActiveDiagram(AppMainForm form) => (DiagramForm)Field<AppWinKeeper>(form, "_windowKeeper").ActiveView;
+
+        private static AppMainForm ShowWithModel()
+        {
+            var dir = AppDataFolder.NewModelDir("Shop");
+            var doc = ModelDocument.MakeEmptyModelAtDir("Shop", dir);
+            var undo = new UndoManager();
+            undo.Do(new NewEntityTypeOp(doc, "Person"));
+            undo.Do(new NewEntityTypeOp(doc, "Town"));
+            doc.Save();
+            var form = new AppMainForm(dir + Path.DirectorySeparatorChar) { Size = new Size(1400, 900) };
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        /// <summary>Shows a modal window through its handler, closing it once it is open (or answering it).</summary>
+        private static Type ShowModal(AppMainForm form, string handler, Action<Form> answer = null)
+        {
+            Type shown = null;
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                var modal = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+                if (modal == null) return;
+                timer.Stop();
+                shown = modal.GetType();
+                if (answer != null) answer(modal); else modal.DialogResult = DialogResult.Cancel;
+            };
+            timer.Start();
+            Call(form, handler);
+            timer.Dispose();
+            return shown;
+        }
+
+        [Fact]
+        public void ThePaneMenuItemsOpenEachPaneOnceAndAboutAndLicensingInfoOpen()
+        {
+            using (var form = ShowWithModel())
+            {
+                var panes = new (string Handler, Type Pane)[]
+                {
+                    ("ModelOverviewMenuItem_ItemClick", typeof(ModelOverviewPane)),
+                    ("ScenarioEntityOverviewPaneMenuItem_ItemClick", typeof(ScenarioEntityOverviewPane)),
+                    ("UnitsManagerMenuItem_ItemClick", typeof(UnitsManagerPane)),
+                    ("ErrorListMenuItem_ItemClick", typeof(ErrorListPane)),
+                    ("StyleChooserToolStripMenuItem_ItemClick", typeof(StyleChooserPane)),
+                    ("ConsoleMenuItem_ItemClick", typeof(ConsolePane)),
+                    ("TaskProgressMenuItem_ItemClick", typeof(TaskProgressPane)),
+                };
+                foreach (var (handler, pane) in panes)
+                {
+                    Call(form, handler);
+                    Call(form, handler);
+                    Application.DoEvents();
+                    Assert.Single(Open(form, pane));
+                }
+
+                Assert.Equal(typeof(AboutBox), ShowModal(form, "AboutAppMenuItem_ItemClick"));
+                Assert.Equal(typeof(LicenseBox), ShowModal(form, "LicensingMenuItem_ItemClick"));
+            }
+        }
+
+        [Fact]
+        public void DiagramsOpenAreEditedThroughTheirWindowsAndTheMainWindowGoesBackAndForthBetweenThem()
+        {
+            using (var form = ShowWithModel())
+            {
+                var person = form.ModelDoc.ModelObj.EntityTypeByName("Person");
+                var town = form.ModelDoc.ModelObj.EntityTypeByName("Town");
+                form.DoOpenDiagram(person.MyTag);
+                var view = ActiveDiagram(form).MyView;
+                Assert.Same(person.GetDiagram("Main"), view.MyDiagram);
+
+                var tool = new CreateNodeTool(view, BasicNode.CreateStockNode());
+                view.Tool = tool;
+                view.LastInput.DocPoint = new PointF(120, 90);
+                tool.DoMouseUp();
+                var aux = view.AddNewNode(NodeTypes.Auxiliary, new PointF(300, 90));
+                new CreateLinkTool(view, false).DoNewLink(view.GetBasicNode(view.MyDiagram.AllNodes.First().PartID).Port, view.GetBasicNode(aux.PartID).Port);
+                Assert.Single(view.MyDiagram.AllLinks);
+                view.Selection.Select(view.GetBasicNode(aux.PartID));
+                view.DeleteSelectedItems(true);
+                Assert.Null(person.GetVariable("Auxiliary 1"));
+                Call(form, "UndoMenuItem_ItemClick");
+                Assert.NotNull(person.GetVariable("Auxiliary 1"));
+
+                view.SelectAll();
+                Call(form, "CopyMenuItem_ItemClick");
+                form.DoOpenDiagram(town.MyTag);
+                Assert.Same(town.GetDiagram("Main"), ActiveDiagram(form).MyView.MyDiagram);
+                Call(form, "PasteMenuItem_ItemClick");
+                Assert.Equal(new[] { "Auxiliary 1", "Stock 1" }, town.AllVariables.Select(v => v.Name).OrderBy(n => n));
+
+                Call(form, "prevDiagramToolButton_ItemClick");
+                Assert.Same(person, ActiveDiagram(form).MyOwner);
+                Call(form, "nextDiagramToolButton_ItemClick");
+                Assert.Same(town, ActiveDiagram(form).MyOwner);
+            }
+        }
+
+        [Fact]
+        public void PresentationViewModesSlidersAndImageExportWorkOnTheActiveDiagram()
+        {
+            using (var form = ShowWithModel())
+            {
+                var person = form.ModelDoc.ModelObj.EntityTypeByName("Person");
+                form.DoOpenDiagram(person.MyTag);
+                var diagram = ActiveDiagram(form);
+                diagram.MyView.AddNewNode(NodeTypes.Stock, new PointF(100, 100));
+                diagram.MyView.AddControlNode(NodeTypes.MultiSlider, name => new VMultiSlider(name) { BoundVar = "Person.Stock 1", EntityTypeName = "Person" }, new PointF(300, 200));
+                var slider = new VSlider("Slider1") { BoundVar = "Stock 1", InitialValue = "10" };
+                form.DoUndoableOperation(new AddControlDefinitionToCapsuleOp(form.ModelDoc, person.MyTag, slider));
+                var title = form.Text;
+
+                Call(form, "ConsoleMenuItem_ItemClick");
+                Call(form, "App_Mode_Click");
+                Assert.Equal(title + " - Application Mode", form.Text);
+                Assert.Empty(Open(form, typeof(ConsolePane)));
+                Assert.False(Field<Control>(diagram, "diagramNodesPalettePane1").Visible);
+                Call(form, "Design_Mode_Click");
+                Assert.Equal(title, form.Text);
+                Assert.Single(Open(form, typeof(ConsolePane)));
+                Assert.True(Field<Control>(diagram, "diagramNodesPalettePane1").Visible);
+
+                var gui = diagram.MyInputDataFromGuiManager;
+                gui.AddInputDataFromSlider(person.MyTag, slider.Name, "Person", "p1");
+                gui.UpdateInputDataFromSlider(slider.Name, "42");
+                Call(form, "saveSlidersButton_ItemClick");
+                Assert.Equal("42", slider.InitialValue);
+                Call(form, "UndoMenuItem_ItemClick");
+                Assert.Equal("10", slider.InitialValue);
+                gui.AddInputDataFromMultiSlider(person.MyTag, "stock_1", "p1", "Person", "p1", "MultiSlider1", null, null);
+                Call(form, "ResetSlidersToolButton_ItemClick");
+                Assert.Empty(gui.InputDataFromMultiSlider);
+
+                var file = Path.Combine(AppDataFolder.NewModelDir("Export"), "diagram.png");
+                ShowModal(form, "ExportdiagramMenuItem_ItemClick", dialog =>
+                {
+                    // The file dialog's name box is the plain combo box left empty; its file types box shows the first type.
+                    dialog.Controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.Text == "").Text = file;
+                    dialog.Controls.OfType<Button>().Single(b => b.Text == "Save").PerformClick();
+                });
+                Assert.True(new FileInfo(file).Length > 0);
+
+                Call(form, "PresentationViewMenuItem_ItemClick");
+                Assert.Empty(Open(form, typeof(ConsolePane)));
+                Assert.False(Field<Control>(diagram, "diagramNodesPalettePane1").Visible);
+                Assert.True(diagram.MyView.MyDiagram.AllNodes.Single(n => n.NodeType == NodeTypes.MultiSlider).CaptionHidden);
+            }
+        }
+    }
+}
