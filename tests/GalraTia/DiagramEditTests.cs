@@ -129,6 +129,17 @@ namespace Tests.GalraTia
         }
 
         [Fact]
+        public void SliderAndTextNodesAreMadeAndComeBackWhenTheDiagramIsRebuilt()
+        {
+            _view.AddControlNode(NodeTypes.Slider, name => new VSlider(name), new PointF(100, 80));
+            _view.AddControlNode(NodeTypes.RichText, name => new VRichText(name), new PointF(300, 80));
+
+            _view.UpdateForModelChanges();
+
+            Assert.Equal(new[] { NodeTypes.Slider, NodeTypes.RichText }, _view.Document.OfType<IDiagramNode>().Select(n => n.NodeType).ToArray());
+        }
+
+        [Fact]
         public void TheBackgroundMenuMakesANewButtonNodeUndoably()
         {
             using (var form = new DiagramForm(_doc, _person, Diagram.BI_MAIN_NAME) { App = _view.App })

@@ -60,6 +60,8 @@ namespace GalraTia.Diagrams
                 case NodeTypes.Note: return BasicNode.CreateNote(ownerTag);
                 case NodeTypes.Button: return CreateControlNode<ButtonControl>(nodeType, ownerTag);
                 case NodeTypes.Image: return CreateControlNode<ImageSelector>(nodeType, ownerTag);
+                case NodeTypes.Slider: return CreateControlNode<SliderControl>(nodeType, ownerTag);
+                case NodeTypes.RichText: return CreateControlNode<RichTextCustomControl>(nodeType, ownerTag);
                 case NodeTypes.MultiSlider: return CreateControlNode<MultiSliderControl>(nodeType, ownerTag);
                 case NodeTypes.Plot: return CreateControlNode<Plotting.VLineChartView>(nodeType, ownerTag);
                 case NodeTypes.MultiChart: return CreateControlNode<MultiChartControl>(nodeType, ownerTag);
