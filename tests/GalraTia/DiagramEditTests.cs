@@ -27,18 +27,6 @@ namespace Tests.GalraTia
         private readonly DiagramGoView _view;
         private readonly Capsule _person;
 
-        private class App : RealProxy
-        {
-            private readonly UndoManager _undo;
-            public App(UndoManager undo) : base(typeof(IAppCommandTarget)) { _undo = undo; }
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                if (call.MethodName == nameof(IAppCommandTarget.DoUndoableOperation)) _undo.Do((IUndoable)call.Args[0]);
-                return new ReturnMessage(null, null, 0, call.LogicalCallContext, call);
-            }
-        }
-
         public DiagramEditTests()
         {
             _undo.Do(new NewEntityTypeOp(_doc, "Person"));
@@ -48,7 +36,7 @@ namespace Tests.GalraTia
 
         private DiagramGoView NewView(string diagramName) => new DiagramGoView
         {
-            App = (IAppCommandTarget)new App(_undo).GetTransparentProxy(),
+            App = (IAppCommandTarget)new UndoingApp(_undo).GetTransparentProxy(),
             TheModelDoc = _doc,
             MyOwner = _person,
             MyDiagram = _person.GetDiagram(diagramName),

@@ -24,28 +24,13 @@ namespace Tests.GalraTia
         private readonly DiagramGoView _view;
         private readonly Capsule _person;
 
-        /// <summary>
-        /// The program's command target, doing only the undoable operations the views hand it.
-        /// </summary>
-        private class App : RealProxy
-        {
-            private readonly UndoManager _undo;
-            public App(UndoManager undo) : base(typeof(IAppCommandTarget)) { _undo = undo; }
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                if (call.MethodName == nameof(IAppCommandTarget.DoUndoableOperation)) _undo.Do((IUndoable)call.Args[0]);
-                return new ReturnMessage(null, null, 0, call.LogicalCallContext, call);
-            }
-        }
-
         public DiagramTests()
         {
             _undo.Do(new NewEntityTypeOp(_doc, "Person"));
             _person = _doc.ModelObj.EntityTypeByName("Person");
             _view = new DiagramGoView
             {
-                App = (IAppCommandTarget)new App(_undo).GetTransparentProxy(),
+                App = (IAppCommandTarget)new UndoingApp(_undo).GetTransparentProxy(),
                 TheModelDoc = _doc,
                 MyOwner = _person,
                 MyDiagram = _person.GetDiagram(Diagram.BI_MAIN_NAME),

@@ -22,21 +22,6 @@ namespace Tests.GalraTia
         private readonly EntityType _person;
         private readonly IAppCommandTarget _app;
 
-        /// <summary>
-        /// The program's command target, doing only the undoable operations the panes hand it.
-        /// </summary>
-        private class App : RealProxy
-        {
-            private readonly UndoManager _undo;
-            public App(UndoManager undo) : base(typeof(IAppCommandTarget)) { _undo = undo; }
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                if (call.MethodName == nameof(IAppCommandTarget.DoUndoableOperation)) _undo.Do((IUndoable)call.Args[0]);
-                return new ReturnMessage(null, null, 0, call.LogicalCallContext, call);
-            }
-        }
-
         public InspectorTests()
         {
             _undo.Do(new NewEntityTypeOp(_doc, "Person"));
@@ -48,7 +33,7 @@ namespace Tests.GalraTia
             _undo.Do(new NewCollectionOp(_doc, _person.MyTag, "Friends", new string[0], new string[0]));
             _person.AddItem(new StockVariable("Savings") { EquationText = "100" });
             _person.AddComponentInclusion(new ComponentInclusion("1", "Engine", "car"));
-            _app = (IAppCommandTarget)new App(_undo).GetTransparentProxy();
+            _app = (IAppCommandTarget)new UndoingApp(_undo).GetTransparentProxy();
         }
 
         /// <summary>

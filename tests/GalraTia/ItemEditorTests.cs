@@ -25,28 +25,13 @@ namespace Tests.GalraTia
         private readonly AuxiliaryVariable _income = new AuxiliaryVariable("Income") { EquationText = "100", Units = "Dollars" };
         private readonly AuxiliaryEditPane _pane;
 
-        /// <summary>
-        /// The program's command target, doing only the undoable operations the panes hand it.
-        /// </summary>
-        private class App : RealProxy
-        {
-            private readonly UndoManager _undo;
-            public App(UndoManager undo) : base(typeof(IAppCommandTarget)) { _undo = undo; }
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                if (call.MethodName == nameof(IAppCommandTarget.DoUndoableOperation)) _undo.Do((IUndoable)call.Args[0]);
-                return new ReturnMessage(null, null, 0, call.LogicalCallContext, call);
-            }
-        }
-
         public ItemEditorTests()
         {
             _undo.Do(new NewEntityTypeOp(_doc, "Person"));
             _person = _doc.ModelObj.EntityTypeByName("Person");
             _person.AddItem(new StockVariable("Savings") { EquationText = "100" });
             _person.AddItem(_income);
-            _pane = new AuxiliaryEditPane((IAppCommandTarget)new App(_undo).GetTransparentProxy(), _doc, _person, _income);
+            _pane = new AuxiliaryEditPane((IAppCommandTarget)new UndoingApp(_undo).GetTransparentProxy(), _doc, _person, _income);
         }
 
         private Control Field(string label)
@@ -118,7 +103,7 @@ namespace Tests.GalraTia
             var row = mapping.MappingDataTable.Rows.Add();
             (row["dataEntityFieldName"], row["dataFieldUnits"], row["dataInterpolationType"]) = ("Sales", "Dollars", "None");
             _doc.ModelObj.GlobalTimeSeriesDataSet.Files.Add(new ExternalDataSetFile { Mapping = new ModelDataFileMapping("Shop") { Mappings = new ListOfMappings { mapping } } });
-            return (sales, new DataVariableEditPane((IAppCommandTarget)new App(_undo).GetTransparentProxy(), _doc, _person, sales), row);
+            return (sales, new DataVariableEditPane((IAppCommandTarget)new UndoingApp(_undo).GetTransparentProxy(), _doc, _person, sales), row);
         }
 
         [Fact]

@@ -23,21 +23,6 @@ namespace Tests.GalraTia
         private readonly UndoManager _undo = new UndoManager();
         private readonly CapsuleTag _personTag = CapsuleTag.NewForEntityType("Person");
 
-        /// <summary>
-        /// The program's command target, doing only the undoable operations the views hand it.
-        /// </summary>
-        private class App : RealProxy
-        {
-            private readonly UndoManager _undo;
-            public App(UndoManager undo) : base(typeof(IAppCommandTarget)) { _undo = undo; }
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                if (call.MethodName == nameof(IAppCommandTarget.DoUndoableOperation)) _undo.Do((IUndoable)call.Args[0]);
-                return new ReturnMessage(null, null, 0, call.LogicalCallContext, call);
-            }
-        }
-
         public ModelMapAndStyleTests()
         {
             _undo.Do(new NewEntityTypeOp(_doc, "Person"));
@@ -59,7 +44,7 @@ namespace Tests.GalraTia
         {
             _undo.Do(new NewModelMapOp(_doc, "Overview"));
             var map = _doc.ModelObj.ModelMapByName("Overview");
-            var form = new ModelMapForm(_doc, "Overview") { App = (IAppCommandTarget)new App(_undo).GetTransparentProxy() };
+            var form = new ModelMapForm(_doc, "Overview") { App = (IAppCommandTarget)new UndoingApp(_undo).GetTransparentProxy() };
 
             // The first layout places every capsule and the causal link, and is stored without undo.
             Assert.Equal(new[] { "City", "Firm", "Person" }, form.MyView.Document.OfType<ModelMapGoNode>().Select(n => n.TargetCapsule.Name).OrderBy(s => s));

@@ -32,21 +32,6 @@ namespace Tests.GalraTia
         private readonly Form _form = new Form();
 
         /// <summary>
-        /// The program's command target, doing only the undoable operations the windows hand it.
-        /// </summary>
-        private class App : RealProxy
-        {
-            private readonly UndoManager _undo;
-            public App(UndoManager undo) : base(typeof(IAppCommandTarget)) { _undo = undo; }
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                if (call.MethodName == nameof(IAppCommandTarget.DoUndoableOperation)) _undo.Do((IUndoable)call.Args[0]);
-                return new ReturnMessage(null, null, 0, call.LogicalCallContext, call);
-            }
-        }
-
-        /// <summary>
         /// Keeps the optimization task; a trial whose number is in HoldAt waits for Go.
         /// </summary>
         private class Runs : IRuntimeAccessibleApp
@@ -100,7 +85,7 @@ namespace Tests.GalraTia
 
         private OptimizationProgressControl ShowProgress(bool showAll = false)
         {
-            var control = new OptimizationProgressControl((IAppCommandTarget)new App(_undo).GetTransparentProxy(), _doc, _runs.Task) { ShowAllrecords = showAll };
+            var control = new OptimizationProgressControl((IAppCommandTarget)new UndoingApp(_undo).GetTransparentProxy(), _doc, _runs.Task) { ShowAllrecords = showAll };
             _form.Controls.Add(control);
             _form.Show();
             return control;

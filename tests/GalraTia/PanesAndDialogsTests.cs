@@ -21,21 +21,6 @@ namespace Tests.GalraTia
         private readonly EntityType _person;
         private readonly IAppCommandTarget _app;
 
-        /// <summary>
-        /// The program's command target, doing only the undoable operations the panes hand it.
-        /// </summary>
-        private class App : RealProxy
-        {
-            private readonly UndoManager _undo;
-            public App(UndoManager undo) : base(typeof(IAppCommandTarget)) { _undo = undo; }
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                if (call.MethodName == nameof(IAppCommandTarget.DoUndoableOperation)) _undo.Do((IUndoable)call.Args[0]);
-                return new ReturnMessage(null, null, 0, call.LogicalCallContext, call);
-            }
-        }
-
         public PanesAndDialogsTests()
         {
             _undo.Do(new NewEntityTypeOp(_doc, "Person"));
@@ -43,7 +28,7 @@ namespace Tests.GalraTia
             _undo.Do(new NewAttributeOp(_doc, _person.MyTag, "City Name"));
             _undo.Do(new NewAttributeOp(_doc, _person.MyTag, "Age"));
             _undo.Do(new NewCollectionOp(_doc, _person.MyTag, "Person[]", new string[0], new string[0]));
-            _app = (IAppCommandTarget)new App(_undo).GetTransparentProxy();
+            _app = (IAppCommandTarget)new UndoingApp(_undo).GetTransparentProxy();
         }
 
         [Fact]
