@@ -205,7 +205,8 @@ namespace GalraTia.AppMain
                 if (dlg.DialogResult == DialogResult.OK)
                 {
                     DoUndoableOperation(new NewActionOp(ModelDoc, parentTag, dlg.ItemName));
-                    ShowNewCapsule(parent.GetAction(dlg.ItemName));
+                    // The overview selects no actions; the inspector shows it.
+                    DoInspectCapsuleCmd(parent.GetAction(dlg.ItemName).MyTag);
                 }
             }
         }
