@@ -99,6 +99,7 @@ namespace Tests.GalraTia
         private static readonly Dictionary<string, (Action<AppMainForm> command, (string, string)[] answers)> Commands =
             new Dictionary<string, (Action<AppMainForm>, (string, string)[])>
         {
+            ["new entity type"] = (f => f.DoNewEntityTypeCmd(), new[] { ("Shop", "OK") }),
             ["new data entity type"] = (f => f.DoNewDataEntityTypeCmd(), new[] { ("Survey", "OK") }),
             ["rename entity type"] = (f => f.DoRenameCapsuleCmd(Person), new[] { ("Human", "OK") }),
             ["delete entity type"] = (f => f.DoDeleteEntityTypeCmd("City"), new[] { ((string)null, "Yes") }),

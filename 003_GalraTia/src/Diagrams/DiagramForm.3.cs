@@ -74,8 +74,12 @@ namespace GalraTia.Diagrams
                 lists.Attributes.AddAttributesRow(attr.Name, attr.BaseTypeName, attr.IsKey);
             foreach (var vref in MyOwner.AllReferences)
                 lists.References.AddReferencesRow(vref.Name, vref.TargetType, vref.ConditionString());
+            // The grids are unbound while their lists are replaced: Mono's grid fails to move its current row into an emptied list.
+            dataGridView_Attributes.DataSource = dg_References.DataSource = null;
             attributesDataTableBindingSource.DataSource = lists.Attributes;
             referencesDataTableBindingSource1.DataSource = lists.References;
+            dataGridView_Attributes.DataSource = attributesDataTableBindingSource;
+            dg_References.DataSource = referencesDataTableBindingSource1;
             diagramGoView1.UpdateForModelChanges();
         }
 
