@@ -113,6 +113,31 @@ namespace Tests.GalraTia
         }
 
         [Fact]
+        public void ARunStartedFromTheToolbarStopsWhenItsStopButtonIsClicked()
+        {
+            try
+            {
+                using (var form = OpenSavers())
+                {
+                    form.ModelDoc.ModelObj.RunConfigs.Single().FinalTime = 1000000;
+                    var stop = Field<BarItem>(form, "abortModelToolButton");
+                    Handler(form, "RunModelToolButton_ItemClick");
+                    WaitFor(() => stop.Enabled);
+                    System.Threading.Thread.Sleep(500);
+                    Handler(form, "AbortModelToolButton_ItemClick");
+                    WaitFor(() => !stop.Enabled);
+
+                    Assert.False(stop.Enabled);
+                    Assert.Empty(form.ModelDoc.ModelRunResults);
+                }
+            }
+            finally
+            {
+                typeof(RuntimeManager).GetProperty("App", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            }
+        }
+
+        [Fact]
         public void ABuiltInTableOpensAndAnExcelFileMappedFromTheWindowMakesItsDataEntityType()
         {
             using (var form = OpenSavers())
