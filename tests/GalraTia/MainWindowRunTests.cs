@@ -138,6 +138,33 @@ namespace Tests.GalraTia
         }
 
         [Fact]
+        public void TheInitializationTemplateIsWrittenWhereItsFileDialogSays()
+        {
+            using (var form = OpenSavers())
+            {
+                var file = Path.Combine(form.ModelDoc.StorageDirPath, "Savers template.xlsx");
+                var timer = new Timer { Interval = 50 };
+                timer.Tick += (s, e) =>
+                {
+                    var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+                    if (dialog == null) return;
+                    timer.Stop();
+                    // The file dialog's name box holds the suggested name.
+                    dialog.Controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.Text.EndsWith("Initialization")).Text = file;
+                    dialog.Controls.OfType<Button>().Single(b => b.Text == "Save").PerformClick();
+                };
+                timer.Start();
+                var written = form.DoCreateInitializationDataTemplate(new global::VE_RuntimeManager.Initialization.ExcelInitializer());
+                timer.Dispose();
+                WaitFor(() => written.IsCompleted);
+
+                Assert.Equal(file, written.Result);
+                using (var workbook = new XLWorkbook(file))
+                    Assert.Contains(workbook.Worksheets, w => w.Name == "Person");
+            }
+        }
+
+        [Fact]
         public void ABuiltInTableOpensAndAnExcelFileMappedFromTheWindowMakesItsDataEntityType()
         {
             using (var form = OpenSavers())
