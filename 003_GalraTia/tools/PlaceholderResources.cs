@@ -2,7 +2,7 @@
 // for each source under args[0] that makes a ComponentResourceManager(typeof(X)), writes
 // args[1]/<namespace>.X.resources holding each resources.GetObject("key") it names as a blank
 // placeholder: an image or icon 16x16, an image list's stream as many 16x16 images as the
-// designer names keys for (at least one).
+// designer names keys for (at least one, rounded up to a multiple of four).
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -44,9 +44,10 @@ static class PlaceholderResources
             case "Icon": return Icon.FromHandle(new Bitmap(16, 16).GetHicon());
             case "ImageCollectionStreamer": return new DevExpress.Utils.ImageCollectionStreamer { Images = (ImageListStreamer)Blank("ImageListStreamer", count) };
             case "ImageListStreamer":
-                // Mono serializes a streamer from its images and size (one made from an ImageList has neither set).
+                // Mono serializes a streamer from its images and size (one made from an ImageList has neither set), four
+                // images a row; the images of a last row that is not full come back opaque black, so the rows are filled.
                 var streamer = FormatterServices.GetUninitializedObject(typeof(ImageListStreamer));
-                Set(streamer, "images", Enumerable.Range(0, Math.Max(count, 1)).Select(i => (Image)new Bitmap(16, 16)).ToArray());
+                Set(streamer, "images", Enumerable.Range(0, (Math.Max(count, 1) + 3) / 4 * 4).Select(i => (Image)new Bitmap(16, 16)).ToArray());
                 Set(streamer, "image_size", new Size(16, 16));
                 return streamer;
             default: throw new NotSupportedException(type);

@@ -13,6 +13,8 @@ using GalraTia.StyleSheet;
 using GalraTia.Units;
 using GalraTia.Diagrams;
 using GalraTia.Diagrams.DiagramTools;
+using GalraTia.Inspector;
+using GalraTia.ItemEditor;
 using GalraTia.ModelOverview;
 using GalraTia.Undoable;
 using GarveRo;
@@ -37,7 +39,7 @@ namespace Tests.GalraTia
 
         private static DiagramForm ActiveDiagram(AppMainForm form) => (DiagramForm)Field<AppWinKeeper>(form, "_windowKeeper").ActiveView;
 
-        private static AppMainForm ShowWithModel()
+        private static AppMainForm ShowWithModel(int width = 1400)
         {
             var dir = AppDataFolder.NewModelDir("Shop");
             var doc = ModelDocument.MakeEmptyModelAtDir("Shop", dir);
@@ -45,11 +47,14 @@ namespace Tests.GalraTia
             undo.Do(new NewEntityTypeOp(doc, "Person"));
             undo.Do(new NewEntityTypeOp(doc, "Town"));
             doc.Save();
-            var form = new AppMainForm(dir + Path.DirectorySeparatorChar) { Size = new Size(1400, 900) };
+            var form = new AppMainForm(dir + Path.DirectorySeparatorChar) { Size = new Size(width, 900) };
             form.Show();
             Application.DoEvents();
             return form;
         }
+
+        /// <summary>What fills the middle of the window: the front one of its visible filling controls.</summary>
+        private static Control Middle(Form form) => form.Controls.Cast<Control>().First(c => c.Visible && c.Dock == DockStyle.Fill);
 
         /// <summary>Shows a modal window through its handler, closing it once it is open (or answering it).</summary>
         private static Type ShowModal(AppMainForm form, string handler, Action<Form> answer = null)
@@ -133,6 +138,50 @@ namespace Tests.GalraTia
                 Assert.Same(person, ActiveDiagram(form).MyOwner);
                 Call(form, "nextDiagramToolButton_ItemClick");
                 Assert.Same(town, ActiveDiagram(form).MyOwner);
+            }
+        }
+
+        [Fact]
+        public void TheStartPageDocumentsAndTheSelectedTabsOfDockedPanesAreWhatTheWindowShows()
+        {
+            VentityGlobals.AppGlobals.AppPreferences.PutBool("ReopenLastModel", false);
+            using (var form = new AppMainForm { Size = new Size(1100, 900) })
+            {
+                form.Show();
+                Application.DoEvents();
+                Assert.Same(Field<Control>(form, "startPage"), Middle(form));
+            }
+
+            // a narrow window: docked inspectors leave its documents no room for a moment
+            using (var form = ShowWithModel(1100))
+            {
+                var doc = form.ModelDoc;
+                var person = doc.ModelObj.EntityTypeByName("Person");
+                form.DoOpenDiagram(person.MyTag);
+                var diagram = ActiveDiagram(form);
+                Call(form, "ConsoleMenuItem_ItemClick");
+                Call(form, "ErrorListMenuItem_ItemClick");
+                Assert.True(Middle(form).Contains(diagram));
+                Assert.True(Open(form, typeof(ErrorListPane)).Single().Visible);
+                Assert.False(Open(form, typeof(ConsolePane)).Single().Visible);
+
+                form.DoInspectCapsuleCmd(person.MyTag);
+                form.DoInspectCapsuleCmd(doc.ModelObj.EntityTypeByName("Town").MyTag);
+                var inspectors = Open(form, typeof(CapsuleInspectorPane));
+                Assert.Equal(2, inspectors.Count);
+                Assert.Same(inspectors[0].Parent.Parent.Parent.Parent, inspectors[1].Parent.Parent.Parent.Parent);
+                Assert.True(inspectors[1].Visible);
+
+                form.DoUndoableOperation(new NewStockVarOp(doc, person.MyTag, "Savings", equation: "100"));
+                form.DoUndoableOperation(new NewAuxiliaryVarOp(doc, person.MyTag, "Interest", equationText: "Savings * 0.05"));
+                form.DoEditVariableCmd(person.MyTag, "Savings");
+                form.DoEditVariableCmd(person.MyTag, "Interest");
+                Assert.True(Open(form, typeof(AuxiliaryEditPane)).Single().Visible);
+                Assert.False(Open(form, typeof(StockEditPane)).Single().Visible);
+
+                form.DoUndoableOperation(new NewReferenceOp(doc, person.MyTag, "Home", CapsuleTag.NewForEntityType("Town")));
+                Call(form, "UndoMenuItem_ItemClick");
+                Assert.Null(person.GetReference("Home"));
             }
         }
 

@@ -62,6 +62,8 @@ namespace GalraTia.DataVisualization
             _grid.ReadOnly = true;
             _grid.AllowUserToAddRows = false;
             _grid.CellFormatting += Grid_CellFormatting;
+            // The grid makes its columns once it is shown, which may be after the table is set.
+            _grid.ColumnAdded += (s, e) => e.Column.HeaderText = _table?.Columns[e.Column.DataPropertyName]?.Caption ?? e.Column.HeaderText;
             Controls.Add(_grid);
             UseWaitCursor = true;
 
@@ -95,8 +97,6 @@ namespace GalraTia.DataVisualization
             if (_table == null || _grid.DataSource == _table)
                 return;
             _grid.DataSource = _table;
-            foreach (DataGridViewColumn column in _grid.Columns)
-                column.HeaderText = _table.Columns[column.DataPropertyName].Caption;
             UseWaitCursor = false;
             UpdateWindowDressing();
         }

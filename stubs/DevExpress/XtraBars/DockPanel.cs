@@ -136,7 +136,8 @@ namespace DevExpress.XtraBars.Docking
                 _floatForm = new Form { Text = Text, FormBorderStyle = FormBorderStyle.SizableToolWindow, ShowInTaskbar = false, Owner = form as Form, ClientSize = FloatSize };
                 if (FloatLocation != Point.Empty) { _floatForm.StartPosition = FormStartPosition.Manual; _floatForm.Location = FloatLocation; }
                 _floatForm.Controls.Add(this);
-                _floatForm.FormClosing += (s, e) => { if (e.CloseReason == CloseReason.UserClosing) { e.Cancel = true; Close(); } };
+                // the window is closed (and disposed) once its own close has ended
+                _floatForm.FormClosing += (s, e) => { if (e.CloseReason == CloseReason.UserClosing) { e.Cancel = true; BeginInvoke((Action)Close); } };
                 _floatForm.Show();
                 return;
             }
@@ -147,10 +148,10 @@ namespace DevExpress.XtraBars.Docking
             if (dock == DockingStyle.Top || dock == DockingStyle.Bottom) Height = 200; else Width = 250;
             form.Controls.Add(this);
             // Docked controls are laid out from the back of the z-order: the form's bars stay outermost, then this
-            // panel, its splitter and the filling controls.
+            // panel, its splitter and the filling controls, which keep their order among themselves.
             BringToFront();
             if (dock != DockingStyle.Fill) { form.Controls.Add(_splitter); _splitter.BringToFront(); }
-            foreach (var fill in form.Controls.Cast<Control>().Where(c => c.Dock == DockStyle.Fill && c != this).ToList()) fill.BringToFront();
+            foreach (var fill in form.Controls.Cast<Control>().Where(c => c.Dock == DockStyle.Fill && c != this).Reverse().ToList()) fill.BringToFront();
         }
 
         /// <summary>Docks this panel as a tab of the given panel's tab container (made where that panel is when it has
@@ -177,7 +178,10 @@ namespace DevExpress.XtraBars.Docking
             base.Dock = DockStyle.Fill;
             var page = new TabPage();
             page.Controls.Add(this);
-            container._tabs.TabPages.Insert(Math.Min(index, container._tabs.TabCount), page);
+            var at = Math.Min(index, container._tabs.TabCount);
+            container._tabs.TabPages.Insert(at, page);
+            // Mono goes on showing the page that was selected at that index: it is selected where it now is first.
+            if (container._tabs.SelectedIndex == at && container._tabs.TabCount > at + 1) container._tabs.SelectedIndex = at + 1;
             ShowTabText();
             container._tabs.SelectedTab = page;
             container.Text = page.Text;

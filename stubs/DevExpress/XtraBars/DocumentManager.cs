@@ -65,8 +65,15 @@ namespace DevExpress.XtraBars.Docking2010.Views
         public BaseDocument AddDocument(Control control)
         {
             var document = new BaseDocument(control) { Page = new TabPage(control.Text) };
-            if (control is Form form) { form.TopLevel = false; form.FormBorderStyle = FormBorderStyle.None; form.FormClosed += (s, e) => RemoveDocument(form); }
-            control.Dock = DockStyle.Fill;
+            if (control is Form form)
+            {
+                form.TopLevel = false; form.FormBorderStyle = FormBorderStyle.None; form.FormClosed += (s, e) => RemoveDocument(form);
+                // Mono maps a form that grows back from no size again and again until the stack overflows, so a form
+                // fills its page but keeps at least one pixel each way.
+                form.Dock = DockStyle.None;
+                document.Page.Resize += (s, e) => form.Bounds = new Rectangle(0, 0, Math.Max(1, document.Page.ClientSize.Width), Math.Max(1, document.Page.ClientSize.Height));
+            }
+            else control.Dock = DockStyle.Fill;
             control.TextChanged += (s, e) => document.Page.Text = control.Text;
             document.Page.Controls.Add(control);
             control.Visible = true;

@@ -19,7 +19,7 @@ namespace DevExpress.XtraTreeList
 {
     public class TreeList : TreeView, ISupportInitialize
     {
-        int _nextId;
+        int _nextId, _unboundLoads;
         bool _settingCheck;
         object _selectImageList, _stateImageList;
         TreeListNode _lastFocused;
@@ -99,8 +99,9 @@ namespace DevExpress.XtraTreeList
         public TreeListColumn GetColumnByVisibleIndex(int visibleIndex) => Columns.FirstOrDefault(c => c.Visible && c.VisibleIndex == visibleIndex);
 
         public void ClearNodes() { Nodes.Clear(); FocusedNode = null; }
-        public void BeginUnboundLoad() => BeginUpdate();
-        public void EndUnboundLoad() { EndUpdate(); InvalidateNodes(); }
+        /// <summary>Nodes added until EndUnboundLoad are shown, with their images and cell styles asked for, at its end.</summary>
+        public void BeginUnboundLoad() { _unboundLoads++; BeginUpdate(); }
+        public void EndUnboundLoad() { _unboundLoads--; EndUpdate(); InvalidateNodes(); }
 
         public TreeListNode FocusedNode
         {
@@ -145,6 +146,7 @@ namespace DevExpress.XtraTreeList
 
         internal void RefreshNode(TreeListNode node)
         {
+            if (_unboundLoads > 0) return;
             var shown = node.Shown;
             shown.Text = string.Join("  ", Columns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex)
                 .Select(c => node.GetDisplayText(Columns.IndexOf(c))).DefaultIfEmpty(node.GetDisplayText(0)));
