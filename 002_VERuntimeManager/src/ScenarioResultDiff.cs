@@ -290,21 +290,21 @@ namespace VE_RuntimeManager
                             // This walks both activity ranges in time order on the merged axis.
                             // A time that only one side is active at gets a row with only that
                             // side present.
-                            while (start1 < ed1.ActiveEnd || start2 < ed2.ActiveEnd)
+                            while (start1 <= ed1.ActiveEnd || start2 <= ed2.ActiveEnd)
                             {
                                 //entities getting activated or deactivated
-                                if (start1 >= ed1.ActiveEnd || (start2 < ed2.ActiveEnd && _indexMap1[start1] > _indexMap2[start2]))
+                                if (start1 > ed1.ActiveEnd || (start2 <= ed2.ActiveEnd && _indexMap1[start1] > _indexMap2[start2]))
                                 {
                                     DataRow row = CreateDataRow(table, null, start1, ed2, start2, GetTime(_indexMap2[start2]));
-                                    if (start2 < ed2.ActiveEnd)
+                                    if (start2 <= ed2.ActiveEnd)
                                     {
                                         start2++;
                                     }
                                 }
-                                else if (start2 >= ed2.ActiveEnd || _indexMap2[start2] > _indexMap1[start1])
+                                else if (start2 > ed2.ActiveEnd || _indexMap2[start2] > _indexMap1[start1])
                                 {
                                     DataRow row = CreateDataRow(table, ed1, start1, null, start2, GetTime(_indexMap1[start1]));
-                                    if (start1 < ed1.ActiveEnd)
+                                    if (start1 <= ed1.ActiveEnd)
                                     {
                                         start1++;
                                     }
@@ -312,11 +312,11 @@ namespace VE_RuntimeManager
                                 else
                                 {
                                     DataRow row = CreateDataRow(table, ed1, start1, ed2, start2, GetTime(_indexMap1[start1]));
-                                    if (start1 < ed1.ActiveEnd)
+                                    if (start1 <= ed1.ActiveEnd)
                                     {
                                         start1++;
                                     }
-                                    if (start2 < ed2.ActiveEnd)
+                                    if (start2 <= ed2.ActiveEnd)
                                     {
                                         start2++;
                                     }
@@ -415,7 +415,7 @@ namespace VE_RuntimeManager
                 // The walk stops after the first step that shows any difference, so at most one
                 // time step of value differences is reported per entity. All differences found at
                 // that step are still listed.
-                while (start1 < ed1.ActiveEnd || start2 < ed2.ActiveEnd)
+                while (start1 <= ed1.ActiveEnd || start2 <= ed2.ActiveEnd)
                 {
                     if (isTimeMismatch)
                     {
@@ -544,7 +544,7 @@ namespace VE_RuntimeManager
                     continue;
                 }
                 var isTimeMismatch = false;
-                while (start1 < ed1.ActiveEnd || start2 < ed2.ActiveEnd)
+                while (start1 <= ed1.ActiveEnd || start2 <= ed2.ActiveEnd)
                 {
                     if (isTimeMismatch)
                     {
@@ -807,7 +807,7 @@ namespace VE_RuntimeManager
         {
             if (firstEntity) _attributeValues1 = GetAttributeValues(ed); else _attributeValues2 = GetAttributeValues(ed);
             if (firstEntity) _variableValues1 = GetVariableValues(ed); else _variableValues2 = GetVariableValues(ed);
-            for (int i = ed.ActiveStart; i < ed.ActiveEnd; i++)
+            for (int i = ed.ActiveStart; i <= ed.ActiveEnd; i++)
             {
                 CreateDataRow(table, firstEntity ? ed : null, i, firstEntity ? null : ed, i, GetTime(firstEntity ? _indexMap1[i] : _indexMap2[i]));
                 if (CheckTerminate()) return false;

@@ -364,7 +364,7 @@ public class TabularFileReporter
 
                                         // Only the entity's active range is written, slice t in
                                         // the row of its time label.
-                                        for (int t = currentEntityData.ActiveStart; t < currentEntityData.ActiveEnd; t++)
+                                        for (int t = currentEntityData.ActiveStart; t <= currentEntityData.ActiveEnd; t++)
                                         {
                                             WriteDoubleValueToCell(variableValues[v][t], w, sheetName, row + t, attributeOffset);
                                         }
@@ -587,7 +587,7 @@ public class TabularFileReporter
                                         row = row + numUniqueNameCols + 1;
                                         double[][] variableValues = currentEntityData.VarValues;
 
-                                        for (int t = currentEntityData.ActiveStart; t < currentEntityData.ActiveEnd; t++)
+                                        for (int t = currentEntityData.ActiveStart; t <= currentEntityData.ActiveEnd; t++)
                                         {
                                             // As in the vertical case, slice t goes in the column of
                                             // its time label.
@@ -698,7 +698,7 @@ public class TabularFileReporter
                                     }
 
                                     //for time slices
-                                    for (int t = currentEntityData.ActiveStart; t < currentEntityData.ActiveEnd; t++)
+                                    for (int t = currentEntityData.ActiveStart; t <= currentEntityData.ActiveEnd; t++)
                                     {
                                         // Changes up to slice t are replayed, so each row carries
                                         // the latest value of every attribute at that slice.

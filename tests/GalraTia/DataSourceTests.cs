@@ -152,8 +152,7 @@ namespace Tests.GalraTia
             Assert.Equal(("Short", 3.0, 1.0, saveList), (config.Name, config.FinalTime, config.Timestep, config.SaveList));
             Assert.True(result.RanSuccessfully, string.Join("\n", result.ModelErrors));
             var data = result.ModelData.GetEntityTypeData("Town");
-            Assert.Equal(4, data.Entities.Single().NumberOfTimeSlices);
-            Assert.NotNull(data.GetVariableIndex("Population"));
+            Assert.Equal(4, data.Entities.Single().GetVariableValues("Population").Count);
             Assert.Null(data.GetVariableIndex("Births"));
         }
     }

@@ -82,7 +82,7 @@ namespace Tests.GalraTia
         {
             var layer = Layer(new ItemEntitySettings());
 
-            foreach (var slice in new[] { 0, 4 })
+            foreach (var slice in new[] { 0, 3 })
             {
                 layer.Update(slice);
                 var bubbles = ((BubbleChartDataAdapter)layer.Data).Items.Cast<MapBubble>().ToDictionary(b => (string)b.Attributes["EntityID"].Value);
@@ -150,10 +150,10 @@ namespace Tests.GalraTia
                     Application.DoEvents();
                 var end = Pixels(Paint(map), bubbleColor);
 
-                Assert.Equal(4, slider.Maximum);
-                Assert.Equal(4, slider.Value);
+                Assert.Equal(3, slider.Maximum);
+                Assert.Equal(3, slider.Value);
                 Assert.InRange(end.Count / (double)start.Count, 0.9, 1.1);
-                // Four steps of two degrees east and one north: twice as far right as up.
+                // Three steps of two degrees east and one north: twice as far right as up.
                 var moved = new PointF(Middle(end).X - Middle(start).X, Middle(start).Y - Middle(end).Y);
                 Assert.InRange(moved.X / moved.Y, 1.9, 2.1);
             }

@@ -71,9 +71,9 @@ namespace Tests.GalraTia
         }
 
         /// <summary>
-        /// The population over the run's slices 0 to 4 (the grid runs one step past the final time).
+        /// The population over the run's slices, time 0 to the final time 3.
         /// </summary>
-        private static double[] Population(double population, double growth) => Enumerable.Range(0, 5).Select(t => population * Math.Pow(1 + growth, t)).ToArray();
+        private static double[] Population(double population, double growth) => Enumerable.Range(0, 4).Select(t => population * Math.Pow(1 + growth, t)).ToArray();
 
         [Fact]
         public void TwoModelsRunByHandleGiveTheirValuesAsArraysAndAParameterChangesThem()

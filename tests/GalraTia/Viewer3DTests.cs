@@ -24,7 +24,7 @@ namespace Tests.GalraTia
         private readonly EntityViewer3DAdapterFactory _factory;
 
         /// <summary>
-        /// A cargo ship sailing east one unit a day for five days, 2 up, south twice as far as east,
+        /// A cargo ship sailing east one unit a day for four days, 2 up, south twice as far as east,
         /// shown in a 3D viewer after a mapping of the model's own entity type that maps nothing.
         /// </summary>
         public Viewer3DTests()
@@ -57,12 +57,12 @@ namespace Tests.GalraTia
         {
             var adapter = new SpatialViewer3DModelAdapter(_result, _viewer.Mappings);
 
-            Assert.Equal(6, adapter.IndexRange);
+            Assert.Equal(5, adapter.IndexRange);
             var ship = Assert.Single(adapter.Entities);
             Assert.Equal("Cargo Ship", ship.EntityTypeName);
-            Assert.Equal(new[] { 0, 1, 2, 3, 4, 5.0 }, ship.Location.Select(p => p.X));
+            Assert.Equal(new[] { 0, 1, 2, 3, 4.0 }, ship.Location.Select(p => p.X));
             Assert.All(ship.Location, p => Assert.Equal(2, p.Y));
-            Assert.Equal(new[] { 0, 2, 4, 6, 8, 10.0 }, ship.Location.Select(p => p.Z));
+            Assert.Equal(new[] { 0, 2, 4, 6, 8.0 }, ship.Location.Select(p => p.Z));
             Assert.All(ship.Location, p => Assert.True(p.Active));
         }
 
@@ -77,15 +77,15 @@ namespace Tests.GalraTia
                 var shown = new List<string>();
                 BarItems(panel)["playButtonItem"].PerformClick();
                 var caption = BarItems(panel)["runProgressBarEditItem"];
-                for (var start = DateTime.Now; DateTime.Now - start < TimeSpan.FromSeconds(10) && node.Point.X < 5;)
+                for (var start = DateTime.Now; DateTime.Now - start < TimeSpan.FromSeconds(10) && node.Point.X < 4;)
                 {
                     Application.DoEvents();
                     if (shown.LastOrDefault() != caption.Caption)
                         shown.Add(caption.Caption);
                 }
 
-                Assert.Equal(new[] { "0", "1", "2", "3", "4", "5" }, shown);
-                Assert.Equal(10, node.Point.Z);
+                Assert.Equal(new[] { "0", "1", "2", "3", "4" }, shown);
+                Assert.Equal(8, node.Point.Z);
             }
         }
 

@@ -20,7 +20,7 @@ namespace Tests.SynoLio
         }
 
         /// <summary>
-        /// A model of time 0 to 3, which has four time slices after the first, that is not run.
+        /// A model of time 0 to 3, four time slices, that is not run.
         /// </summary>
         private class RunningModel : RuntimeModel
         {
@@ -67,8 +67,8 @@ namespace Tests.SynoLio
             var ann = RunResult(out var type);
 
             Assert.Equal("Ann", ann.UniqueName);
-            Assert.Equal(new double[] { 0, 10, 11, 12, 0 }, ann.GetVariableValues("Age"));
-            Assert.Equal(new double[] { 0, 500, 500, 500, 0 }, ann.VariableValues(1));
+            Assert.Equal(new double[] { 0, 10, 11, 12 }, ann.GetVariableValues("Age"));
+            Assert.Equal(new double[] { 0, 500, 500, 500 }, ann.VariableValues(1));
             Assert.Null(ann.GetVariableValues("Height"));
             Assert.Equal(new[] { "Oslo", "Rome" }, ann.AttributeValues(1));
             Assert.Equal(new[] { "new", "old", "gone" }, type.AttributeDistinctValues[0]);

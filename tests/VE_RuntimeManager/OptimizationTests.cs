@@ -62,10 +62,10 @@ namespace Tests.VE_RuntimeManager
             var result = ModelRuns.Run(_model, app);
 
             Assert.True(result.RanSuccessfully, string.Join("\n", result.ModelErrors));
-            // The target is reached at the last time slice, whose number the time grid decides.
-            var last = result.ModelData.TimeStamp.Length - 1;
-            Assert.Equal(Math.Pow(2, 1.0 / last) - 1, Series(result, "Growth")[0], 4);
-            Assert.Equal(200, Series(result, "Population")[last], 1);
+            // The target is reached at the final time, 10, the last value kept.
+            Assert.Equal(Math.Pow(2, 1.0 / 10) - 1, Series(result, "Growth")[0], 4);
+            Assert.Equal(11, Series(result, "Population").Length);
+            Assert.Equal(200, Series(result, "Population")[10], 1);
             var report = app.Task.Report;
             Assert.True(report.Records.Count > 5);
             Assert.Equal(new[] { "Town.Growth", "Town.Population" }, report.FieldInfos.Select(f => f.DisplayName));

@@ -79,7 +79,9 @@ namespace SynoLio.Model
         {
             TimeControl = timeControl;
             IsRelativeTime = timeControl.IsRelativeTime;
-            RTModel_NumberOfTimeSlices = timeControl.NumberOfTimeSlices;
+            // The time control counts both ends (0 to 4 is five slices); the run's slices are numbered 0 to the
+            // final time's, which is this number.
+            RTModel_NumberOfTimeSlices = timeControl.NumberOfTimeSlices - 1;
             TimeStamps = timeControl.TimeStamps;
             RelativeStartTime = timeControl.RelativeStartTime;
             RelativeEndTime = timeControl.RelativeEndTime;

@@ -41,7 +41,8 @@ namespace GalraTia.DataVisualization.GeoCities
                 ? DateTime.MinValue + TimeSpan.FromDays(isr.RelativeStartTime)
                 : isr.CalendarStartTime;
 				_deltaT = isr.CalendarTimeStep;
-				Timeslices = isr.ModelData.TimeSlices.Length;
+				// the grid's last slice lies one step past the final time
+				Timeslices = isr.ModelData.TimeSlices.Length - 1;
             }
         }
 

@@ -22,7 +22,8 @@ namespace GalraTia.DataVisualization.SpatialVisualizations.Viewer3D.Data
                 return;
             }
             VisualizationMappings = mappings;
-            IndexRange = isr.ModelData.TimeSlices.Length;
+            // the grid's last slice lies one step past the final time
+            IndexRange = isr.ModelData.TimeSlices.Length - 1;
             var startTime = isr.IsRelativeTime
                             ? DateTime.MinValue + TimeSpan.FromDays(isr.RelativeStartTime)
                             : isr.CalendarStartTime;
