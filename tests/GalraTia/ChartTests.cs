@@ -30,6 +30,7 @@ namespace Tests.GalraTia
         private readonly EntityType _person;
         private readonly Variable _savings;
         private readonly ScenarioResult _result;
+        private IDockableControl _registered;
 
         /// <summary>The program's command target: undoable operations and the Entity Picker's notices.</summary>
         private class App : RealProxy
@@ -40,6 +41,7 @@ namespace Tests.GalraTia
             {
                 var call = (IMethodCallMessage)msg;
                 if (call.MethodName == nameof(IAppCommandTarget.DoUndoableOperation)) _test._undo.Do((IUndoable)call.Args[0]);
+                if (call.MethodName == nameof(IAppCommandTarget.RegisterNewDockablePanel)) _test._registered = (IDockableControl)call.Args[0];
                 return new ReturnMessage(call.MethodName == nameof(IAppCommandTarget.GetEntityCriteriaSelectorManager) ? _test._picker : null, null, 0, call.LogicalCallContext, call);
             }
         }
@@ -110,6 +112,22 @@ namespace Tests.GalraTia
 
             Assert.Equal(new[] { "Ann", "Bob", "Cid" }, chart.ChartedSeries.Select(s => s.Points.Single().Argument));
             Assert.Equal(new[] { "Ann", "Bob", "Cid" }.Select(e => Values(e)[2]), chart.ChartedSeries.Select(s => s.Points.Single().Values[0]));
+        }
+
+        [Fact]
+        public void AVariablesMenuOpensItsBarChartWithABarForEachEntity()
+        {
+            var menu = new DevExpress.Utils.Menu.DXSubMenuItem("Savings");
+            global::GalraTia.MenuBuilding.MenuBuilder.AddPlotMenuItems(_app, _doc, _savings, menu, true);
+            menu.Items.Single(i => i.Caption == "Bar Chart").PerformClick();
+
+            var chart = Assert.IsType<VBarChartView>(_registered);
+            chart.App = _app;
+            chart.Repopulate();
+            for (var until = DateTime.Now.AddSeconds(10); !chart.ChartedSeries.Any() && DateTime.Now < until;)
+                Application.DoEvents();
+            Assert.Equal(PlotTypeEnum.BarChartVariable, chart.PlotType);
+            Assert.Equal(new[] { "Ann", "Bob", "Cid" }.Select(e => Values(e)[0]), chart.ChartedSeries.Select(s => s.Points.Single().Values[0]));
         }
 
         [Fact]

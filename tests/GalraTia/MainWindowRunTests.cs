@@ -8,6 +8,9 @@ using System.Windows.Forms;
 using DevExpress.XtraBars;
 using GalraTia;
 using GalraTia.AppMain;
+using GalraTia.AppMain.WinFinders;
+using GalraTia.DataVisualization;
+using GalraTia.Diagrams;
 using GalraTia.DataMapping;
 using GalraTia.RunConfig;
 using ClosedXML.Excel;
@@ -50,9 +53,11 @@ namespace Tests.GalraTia
             var doc = ModelDocument.MakeEmptyModelAtDir("Savers", dir);
             var person = new EntityType("Person");
             doc.ModelObj.AddEntityType(person);
+            person.AddItem(new Diagram(Diagram.BI_MAIN_NAME));
             person.AddItem(new VAttribute("Id", isKey: true));
             person.AddItem(new StockVariable("Savings") { EquationText = "0" });
-            person.AddItem(new FlowVariable("Interest") { EquationText = "Savings * 0.1", ToStock = "Savings" });
+            person.AddItem(new AuxiliaryVariable("Rate") { EquationText = "0.1", IsConstant = true });
+            person.AddItem(new FlowVariable("Interest") { EquationText = "Savings * Rate", ToStock = "Savings" });
             var file = BuiltinDataSetFile.makeNew(doc.ModelObj);
             file.IsActive = true;
             var row = file.Data["Person"].AddInputData("Ann");
@@ -108,6 +113,79 @@ namespace Tests.GalraTia
             {
                 RuntimeSettings.Settings.SimulationSettings.ShowGuiProgress = false;
                 // The run manager keeps the app of its last run for later runs given none; this window is gone.
+                typeof(RuntimeManager).GetProperty("App", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            }
+        }
+
+        [Fact]
+        public void RunsFromTheToolbarReachThePickerOverviewAndStatusBarAndAnUnloadedRunLeavesTheResultsMenu()
+        {
+            try
+            {
+                using (var form = OpenSavers())
+                {
+                    Field<BarCheckItem>(form, "overwriteCheckBox").Checked = false;
+                    foreach (var runs in new[] { 1, 2 })
+                    {
+                        Handler(form, "RunModelToolButton_ItemClick");
+                        WaitFor(() => form.ModelDoc.ModelRunResults.Count() == runs && !Field<BarItem>(form, "abortModelToolButton").Enabled);
+                    }
+                    var picker = typeof(AppMainForm).GetMethod("GetScenarioEntityOverviewPane", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
+                    var tree = (DevExpress.XtraTreeList.TreeList)typeof(EntitySelectorPaneBase).GetField("mTreeList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(picker);
+                    Assert.Contains("Ann", tree.GetNodeList().Select(n => n.GetDisplayText(0)));
+                    WaitFor(() => Field<BarItem>(form, "resultsStatusBarItem").Caption == "Results: 2");
+                    Assert.Equal("Results: 2", Field<BarItem>(form, "resultsStatusBarItem").Caption);
+
+                    form.DoOverviewResults();
+                    var overview = Field<AppWinKeeper>(form, "_windowKeeper").GetWindowPanes(new WinFinderByTypes(false, true, typeof(ResultOverviewControl))).Single();
+                    Assert.Equal(2, All(overview).OfType<DevExpress.XtraGrid.GridControl>().Single().Rows.Count);
+
+                    var menu = Field<BarSubItem>(form, "mnuViewModelRunResults");
+                    Assert.Equal(2, menu.ItemLinks.Count(l => l.Item is BarSubItem));
+                    form.DoUnloadModelRun(form.ModelDoc.ModelRunResults.First().UniqueID, false);
+                    // one run's commands stand in the menu itself
+                    Assert.DoesNotContain(menu.ItemLinks, l => l.Item is BarSubItem);
+                }
+            }
+            finally
+            {
+                typeof(RuntimeManager).GetProperty("App", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            }
+        }
+
+        [Fact]
+        public void AMultiSliderPositionSavedWithTheModelIsItsValueWhenTheModelIsOpenedAgain()
+        {
+            string dir;
+            try
+            {
+                using (var form = OpenSavers())
+                {
+                    dir = form.ModelDoc.StorageDirPath;
+                    var person = form.ModelDoc.ModelObj.EntityTypeByName("Person");
+                    form.DoOpenDiagram(person.MyTag);
+                    var diagram = (DiagramForm)typeof(AppWinKeeper).GetProperty("ActiveView").GetValue(Field<AppWinKeeper>(form, "_windowKeeper"));
+                    diagram.MyView.AddControlNode(NodeTypes.MultiSlider, name => new VMultiSlider(name) { BoundVar = "Person.Rate", EntityTypeName = "Person" }, new System.Drawing.PointF(300, 200));
+                    // as the slider's row for Ann records a move
+                    var gui = diagram.MyInputDataFromGuiManager;
+                    gui.AddInputDataFromMultiSlider(person.MyTag, "Person.Rate_", "tBar_Ann", "person", "Ann", "MultiSlider1", 0, null);
+                    gui.UpdateInputDataFromMultiSlider("Person.Rate_", "tBar_Ann", "0.2");
+                    Handler(form, "RunModelToolButton_ItemClick");
+                    WaitFor(() => form.ModelDoc.ModelRunResults.Any() && !Field<BarItem>(form, "abortModelToolButton").Enabled);
+                    Handler(form, "saveSlidersButton_ItemClick");
+                    form.ModelDoc.Save();
+                }
+                using (var form = new AppMainForm(dir + Path.DirectorySeparatorChar) { Size = new System.Drawing.Size(1400, 900) })
+                {
+                    form.Show();
+                    Handler(form, "RunModelToolButton_ItemClick");
+                    WaitFor(() => form.ModelDoc.ModelRunResults.Any() && !Field<BarItem>(form, "abortModelToolButton").Enabled);
+                    var savings = form.ModelDoc.ModelRunResults.Single().ModelData.GetEntityTypeData("Person");
+                    Assert.Equal(100 * Math.Pow(1.2, 4), savings.Entities.Single().VariableValues(savings.GetVariableIndex("Savings").Value)[4], 6);
+                }
+            }
+            finally
+            {
                 typeof(RuntimeManager).GetProperty("App", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             }
         }

@@ -140,6 +140,7 @@ namespace GalraTia.AppMain
                             {
                                 ModelDoc.AddModelRunResults(isr, ShouldOverWriteResults(), runNameTextBox.EditValue as string);
                                 if (isr.SensitivityReport != null) ModelDoc.AddReport(isr.SensitivityReport, ShouldOverWriteResults(), runNameTextBox.EditValue as string);
+                                ModelDoc.OnModelDataChanged(ModelDataChangeType.AddedModelRunResults);
                             }));
 
                         // The dialog may already have been closed by the user or disposed. The

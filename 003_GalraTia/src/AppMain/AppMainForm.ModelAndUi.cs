@@ -503,11 +503,14 @@ namespace GalraTia.AppMain
 
         /// <summary>
         /// The values the sliders of the active diagram are set to become their initial values in
-        /// the model, in one undoable step.
+        /// the model, and the multi-sliders' values, in the built-in data file the last run made of
+        /// them, join the model's active input data (the global set while no data is chosen), in one
+        /// undoable step.
         /// </summary>
         private void saveSlidersButton_ItemClick(object sender, ItemClickEventArgs e)
         {
-            var sliderInputs = (_windowKeeper.ActiveView as DiagramForm)?.MyInputDataFromGuiManager?.InputDataFromSlider;
+            var guiInputs = (_windowKeeper.ActiveView as DiagramForm)?.MyInputDataFromGuiManager;
+            var sliderInputs = guiInputs?.InputDataFromSlider;
             if (sliderInputs == null)
                 return;
 
@@ -517,6 +520,15 @@ namespace GalraTia.AppMain
                 var slider = ModelDoc.ModelObj.CapsuleByTag(input.Tag)?.GetSlider(input.SliderKey);
                 if (slider != null)
                     ops.Add(new EditSliderOp(ModelDoc, input.Tag, input.SliderKey, slider.BoundVar, input.Value));
+            }
+            var model = ModelDoc.ModelObj;
+            var dataSet = model.ActiveDataSet.IsDefaultDataSet ? model.GlobalDataSet : model.ActiveDataSet;
+            if (guiInputs.InputDataFromMultiSlider.Any() && ModelDoc.CurrentRuntimeContext.MostRecentGuiDataSet is BuiltinDataSetFile guiFile && !dataSet.Files.Contains(guiFile))
+            {
+                guiFile.IsActive = true;
+                ops.Add(new AddFileToDataSetOp(ModelDoc, dataSet.Name, guiFile));
+                if (dataSet != model.ActiveDataSet)
+                    ops.Add(new ChangeDataSetOp(ModelDoc, dataSet));
             }
             if (ops.Any())
                 DoUndoableOperation(new CompoundUndoableOp("Save Slider Positions", ops));

@@ -199,11 +199,13 @@ namespace GalraTia.AppMain
             seop?.Repopulate();
 
             GetModelOverviewPane()?.RepopulateView();
+            StatusBarUpdateErrorsAndWarnings();
 
             // Results are only renotified when run results were removed; other output data changes
             // just repopulate the overview panes.
             if (((e as ModelDataChangedEventArgs)?.ChangeType == ModelDataChangeType.RemovedModelRunResults))
             {
+                DoUpdateResultsMenu();
                 NotifyResultsChanged();
             }
         }

@@ -1,7 +1,10 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.Utils.Menu;
+using GalraTia.Plotting;
 using GarveRo;
+using SynoLio.Results;
 using VE_RuntimeManager;
 
 namespace GalraTia.MenuBuilding
@@ -29,7 +32,7 @@ namespace GalraTia.MenuBuilding
         }
 
         /// <summary>
-        /// Plots of the item, its causes and its uses over the runs that hold it; disabled when no
+        /// Plots of the item, its causes and its uses, and a bar chart of the item, over the runs that hold it; disabled when no
         /// run holds the item.
         /// </summary>
         public static void AddPlotMenuItems(IAppCommandTarget app, ModelDocument modelDoc, ICausalTreeNode item, DXSubMenuItem menu, bool resultsContain)
@@ -39,6 +42,8 @@ namespace GalraTia.MenuBuilding
             menu.Items.Add(new DXMenuItem("Plot " + item.Name, (s, e) => app.DoPlotVariable(item, results, owner, null)) { Enabled = resultsContain, BeginGroup = true });
             menu.Items.Add(new DXMenuItem("Plot Causes", (s, e) => app.DoPlotCauses(item, results, owner, null)) { Enabled = resultsContain });
             menu.Items.Add(new DXMenuItem("Plot Uses", (s, e) => app.DoPlotUses(item, results, owner, null)) { Enabled = resultsContain });
+            menu.Items.Add(new DXMenuItem("Bar Chart", (s, e) => app.RegisterNewDockablePanel(new VBarChartView(modelDoc, new List<ICausalTreeNode> { item },
+                results.OfType<ScenarioResult>().ToList(), owner as Capsule) { PlotType = PlotTypeEnum.BarChartVariable })) { Enabled = resultsContain });
         }
 
         /// <summary>

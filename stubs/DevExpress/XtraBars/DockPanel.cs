@@ -110,6 +110,8 @@ namespace DevExpress.XtraBars.Docking
             _caption.DoubleClick += (s, e) => DockManager?.UserDock(this, Dock == DockingStyle.Float ? _lastSide : DockingStyle.Float);
             Controls.Add(ControlContainer);
             Controls.Add(_caption);
+            // A floating window shows once it has its content, which sees itself become visible.
+            ControlContainer.ControlAdded += (s, e) => _floatForm?.Show();
         }
 
         public DockManager DockManager { get; }
@@ -138,7 +140,7 @@ namespace DevExpress.XtraBars.Docking
                 _floatForm.Controls.Add(this);
                 // the window is closed (and disposed) once its own close has ended
                 _floatForm.FormClosing += (s, e) => { if (e.CloseReason == CloseReason.UserClosing) { e.Cancel = true; BeginInvoke((Action)Close); } };
-                _floatForm.Show();
+                if (ControlContainer.Controls.Count > 0) _floatForm.Show();
                 return;
             }
             _lastSide = dock;
