@@ -843,6 +843,7 @@ public class TabularFileReporter
             // Each process started here is recorded under the file name. While it is still
             // running, another export to the same file only flashes its window.
             if (openFileAfterCreation)
+            try
             {
                 // Once a path is cached, the executable is started directly with the quoted file
                 // name, instead of going through the shell file association.
@@ -867,6 +868,11 @@ public class TabularFileReporter
                     }
                     RunningInstances.Add(filename, p);
                 }
+            }
+            catch (Exception e)
+            {
+                // a file no program here opens is said in the console
+                VentityGlobals.AppGlobals.ConsoleWriter.AppendLine("Could not open " + filename + " in another program: " + e.Message);
             }
         }
         catch (IOException ex)

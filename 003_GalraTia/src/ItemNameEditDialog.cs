@@ -4,8 +4,8 @@ using System.Windows.Forms;
 namespace GalraTia
 {
     /// <summary>
-    /// Asks for the name of a new or renamed item; OK is offered only while checkName accepts the
-    /// typed name.
+    /// Asks for the name of a new or renamed item; OK is offered only while the typed name is a
+    /// valid model item name and checkName accepts it.
     /// </summary>
     public class ItemNameEditDialog : Form
     {
@@ -17,9 +17,10 @@ namespace GalraTia
             ClientSize = new System.Drawing.Size(320, 60);
             var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Right };
             var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Dock = DockStyle.Right };
-            _nameBox.TextChanged += (s, e) => ok.Enabled = checkName(_nameBox.Text);
+            bool Valid() => SynoLio.Naming.NamingService.IsValidModelItemName(_nameBox.Text) && checkName(_nameBox.Text);
+            _nameBox.TextChanged += (s, e) => ok.Enabled = Valid();
             _nameBox.Text = initialName;
-            ok.Enabled = checkName(_nameBox.Text);
+            ok.Enabled = Valid();
             Controls.AddRange(new Control[] { cancel, ok, _nameBox });
             AcceptButton = ok;
             CancelButton = cancel;

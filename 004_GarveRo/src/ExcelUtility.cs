@@ -34,7 +34,12 @@ namespace GarveRo
         /// The content of a cell as text: the text itself, a number in the invariant culture,
         /// "TRUE"/"FALSE" for a boolean, and "" for an empty or missing cell. Never null.
         /// </summary>
-        public static void OpenFile(string path) => System.Diagnostics.Process.Start(path);
+        public static void OpenFile(string path)
+        {
+            // Opens the file in the program the system has for it; the console says when there is none.
+            try { System.Diagnostics.Process.Start(path); }
+            catch (Exception e) { VentityGlobals.AppGlobals.ConsoleWriter.AppendLine("Could not open " + path + " in another program: " + e.Message); }
+        }
 
         public static string ReadCellValue(Cell cell)
         {

@@ -246,6 +246,25 @@ namespace Tests.GalraTia
         }
 
         [Fact]
+        public void PastingATableFunctionAsNewCopiesItsPointsAndUnits()
+        {
+            _view.AddNewNode(NodeTypes.TableFunction, new PointF(100, 100));
+            var effect = (TableFunction)_person.AllVariables.Single();
+            effect.EquationText = "0,2,0,1,0,1,2,0.5";
+            effect.Units = "people";
+            _view.SelectAll();
+            _view.EditCopy();
+
+            _view.DoPaste(true);
+
+            var copy = (TableFunction)_person.AllVariables.Single(v => v != effect);
+            Assert.Equal(effect.EquationText, copy.EquationText);
+            Assert.Equal("people", copy.Units);
+            _undo.Undo();
+            Assert.Single(_person.AllVariables);
+        }
+
+        [Fact]
         public void CutNodesPastedIntoAnotherDiagramOfTheEntityTypeMoveThere()
         {
             CopyStockWithOutflow();

@@ -186,6 +186,24 @@ namespace Tests.GalraTia
         }
 
         [Fact]
+        public void TheEquationExportWritesTheEquationsAndEndsWhenNoProgramOpensTheFile()
+        {
+            using (var form = ShowWithModel())
+            {
+                form.DoUndoableOperation(new NewAuxiliaryVarOp(form.ModelDoc, CapsuleTag.NewForEntityType("Person"), "Rate", equationText: "0.1"));
+                var file = Path.Combine(AppDataFolder.NewModelDir("Export"), "equations.xlsx");
+                ShowModal(form, "EquationsFlatViewExportBarButtonItem_ItemClick", dialog =>
+                {
+                    dialog.Controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.Text.StartsWith("Equations")).Text = file;
+                    dialog.Controls.OfType<Button>().Single(b => b.Text == "Save").PerformClick();
+                });
+
+                using (var book = new ClosedXML.Excel.XLWorkbook(file))
+                    Assert.Contains(book.Worksheets.SelectMany(w => w.CellsUsed()), c => c.GetString() == "Rate");
+            }
+        }
+
+        [Fact]
         public void PresentationViewModesSlidersAndImageExportWorkOnTheActiveDiagram()
         {
             using (var form = ShowWithModel())

@@ -103,6 +103,21 @@ namespace Tests.GalraTia
         }
 
         [Fact]
+        public void TheNameDialogOffersOkOnlyForAValidNameThatItsCallerAccepts()
+        {
+            using (var dlg = new ItemNameEditDialog("New Entity Type", "", false, false, name => name != "Person"))
+            {
+                var ok = dlg.Controls.OfType<Button>().Single(b => b.Text == "OK");
+                var name = dlg.Controls.OfType<TextBox>().Single();
+                Assert.False(ok.Enabled);
+                name.Text = "Person";
+                Assert.False(ok.Enabled);
+                name.Text = "Shop";
+                Assert.True(ok.Enabled);
+            }
+        }
+
+        [Fact]
         public void TheUnitsManagerListsTheModelsUnitsAndEditsThemUndoably()
         {
             _undo.Do(new CreateUnitsFromUnitsExprOp(_doc, "Person/Year"));

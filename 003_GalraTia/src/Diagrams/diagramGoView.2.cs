@@ -184,6 +184,12 @@ namespace GalraTia.Diagrams
                     case AuxiliaryVariable a: ops.Add(new NewAuxiliaryVarOp(TheModelDoc, MyOwner.MyTag, name, a.Units, Eq(a.EquationText), a.IsConstant, a.Description)); break;
                     case VAttribute a: ops.Add(new NewAttributeOp(TheModelDoc, MyOwner.MyTag, name, a.BaseTypeName, a.IsKey, a.AutoIncrement, a.IsUnique, a.IsMappingAttribute, a.Description, Eq(a.EquationText))); break;
                     case Trigger t: ops.Add(new NewTriggerOp(TheModelDoc, MyOwner.MyTag, name, t.SequenceNumber, t.ConditionExpression, t.TimeToTrigger, t.ScheduleType, t.ActionRefToInvoke, t.Description)); break;
+                    case TableFunction t:
+                        // the new table function takes the copied one's axes, points, units and description
+                        ops.Add(new NewTableFunctionOp(TheModelDoc, MyOwner.MyTag, name));
+                        ops.Add(new ChangeModelItemPropertyOp<TableFunction, TableFunction>(TheModelDoc, new ModelItemLocator(MyOwner.MyTag, ModelTreeNodeType.TableFunction, name), new TableFunction(name), t,
+                            (copy, from) => { copy.EquationText = from.EquationText; copy.Units = from.Units; copy.UnitsOut = from.UnitsOut; copy.Description = from.Description; }));
+                        break;
                     default: throw new NotImplementedException($"Pasting a copy of {m.Key.TargetTreeNodeType} \"{m.Key.Name}\" needs an undoable op that makes one with its contents.");
                 }
             }
