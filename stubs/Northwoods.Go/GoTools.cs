@@ -214,6 +214,8 @@ namespace Northwoods.Go
         public override void DoMouseDown() { if (OriginalStartPort == null) OriginalStartPort = View.PickNearestPort(LastInput.DocPoint, p => p.IsValidFrom); if (OriginalStartPort == null) StopTool(); }
         public override void DoMouseMove()
         {
+            // a tool armed by a palette sees the mouse move before its press picks the start port
+            if (OriginalStartPort == null) return;
             TargetPort = View.PickNearestPort(LastInput.DocPoint, p => p != OriginalStartPort && OriginalStartPort.CanLinkTo(p));
             View.Invalidate();
         }

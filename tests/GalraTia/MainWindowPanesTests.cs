@@ -13,6 +13,8 @@ using GalraTia.StyleSheet;
 using GalraTia.Units;
 using GalraTia.Diagrams;
 using GalraTia.Diagrams.DiagramTools;
+using GalraTia.Diagrams.Palette;
+using Northwoods.Go;
 using GalraTia.Inspector;
 using GalraTia.ItemEditor;
 using GalraTia.ModelOverview;
@@ -182,6 +184,43 @@ namespace Tests.GalraTia
                 form.DoUndoableOperation(new NewReferenceOp(doc, person.MyTag, "Home", CapsuleTag.NewForEntityType("Town")));
                 Call(form, "UndoMenuItem_ItemClick");
                 Assert.Null(person.GetReference("Home"));
+            }
+        }
+
+        [Fact]
+        public void APaletteToolAndThenTheCanvasMakeANodeAndTheLinkToolsLinkTwoNodesUndoably()
+        {
+            using (var form = ShowWithModel())
+            {
+                var person = form.ModelDoc.ModelObj.EntityTypeByName("Person");
+                form.DoOpenDiagram(person.MyTag);
+                var view = ActiveDiagram(form).MyView;
+                var palette = Field<DiagramNodesPalettePane>(ActiveDiagram(form), "diagramNodesPalettePane1").Palette;
+                palette.LayoutItems();
+                void Click(GoView on, GoObject tool, PointF at)
+                {
+                    palette.LastInput.DocPoint = tool.Center;
+                    typeof(DiagramGoPalette).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(palette, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+                    view.LastInput.DocPoint = at;
+                    view.Tool.DoMouseUp();
+                }
+                var aux = palette.Document.OfType<BasicNode>().First(n => n.NodeType == NodeTypes.Auxiliary);
+                Click(view, aux, new PointF(100, 100));
+                Click(view, aux, new PointF(300, 100));
+                Assert.Equal(2, person.AllVariables.Count());
+
+                foreach (var linkTool in palette.Document.OfType<LinkToolNode>())
+                {
+                    palette.LastInput.DocPoint = linkTool.Center;
+                    typeof(DiagramGoPalette).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(palette, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+                    view.LastInput.DocPoint = new PointF(100, 100);
+                    view.Tool.DoMouseDown();
+                    view.LastInput.DocPoint = new PointF(300, 100);
+                    view.Tool.DoMouseUp();
+                }
+                Assert.Equal(new[] { LinkTypes.FlowDirection, LinkTypes.Information }, view.MyDiagram.AllLinks.Select(l => l.LinkType).OrderBy(t => t.ToString()).ToArray());
+                Call(form, "UndoMenuItem_ItemClick");
+                Assert.Single(view.MyDiagram.AllLinks);
             }
         }
 

@@ -63,6 +63,7 @@ namespace GalraTia.Diagrams
             diagramGoView1.MyDiagram = MyOwner.GetDiagram(DiagramName);
             diagramGoView1.MyForm = this;
             diagramGoView1.MyPaletteView = diagramNodesPalettePane1.Palette;
+            diagramNodesPalettePane1.Palette.DiagramView = diagramGoView1;
             UpdateForModelChanges(Enumerable.Empty<IModelChangeDescriptor>());
         }
 

@@ -221,6 +221,22 @@ namespace GalraTia.Diagrams
             if (ops.Any()) App.DoUndoableOperation(new CompoundUndoableOp(opName, ops));
         }
 
+        /// <summary>
+        /// Tools dragged in from the palette (its nodes, which belong to no capsule) are made here as
+        /// a click of the tool and then one on the canvas makes them.
+        /// </summary>
+        protected override void OnExternalObjectsDropped(GoInputEventArgs e)
+        {
+            var tools = Selection.Where(o => o is ISurrogateIconicNode || o is BasicNode n && n.OwnerTag == null).ToList();
+            foreach (var tool in tools)
+            {
+                Document.Remove(tool);
+                LastInput.DocPoint = tool.Center;
+                new DiagramTools.CreateNodeTool(this, tool).DoMouseUp();
+            }
+            base.OnExternalObjectsDropped(e);
+        }
+
         /// <summary>A right click on an object selects it, if it is not selected, and shows its menu.</summary>
         protected override void OnObjectContextClicked(GoObjectEventArgs e)
         {
