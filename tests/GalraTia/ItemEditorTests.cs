@@ -34,16 +34,16 @@ namespace Tests.GalraTia
             _pane = new AuxiliaryEditPane((IAppCommandTarget)new UndoingApp(_undo).GetTransparentProxy(), _doc, _person, _income);
         }
 
-        private Control Field(string label)
+        private Control Field(string label, Control pane = null)
         {
-            var table = _pane.Controls.OfType<TableLayoutPanel>().Single();
+            var table = (pane ?? _pane).Controls.OfType<TableLayoutPanel>().Single();
             var caption = table.Controls.OfType<Label>().Single(l => l.Text == label + ":");
             return table.GetControlFromPosition(1, table.GetRow(caption));
         }
 
-        private void ClickOk()
+        private void ClickOk(Control pane = null)
         {
-            var ok = AllControls(_pane).OfType<Button>().Single(b => b.Text == "OK");
+            var ok = AllControls(pane ?? _pane).OfType<Button>().Single(b => b.Text == "OK");
             typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ok, new object[] { EventArgs.Empty });
         }
 
@@ -59,6 +59,27 @@ namespace Tests.GalraTia
             Assert.Equal("Edit Income", _undo.NextUndoableInfo.Description);
             _undo.Undo();
             Assert.Equal(("100", "Dollars", null), (_income.EquationText, _income.Units, _income.Description));
+        }
+
+        [Fact]
+        public void ATriggerGivenItsActionInItsEditorFiresItInARunWhoseActionLogListsIt()
+        {
+            var model = _doc.ModelObj;
+            model.AddSingularModelEntityType();
+            var main = model.EntityTypeByName("Model");
+            main.AddItem(new AuxiliaryVariable("Time"));
+            main.AddItem(new VAction("Hire", main.MyTag) { ActionType = ActionTypes.Create, EntityTypeToCreate = "Person", NumberToCreate = "1" });
+            var trigger = new Trigger("Hiring") { ScheduleType = ActionScheduleTypes.Occurs, ConditionExpression = "Time = 2" };
+            main.AddItem(trigger);
+            model.ActionLoggingEnabled = true;
+            model.RunConfigs.Clear();
+            model.RunConfigs.Add(new ModelRunConfig { Name = "Base", FinalTime = 4, Timestep = 1, SaveTimeStep = 1 });
+            var pane = new TriggerEditPane((IAppCommandTarget)new UndoingApp(_undo).GetTransparentProxy(), _doc, main, trigger);
+            Field("Action", pane).Text = "Hire";
+            ClickOk(pane);
+
+            var log = ModelRuns.Run(model).DataReport.GetActionLogDataTable().Rows.Cast<System.Data.DataRow>();
+            Assert.Equal(new[] { ("Hire", 2.0) }, log.Select(r => ((string)r["Action"], Convert.ToDouble(r["Time"]))));
         }
 
         [Fact]

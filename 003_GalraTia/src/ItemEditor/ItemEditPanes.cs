@@ -72,6 +72,7 @@ namespace GalraTia.ItemEditor
         public TriggerEditPane(IAppCommandTarget app, ModelDocument modelDoc, Capsule parent, Trigger target)
             : base(app, modelDoc, parent, target, "Trigger", ImageKeeper.MI16_TRIGGER,
                 Text("Condition", tr => tr.ConditionExpression, (tr, t) => tr.ConditionExpression = t, ParseEngine.ParseForLogicalExpression),
+                Text("Action", tr => tr.ActionRefToInvoke, (tr, t) => tr.ActionRefToInvoke = t),
                 Text("Description", tr => tr.Description, (tr, t) => tr.Description = t)) { }
     }
 }
