@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using SynoLio.Utils;
 
 using GarveRo.Charting;
 using GarveRo.Charting.Management;
@@ -21,7 +22,7 @@ namespace GarveRo
     /// </summary>
     public class Model : IModelTreeNode
     {
-        public const string DEFAULT_DATA_SET_NAME = "Default";
+        public const string DEFAULT_DATA_SET_NAME = "No Data";
         public const string GLOBAL_DATA_SET_NAME = "Global";
         public const string DEFAULT_SUFFIX_FOR_ENTITY = "_Default";
 
@@ -45,6 +46,8 @@ namespace GarveRo
         public Model()
         {
             Guid = System.Guid.NewGuid().ToString();
+            InputDataSets.Add(DefaultDataSet);
+            TimeSeriesDataSets.Add(DefaultTimeSeriesDataSet);
             GlobalDataSet = new GlobalDataSet();
             GlobalTimeSeriesDataSet = new GlobalTimeSeriesDataSet();
             ActiveDataSet = DefaultDataSet;
@@ -352,10 +355,22 @@ namespace GarveRo
 
         #region Data
 
-        public List<IModelDataSet> InputDataSets { get; } = new List<IModelDataSet>();
-        public List<IModelDataSet> TimeSeriesDataSets { get; } = new List<IModelDataSet>();
-        public GlobalDataSet GlobalDataSet { get; set; }
-        public GlobalTimeSeriesDataSet GlobalTimeSeriesDataSet { get; set; }
+        /// <summary>
+        /// The input data sets, the default ("No Data") and global sets among them; a set is in a list once.
+        /// </summary>
+        public UniqueItemsList<IModelDataSet> InputDataSets { get; } = new UniqueItemsList<IModelDataSet>();
+        public UniqueItemsList<IModelDataSet> TimeSeriesDataSets { get; } = new UniqueItemsList<IModelDataSet>();
+        /// <summary>A global set given takes the place of the one before in its list.</summary>
+        public GlobalDataSet GlobalDataSet { get => _globalDataSet; set => _globalDataSet = Replace(InputDataSets, _globalDataSet, value); }
+        public GlobalTimeSeriesDataSet GlobalTimeSeriesDataSet { get => _globalTimeSeriesDataSet; set => _globalTimeSeriesDataSet = Replace(TimeSeriesDataSets, _globalTimeSeriesDataSet, value); }
+        private GlobalDataSet _globalDataSet;
+        private GlobalTimeSeriesDataSet _globalTimeSeriesDataSet;
+        private static T Replace<T>(List<IModelDataSet> sets, T old, T now) where T : IModelDataSet
+        {
+            var at = old == null ? -1 : sets.IndexOf(old);
+            if (at < 0) sets.Add(now); else sets[at] = now;
+            return now;
+        }
         public DefaultModelDataSet DefaultDataSet { get; } = new DefaultModelDataSet();
         public DefaultTimeSeriesDataSet DefaultTimeSeriesDataSet { get; } = new DefaultTimeSeriesDataSet();
         /// <summary>
@@ -363,8 +378,19 @@ namespace GarveRo
         /// </summary>
         public List<DataEntityTypes.ModelDataEntityType> DataEntityTypes { get; } = new List<DataEntityTypes.ModelDataEntityType>();
         public HarvestSchemaDesign HarvestSchemaDesign { get; } = new HarvestSchemaDesign();
-        public IModelDataSet ActiveDataSet { get; set; }
-        public IModelDataSet ActiveTimeSeriesDataSet { get; set; }
+        /// <summary>
+        /// The set of its list marked active (the default set when none is); setting one marks it alone active.
+        /// </summary>
+        public IModelDataSet ActiveDataSet
+        {
+            get => InputDataSets.FirstOrDefault(d => d.IsActive) ?? DefaultDataSet;
+            set { foreach (var d in InputDataSets) d.IsActive = ReferenceEquals(d, value); }
+        }
+        public IModelDataSet ActiveTimeSeriesDataSet
+        {
+            get => TimeSeriesDataSets.FirstOrDefault(d => d.IsActive) ?? DefaultTimeSeriesDataSet;
+            set { foreach (var d in TimeSeriesDataSets) d.IsActive = ReferenceEquals(d, value); }
+        }
 
         /// <summary>
         /// Fired by the edits of the input and time series data sets, for the views that list them.
@@ -384,7 +410,7 @@ namespace GarveRo
 
         private static IEnumerable<IModelDataNode> DataNodes(IModelDataSet defaultSet, IModelDataSet globalSet, IEnumerable<IModelDataSet> others)
         {
-            var sets = new[] { defaultSet, globalSet }.Concat(others.Where(d => !ReferenceEquals(d, globalSet))).ToList();
+            var sets = new[] { defaultSet, globalSet }.Concat(others.Where(d => !ReferenceEquals(d, globalSet) && !ReferenceEquals(d, defaultSet))).ToList();
             return sets.Cast<IModelDataNode>().Concat(sets.Skip(1).SelectMany(d => d.Files).Cast<IModelDataNode>());
         }
 
@@ -438,8 +464,7 @@ namespace GarveRo
         }
 
         private IEnumerable<IEntityTypeMapping> AllEntityTypeMappings =>
-            InputDataSets.Concat(TimeSeriesDataSets).Concat(new IModelDataSet[] { GlobalDataSet, GlobalTimeSeriesDataSet })
-                .Where(d => d != null).SelectMany(d => d.Files).Distinct()
+            InputDataSets.Concat(TimeSeriesDataSets).SelectMany(d => d.Files).Distinct()
                 .Where(f => f.Mapping?.Mappings != null).SelectMany(f => f.Mapping.Mappings);
 
         #endregion

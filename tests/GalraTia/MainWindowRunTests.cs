@@ -11,6 +11,7 @@ using GalraTia.AppMain;
 using GalraTia.AppMain.WinFinders;
 using GalraTia.DataVisualization;
 using GalraTia.Diagrams;
+using GalraTia.ModelOverview;
 using GalraTia.DataMapping;
 using GalraTia.RunConfig;
 using ClosedXML.Excel;
@@ -187,6 +188,63 @@ namespace Tests.GalraTia
             finally
             {
                 typeof(RuntimeManager).GetProperty("App", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            }
+        }
+
+        /// <summary>A model overview menu item's handler run on the node that the menu was opened on.</summary>
+        private static void OnOverviewNode(AppMainForm form, object tag, string handler)
+        {
+            var pane = (ModelOverviewPane)typeof(AppMainForm).GetMethod("GetModelOverviewPane", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
+            pane.RepopulateView();
+            var tree = (DevExpress.XtraTreeList.TreeList)typeof(ModelOverviewPane).GetField("modelTreeView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pane);
+            typeof(ModelOverviewPane).GetField("_rightClickedNode", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(pane, tree.GetNodeList().Single(n => n.Tag == tag));
+            typeof(ModelOverviewPane).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(pane, new object[] { null, null });
+        }
+
+        [Fact]
+        public void BuiltInAndTimeSeriesDataAddedOnTheDataSourcesOfANewModelJoinTheGlobalSetsAndNoDataTurnsThemOff()
+        {
+            var dir = AppDataFolder.NewModelDir("Bank");
+            ModelDocument.MakeEmptyModelAtDir("Bank", dir).Save();
+            using (var form = new AppMainForm(dir + Path.DirectorySeparatorChar) { Size = new System.Drawing.Size(1400, 900) })
+            {
+                form.Show();
+                var model = form.ModelDoc.ModelObj;
+                Assert.Same(model.DefaultDataSet, model.ActiveDataSet);
+
+                OnOverviewNode(form, model.GlobalDataSet, "AddBuiltinFileMenuItem_Click");
+                var builtin = Assert.Single(model.GlobalDataSet.Files);
+                Assert.True(builtin.IsActive);
+                Assert.Same(model.GlobalDataSet, model.ActiveDataSet);
+                Assert.Single(Application.OpenForms.Cast<Form>().SelectMany(All).OfType<DataSourceBuiltinControl>());
+                Field<AppWinKeeper>(form, "_windowKeeper").Close(new WinFinderByTypes(false, true, typeof(DataSourceBuiltinControl)));
+                form.DoUndoableOperation(new global::GalraTia.Undoable.ChangeDataSetOp(form.ModelDoc, model.DefaultDataSet));
+                Assert.Same(model.DefaultDataSet, model.ActiveDataSet);
+
+                var path = Path.Combine(form.ModelDoc.StorageDirPath, "Rates.xlsx");
+                using (var book = new XLWorkbook())
+                {
+                    var sheet = book.AddWorksheet("Person");
+                    sheet.Cell(1, 1).Value = "PersonID";
+                    sheet.Cell(1, 2).Value = "Time";
+                    sheet.Cell(1, 3).Value = "Rate";
+                    book.SaveAs(path);
+                }
+                var timer = new Timer { Interval = 50 };
+                timer.Tick += (s, e) =>
+                {
+                    var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+                    if (dialog == null) return;
+                    timer.Stop();
+                    dialog.Controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.Text == "").Text = path;
+                    dialog.Controls.OfType<Button>().Single(b => b.Text == "Open").PerformClick();
+                };
+                timer.Start();
+                OnOverviewNode(form, model.GlobalTimeSeriesDataSet, "AddDataFileToolStripMenuItem_Click");
+                timer.Dispose();
+                Assert.NotNull(Assert.Single(model.GlobalTimeSeriesDataSet.Files).Mapping);
+                Assert.Single(Application.OpenForms.Cast<Form>().SelectMany(All).OfType<DataSourceMappingControl>());
+                Field<AppWinKeeper>(form, "_windowKeeper").Close(new WinFinderByTypes(false, true, typeof(DataSourceMappingControl)));
             }
         }
 

@@ -64,14 +64,14 @@ namespace Tests.GalraTia
             Assert.Contains("Ship", Under("Entity Types"));
             Assert.Contains("Crane", Under("Components"));
             Assert.Contains("Tide", Under("Macros"));
-            Assert.Contains(_doc.ModelObj.InputDataSets.Single().Name, All(Tree.Nodes).Select(n => n.GetDisplayText(0)));
+            Assert.Contains(_doc.ModelObj.InputDataSets.Last().Name, All(Tree.Nodes).Select(n => n.GetDisplayText(0)));
             Assert.Contains("Run Control", Tree.Nodes.Cast<TreeListNode>().Select(n => n.GetDisplayText(0)));
         }
 
         [Fact]
         public void ADataFileDroppedOnAnotherOfItsSetTakesItsPlace()
         {
-            var dataSet = _doc.ModelObj.InputDataSets.Single();
+            var dataSet = _doc.ModelObj.InputDataSets.Last();
             _undo.Do(new AddBuiltinFileToDataSetOp(_doc, dataSet.Name));
             _undo.Do(new AddBuiltinFileToDataSetOp(_doc, dataSet.Name));
             var (first, second) = (dataSet.Files[0], dataSet.Files[1]);

@@ -81,8 +81,8 @@ namespace Tests.GalraTia
                 () => Assert.Single(_doc.ModelObj.EntityTypeByName("City").GetAction("Found").GetSurrogatesFor(_personTag, "Job", ModelTreeNodeType.Attribute))),
             ["delete action"] = (() => new DeleteActionOp(_doc, CapsuleTag.NewForEntityType("City"), "Found"),
                 () => Assert.Null(_doc.ModelObj.EntityTypeByName("City").GetAction("Found"))),
-            ["built-in data file"] = (() => new AddBuiltinFileToDataSetOp(_doc, _doc.ModelObj.InputDataSets.Single().Name),
-                () => Assert.Single(_doc.ModelObj.InputDataSets.Single().Files)),
+            ["built-in data file"] = (() => new AddBuiltinFileToDataSetOp(_doc, _doc.ModelObj.InputDataSets.Last().Name),
+                () => Assert.Single(_doc.ModelObj.InputDataSets.Last().Files)),
         };
 
         public static IEnumerable<object[]> EditNames => new UndoableEditTests().Edits().Keys.Select(k => new object[] { k });

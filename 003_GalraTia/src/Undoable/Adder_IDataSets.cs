@@ -37,9 +37,9 @@ namespace GalraTia.Undoable
             // file is put into that set's Files at once, and DoOp adds it a second time.
             if (!string.IsNullOrEmpty(dataSetName))
             {
-                // DataSet stays null when no input data set (nor the global set, which a new
-                // model does not list) has this exact, case-sensitive name, and DoOp then throws.
-                DataSet = ModelDoc.ModelObj.InputDataSets.Append(ModelDoc.ModelObj.GlobalDataSet).FirstOrDefault(ds => ds.Name.Equals(dataSetName));
+                // DataSet stays null when no input data set has this exact, case-sensitive name,
+                // and DoOp then throws.
+                DataSet = ModelDoc.ModelObj.InputDataSets.FirstOrDefault(ds => ds.Name.Equals(dataSetName));
                 NewDataFile = file;
             }
             else
