@@ -367,7 +367,7 @@ namespace GarveRo
         private GlobalTimeSeriesDataSet _globalTimeSeriesDataSet;
         private static T Replace<T>(List<IModelDataSet> sets, T old, T now) where T : IModelDataSet
         {
-            var at = old == null ? -1 : sets.IndexOf(old);
+            var at = sets.IndexOf(old);
             if (at < 0) sets.Add(now); else sets[at] = now;
             return now;
         }
