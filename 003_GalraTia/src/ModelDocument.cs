@@ -37,6 +37,7 @@ public class ModelDocument
 	/// <returns></returns>
 	public static ModelDocument MakeEmptyModelAtDir(string modelName, string dirPath) {
 		var model = new GarveRo.Model { Name = modelName };		
+		model.AddSingularModelEntityType();
 		model.RunConfigs.Add(new ModelRunConfig());
 		model.ActiveDataSet = model.DefaultDataSet;
 		model.ActiveTimeSeriesDataSet = model.DefaultTimeSeriesDataSet;

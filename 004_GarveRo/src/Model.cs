@@ -50,8 +50,6 @@ namespace GarveRo
             TimeSeriesDataSets.Add(DefaultTimeSeriesDataSet);
             GlobalDataSet = new GlobalDataSet();
             GlobalTimeSeriesDataSet = new GlobalTimeSeriesDataSet();
-            ActiveDataSet = DefaultDataSet;
-            ActiveTimeSeriesDataSet = DefaultTimeSeriesDataSet;
             MyModelChecker = new ModelChecker(this);
         }
 
@@ -128,12 +126,18 @@ namespace GarveRo
         }
 
         /// <summary>
-        /// Adds the singular entity type "Model" that every model has, unless it is there.
+        /// Adds the singular entity type "Model" that every model has, unless it is there, with the
+        /// model's clock as its built-in variables (Noise Seed a constant -1, as a loaded model gets it).
         /// </summary>
         public void AddSingularModelEntityType()
         {
-            if (EntityTypeByName("Model") == null)
-                AddEntityType(new EntityType("Model") { IsSingular = true });
+            if (EntityTypeByName("Model") != null)
+                return;
+            var modelEntityType = new EntityType("Model") { IsSingular = true };
+            foreach (var name in new[] { "Time", "Initial Time", "Final Time", "Time Step" })
+                modelEntityType.AddItem(new AuxiliaryVariable(name) { IsModelTimeStepVariable = name == "Time Step" });
+            modelEntityType.AddItem(new AuxiliaryVariable("Noise Seed") { IsConstant = true, EquationText = "-1", Units = "" });
+            AddEntityType(modelEntityType);
         }
 
         public void AddComponent(VComponent component)

@@ -21,7 +21,7 @@ namespace Tests.GalraTia
 
         /// <summary>
         /// Town.mdl: Population (Births in, Deaths out, the larger of two values at the start), Total Born fed by
-        /// Births too, a crowding table, units, and Shops by Region.
+        /// Births too, a crowding table, units, Shops by Region, and the years passed on the model's clock.
         /// </summary>
         [Fact]
         public void AnMdlModelImportsWithItsStocksFlowsTablesAndUnitsAndRuns()
@@ -57,6 +57,7 @@ namespace Tests.GalraTia
             // births are a tenth of the people, less 5% per 100 people; a fiftieth die
             Assert.Equal(new[] { 100, 107.5, 115.5222, 124.0967 }, Series(result, "Population"));
             Assert.Equal(new[] { 0, 9.5, 19.6722, 30.5571 }, Series(result, "Total Born"));
+            Assert.Equal(new[] { 0, 1, 2, 3.0 }, Series(result, "Years Passed"));
         }
     }
 }

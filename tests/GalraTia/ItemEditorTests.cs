@@ -67,7 +67,6 @@ namespace Tests.GalraTia
             var model = _doc.ModelObj;
             model.AddSingularModelEntityType();
             var main = model.EntityTypeByName("Model");
-            main.AddItem(new AuxiliaryVariable("Time"));
             main.AddItem(new VAction("Hire", main.MyTag) { ActionType = ActionTypes.Create, EntityTypeToCreate = "Person", NumberToCreate = "1" });
             var trigger = new Trigger("Hiring") { ScheduleType = ActionScheduleTypes.Occurs, ConditionExpression = "Time = 2" };
             main.AddItem(trigger);

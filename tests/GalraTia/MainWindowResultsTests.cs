@@ -47,7 +47,6 @@ namespace Tests.GalraTia
             town.AddItem(new FlowVariable("Births") { EquationText = "Population * 0.1", ToStock = "Population" });
             model.AddEntityType(new EntityType("Person"));
             var main = model.EntityTypeByName("Model");
-            main.AddItem(new AuxiliaryVariable("Time"));
             main.AddItem(new StockVariable("Jobs") { EquationText = "3" });
             main.AddItem(new AuxiliaryVariable("Openings") { EquationText = "Jobs - 1" });
             var hire = new VAction("Hire", main.MyTag) { ActionType = ActionTypes.Create, EntityTypeToCreate = "Person", NumberToCreate = "Parent.Openings" };

@@ -6,6 +6,7 @@ using GalraTia.ModelChangeDescriptors;
 using GalraTia.Undoable;
 using GarveRo;
 using GarveRo.Serial;
+using SynoLio;
 using SynoLio.Results;
 using VE_RuntimeManager;
 using Xunit;
@@ -99,6 +100,43 @@ namespace Tests.GalraTia
             Assert.Equal("AddedModelReport RenamedModelRunResults RenamedModelReport RemovedModelRunResults RemovedModelReport", string.Join(" ", dataChanges));
             Assert.Equal(Path.Combine(_dir, ModelSerializer.RESULTS_DIRNAME), doc.GetFolderPath(ModelSerializer.RESULTS_DIRNAME));
             Assert.Equal(_dir, doc.GetFolderPath("No Such Folder"));
+        }
+
+        [Fact]
+        public void ANewModelHasTheModelClockSoATriggerOnModelTimeFiresItsActionFromThatTime()
+        {
+            var doc = ModelDocument.MakeEmptyModelAtDir("Town", _dir);
+            new UndoManager().Do(new NewEntityTypeOp(doc, "Person"));
+            var person = doc.ModelObj.EntityTypeByName("Person");
+            person.AddItem(new VAction("Greet", person.MyTag) { ActionType = ActionTypes.Command });
+            person.AddItem(new Trigger("Greeting") { ScheduleType = ActionScheduleTypes.Occurs, ConditionExpression = "Model.Time >= 3", ActionRefToInvoke = "Greet" });
+            doc.ModelObj.ActionLoggingEnabled = true;
+            doc.ModelObj.RunConfigs.Clear();
+            doc.ModelObj.RunConfigs.Add(new ModelRunConfig { Name = "Base", FinalTime = 5, Timestep = 1, SaveTimeStep = 1 });
+
+            doc.ModelObj.MyModelChecker.CheckWholeModel();
+            Assert.DoesNotContain(doc.ModelObj.ErrorKeeper.AllErrors, e => e.Severity == VErrorStatus.Error);
+            var log = ModelRuns.Run(doc.ModelObj).DataReport.GetActionLogDataTable().Rows.Cast<System.Data.DataRow>();
+            Assert.Equal(new[] { 3.0, 4, 5 }, log.Select(r => System.Convert.ToDouble(r["Time"])));
+        }
+
+        [Fact]
+        public void AModelSavedWithADataSetChosenRunsWithThatSetWhenLoadedBack()
+        {
+            var doc = ModelDocument.MakeEmptyModelAtDir("Town", _dir);
+            var undo = new UndoManager();
+            undo.Do(new NewEntityTypeOp(doc, "Person"));
+            undo.Do(new NewBuiltinDataSetOp(doc));
+            var input = doc.ModelObj.ActiveDataSet;
+            undo.Do(new AddBuiltinFileToDataSetOp(doc, input.Name));
+            ((BuiltinDataSetFile)input.Files.Single()).Data["Person"].AddInputData("Ann").Enabled = true;
+            doc.Save();
+
+            var loaded = ModelDocument.LoadFromModelFile(doc.ModelFile).ModelObj;
+            var person = ModelRuns.Run(loaded).ModelData.GetEntityTypeData("Person");
+
+            Assert.Equal(input.Name, loaded.InputDataSets.Single(d => d.IsActive).Name);
+            Assert.Equal(new[] { "Ann" }, person.Entities.Select(e => e.UniqueName));
         }
     }
 }

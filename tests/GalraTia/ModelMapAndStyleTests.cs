@@ -47,10 +47,10 @@ namespace Tests.GalraTia
             var form = new ModelMapForm(_doc, "Overview") { App = (IAppCommandTarget)new UndoingApp(_undo).GetTransparentProxy() };
 
             // The first layout places every capsule and the causal link, and is stored without undo.
-            Assert.Equal(new[] { "City", "Firm", "Person" }, form.MyView.Document.OfType<ModelMapGoNode>().Select(n => n.TargetCapsule.Name).OrderBy(s => s));
+            Assert.Equal(new[] { "City", "Firm", "Model", "Person" }, form.MyView.Document.OfType<ModelMapGoNode>().Select(n => n.TargetCapsule.Name).OrderBy(s => s));
             var link = form.MyView.Document.OfType<ModelMapGoLink>().Single();
             Assert.Equal(("Person", "City"), (link.FromModelMapNode.TargetCapsule.Name, link.ToModelMapNode.TargetCapsule.Name));
-            Assert.Equal(3, map.AllNodes.Count());
+            Assert.Equal(4, map.AllNodes.Count());
             Assert.Single(map.AllLinks);
             Assert.Equal("Create Overview", _undo.NextUndoableInfo.Description);
 
@@ -76,7 +76,7 @@ namespace Tests.GalraTia
             Assert.Equal(new[] { "City", "Person" }, form.MyView.Document.OfType<ModelMapGoNode>().Select(n => n.TargetCapsule.Name).OrderBy(s => s));
             _undo.Undo();
             form.UpdateForModelChanges(null);
-            Assert.Equal(3, form.MyView.Document.OfType<ModelMapGoNode>().Count());
+            Assert.Equal(4, form.MyView.Document.OfType<ModelMapGoNode>().Count());
             _undo.Redo();
             Assert.IsType<ExcludeSoloNodesFilter>(map.NodeFilter);
             form.Dispose();

@@ -94,6 +94,28 @@ namespace Tests.GalraTia
         private static IEnumerable<TreeNode> AllShown(TreeNode n) => new[] { n }.Concat(n.Nodes.Cast<TreeNode>().SelectMany(AllShown));
 
         [Fact]
+        public void ASelectImageClickChoosesNoDataAndTurnsAGlobalFileThatIsOffOn()
+        {
+            var model = _doc.ModelObj;
+            var file = BuiltinDataSetFile.makeNew(model);
+            model.GlobalDataSet.Files.Add(file);
+            _pane.RepopulateView();
+            Tree.ExpandAll();
+            void ClickSelectImage(object tag)
+            {
+                var node = ((TreeView)Tree).Nodes.Cast<TreeNode>().SelectMany(AllShown).Single(n => ((TreeListNode)n.Tag).Tag == tag);
+                typeof(TreeView).GetMethod("OnNodeMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(Tree, new object[] { new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 1, node.Bounds.Left - 2, node.Bounds.Top + 2) });
+            }
+
+            ClickSelectImage(model.DefaultDataSet);
+            Assert.Same(model.DefaultDataSet, model.ActiveDataSet);
+            ClickSelectImage(file);
+            Assert.True(file.IsActive);
+            Assert.Same(model.GlobalDataSet, model.ActiveDataSet);
+        }
+
+        [Fact]
         public void TheRunControlMenusEditReachesTheCommandTarget()
         {
             ((ToolStripMenuItem)typeof(ModelOverviewPane).GetField("editToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_pane)).PerformClick();

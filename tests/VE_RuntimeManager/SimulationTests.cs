@@ -51,7 +51,6 @@ namespace Tests.VE_RuntimeManager
         [Fact]
         public void AnEquationReadsAnotherSingularEntityTypeAndTheModelClockByTheirNames()
         {
-            _model.EntityTypeByName("Model").AddItem(new AuxiliaryVariable("Time"));
             var town = new EntityType("Town") { IsSingular = true };
             _model.AddEntityType(town);
             town.AddItem(new AuxiliaryVariable("Rate") { EquationText = "2" });
@@ -70,7 +69,6 @@ namespace Tests.VE_RuntimeManager
         public void ABuiltInMacroAndATableFunctionGiveTheValuesOfTheirDefinitions()
         {
             var town = _model.EntityTypeByName("Model");
-            town.AddItem(new AuxiliaryVariable("Time"));
             town.AddItem(new AuxiliaryVariable("Input") { EquationText = "IfThenElse(Time >= 1, 10, 0)" });
             town.AddItem(new AuxiliaryVariable("Smoothed") { EquationText = "SMOOTH(Input, 4)" });
             town.AddItem(new TableFunction("Effect") { XAxisMax = 10, YAxisMax = 3, DataPoints = new[] { new PointD(0, 0), new PointD(5, 1), new PointD(10, 3) } });
@@ -185,7 +183,6 @@ namespace Tests.VE_RuntimeManager
             person.AddItem(new StockVariable("Savings"));
             person.AddItem(new FlowVariable("Interest") { EquationText = "Savings * 0.1", ToStock = "Savings" });
             var town = _model.EntityTypeByName("Model");
-            town.AddItem(new AuxiliaryVariable("Time"));
             var hire = new VAction("Hire", town.MyTag) { ActionType = ActionTypes.Create, EntityTypeToCreate = "Person", NumberToCreate = "2" };
             town.AddItem(hire);
             hire.AddItem(new StockVariable("newPerson" + VarNameNormalizer.RelationshipItemSeparatorChar + "Savings") { EquationText = "50" });

@@ -154,13 +154,9 @@ namespace VE_RuntimeManager.VE_ModelBuilder
             Line($"public class {className} : VE_EntityTypeBase");
             Line("{");
             Line("public VE_RuntimeModel MyRuntimeModelGC;");
-            // "Town.Rate" in an equation reads the singular entity type Town as "town.", and "Model.Time" the clock as "model.time".
+            // "Town.Rate" in an equation reads the singular entity type Town as "town.".
             foreach (var singular in m_entitySet.Entities.Where(e => e.IsSingular))
                 Line($"public {ClassName(singular)} {singular.MyCapsule.RuntimeName} => MyRuntimeModelGC.Singleton_{singular.MyCapsule.RuntimeName};");
-            if (capsule is EntityType && capsule.Name == "Model")
-                Line("public double time => MyRuntimeModelGC.RTModel_CurrentTimeStamp; public double time_step => MyRuntimeModelGC.RTModel_RelativeTimeStep; " +
-                     "public double initial_time => MyRuntimeModelGC.RTModel_InitialTime; public double final_time => MyRuntimeModelGC.RTModel_FinalTime; " +
-                     "public double noise_seed => MyRuntimeModelGC.RandomSeed ?? 0;");
             foreach (var variable in ValueVariables(capsule))
                 Line($"public double {variable.RuntimeName}_CURRENT; public bool {variable.RuntimeName}_HASBEENINITIALIZED;", variable);
             var attributes = capsule.AllAttributes.Where(a => !a.Name.Contains(VarNameNormalizer.RelationshipItemSeparatorChar)).ToList();

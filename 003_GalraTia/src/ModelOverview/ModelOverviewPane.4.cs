@@ -281,11 +281,10 @@ namespace GalraTia.ModelOverview
                 bool isTimeSeriesDataSetNode = HasAncestorNode(e.Node, GetBuiltinNode(NodeKey.TimeSeriesData), 3);
                 UndoableOperation op = null;
                 List<UndoableOperation> ops = new List<UndoableOperation>();
-                // The status is taken from the current IsActive value, not its inverse, so the
-                // operations here are given the node's present state.
+                // The status the click asks for: a node that is on is turned off, one that is off on.
                 var nodeStatus = nodeObject.IsActive
-                                     ? DataNodeEnabledStatus.Enable
-                                     : DataNodeEnabledStatus.Disable;
+                                     ? DataNodeEnabledStatus.Disable
+                                     : DataNodeEnabledStatus.Enable;
                 if (isModelDataSet)
                 {
                     if (isDataSetNode)
