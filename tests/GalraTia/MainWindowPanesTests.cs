@@ -292,5 +292,71 @@ namespace Tests.GalraTia
                 Assert.True(diagram.MyView.MyDiagram.AllNodes.Single(n => n.NodeType == NodeTypes.MultiSlider).CaptionHidden);
             }
         }
+            private static IEnumerable<Control> Ancestors(Control control) { for (var c = control.Parent; c != null; c = c.Parent) yield return c; }
+
+        /// <summary>Whether the tab control shows the selected page alone.</summary>
+        private static void AssertShowsSelectedPageAlone(TabControl tabs) =>
+            Assert.Equal(new[] { tabs.SelectedTab }, tabs.TabPages.Cast<TabPage>().Where(p => p.Visible));
+
+        /// <summary>Whether text is drawn in the first cell of a grid's first row.</summary>
+        private static bool ShowsText(DataGridView grid)
+        {
+            grid.ClearSelection();
+            var cell = grid.GetCellDisplayRectangle(0, 0, false);
+            using (var bitmap = new Bitmap(grid.Width, grid.Height))
+            {
+                grid.DrawToBitmap(bitmap, new Rectangle(Point.Empty, grid.Size));
+                return Enumerable.Range(cell.Left, cell.Width).Any(x => Enumerable.Range(cell.Top, cell.Height).Any(y => bitmap.GetPixel(x, y).GetBrightness() < 0.5));
+            }
+        }
+
+        [Fact]
+        public void TabsShowTheirOwnPanesAfterOneJoinsInFrontOrTheFirstClosesAndADiagramWindowsGridsShowItsNames()
+        {
+            using (var form = ShowWithModel())
+            {
+                var model = form.ModelDoc.ModelObj;
+                void Inspect(string name)
+                {
+                    form.DoUndoableOperation(new NewEntityTypeOp(form.ModelDoc, name));
+                    form.DoInspectCapsuleCmd(model.EntityTypeByName(name).MyTag, false);
+                    Application.DoEvents();
+                }
+                foreach (var name in new[] { "Alpha", "Decay", "Twice", "Beta" }) Inspect(name);
+                var tabs = Ancestors(Open(form, typeof(EntityTypeInspectorPane))[0]).OfType<TabControl>().First();
+                tabs.SelectedIndex = 1;
+                Inspect("Gamma");
+                for (var i = 0; i < tabs.TabCount; i++)
+                {
+                    tabs.SelectedIndex = i;
+                    AssertShowsSelectedPageAlone(tabs);
+                }
+                tabs.SelectedIndex = 0;
+                ((DevExpress.XtraBars.Docking.DockPanel)tabs.Parent.Parent).Close();
+                AssertShowsSelectedPageAlone(tabs);
+
+                var alpha = model.EntityTypeByName("Alpha").MyTag;
+                form.DoUndoableOperation(new NewAttributeOp(form.ModelDoc, alpha, "AlphaID", "Alpha", isKey: true));
+                form.DoUndoableOperation(new NewReferenceOp(form.ModelDoc, alpha, "Supplier", model.EntityTypeByName("Beta").MyTag));
+                form.DoOpenDiagram(alpha);
+                Application.DoEvents();
+                var grids = new[] { "dataGridView_Attributes", "dg_References" }.Select(g => Field<DataGridView>(ActiveDiagram(form), g)).ToList();
+                Assert.Equal(new[] { "AlphaID", "Supplier" }, grids.Select(g => g.Rows[0].Cells[0].Value));
+                Assert.All(grids, g => Assert.True(ShowsText(g)));
+            }
+        }
+
+        [Fact]
+        public void AVariableEditedFromTheEquationListingOpensItsEditor()
+        {
+            using (var form = ShowWithModel())
+            {
+                var person = form.ModelDoc.ModelObj.EntityTypeByName("Person");
+                person.AddItem(new AuxiliaryVariable("Income") { EquationText = "1" });
+                form.EditItemAndShowInInspectorAndDiagram("Income", global::SynoLio.ModelTreeNodeType.Auxiliary, person);
+                Application.DoEvents();
+                Assert.Single(Open(form, typeof(AuxiliaryEditPane)));
+            }
+        }
     }
 }

@@ -79,7 +79,7 @@ namespace GalraTia.AppMain
             // Creating a stock also needs surrogate items for it. These are built after the stock
             // op in the list because they refer to it by name.
             operations.AddRange(Undoable.UndoableFactory.MakeOpsToCreateAllSurrogatesForItem(ModelDoc, parentTag,
-              stockName, ModelTreeNodeType.VarStock));
+              stockName, ModelTreeNodeType.StockVariable));
             // The stock and its surrogates go into one compound step, so a single undo removes
             // them all together.
             DoUndoableOperation(new Undoable.CompoundUndoableOp(operations));
@@ -229,11 +229,11 @@ namespace GalraTia.AppMain
                     Capsule cap = (Capsule)modelItem;
                     DoInspectCapsuleCmd(cap.MyTag);
                     break;
-                case ModelTreeNodeType.VarAux:
-                case ModelTreeNodeType.VarAgg:
-                case ModelTreeNodeType.VarFlow:
-                case ModelTreeNodeType.VarStock:
-                case ModelTreeNodeType.VarData:
+                case ModelTreeNodeType.Auxiliary:
+                case ModelTreeNodeType.Aggregate:
+                case ModelTreeNodeType.Flow:
+                case ModelTreeNodeType.Stock:
+                case ModelTreeNodeType.Data:
                     Debug.Assert(modelItem is Variable);
                     Variable variable = (Variable)modelItem;
                     Debug.Assert(variable.Parent is Capsule);
@@ -254,7 +254,7 @@ namespace GalraTia.AppMain
                     Capsule owner3 = (Capsule)diagram.Parent;
                     DoOpenDiagram(owner3.MyTag, diagram.Name);
                     break;
-                case ModelTreeNodeType.VReference:
+                case ModelTreeNodeType.Reference:
                     Debug.Assert(modelItem is GarveRo.VReference);
                     GarveRo.VReference vREference = (GarveRo.VReference)modelItem;
                     Debug.Assert(vREference.Parent is GarveRo.Capsule);

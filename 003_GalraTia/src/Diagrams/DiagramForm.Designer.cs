@@ -332,7 +332,7 @@ namespace GalraTia.Diagrams
             this.dataGridView_Attributes.Name = "dataGridView_Attributes";
             this.dataGridView_Attributes.ReadOnly = true;
             this.dataGridView_Attributes.RowHeadersWidth = 5;
-            this.dataGridView_Attributes.RowTemplate.Height = 16;
+            this.dataGridView_Attributes.RowTemplate.Height = 18; // Mono draws no text of the default font in a shorter row
             this.dataGridView_Attributes.Size = new System.Drawing.Size(393, 70);
             this.dataGridView_Attributes.TabIndex = 0;
             this.dataGridView_Attributes.CellMouseClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.dataGridView_Attributes_CellMouseClick);
@@ -393,7 +393,7 @@ namespace GalraTia.Diagrams
             this.dg_References.Name = "dg_References";
             this.dg_References.ReadOnly = true;
             this.dg_References.RowHeadersWidth = 5;
-            this.dg_References.RowTemplate.Height = 16;
+            this.dg_References.RowTemplate.Height = 18; // Mono draws no text of the default font in a shorter row
             this.dg_References.Size = new System.Drawing.Size(675, 70);
             this.dg_References.TabIndex = 0;
             this.dg_References.CellMouseClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.dg_References_CellMouseClick);

@@ -277,8 +277,8 @@ namespace GalraTia.Diagrams
 					}
 					switch (capsVar.TargetTreeNodeType)
 					{
-						case ModelTreeNodeType.Var:
-							// Assumes a Var-type item is an AuxiliaryVariable; any other type
+						case ModelTreeNodeType.Auxiliary:
+							// Assumes an Auxiliary-type item is an AuxiliaryVariable; any other type
 							// makes this cast yield null and the property access throw.
 							if ((capsVar as AuxiliaryVariable).IsConstant)
 							{
@@ -286,7 +286,7 @@ namespace GalraTia.Diagrams
 								undoableOpList.Add(setIsConstant);
 							}
 							break;
-						case ModelTreeNodeType.FlowVar:
+						case ModelTreeNodeType.Flow:
 							var varNode = capsVar as FlowVariable;
 							// Throws KeyNotFoundException if a flow variable has no mid-label
 							// entry from the second pass.

@@ -84,13 +84,22 @@ namespace DevExpress.XtraBars
     public class BarDockControl : Panel
     {
         public BarManager Manager { get; set; }
+        /// <summary>Its size is its bars': the form's font scaling leaves it.</summary>
+        protected override void ScaleControl(SizeF factor, BoundsSpecified specified) => base.ScaleControl(new SizeF(1, 1), specified);
+    }
+
+    /// <summary>A bar's tool strip, whose font is the tool strips' own and not the form's: the form's font scaling
+    /// leaves its height (Mono would shrink it and its items below their text).</summary>
+    class BarStrip : ToolStrip
+    {
+        protected override void ScaleControl(SizeF factor, BoundsSpecified specified) => base.ScaleControl(new SizeF(factor.Width, 1), specified);
     }
 
     public class Bar
     {
         public Bar() { }
         public Bar(BarManager manager, string name = null) { Manager = manager; BarName = name; }
-        internal ToolStrip Strip { get; } = new ToolStrip { GripStyle = ToolStripGripStyle.Hidden, Dock = System.Windows.Forms.DockStyle.Fill };
+        internal ToolStrip Strip { get; } = new BarStrip { GripStyle = ToolStripGripStyle.Hidden, Dock = System.Windows.Forms.DockStyle.Fill };
         public BarManager Manager { get; set; }
         public string BarName { get; set; }
         public string Text { get => Strip.Text; set => Strip.Text = value; }

@@ -182,8 +182,9 @@ namespace DevExpress.XtraBars.Docking
             page.Controls.Add(this);
             var at = Math.Min(index, container._tabs.TabCount);
             container._tabs.TabPages.Insert(at, page);
-            // Mono goes on showing the page that was selected at that index: it is selected where it now is first.
-            if (container._tabs.SelectedIndex == at && container._tabs.TabCount > at + 1) container._tabs.SelectedIndex = at + 1;
+            // Mono keeps the selected index, and goes on showing the page that was selected there when the page is
+            // inserted at or before it: that page is selected where it now is first.
+            if (container._tabs.SelectedIndex >= at && container._tabs.TabCount > container._tabs.SelectedIndex + 1) container._tabs.SelectedIndex++;
             ShowTabText();
             container._tabs.SelectedTab = page;
             container.Text = page.Text;
@@ -205,7 +206,13 @@ namespace DevExpress.XtraBars.Docking
             {
                 var container = _container;
                 _container = null;
-                if (Parent is TabPage page) { page.Controls.Remove(this); container._tabs.TabPages.Remove(page); page.Dispose(); }
+                if (Parent is TabPage page)
+                {
+                    // Mono shows no page once the selected one is gone: a neighbour is selected first.
+                    var tabs = container._tabs;
+                    if (tabs.SelectedTab == page && tabs.TabCount > 1) tabs.SelectedIndex += tabs.SelectedIndex + 1 < tabs.TabCount ? 1 : -1;
+                    page.Controls.Remove(this); tabs.TabPages.Remove(page); page.Dispose();
+                }
                 if (container._tabs.TabCount == 0 && !container.Disposing) container.Close();
             }
             Parent?.Controls.Remove(this);
