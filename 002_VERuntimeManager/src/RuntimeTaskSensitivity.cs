@@ -389,7 +389,7 @@ namespace VE_RuntimeManager
                         Report.HasSaveTimes);
                 }
 
-                Report.AddRecordToBinaryFile(iteration, sensitivies, saveEntities);
+                Report.AddRecordToBinaryFile(iteration, sensitivies, saveEntities, noiseSeed, sensSeed);
 
             }
 

@@ -24,6 +24,9 @@ namespace GalraTia
             Controls.AddRange(new Control[] { cancel, ok, _nameBox });
             AcceptButton = ok;
             CancelButton = cancel;
+            // the name is typed at once: the field has the focus, its text selected
+            ActiveControl = _nameBox;
+            Shown += (s, e) => _nameBox.SelectAll();
         }
 
         public string ItemName => _nameBox.Text;

@@ -117,7 +117,13 @@ namespace GarveRo
 				
 				return _isConstant;
 			}
-			set { _isConstant = value; }
+			set
+			{
+				if (_isConstant == value) return;
+				_isConstant = value;
+				// the capsule's built-in data tables add or drop its column
+				(Parent as Capsule)?.OnItemChanged(this);
+			}
 		}
 
 		/// <summary>

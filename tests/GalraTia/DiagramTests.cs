@@ -265,6 +265,23 @@ namespace Tests.GalraTia
         }
 
         [Fact]
+        public void AnAuxiliaryPastedWithTheNodeLinkedIntoItLandsWhollyInTheDiagram()
+        {
+            var stock = _view.AddNewNode(NodeTypes.Stock, new PointF(100, 80));
+            var aux = _view.AddNewNode(NodeTypes.Auxiliary, new PointF(400, 300));
+            new CreateLinkTool(_view, false).DoNewLink(stock.Port, aux.Port);
+            _view.Selection.Select(_view.GetBasicNode(aux.PartID));
+            _view.EditCopy();
+            var before = _view.MyDiagram.AllNodes.Select(n => n.PartID).ToList();
+
+            _view.DoPaste(false);
+
+            var pasted = _view.Document.OfType<BasicNode>().Where(n => !before.Contains(n.PartID)).ToList();
+            Assert.Equal(2, pasted.Count);
+            Assert.All(pasted, n => Assert.True(n.Left >= 0 && n.Top >= 0, n.MemberName + " at " + n.Position));
+        }
+
+        [Fact]
         public void CutNodesPastedIntoAnotherDiagramOfTheEntityTypeMoveThere()
         {
             CopyStockWithOutflow();

@@ -82,6 +82,37 @@ namespace Tests.GalraTia
         }
 
         [Fact]
+        public void PointsTypedInATableFunctionsEditorAreReadByARun()
+        {
+            var effect = new TableFunction("Effect");
+            _person.AddItem(effect);
+            _person.AddItem(new AuxiliaryVariable("Y") { EquationText = "Effect(2.5)" });
+            _doc.ModelObj.RunConfigs.Clear();
+            _doc.ModelObj.RunConfigs.Add(new ModelRunConfig { Name = "Base", FinalTime = 1, Timestep = 1, SaveTimeStep = 1 });
+            var pane = new TableFunctionVarEditPane((IAppCommandTarget)new UndoingApp(_undo).GetTransparentProxy(), _doc, _person, effect);
+            Field("Points", pane).Text = "(0, 0), (5, 1.5), (10, 2)";
+            ClickOk(pane);
+
+            var person = ModelRuns.Run(_doc.ModelObj).ModelData.GetEntityTypeData("Person");
+            Assert.Equal(0.75, person.Entities[0].VariableValues(person.GetVariableIndex("Y").Value)[0]);
+            _undo.Undo();
+            Assert.Empty(effect.DataPoints);
+        }
+
+        [Fact]
+        public void AnAuxiliaryMadeConstantInItsEditorIsAColumnOfTheBuiltInTableUntilUndone()
+        {
+            var file = BuiltinDataSetFile.makeNew(_doc.ModelObj);
+            ((CheckBox)Field("Constant")).Checked = true;
+            ClickOk();
+
+            Assert.True(_income.IsConstant);
+            Assert.True(file.Data["Person"].Columns.Contains("Income"));
+            _undo.Undo();
+            Assert.False(file.Data["Person"].Columns.Contains("Income"));
+        }
+
+        [Fact]
         public void ABadEquationShowsItsErrorAndChangesNothing()
         {
             var before = _undo.NextUndoableInfo;

@@ -114,6 +114,7 @@ namespace Tests.GalraTia
                 Assert.False(ok.Enabled);
                 name.Text = "Shop";
                 Assert.True(ok.Enabled);
+                Assert.Same(name, dlg.ActiveControl);
             }
         }
 

@@ -63,7 +63,7 @@ namespace Tests.SynoLio
                 report.SaveCalendarTimestep, report.SaveTimeSlices, report.HasSaveTimes);
             for (var i = 1; i <= 3; i++)
             {
-                report.AddRecordToBinaryFile(i, new[] { i == 2 ? double.NaN : i / 10.0 }, Series(i));
+                report.AddRecordToBinaryFile(i, new[] { i == 2 ? double.NaN : i / 10.0 }, Series(i), 100 + i, i);
             }
             report.CloseOutputFile();
 

@@ -91,6 +91,7 @@ namespace Tests.VE_RuntimeManager
                     var read = RuntimeTaskReportSensitivity.Load(report.BinaryFilePath);
                     Assert.Equal(report.Records.Select(r => r.Parameters), read.Records.Select(r => r.Parameters));
                     Assert.Equal(report.Records.Select(r => r.Values[0]), read.Records.Select(r => r.Values[0]));
+                    Assert.Equal(report.Records.Select(r => (r.NoiseSeed, r.SensitivitySeed)), read.Records.Select(r => (r.NoiseSeed, r.SensitivitySeed)));
                 }
                 else
                 {

@@ -14,7 +14,7 @@ namespace SynoLio.Results
   public partial class RuntimeTaskReportSensitivity
   {
     private static readonly byte[] FileMagic = Encoding.ASCII.GetBytes("VSRP");
-    private const int FormatVersion = 1;
+    private const int FormatVersion = 2;
     private const byte MetaDataBlock = 1, RecordBlock = 2;
 
     private BinaryWriter _binaryWriter;
@@ -78,15 +78,17 @@ namespace SynoLio.Results
     }
 
     /// <summary>
-    /// Writes one iteration's record, after the metadata block.
+    /// Writes one iteration's record, after the metadata block: its parameters, values and the seeds it ran with.
     /// </summary>
-    public void AddRecordToBinaryFile(int iteration, double[] parameters, double[][] values)
+    public void AddRecordToBinaryFile(int iteration, double[] parameters, double[][] values, int noiseSeed, int sensitivitySeed)
     {
       var w = OpenWriter();
       w.Write(RecordBlock);
       w.Write(iteration);
       WriteArray(w, parameters, w.Write);
       WriteArray(w, values, series => WriteArray(w, series, w.Write));
+      w.Write(noiseSeed);
+      w.Write(sensitivitySeed);
     }
 
     /// <summary>
@@ -197,6 +199,8 @@ namespace SynoLio.Results
         Iteration = r.ReadInt32(),
         Parameters = ReadArray(r, r.ReadDouble),
         Values = ReadArray(r, () => ReadArray(r, r.ReadDouble)),
+        NoiseSeed = r.ReadInt32(),
+        SensitivitySeed = r.ReadInt32(),
       };
     }
 

@@ -427,7 +427,7 @@ namespace GalraTia.AppMain
                         source.SaveStartTime, source.SaveEndTime, source.SaveTimestep, source.SaveTimeStamps,
                         source.SaveCalendarStartTime, source.SaveCalendarEndTime, source.SaveCalendarTimestep, source.SaveTimeSlices, source.HasSaveTimes);
                     foreach (var record in source.Records)
-                        report.AddRecordToBinaryFile(record.Iteration, record.Parameters, record.Values);
+                        report.AddRecordToBinaryFile(record.Iteration, record.Parameters, record.Values, record.NoiseSeed, record.SensitivitySeed);
                 }
                 finally
                 {

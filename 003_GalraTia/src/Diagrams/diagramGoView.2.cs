@@ -196,10 +196,13 @@ namespace GalraTia.Diagrams
             return ops;
         }
 
-        /// <summary>How far the copied nodes move to land together in the first empty space of this diagram.</summary>
+        /// <summary>How far the copied nodes, their flows' ends and the nodes linked into them move to land together in
+        /// the first empty space of this diagram.</summary>
         private SizeF CalculateProperOffset(IEnumerable<IDiagramNodeCopyData> nodeDataList)
         {
-            var rects = nodeDataList.Select(d => new RectangleF(d.Node.Center.X - d.Node.Width / 2, d.Node.Center.Y - d.Node.Height / 2, d.Node.Width, d.Node.Height)).ToList();
+            var nodes = nodeDataList.Select(d => d.Node).Concat(nodeDataList.OfType<NodeCopyData>()
+                .SelectMany(d => d.SourceNodes.Select(s => s.Node).Concat(new[] { d.FromNode, d.ToNode }))).Where(n => n != null);
+            var rects = nodes.Select(d => new RectangleF(d.Center.X - d.Width / 2, d.Center.Y - d.Height / 2, d.Width, d.Height)).ToList();
             if (!rects.Any()) return SizeF.Empty;
             var bounds = rects.Aggregate(RectangleF.Union);
             var space = FindEmptySpace(bounds.Size);

@@ -10,6 +10,7 @@ namespace GalraTia.ItemEditor
         public AuxiliaryEditPane(IAppCommandTarget app, ModelDocument modelDoc, Capsule parent, AuxiliaryVariable target)
             : base(app, modelDoc, parent, target, "Auxiliary", ImageKeeper.MI16_AUXILIARY,
                 Text("Equation", v => v.EquationText, (v, t) => v.EquationText = t, ParseEngine.ParseForNumericExpression),
+                Check("Constant", v => v.IsConstant, (v, c) => v.IsConstant = c),
                 Text("Units", v => v.Units, (v, t) => v.Units = t),
                 Text("Description", v => v.Description, (v, t) => v.Description = t)) { }
     }
@@ -47,6 +48,7 @@ namespace GalraTia.ItemEditor
     {
         public TableFunctionVarEditPane(IAppCommandTarget app, ModelDocument modelDoc, Capsule parent, TableFunction target)
             : base(app, modelDoc, parent, target, "Table Function", ImageKeeper.MI16_TABLE_FUNC,
+                Text("Points", v => TableFunction.PointsToString(v.DataPoints), (v, t) => v.DataPoints = TableFunction.StringToPoints(t)),
                 Text("Units", v => v.Units, (v, t) => v.Units = t),
                 Text("Units out", v => v.UnitsOut, (v, t) => v.UnitsOut = t),
                 Text("Description", v => v.Description, (v, t) => v.Description = t)) { }

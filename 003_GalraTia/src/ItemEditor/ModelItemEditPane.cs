@@ -24,7 +24,7 @@ namespace GalraTia.ItemEditor
     public class ModelItemEditPane<TItem> : UserControl, IModelItemEditor, IUpdatableFromModel where TItem : class, IModelTreeNode
     {
         /// <summary>
-        /// One text field of the item; Parse is set for an expression.
+        /// One field of the item, its value as text; Parse is set for an expression, IsCheck for a flag.
         /// </summary>
         protected class Field
         {
@@ -32,7 +32,14 @@ namespace GalraTia.ItemEditor
             public Func<TItem, string> Get;
             public Action<TItem, string> Set;
             public Func<string, IModelTreeNode, IModelTreeNode, IParseResults> Parse;
-            internal TextBoxBase Box;
+            public bool IsCheck;
+            internal Control Box;
+            /// <summary>The text shown, or for a flag "True" or "False" as it is checked.</summary>
+            internal string Value
+            {
+                get => Box is CheckBox check ? check.Checked.ToString() : Box.Text;
+                set { if (Box is CheckBox check) check.Checked = bool.Parse(value); else Box.Text = value; }
+            }
         }
 
         private readonly IAppCommandTarget _app;
@@ -63,9 +70,9 @@ namespace GalraTia.ItemEditor
             AddRow(table, "Name:", _nameField, false);
             foreach (var field in _fields)
             {
-                field.Box = field.Parse != null
+                field.Box = field.IsCheck ? new CheckBox() : field.Parse != null
                     ? new ScintillaAdorner { Dock = DockStyle.Fill, Height = 60, AutoCSource = CompletionEntries }
-                    : field.Label == "Description" ? new RichTextBox { Dock = DockStyle.Fill } : (TextBoxBase)new TextBox { Dock = DockStyle.Fill };
+                    : field.Label == "Description" ? new RichTextBox { Dock = DockStyle.Fill } : (Control)new TextBox { Dock = DockStyle.Fill };
                 AddRow(table, field.Label + ":", field.Box, field.Label == "Description");
             }
             var okButton = new Button { Text = "OK", Anchor = AnchorStyles.Right };
@@ -84,6 +91,9 @@ namespace GalraTia.ItemEditor
         protected static Field Text(string label, Func<TItem, string> get, Action<TItem, string> set,
             Func<string, IModelTreeNode, IModelTreeNode, IParseResults> parse = null) =>
             new Field { Label = label, Get = get, Set = set, Parse = parse };
+
+        protected static Field Check(string label, Func<TItem, bool> get, Action<TItem, bool> set) =>
+            new Field { Label = label, Get = i => get(i).ToString(), Set = (i, t) => set(i, bool.Parse(t)), IsCheck = true };
 
         private static void AddRow(TableLayoutPanel table, string label, Control field, bool fills)
         {
@@ -134,7 +144,7 @@ namespace GalraTia.ItemEditor
         {
             _nameField.Text = _target.Name;
             foreach (var field in _fields)
-                field.Box.Text = field.Get(_target) ?? "";
+                field.Value = field.Get(_target) ?? "";
             ClearErrors();
             UpdateWindowDressing();
         }
@@ -171,10 +181,10 @@ namespace GalraTia.ItemEditor
             var newName = _nameField.Text.Trim();
             var nameError = newName == _target.Name ? "" : ItemEditorUtils.ErrorTextForRenameCandidate(_target, newName);
             _errorProvider.SetError(_nameField, nameError);
-            var changed = _fields.Where(f => !f.Box.Text.Trim().EqualOrBothNOE(f.Get(_target))).ToList();
-            foreach (var field in changed.Where(f => f.Parse != null && !string.IsNullOrWhiteSpace(f.Box.Text)))
+            var changed = _fields.Where(f => !f.Value.Trim().EqualOrBothNOE(f.Get(_target))).ToList();
+            foreach (var field in changed.Where(f => f.Parse != null && !string.IsNullOrWhiteSpace(f.Value)))
             {
-                _modelDoc.ModelObj.MyModelChecker.Parse(_target, field.Label, field.Box.Text.Trim(), field.Parse, out var errors);
+                _modelDoc.ModelObj.MyModelChecker.Parse(_target, field.Label, field.Value.Trim(), field.Parse, out var errors);
                 _errorProvider.SetError(field.Box, string.Join(Environment.NewLine, errors));
             }
             if (_fields.Any(f => _errorProvider.GetError(f.Box) != "") || nameError != "") return;
@@ -182,9 +192,9 @@ namespace GalraTia.ItemEditor
             var ops = new List<UndoableOperation>();
             foreach (var field in changed)
             {
-                ops.Add(new ChangeModelItemPropertyOp<TItem, string>(_modelDoc, _target.ToLocator(), field.Get(_target), field.Box.Text.Trim(), field.Set));
+                ops.Add(new ChangeModelItemPropertyOp<TItem, string>(_modelDoc, _target.ToLocator(), field.Get(_target), field.Value.Trim(), field.Set));
                 if (field.Label != "Units") continue;
-                var newUnits = new CreateUnitsFromUnitsExprOp(_modelDoc, field.Box.Text.Trim());
+                var newUnits = new CreateUnitsFromUnitsExprOp(_modelDoc, field.Value.Trim());
                 if (newUnits.HasWorkToDo()) ops.Add(newUnits);
             }
             if (newName != _target.Name) ops.Add(new RenameModelItemOp(_modelDoc, _target, newName));
