@@ -29,7 +29,7 @@ namespace Tests.GalraTia
         /// Answers the modal dialogs the command opens, in turn: types the text (into the first text or combo box)
         /// and presses the button.
         /// </summary>
-        private static IDisposable Answer(params (string text, string button)[] answers)
+        internal static IDisposable Answer(params (string text, string button)[] answers)
         {
             var timer = new Timer { Interval = 100 };
             var done = new HashSet<Form>();

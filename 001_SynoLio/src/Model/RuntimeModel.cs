@@ -294,7 +294,8 @@ namespace SynoLio.Model
         protected void ForEach<T>(int entityTypeIndex, Action<T> action) where T : VE_EntityTypeBase
         {
             var entities = EntitiesByType[entityTypeIndex];
-            for (var i = 0; i < entities.Count; i++)
+            // those an action makes meanwhile are left out
+            for (int i = 0, count = entities.Count; i < count; i++)
             {
                 if (!entities[i].IsDeleted)
                     action((T)entities[i]);

@@ -328,8 +328,8 @@ namespace VE_RuntimeManager.VE_ModelBuilder
 
         /// <summary>
         /// An action's class: the entity that invokes it (_myParent, _invoker), the entities it
-        /// makes (m_new...), and Run: make the entities, set their values, evaluate the action's
-        /// variables in their sequence, log.
+        /// makes (m_new...), and Run: make the entities, set the stocks its surrogates give, evaluate
+        /// the action's variables in their sequence, log.
         /// </summary>
         private void WriteAction(ActionData action)
         {
@@ -367,6 +367,7 @@ namespace VE_RuntimeManager.VE_ModelBuilder
                 WriteProcessList(action, processed, evaluations);
             else
             {
+                Line(action.PropagateStockFlowAuxAndAttributeCharacteristicsToNew(""), vAction);
                 evaluations.ForEach(e => Line(e));
                 Line(action.PropagateOtherAttributes(""), vAction);
                 if (vAction.ActionType == ActionTypes.SelfDelete)
@@ -407,6 +408,7 @@ namespace VE_RuntimeManager.VE_ModelBuilder
             Line("{");
             Line($"{field} = candidates[i];");
             Line($"if (!({Code(vAction.CompilableProcessWhileCondition, "true")})) break;", vAction);
+            Line(action.PropagateStockFlowAuxAndAttributeCharacteristicsToNew(""), vAction);
             evaluations.ForEach(e => Line(e));
             Line(action.PropagateOtherAttributes(""), vAction);
             Line($"MyRuntimeModelGC.LogAction({Literal(vAction.Name)}, _invoker, {field});");

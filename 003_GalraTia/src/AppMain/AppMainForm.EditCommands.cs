@@ -204,7 +204,10 @@ namespace GalraTia.AppMain
                 dlg.ShowDialog(this);
                 if (dlg.DialogResult == DialogResult.OK)
                 {
-                    DoUndoableOperation(new NewActionOp(ModelDoc, parentTag, dlg.ItemName));
+                    // an action has its Parent reference from the start
+                    var actionTag = CapsuleTag.NewForAction(parentTag, dlg.ItemName);
+                    DoUndoableOperation(new CompoundUndoableOp("Create " + dlg.ItemName, new UndoableOperation[] { new NewActionOp(ModelDoc, parentTag, dlg.ItemName) }
+                        .Concat(UndoableFactory.MakeOpsToCreateBuiltinReference(ModelDoc, actionTag, VReference.BI_PARENT_NAME, parent)).ToList()));
                     // The overview selects no actions; the inspector shows it.
                     DoInspectCapsuleCmd(parent.GetAction(dlg.ItemName).MyTag);
                 }

@@ -6,7 +6,7 @@ namespace GalraTia.Inspector
 {
     /// <summary>
     /// The inspector of a capsule kind with no properties of its own beyond name and description:
-    /// actions, components and macros.
+    /// components and macros.
     /// </summary>
     public abstract class PlainCapsuleInspectorPane : CapsuleInspectorPane
     {
@@ -22,11 +22,20 @@ namespace GalraTia.Inspector
         }
     }
 
-    public class ActionInspectorPane : PlainCapsuleInspectorPane
+    public class ActionInspectorPane : CapsuleInspectorPane
     {
+        private readonly ActionPropertiesPane _propertiesPane;
+
         protected override string PaletteTitle => "Action Inspector";
 
-        public ActionInspectorPane(ModelDocument modelDoc, VAction action, IAppCommandTarget app) : base(modelDoc, action, app, ACTION_ICONNAME) { }
+        protected override IModelItemEditor PropertiesPane => _propertiesPane;
+
+        public ActionInspectorPane(ModelDocument modelDoc, VAction action, IAppCommandTarget app) : base(modelDoc, action, app)
+        {
+            headerIconLabel.ImageKey = ACTION_ICONNAME;
+            _propertiesPane = new ActionPropertiesPane(modelDoc, action, app) { Dock = DockStyle.Fill };
+            propertiesTabPage.Controls.Add(_propertiesPane);
+        }
     }
 
     public class ComponentInspectorPane : PlainCapsuleInspectorPane

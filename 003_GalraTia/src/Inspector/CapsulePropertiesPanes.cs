@@ -1,11 +1,15 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using GalraTia.ItemEditor;
 using GalraTia.Undoable;
 using GarveRo;
+using GarveRo.Parsing;
 using SynoLio;
+using SynoLio.Utils;
 using VenUtils;
 
 namespace GalraTia.Inspector
@@ -101,5 +105,68 @@ namespace GalraTia.Inspector
     public class CollectionPropertiesPane : CapsulePropertiesPane
     {
         public CollectionPropertiesPane(ModelDocument modelDoc, VCollection collection, IAppCommandTarget app) : base(modelDoc, collection, app) { }
+    }
+
+    /// <summary>
+    /// The properties tab of an action's inspector: its name, its type (of those marked implemented) with the
+    /// settings that type reads, and its description; an Allocate or Market action opens its configuration.
+    /// An OK also gives the action the built-in references its type implies (Parent, new&lt;Type&gt; for
+    /// Create, ref&lt;Type&gt; for ProcessList) that it lacks, each with the surrogates of what it reaches.
+    /// </summary>
+    public class ActionPropertiesPane : ModelItemEditPane<VAction>
+    {
+        private static readonly string[] CreateSettings = { "Entity type to create", "Number to create" };
+        private static readonly string[] ProcessListSettings = { "Collection to process", "Collection filter", "While condition", "Sort order", "Sort by", "Maximum to select" };
+        private readonly ModelDocument _doc;
+        private readonly VAction _action;
+
+        public ActionPropertiesPane(ModelDocument modelDoc, VAction action, IAppCommandTarget app)
+            : base(app, modelDoc, (Capsule)action.Parent, action, "Action", ImageKeeper.MI16_ACTION,
+                Choice("Type", a => a.ActionType.ToString(), (a, t) => a.ActionType = EnumUtils.Parse<ActionTypes>(t), ImplementedTypes),
+                Choice("Entity type to create", a => a.EntityTypeToCreate, (a, t) => a.EntityTypeToCreate = t, () => modelDoc.ModelObj.EntityTypes.Where(e => !e.IsSingular).Select(e => e.Name)),
+                Text("Number to create", a => a.NumberToCreate, (a, t) => a.NumberToCreate = t, ParseEngine.ParseForNumericExpression),
+                Text("Collection to process", a => a.CollectionRefToProcess, (a, t) =>
+                {
+                    a.CollectionRefToProcess = t;
+                    a.EntityTypeForProcessList = modelDoc.ModelObj.BaseTypeOfReferencedCollection(a, t)?.Name;
+                }),
+                Text("Collection filter", a => a.CollectionFilter, (a, t) => a.CollectionFilter = t, ParseEngine.ParseForLogicalExpression),
+                Text("While condition", a => a.ProcessWhileCondition, (a, t) => a.ProcessWhileCondition = t, ParseEngine.ParseForLogicalExpression),
+                Choice("Sort order", a => a.SortOrder.ToString(), (a, t) => a.SortOrder = EnumUtils.Parse<ActionSortTypes>(t), () => Enum.GetNames(typeof(ActionSortTypes))),
+                Text("Sort by", a => a.SortBy, (a, t) => a.SortBy = t, ParseEngine.ParseForNumericExpression),
+                Text("Maximum to select", a => a.MaximumToSelect, (a, t) => a.MaximumToSelect = t, ParseEngine.ParseForNumericExpression),
+                Button("Allocation...", a => app.DoEditActionAllocateConfig(a.MyTag, 0)),
+                Button("Market...", a => app.DoEditActionMarketConfig(a.MyTag)),
+                Text("Description", a => a.Description, (a, t) => a.Description = t))
+        {
+            _doc = modelDoc;
+            _action = action;
+        }
+
+        private static IEnumerable<string> ImplementedTypes() =>
+            Enum.GetValues(typeof(ActionTypes)).Cast<ActionTypes>().Distinct()
+                .Where(t => typeof(ActionTypes).GetField(t.ToString()).GetCustomAttribute<ImplementedAttribute>().Implemented).Select(t => t.ToString());
+
+        protected override bool IsShown(string label)
+        {
+            var type = ValueOf("Type");
+            return CreateSettings.Contains(label) ? type == nameof(ActionTypes.Create)
+                : ProcessListSettings.Contains(label) ? type == nameof(ActionTypes.ProcessList)
+                : label == "Allocation..." ? type == nameof(ActionTypes.Allocate)
+                : label != "Market..." || type == nameof(ActionTypes.Market);
+        }
+
+        protected override IEnumerable<UndoableOperation> FollowingOps()
+        {
+            var model = _doc.ModelObj;
+            var type = ValueOf("Type");
+            var references = new List<(string Name, Capsule Target)> { (VReference.BI_PARENT_NAME, (Capsule)_action.Parent) };
+            if (type == nameof(ActionTypes.Create))
+                references.Add((VReference.BI_NEW_PREFIX + ValueOf("Entity type to create"), model.EntityTypeByName(ValueOf("Entity type to create"))));
+            var processed = type == nameof(ActionTypes.ProcessList) ? model.BaseTypeOfReferencedCollection(_action, ValueOf("Collection to process")) : null;
+            references.Add((VReference.BI_REF_PREFIX + processed?.Name, processed));
+            return references.Where(r => r.Target != null && _action.GetReference(r.Name) == null)
+                .SelectMany(r => UndoableFactory.MakeOpsToCreateBuiltinReference(_doc, _action.MyTag, r.Name, r.Target)).ToList();
+        }
     }
 }

@@ -24,7 +24,8 @@ namespace GalraTia.ItemEditor
     public class ModelItemEditPane<TItem> : UserControl, IModelItemEditor, IUpdatableFromModel where TItem : class, IModelTreeNode
     {
         /// <summary>
-        /// One field of the item, its value as text; Parse is set for an expression, IsCheck for a flag.
+        /// One field of the item, its value as text; Parse is set for an expression, IsCheck for a flag,
+        /// Choices for a choice among texts, Click for a button that opens more of the item.
         /// </summary>
         protected class Field
         {
@@ -33,12 +34,19 @@ namespace GalraTia.ItemEditor
             public Action<TItem, string> Set;
             public Func<string, IModelTreeNode, IModelTreeNode, IParseResults> Parse;
             public bool IsCheck;
-            internal Control Box;
-            /// <summary>The text shown, or for a flag "True" or "False" as it is checked.</summary>
+            public Func<IEnumerable<string>> Choices;
+            public Action<TItem> Click;
+            internal Control Box, Caption;
+            /// <summary>The text shown, for a flag "True" or "False" as it is checked, for a button none.</summary>
             internal string Value
             {
-                get => Box is CheckBox check ? check.Checked.ToString() : Box.Text;
-                set { if (Box is CheckBox check) check.Checked = bool.Parse(value); else Box.Text = value; }
+                get => Box is CheckBox check ? check.Checked.ToString() : Box is Button ? "" : Box.Text;
+                set
+                {
+                    if (Box is CheckBox check) check.Checked = bool.Parse(value);
+                    else if (Box is ComboBox choice) choice.SelectedIndex = choice.Items.IndexOf(value);
+                    else if (!(Box is Button)) Box.Text = value;
+                }
             }
         }
 
@@ -70,10 +78,10 @@ namespace GalraTia.ItemEditor
             AddRow(table, "Name:", _nameField, false);
             foreach (var field in _fields)
             {
-                field.Box = field.IsCheck ? new CheckBox() : field.Parse != null
-                    ? new ScintillaAdorner { Dock = DockStyle.Fill, Height = 60, AutoCSource = CompletionEntries }
+                field.Box = field.IsCheck ? new CheckBox() : field.Click != null ? NewButton(field) : field.Choices != null ? NewChoiceBox()
+                    : field.Parse != null ? new ScintillaAdorner { Dock = DockStyle.Fill, Height = 60, AutoCSource = CompletionEntries }
                     : field.Label == "Description" ? new RichTextBox { Dock = DockStyle.Fill } : (Control)new TextBox { Dock = DockStyle.Fill };
-                AddRow(table, field.Label + ":", field.Box, field.Label == "Description");
+                field.Caption = AddRow(table, field.Click != null ? "" : field.Label + ":", field.Box, field.Label == "Description");
             }
             var okButton = new Button { Text = "OK", Anchor = AnchorStyles.Right };
             okButton.Click += (s, e) => CommitChanges();
@@ -95,13 +103,51 @@ namespace GalraTia.ItemEditor
         protected static Field Check(string label, Func<TItem, bool> get, Action<TItem, bool> set) =>
             new Field { Label = label, Get = i => get(i).ToString(), Set = (i, t) => set(i, bool.Parse(t)), IsCheck = true };
 
-        private static void AddRow(TableLayoutPanel table, string label, Control field, bool fills)
+        protected static Field Choice(string label, Func<TItem, string> get, Action<TItem, string> set, Func<IEnumerable<string>> choices) =>
+            new Field { Label = label, Get = get, Set = set, Choices = choices };
+
+        protected static Field Button(string label, Action<TItem> click) =>
+            new Field { Label = label, Get = i => "", Set = (i, t) => { }, Click = click };
+
+        private Control NewChoiceBox()
         {
-            table.Controls.Add(new Label { Text = label, AutoSize = true, Dock = DockStyle.Fill, TextAlign = fills ? ContentAlignment.TopRight : ContentAlignment.MiddleRight }, 0, table.RowCount);
+            var choice = new ComboBox { Dock = DockStyle.Fill, DropDownStyle = ComboBoxStyle.DropDownList };
+            choice.SelectedIndexChanged += (s, e) => UpdateShown();
+            return choice;
+        }
+
+        private Control NewButton(Field field)
+        {
+            var button = new Button { Text = field.Label, AutoSize = true };
+            // what the fields show is kept first, so the window opened works on it
+            button.Click += (s, e) => { CommitChanges(); field.Click(_target); };
+            return button;
+        }
+
+        private static Label AddRow(TableLayoutPanel table, string label, Control field, bool fills)
+        {
+            var caption = new Label { Text = label, AutoSize = true, Dock = DockStyle.Fill, TextAlign = fills ? ContentAlignment.TopRight : ContentAlignment.MiddleRight };
+            table.Controls.Add(caption, 0, table.RowCount);
             table.Controls.Add(field, 1, table.RowCount);
             table.RowCount++;
             table.RowStyles.Add(fills ? new RowStyle(SizeType.Percent, 100F) : new RowStyle());
+            return caption;
         }
+
+        /// <summary>Whether a field shows: a kind of item hides what its choices so far leave unused.</summary>
+        protected virtual bool IsShown(string label) => true;
+
+        /// <summary>What a field shows now.</summary>
+        protected string ValueOf(string label) => _fields.Single(f => f.Label == label).Value;
+
+        private void UpdateShown()
+        {
+            foreach (var field in _fields)
+                field.Box.Visible = field.Caption.Visible = IsShown(field.Label);
+        }
+
+        /// <summary>The operations an OK makes beside the fields' changes, from what the fields show.</summary>
+        protected virtual IEnumerable<UndoableOperation> FollowingOps() => Enumerable.Empty<UndoableOperation>();
 
         /// <summary>
         /// What an expression field offers: the function prototypes and the names of the model's
@@ -143,8 +189,15 @@ namespace GalraTia.ItemEditor
         public void Repopulate()
         {
             _nameField.Text = _target.Name;
+            foreach (var field in _fields.Where(f => f.Choices != null))
+            {
+                var choice = (ComboBox)field.Box;
+                choice.Items.Clear();
+                choice.Items.AddRange(field.Choices().Cast<object>().ToArray());
+            }
             foreach (var field in _fields)
                 field.Value = field.Get(_target) ?? "";
+            UpdateShown();
             ClearErrors();
             UpdateWindowDressing();
         }
@@ -197,6 +250,7 @@ namespace GalraTia.ItemEditor
                 var newUnits = new CreateUnitsFromUnitsExprOp(_modelDoc, field.Value.Trim());
                 if (newUnits.HasWorkToDo()) ops.Add(newUnits);
             }
+            ops.AddRange(FollowingOps());
             if (newName != _target.Name) ops.Add(new RenameModelItemOp(_modelDoc, _target, newName));
             if (ops.Any()) _app.DoUndoableOperation(new CompoundUndoableOp("Edit " + _target.Name, ops));
         }

@@ -46,6 +46,21 @@ namespace GalraTia.Undoable
             }
         }
 
+        /// <summary>
+        /// An action's built-in reference to a capsule, with a surrogate in the action for each
+        /// attribute and stock of the capsule (as the new-attribute and new-stock commands make them
+        /// for later items), keeping the attribute's base type and the stock's units.
+        /// </summary>
+        public static IEnumerable<UndoableOperation> MakeOpsToCreateBuiltinReference(ModelDocument modelDoc, CapsuleTag actionTag, string referenceName, Capsule target)
+        {
+            yield return new NewReferenceOp(modelDoc, actionTag, referenceName, target.MyTag);
+            var prefix = referenceName + SynoLio.Naming.VarNameNormalizer.RelationshipItemSeparatorChar;
+            foreach (var attribute in target.AllAttributes)
+                yield return new NewAttributeOp(modelDoc, actionTag, prefix + attribute.Name, attribute.BaseTypeName);
+            foreach (var stock in target.AllVariables.OfType<StockVariable>())
+                yield return new NewStockVarOp(modelDoc, actionTag, prefix + stock.Name, stock.Units);
+        }
+
         public static IEnumerable<UndoableOperation> MakeOpsToDeleteAttribute(ModelDocument modelDoc, CapsuleTag parentTag, string attrName) =>
             new[] { new DeleteAttributeOp(modelDoc, parentTag, attrName) };
 

@@ -146,6 +146,12 @@ namespace GarveRo.Validation
             // Built-in, data and table function values do not come from an equation.
             else if (variable.IsBuiltIn || variable.IsDataVariable || variable is TableFunction)
                 return;
+            // A surrogate that its action leaves empty sets nothing.
+            if (variable.Parent is VAction && variable.Name.Contains(VarNameNormalizer.RelationshipItemSeparatorChar) && string.IsNullOrWhiteSpace(variable.EquationText))
+            {
+                variable.CompilableEquationText = null;
+                return;
+            }
 
             var result = Parse(variable, "Equation", ExpandMacros(variable, out IParseResults original), ParseEngine.ParseForNumericExpression);
             variable.PrimaryExpressionParseResults = result;
