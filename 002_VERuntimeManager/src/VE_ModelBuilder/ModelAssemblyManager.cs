@@ -346,7 +346,12 @@ namespace VE_RuntimeManager.VE_ModelBuilder
             var field = "m_" + vAction.newEntityTypeForCreate;
             if (createdIndex >= 0)
                 Line($"public {created} {field};");
-            var processed = vAction.ActionType == ActionTypes.ProcessList ? ProcessedCollection(vAction) : null;
+            if (vAction.ActionType == ActionTypes.Allocate || vAction.ActionType == ActionTypes.Market)
+            {
+                WriteAllocation(action);
+                return;
+            }
+            var processed = vAction.ActionType == ActionTypes.ProcessList ? ProcessedCollection(vAction, vAction.CollectionRefToProcess) : null;
             if (processed != null)
                 Line($"public {ClassName(m_classes[IndexOf((Capsule)processed.MyCapsule.Parent)])} m_{vAction.refEntityTypeForProcessList};");
             Line("public void Run()");
@@ -378,14 +383,56 @@ namespace VE_RuntimeManager.VE_ModelBuilder
         }
 
         /// <summary>
-        /// The main collection a ProcessList action goes through.
+        /// The main collection a ProcessList, Allocate or Market action goes through.
         /// </summary>
-        private EntityClassData ProcessedCollection(VAction action)
+        private EntityClassData ProcessedCollection(VAction action, string collectionRef)
         {
             var model = m_adapter.ModelDefinition;
-            model.ResolveReferencedItemName(action, action.CollectionRefToProcess, out var capsule, out var name);
-            var collection = capsule?.GetCollection(name) ?? (action.Parent as Capsule)?.GetCollection(name) ?? model.CollectionByName(action.CollectionRefToProcess);
+            model.ResolveReferencedItemName(action, collectionRef, out var capsule, out var name);
+            var collection = capsule?.GetCollection(name) ?? (action.Parent as Capsule)?.GetCollection(name) ?? model.CollectionByName(collectionRef);
             return MainCollections.FirstOrDefault(c => c.MyCapsule == collection);
+        }
+
+        /// <summary>
+        /// Allocate: the quantity shared among the members of the first config's collection by what they request, in
+        /// the order of their priorities (Allocation.ByPriority), each share set in the member's result variable.
+        /// Market: the price at which the demand config's curves sum to the supply config's (Allocation.ClearingPrice),
+        /// set in the market price, the curves reading it; each member gets its amount at that price in its result
+        /// variable. Each member served is logged.
+        /// </summary>
+        private void WriteAllocation(ActionData action)
+        {
+            var vAction = action.MyAction;
+            var configs = Enumerable.Range(0, vAction.ActionType == ActionTypes.Market ? 2 : 1).Select(vAction.GetAllocationConfig).ToList();
+            var fields = vAction.SpecificReferenceNames().Select(n => "m_" + n).ToList();
+            var collections = configs.Select(c => ProcessedCollection(vAction, c.CollectionExpression.UserText)).ToList();
+            string Code(VExpressionText e, string otherwise) => string.IsNullOrEmpty(e.CompilableText) ? otherwise : action.OptimizeInstruction(e.CompilableText);
+            string Set(VExpressionText target, string value) => string.IsNullOrEmpty(target.CompilableText) ? "" : $"{Code(target, "")} = {value};";
+            for (var i = 0; i < configs.Count; i++)
+                Line($"public {ClassName(m_classes[IndexOf((Capsule)collections[i].MyCapsule.Parent)])} {fields[i]};");
+            Line("public void Run()");
+            Line("{");
+            for (var i = 0; i < configs.Count; i++)
+                Line($"var members{i} = MyRuntimeModelGC.{MainCollectionField(collections[i])}.Members.ToList();");
+            var log = $"MyRuntimeModelGC.LogAction({Literal(vAction.Name)}, _invoker, m);";
+            if (vAction.ActionType == ActionTypes.Allocate)
+            {
+                var cfg = configs[0];
+                Line("var requests = new double[members0.Count]; var priorities = new double[members0.Count]; var spreads = new double[members0.Count];");
+                Line($"for (var i = 0; i < members0.Count; i++) {{ {fields[0]} = members0[i]; requests[i] = {Code(cfg.RequestedAmount, "0")}; priorities[i] = {Code(cfg.RequestPriority, "0")}; spreads[i] = {Code(cfg.StandardDeviation, "0")}; }}", vAction);
+                Line($"var shares = SynoLio.Model.Allocation.ByPriority({Code(cfg.Quantity, "0")}, requests, priorities, spreads, {(cfg.IntegerAllocation ? "true" : "false")});", vAction);
+                Line($"for (var i = 0; i < members0.Count; i++) {{ var m = members0[i]; {fields[0]} = m; {Set(cfg.ResultVariable, "shares[i]")} {log} }}", vAction);
+            }
+            else
+            {
+                string Amount(int i) => $"System.Math.Max(0, {Code(configs[i].DemandCurve, "0")})";
+                for (var i = 0; i < 2; i++)
+                    Line($"System.Func<double, double> total{i} = price => {{ {Set(vAction.MarketPrice, "price")} return members{i}.Sum(m => {{ {fields[i]} = m; return {Amount(i)}; }}); }};", vAction);
+                Line($"var clearing = SynoLio.Model.Allocation.ClearingPrice(price => total0(price) - total1(price)); {Set(vAction.MarketPrice, "clearing")}", vAction);
+                for (var i = 0; i < 2; i++)
+                    Line($"foreach (var m in members{i}) {{ {fields[i]} = m; {Set(configs[i].ResultVariable, Amount(i))} {log} }}", vAction);
+            }
+            Line("}");
         }
 
         /// <summary>

@@ -163,6 +163,17 @@ namespace GalraTia.Inspector
         }
 
         protected abstract IEnumerable<UndoableOperation> ChangeOps();
+
+        /// <summary>
+        /// The built-in reference that a config's collection gives the action, with its surrogates, when the action
+        /// lacks it.
+        /// </summary>
+        protected IEnumerable<UndoableOperation> ReferenceOps(AllocationConfig cfg)
+        {
+            var baseType = _modelDoc.ModelObj.EntityTypeByName(cfg.CollectionBaseType ?? "");
+            return baseType == null || _action.GetReference(cfg.CollectionReferenceName) != null ? Enumerable.Empty<UndoableOperation>()
+                : UndoableFactory.MakeOpsToCreateBuiltinReference(_modelDoc, _action.MyTag, cfg.CollectionReferenceName, baseType);
+        }
     }
 
     /// <summary>
@@ -188,8 +199,11 @@ namespace GalraTia.Inspector
 
         public override void Repopulate() => _fields.Show(_action.GetAllocationConfig(_allocCfgIndex));
 
-        protected override IEnumerable<UndoableOperation> ChangeOps() =>
-            AllocationConfigFields.OpsToPut(_modelDoc, _action, _allocCfgIndex, _fields.Read(_modelDoc.ModelObj, _action, VReference.BI_REF_PREFIX));
+        protected override IEnumerable<UndoableOperation> ChangeOps()
+        {
+            var cfg = _fields.Read(_modelDoc.ModelObj, _action, VReference.BI_REF_PREFIX);
+            return AllocationConfigFields.OpsToPut(_modelDoc, _action, _allocCfgIndex, cfg).Concat(ReferenceOps(cfg)).ToList();
+        }
     }
 
     /// <summary>
@@ -238,8 +252,11 @@ namespace GalraTia.Inspector
             var price = _price.Text.Trim();
             if (price != _action.MarketPrice.UserText)
                 ops.Add(new ChangeModelItemPropertyOp<VAction, VExpressionText>(_modelDoc, _action.ToLocator(), _action.MarketPrice, new VExpressionText(price), (act, p) => act.MarketPrice = p));
-            ops.AddRange(AllocationConfigFields.OpsToPut(_modelDoc, _action, 0, _demand.Read(_modelDoc.ModelObj, _action, VReference.BI_DEM_PREFIX)));
-            ops.AddRange(AllocationConfigFields.OpsToPut(_modelDoc, _action, 1, _supply.Read(_modelDoc.ModelObj, _action, VReference.BI_SUP_PREFIX)));
+            var demand = _demand.Read(_modelDoc.ModelObj, _action, VReference.BI_DEM_PREFIX);
+            var supply = _supply.Read(_modelDoc.ModelObj, _action, VReference.BI_SUP_PREFIX);
+            ops.AddRange(AllocationConfigFields.OpsToPut(_modelDoc, _action, 0, demand));
+            ops.AddRange(AllocationConfigFields.OpsToPut(_modelDoc, _action, 1, supply));
+            ops.AddRange(ReferenceOps(demand).Concat(ReferenceOps(supply)));
             return ops;
         }
     }

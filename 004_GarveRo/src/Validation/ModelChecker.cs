@@ -301,6 +301,19 @@ namespace GarveRo.Validation
             action.CompilableMaximumToSelect = Compile(action, "Maximum to select", action.MaximumToSelect, ParseEngine.ParseForNumericExpression);
             foreach (var key in action.EntityKeyAttributeValues.Keys.Where(k => !string.IsNullOrWhiteSpace(action.EntityKeyAttributeValues[k].UserText)).ToList())
                 action.EntityKeyAttributeValues[key] = Compiled(action, "Key " + key, action.EntityKeyAttributeValues[key], ParseEngine.ParseForTextExpression);
+            // an Allocate action reads its first allocation config, a Market action both and its price
+            if (action.ActionType == ActionTypes.Market)
+                action.MarketPrice = Compiled(action, "Market price", action.MarketPrice, ParseEngine.ParseForNumericExpression);
+            for (var i = 0; i < (action.ActionType == ActionTypes.Market ? 2 : action.ActionType == ActionTypes.Allocate ? 1 : 0); i++)
+            {
+                var cfg = action.GetAllocationConfig(i);
+                cfg.Quantity = Compiled(action, "Quantity", cfg.Quantity, ParseEngine.ParseForNumericExpression);
+                cfg.RequestedAmount = Compiled(action, "Requested amount", cfg.RequestedAmount, ParseEngine.ParseForNumericExpression);
+                cfg.RequestPriority = Compiled(action, "Request priority", cfg.RequestPriority, ParseEngine.ParseForNumericExpression);
+                cfg.StandardDeviation = Compiled(action, "Standard deviation", cfg.StandardDeviation, ParseEngine.ParseForNumericExpression);
+                cfg.DemandCurve = Compiled(action, "Demand curve", cfg.DemandCurve, ParseEngine.ParseForNumericExpression);
+                cfg.ResultVariable = Compiled(action, "Result variable", cfg.ResultVariable, ParseEngine.ParseForNumericExpression);
+            }
             try
             {
                 action.ClearCauses();
