@@ -87,6 +87,9 @@ public class ModelDocument
 			ss.SyncFrom(basicSheet);
 		}		
 
+		// the model's macros are called as functions
+		foreach (var macro in modelRead.Macros)
+			UndoableUtils.RegisterUserMacro(macro);
 		var result = new ModelDocument(dirPath, modelRead);
 		if (result.UserPrefs.ModelCheckingEnabled)
 		{

@@ -20,12 +20,12 @@ namespace Tests.GalraTia
     /// Actions made with the main window's command in a model saved and opened in the main window, their type and
     /// settings set in their inspector and their surrogates in their editors, carried out in a run.
     /// </summary>
-    public abstract class ActionTestsBase : IDisposable
+    public abstract class OpenModelTestsBase : IDisposable
     {
         protected readonly AppMainForm _form;
 
         /// <summary>The model's entity types, each with its built-in rows (name and values by item), run five years.</summary>
-        protected ActionTestsBase(params (EntityType Type, (string Name, (string Item, double Value)[] Values)[] Rows)[] types)
+        protected OpenModelTestsBase(params (EntityType Type, (string Name, (string Item, double Value)[] Values)[] Rows)[] types)
         {
             var dir = AppDataFolder.NewModelDir("Savers");
             var doc = ModelDocument.MakeEmptyModelAtDir("Savers", dir);
@@ -127,7 +127,7 @@ namespace Tests.GalraTia
     /// Person has built-in rows Ann (Savings 100) and Bob (200), Savings earning a tenth a year.
     /// </summary>
     [Collection("Model documents")]
-    public class ActionTests : ActionTestsBase
+    public class ActionTests : OpenModelTestsBase
     {
         public ActionTests() : base((NewEntityType("Person", new StockVariable("Savings") { EquationText = "100" }, new FlowVariable("Interest") { EquationText = "Savings * 0.1", ToStock = "Savings" }),
             new[] { ("Ann", new[] { ("Savings", 100.0) }), ("Bob", new[] { ("Savings", 200.0) }) })) { }
@@ -190,7 +190,7 @@ namespace Tests.GalraTia
     /// keeps a price. Allocate and Market actions on Town share among them.
     /// </summary>
     [Collection("Model documents")]
-    public class AllocationTests : ActionTestsBase
+    public class AllocationTests : OpenModelTestsBase
     {
         public AllocationTests() : base(
             (NewEntityType("Person", new AuxiliaryVariable("Priority") { EquationText = "0", IsConstant = true }, new AuxiliaryVariable("Request") { EquationText = "10" },

@@ -50,6 +50,7 @@ namespace Tests.GalraTia
         public void TheWindowStartsUnlicensedOnTheStartPageAndOpensTheModelFolderItIsGiven()
         {
             VentityAuthenticatedLicenseInstallForm.CheckLicense();
+            VentityGlobals.AppGlobals.AppPreferences.PutBool("ReopenLastModel", false); // as at a first start, whatever windows closed before
             using (var form = Show(new AppMainForm()))
             {
                 Assert.EndsWith(" - No License", form.Text);

@@ -138,5 +138,21 @@ namespace Tests.GalraTia
             Assert.Equal(input.Name, loaded.InputDataSets.Single(d => d.IsActive).Name);
             Assert.Equal(new[] { "Ann" }, person.Entities.Select(e => e.UniqueName));
         }
+
+        [Fact]
+        public void AModelWithAnAggregateWithoutItsTargetOpensAgain()
+        {
+            var doc = ModelDocument.MakeEmptyModelAtDir("Town", _dir);
+            var undo = new UndoManager();
+            undo.Do(new NewEntityTypeOp(doc, "Person"));
+            var person = doc.ModelObj.EntityTypeByName("Person");
+            undo.Do(UndoableFactory.MakeOpForNewCollection(doc, person.MyTag, "Person[]"));
+            undo.Do(new NewAggregateVarOp(doc, person.GetCollection("Person[]").MyTag, "Total"));
+            doc.Save();
+
+            var loaded = ModelDocument.LoadFromModelFile(doc.ModelFile).ModelObj;
+
+            Assert.Equal("", ((AggregateVariable)loaded.EntityTypeByName("Person").GetCollection("Person[]").GetVariable("Total")).TargetVariableName);
+        }
     }
 }

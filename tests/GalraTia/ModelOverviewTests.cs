@@ -116,6 +116,20 @@ namespace Tests.GalraTia
         }
 
         [Fact]
+        public void AnEntityTypesMenuMakesItSingular()
+        {
+            _pane.RepopulateView();
+            Tree.ExpandAll();
+            var ship = ((TreeView)Tree).Nodes.Cast<TreeNode>().SelectMany(AllShown).Single(n => ((TreeListNode)n.Tag).GetDisplayText(0) == "Ship").Bounds;
+            typeof(ModelOverviewPane).GetMethod("ModelTreeView_MouseUp", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(_pane, new object[] { Tree, new MouseEventArgs(MouseButtons.Right, 1, ship.Left + 2, ship.Top + 2, 0) });
+
+            ((ToolStripMenuItem)typeof(ModelOverviewPane).GetField("makeSingularContextItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_pane)).PerformClick();
+
+            Assert.Contains(nameof(IAppCommandTarget.DoMakeEntityTypeSingular), _commands);
+        }
+
+        [Fact]
         public void TheRunControlMenusEditReachesTheCommandTarget()
         {
             ((ToolStripMenuItem)typeof(ModelOverviewPane).GetField("editToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_pane)).PerformClick();

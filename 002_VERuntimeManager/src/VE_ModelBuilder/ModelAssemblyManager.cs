@@ -154,8 +154,9 @@ namespace VE_RuntimeManager.VE_ModelBuilder
             Line($"public class {className} : VE_EntityTypeBase");
             Line("{");
             Line("public VE_RuntimeModel MyRuntimeModelGC;");
-            // "Town.Rate" in an equation reads the singular entity type Town as "town.".
-            foreach (var singular in m_entitySet.Entities.Where(e => e.IsSingular))
+            // "Town.Rate" in an equation reads the singular entity type Town as "town.", unless a reference
+            // of the same name reaches it.
+            foreach (var singular in m_entitySet.Entities.Where(e => e.IsSingular && capsule.AllReferences.All(r => r.RuntimeName != e.MyCapsule.RuntimeName)))
                 Line($"public {ClassName(singular)} {singular.MyCapsule.RuntimeName} => MyRuntimeModelGC.Singleton_{singular.MyCapsule.RuntimeName};");
             foreach (var variable in ValueVariables(capsule))
                 Line($"public double {variable.RuntimeName}_CURRENT; public bool {variable.RuntimeName}_HASBEENINITIALIZED;", variable);

@@ -6,7 +6,7 @@ namespace GalraTia.Inspector
 {
     /// <summary>
     /// The inspector of a capsule kind with no properties of its own beyond name and description:
-    /// components and macros.
+    /// components.
     /// </summary>
     public abstract class PlainCapsuleInspectorPane : CapsuleInspectorPane
     {
@@ -45,10 +45,19 @@ namespace GalraTia.Inspector
         public ComponentInspectorPane(ModelDocument modelDoc, VComponent component, IAppCommandTarget app) : base(modelDoc, component, app, COMPONENT_ICONNAME) { }
     }
 
-    public class MacroInspectorPane : PlainCapsuleInspectorPane
+    public class MacroInspectorPane : CapsuleInspectorPane
     {
+        private readonly MacroPropertiesPane _propertiesPane;
+
         protected override string PaletteTitle => "Macro Inspector";
 
-        public MacroInspectorPane(ModelDocument modelDoc, VUserMacro macro, IAppCommandTarget app) : base(modelDoc, macro, app, MACRO_ICONNAME) { }
+        protected override IModelItemEditor PropertiesPane => _propertiesPane;
+
+        public MacroInspectorPane(ModelDocument modelDoc, VUserMacro macro, IAppCommandTarget app) : base(modelDoc, macro, app)
+        {
+            headerIconLabel.ImageKey = MACRO_ICONNAME;
+            _propertiesPane = new MacroPropertiesPane(modelDoc, macro, app) { Dock = DockStyle.Fill };
+            propertiesTabPage.Controls.Add(_propertiesPane);
+        }
     }
 }

@@ -169,4 +169,31 @@ namespace GalraTia.Inspector
                 .SelectMany(r => UndoableFactory.MakeOpsToCreateBuiltinReference(_doc, _action.MyTag, r.Name, r.Target)).ToList();
         }
     }
+
+    /// <summary>
+    /// The properties tab of a macro's inspector: its name, its input variables (a list separated by commas, set
+    /// through ChangeMacroInputList), the variable that gives its value, and its description. The macro is
+    /// registered anew as a function when its value changes.
+    /// </summary>
+    public class MacroPropertiesPane : ModelItemEditPane<VUserMacro>
+    {
+        private readonly ModelDocument _doc;
+        private readonly VUserMacro _macro;
+
+        public MacroPropertiesPane(ModelDocument modelDoc, VUserMacro macro, IAppCommandTarget app)
+            : base(app, modelDoc, macro, macro, "Macro", ImageKeeper.MI16_MACRO,
+                Text("Inputs", m => string.Join(", ", m.InputVarNames), null),
+                Text("Value", m => m.ValueVarName, (m, t) => { m.ValueVarName = t; UndoableUtils.RegisterUserMacro(m); }),
+                Text("Description", m => m.Description, (m, t) => m.Description = t))
+        {
+            _doc = modelDoc;
+            _macro = macro;
+        }
+
+        protected override IEnumerable<UndoableOperation> FollowingOps()
+        {
+            var inputs = ValueOf("Inputs").Split(',').Select(n => n.Trim()).Where(n => n != "").ToList();
+            return inputs.SequenceEqual(_macro.InputVarNames) ? Enumerable.Empty<UndoableOperation>() : new[] { new ChangeMacroInputList(_doc, _macro.MyTag, inputs) };
+        }
+    }
 }

@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+using GalraTia.Undoable;
 using GarveRo;
 using GarveRo.Parsing;
 
@@ -19,6 +22,9 @@ namespace GalraTia.ItemEditor
     {
         public AggregateEditPane(IAppCommandTarget app, ModelDocument modelDoc, Capsule parent, AggregateVariable target)
             : base(app, modelDoc, parent, target, "Aggregate", ImageKeeper.MI16_AGGREGATE,
+                Choice("Function", v => v.AggregateFunction, (v, t) => v.AggregateFunction = t, () => AggregateVariable.AggregatePrefixes),
+                Choice("Target", v => v.TargetVariableName, (v, t) => v.TargetVariableName = t,
+                    () => target.BaseCapsule?.AllVariables.Select(v => v.Name) ?? Enumerable.Empty<string>()),
                 Text("Equation", v => v.EquationText, (v, t) => v.EquationText = t, ParseEngine.ParseForNumericExpression),
                 Text("Units", v => v.Units, (v, t) => v.Units = t),
                 Text("Description", v => v.Description, (v, t) => v.Description = t)) { }
@@ -62,11 +68,33 @@ namespace GalraTia.ItemEditor
                 Text("Description", a => a.Description, (a, t) => a.Description = t)) { }
     }
 
+    /// <summary>
+    /// A reference's condition on each key attribute of its target (an expression), set together through
+    /// SetReferenceConditionsOp, and its description.
+    /// </summary>
     public class ReferenceEditPane : ModelItemEditPane<VReference>
     {
+        private readonly ModelDocument _modelDoc;
+        private readonly Capsule _parent;
+        private readonly VReference _target;
+
         public ReferenceEditPane(IAppCommandTarget app, ModelDocument modelDoc, Capsule parent, VReference target)
             : base(app, modelDoc, parent, target, "Reference", ImageKeeper.MI16_REFERENCE,
-                Text("Description", r => r.Description, (r, t) => r.Description = t)) { }
+                target.Conditions.Keys.Select(key => Text(key, r => r.Conditions.TryGetValue(key, out var condition) ? condition.UserText : "", null, ParseEngine.ParseForTextExpression))
+                    .Append(Text("Description", r => r.Description, (r, t) => r.Description = t)).ToArray())
+        {
+            _modelDoc = modelDoc;
+            _parent = parent;
+            _target = target;
+        }
+
+        protected override IEnumerable<UndoableOperation> FollowingOps()
+        {
+            var conditions = _target.Conditions.Keys.Select(key => new KeyValuePair<string, VExpressionText>(key, new VExpressionText(ValueOf(key).Trim()))).ToList();
+            if (conditions.All(c => c.Value.UserText == _target.Conditions[c.Key].UserText))
+                return Enumerable.Empty<UndoableOperation>();
+            return new[] { new SetReferenceConditionsOp(_modelDoc, _parent.MyTag, _target.Name, conditions) };
+        }
     }
 
     public class TriggerEditPane : ModelItemEditPane<Trigger>

@@ -25,7 +25,8 @@ namespace GalraTia.ItemEditor
     {
         /// <summary>
         /// One field of the item, its value as text; Parse is set for an expression, IsCheck for a flag,
-        /// Choices for a choice among texts, Click for a button that opens more of the item.
+        /// Choices for a choice among texts, Click for a button that opens more of the item. A field without
+        /// Set reaches the model through FollowingOps.
         /// </summary>
         protected class Field
         {
@@ -243,7 +244,7 @@ namespace GalraTia.ItemEditor
             if (_fields.Any(f => _errorProvider.GetError(f.Box) != "") || nameError != "") return;
 
             var ops = new List<UndoableOperation>();
-            foreach (var field in changed)
+            foreach (var field in changed.Where(f => f.Set != null))
             {
                 ops.Add(new ChangeModelItemPropertyOp<TItem, string>(_modelDoc, _target.ToLocator(), field.Get(_target), field.Value.Trim(), field.Set));
                 if (field.Label != "Units") continue;

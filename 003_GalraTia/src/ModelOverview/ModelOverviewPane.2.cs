@@ -65,6 +65,8 @@ namespace GalraTia.ModelOverview
           // A singular entity type cannot have collections, even if CanHaveCollections is true.
           this.newCollectionContextItem.Enabled = cap.CanHaveCollections && cap is EntityType && !(cap as EntityType).IsSingular;
           this.newActionContextItem.Enabled = cap.CanHaveActions;
+          this.makeSingularContextItem.Visible = cap is EntityType;
+          this.makeSingularContextItem.Enabled = cap is EntityType entityType && !entityType.IsSingular && !this._modelDoc.IsEncryptedModel;
           this.includeComponentMenuItem.Visible = cap is EntityType;
           // Including a component is pointless when the model has no components, so the item is
           // disabled until at least one exists.
@@ -104,6 +106,7 @@ namespace GalraTia.ModelOverview
           this.renameCapsuleContextItem.Enabled = !cap.IsBuiltIn && !(cap is VCollection);
           this.newCollectionContextItem.Enabled = cap.CanHaveCollections && cap is EntityType && !(cap as EntityType).IsSingular;
           this.newActionContextItem.Enabled = false;
+          this.makeSingularContextItem.Visible = false;
           this.includeComponentMenuItem.Enabled = false;
           this.includeComponentMenuItem.Visible = false;
           this.preIncludeCompSeparator.Visible = false;
@@ -365,6 +368,11 @@ namespace GalraTia.ModelOverview
     private void NewActionContextItem_Click(object sender, EventArgs e)
     {
       this._app.DoNewActionCmd((CapsuleTag) this._rightClickedNode.Tag);
+    }
+
+    private void MakeSingularContextItem_Click(object sender, EventArgs e)
+    {
+      this._app.DoMakeEntityTypeSingular(((CapsuleTag) this._rightClickedNode.Tag).TargetName);
     }
 
     private void IncludeComponentMenuItem_Click(object sender, EventArgs e)

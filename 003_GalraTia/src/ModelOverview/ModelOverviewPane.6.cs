@@ -22,6 +22,7 @@ namespace GalraTia.ModelOverview
          toolStripSeparator5 = new System.Windows.Forms.ToolStripSeparator();
          newCollectionContextItem = new System.Windows.Forms.ToolStripMenuItem();
          newActionContextItem = new System.Windows.Forms.ToolStripMenuItem();
+         makeSingularContextItem = new System.Windows.Forms.ToolStripMenuItem();
          enttypesFolderContextMenu = new System.Windows.Forms.ContextMenuStrip(components);
          newEntityTypeMenuItem = new System.Windows.Forms.ToolStripMenuItem();
          importEntityTypesMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -152,7 +153,7 @@ namespace GalraTia.ModelOverview
          // capsuleContextMenu
          // 
          capsuleContextMenu.ImageScalingSize = new System.Drawing.Size(20, 20);
-         capsuleContextMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { inspectCapsuleContextItem, toolStripSeparator1, renameCapsuleContextItem, editSubscriptsMenuItem, deleteCapsuleContextItem, preIncludeCompSeparator, includeComponentMenuItem, toolStripSeparator5, newCollectionContextItem, newActionContextItem });
+         capsuleContextMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { inspectCapsuleContextItem, toolStripSeparator1, renameCapsuleContextItem, editSubscriptsMenuItem, deleteCapsuleContextItem, preIncludeCompSeparator, includeComponentMenuItem, toolStripSeparator5, newCollectionContextItem, newActionContextItem, makeSingularContextItem });
          capsuleContextMenu.Name = "entityTypeContextMenu";
          capsuleContextMenu.Size = new System.Drawing.Size(285, 274);
          // 
@@ -219,6 +220,13 @@ namespace GalraTia.ModelOverview
          newActionContextItem.Size = new System.Drawing.Size(284, 36);
          newActionContextItem.Text = "New Action";
          newActionContextItem.Click += NewActionContextItem_Click;
+         // 
+         // makeSingularContextItem
+         // 
+         makeSingularContextItem.Name = "makeSingularContextItem";
+         makeSingularContextItem.Size = new System.Drawing.Size(284, 36);
+         makeSingularContextItem.Text = "Make Singular";
+         makeSingularContextItem.Click += MakeSingularContextItem_Click;
          // 
          // enttypesFolderContextMenu
          // 

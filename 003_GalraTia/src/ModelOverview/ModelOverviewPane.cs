@@ -63,6 +63,7 @@ namespace GalraTia.ModelOverview {
         private ToolStripSeparator preIncludeCompSeparator;
         private ToolStripMenuItem newCollectionContextItem;
         private ToolStripMenuItem newActionContextItem;
+        private ToolStripMenuItem makeSingularContextItem;
         private ToolStripMenuItem overviewToolStripMenuItem;
         private ToolStripMenuItem addBuiltinFileMenuItem;
         private ContextMenuStrip optimizationContextMenuStrip;

@@ -45,6 +45,7 @@ namespace GalraTia.Undoable
                     ModelDoc.ModelObj.DeleteMacro(nameCollision);
                 }
                 ModelDoc.ModelObj.AddMacro(importMacro);
+                UndoableUtils.RegisterUserMacro(importMacro);
             }
 
             return new[] { ModelChangeDescriptor.UNKNOWN };

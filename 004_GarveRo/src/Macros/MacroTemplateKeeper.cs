@@ -325,7 +325,7 @@ namespace GarveRo.Macros
             // tokens valid after each insertion.
             foreach (var tokeninfo in parseResult.TokenArray.OrderByDescending(tok=>tok.StartIndex))
             {
-                if (tokeninfo.ObjectIdentifierType == SynoLio.ObjectIdentifierType.ModelObject)
+                if (tokeninfo.ObjectIdentifierType == SynoLio.ObjectIdentifierType.Variable)
                 {
                     // A name that follows "." is a member, as in "Model.Time Step", so only the
                     // part before the dot gets the prefix.

@@ -611,7 +611,7 @@ namespace GarveRo.Serial
             aggVar.Units = (string)elem.Element(Names.Units_El);
             aggVar.Description = (string)elem.Element(Names.Description_El);
             aggVar.AggregateFunction = (string)elem.Element(Names.AggregateFunction_El);
-            aggVar.TargetVariableName = (string)elem.Element(Names.AggregateTargetVariable_El);
+            aggVar.TargetVariableName = (string)elem.Element(Names.AggregateTargetVariable_El) ?? "";
             aggVar.NumberRequired = new VExpressionText((string)elem.Element(Names.AggregateNumRequired_El));
             aggVar.StartOfRange = new VExpressionText((string)elem.Element(Names.AggregateStartOfRange_El));
             aggVar.EndOfRange = new VExpressionText((string)elem.Element(Names.AggregateEndOfRange_El));
