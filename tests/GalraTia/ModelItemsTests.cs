@@ -78,5 +78,16 @@ namespace Tests.GalraTia
 
             Assert.Equal(new[] { 2, 4, 6, 8, 10.0 }, Values(ModelRuns.Run(reopened), "Person", "Double")["Ann"].Take(5));
         }
+
+        [Fact]
+        public void AnItemNamedLikeACSharpKeywordIsFoundInItsEditorItsUsesAndARun()
+        {
+            NewAuxiliary("Person", "Base", "3");
+            NewAuxiliary("Person", "Double Base", "Base * 2");
+            _form.DoEditVariableCmd(TypeNamed("Person").MyTag, "Base");
+
+            Assert.Equal("Base", AllControls(Pane<AuxiliaryEditPane>()).OfType<System.Windows.Forms.TextBox>().First().Text);
+            Assert.Equal(6, Run("Person", "Double Base", "Ann")[0]);
+        }
     }
 }

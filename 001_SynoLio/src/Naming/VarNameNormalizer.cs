@@ -16,9 +16,9 @@ namespace SynoLio.Naming
 
         /// <summary>
         /// Trims the name, turns each run of white space into one '_' and, by default, lower-cases it;
-        /// all other characters (dots, brackets, operators, digits) are kept. With prependVarKeyword a
-        /// result that is a C# keyword gets a leading '_', e.g. "null" becomes "_null"; "true" and
-        /// "false" stay literals. With allowPeriods false each '.' also becomes '_', so the result
+        /// all other characters (dots, brackets, operators, digits) are kept. A result that is a C#
+        /// keyword gets a leading '_', e.g. "null" becomes "_null", with prependVarKeyword or without,
+        /// so that an item is stored and found under one name; "true" and "false" stay literals. With allowPeriods false each '.' also becomes '_', so the result
         /// is one name segment ("Sales.Total" gives "sales_total"). Null or empty input is returned
         /// as is.
         /// </summary>
@@ -56,8 +56,7 @@ namespace SynoLio.Naming
                 + " override params private protected public readonly ref return sbyte sealed short sizeof"
                 + " stackalloc static string struct switch this throw try typeof uint ulong unchecked unsafe"
                 + " ushort using virtual void volatile while ";
-            if (prependVarKeyword && runtimeName.Length > 0
-                && csharpKeywords.IndexOf(" " + runtimeName + " ", StringComparison.Ordinal) >= 0)
+            if (runtimeName.Length > 0 && csharpKeywords.IndexOf(" " + runtimeName + " ", StringComparison.Ordinal) >= 0)
             {
                 runtimeName = "_" + runtimeName;
             }
