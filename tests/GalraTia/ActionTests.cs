@@ -66,7 +66,12 @@ namespace Tests.GalraTia
             return type;
         }
 
-        public void Dispose() => _form.Dispose();
+        /// <summary>The run manager keeps the last app given to a run for later runs: not this closed window.</summary>
+        public void Dispose()
+        {
+            _form.Dispose();
+            typeof(global::VE_RuntimeManager.RuntimeManager).GetProperty("App", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        }
 
         protected EntityType TypeNamed(string name) => _form.ModelDoc.ModelObj.EntityTypeByName(name);
 

@@ -318,6 +318,7 @@ namespace GalraTia.AppMain
             {
                 panel.WinProxy = _windowKeeper.CreatePalette(panel as Control, DevExpress.XtraBars.Docking.DockingStyle.Float);
                 panel.App = this;
+                (panel as Diagrams.IPopoutControl)?.AddPinButton(ModelDoc.ModelObj);
                 newDockPanelCreated = true;
             }
             else

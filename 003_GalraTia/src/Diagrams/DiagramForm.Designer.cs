@@ -780,7 +780,8 @@ namespace GalraTia.Diagrams
             this.preFlowItemsDivider,
             this.addInflowMenuItem,
             this.addOutflowMenuItem,
-            this.prePlotVariableDivider});
+            this.prePlotVariableDivider,
+            this.plotVariableMenuItem});
             this.contextMenu_VariableNode.Name = "contextMenu_VariableNode";
             this.contextMenu_VariableNode.Size = new System.Drawing.Size(195, 314);
             // 
@@ -1206,7 +1207,8 @@ namespace GalraTia.Diagrams
             this.toolStripSeparator16,
             this.removeFlowMenuItem,
             this.deleteFlowMenuItem,
-            this.toolStripSeparator17});
+            this.toolStripSeparator17,
+            this.plotFlowMenuItem});
             this.contextMenu_FlowNode.Name = "contextMenu_VariableNode";
             this.contextMenu_FlowNode.Size = new System.Drawing.Size(195, 264);
             // 

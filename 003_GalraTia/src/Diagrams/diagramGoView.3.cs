@@ -149,15 +149,13 @@ namespace GalraTia.Diagrams
 
         /// <summary>
         /// Pins a chart to this diagram: a plot node at pos showing a chart definition in this capsule, a copy of the
-        /// chart's definition or one of its variables and kind, made in one undoable step.
+        /// chart's definition (else its kind) with the variables it charts, made in one undoable step.
         /// </summary>
         public void EmbedControl(VLineChartView chart, PointF pos)
         {
             AddControlNode(NodeTypes.Plot, name =>
             {
-                if (chart.ChartDefinition != null)
-                    return new VChartDefinition(name, chart.ChartDefinition);
-                var chartDef = new VChartDefinition(name, chart.ChartType);
+                var chartDef = chart.ChartDefinition != null ? new VChartDefinition(name, chart.ChartDefinition) : new VChartDefinition(name, chart.ChartType);
                 chartDef.AddChartedItemRange(chart.ChartedItems);
                 return chartDef;
             }, pos);

@@ -274,8 +274,27 @@ namespace GalraTia.Plotting
 
         public bool IsPopoutAllowed => ChartDefinition != null;
 
+        /// <summary>
+        /// Gives a docked chart its Pin to Diagram button: a click marks the chart to be pinned and shows a cross on
+        /// every open diagram of the model, the next click on one of them makes the plot node there.
+        /// </summary>
         public void AddPinButton(Model model)
         {
+            if (Controls.OfType<Button>().Any())
+                return;
+            var pin = new Button { Text = "Pin to Diagram", Dock = DockStyle.Top };
+            pin.Click += (s, e) =>
+            {
+                PartID = ChartNumber;
+                foreach (var capsule in model.AllCapsules)
+                    foreach (var diagram in capsule.AllDiagrams)
+                    {
+                        var form = App?.DoGetDiagramForm(capsule.MyTag, diagram.Name);
+                        if (form != null)
+                            form.MyView.DefaultCursor = Cursors.Cross;
+                    }
+            };
+            Controls.Add(pin);
         }
 
         /// <summary>Opens the chart of a plot node as a docked window of its own.</summary>

@@ -66,6 +66,8 @@ namespace GalraTia.Undoable
 			var parent = ModelDoc.ModelObj.CapsuleByTag( _parentTag );
 			// Fetched before removal so undo can re-add the same object.
 			_deletedItem = RetrieveItemFromParent( parent, _itemName );
+			// Its errors leave the error list with it; the whole model's check no longer reaches it.
+			ModelDoc.ModelObj.MyModelChecker.RemoveErrorsFor( _deletedItem );
 			RemoveItemFromParent( parent, _itemName );
 
 			foreach( var itemFromDiag in _diagramItems ){

@@ -123,10 +123,38 @@ namespace GalraTia.Diagrams.DiagramCustomControls
         }
     }
 
-    /// <summary>A button on a diagram.</summary>
-    public class ButtonControl : UserControl
+    /// <summary>A button on a diagram: a click does its VButton's action (run the model, show a diagram, open the run configuration).</summary>
+    public class ButtonControl : UserControl, ICustomControlInternal
     {
-        public ButtonControl() { Controls.Add(new Button { Dock = DockStyle.Fill, Text = "Button" }); }
+        private readonly Button _button = new Button { Dock = DockStyle.Fill, Text = "Button" };
+        private DiagramGoView _view;
+        private VButton _def;
+
+        public ButtonControl()
+        {
+            Controls.Add(_button);
+            _button.Click += (s, e) => DoAction();
+        }
+
+        public void OnContainerControlCreated(DiagramGoView view, IDiagramNode containerNode) => OnUpdateContainerNode(view, containerNode);
+
+        public void OnUpdateContainerNode(DiagramGoView view, IDiagramNode containerNode)
+        {
+            _view = view;
+            _def = view.TheModelDoc.ModelObj.CapsuleByTag(containerNode.OwnerTag)?.GetButton(containerNode.MemberName);
+            if (_def == null) return;
+            _button.Text = _def.Name;
+            _button.BackColor = _def.BackClr;
+            _button.ForeColor = _def.ForeClr;
+        }
+
+        private void DoAction()
+        {
+            if (_def == null || _view?.App == null) return;
+            if (_def.Action == VButton.ACT_RUN_MODEL) _view.App.DoRunModelCmd();
+            else if (_def.Action == VButton.ACT_NAVIGATE && _def.NaviCapsuleTag != null) _view.App.DoOpenDiagram(_def.NaviCapsuleTag, _def.NaviDiagName);
+            else if (_def.Action == VButton.ACT_EDIT_RUN_CONTROL) _view.App.ShowModelConfigControl();
+        }
     }
 
     /// <summary>A slider on a diagram.</summary>
@@ -135,10 +163,27 @@ namespace GalraTia.Diagrams.DiagramCustomControls
         public SliderControl() { Controls.Add(new TrackBar { Dock = DockStyle.Fill }); }
     }
 
-    /// <summary>An image on a diagram.</summary>
-    public class ImageSelector : UserControl
+    /// <summary>An image on a diagram, showing the picture of its VImage's source file.</summary>
+    public class ImageSelector : UserControl, ICustomControlInternal
     {
-        public ImageSelector() { Controls.Add(new PictureBox { Dock = DockStyle.Fill, SizeMode = PictureBoxSizeMode.Zoom }); }
+        private readonly PictureBox _picture = new PictureBox { Dock = DockStyle.Fill, SizeMode = PictureBoxSizeMode.Zoom };
+        private string _source;
+
+        public ImageSelector() { Controls.Add(_picture); }
+
+        public void OnContainerControlCreated(DiagramGoView view, IDiagramNode containerNode) => OnUpdateContainerNode(view, containerNode);
+
+        public void OnUpdateContainerNode(DiagramGoView view, IDiagramNode containerNode)
+        {
+            var source = view.TheModelDoc.ModelObj.CapsuleByTag(containerNode.OwnerTag)?.GetImage(containerNode.MemberName)?.ImageSource;
+            if (source == _source) return;
+            _source = source;
+            _picture.Image?.Dispose();
+            _picture.Image = null;
+            if (string.IsNullOrEmpty(source) || !System.IO.File.Exists(source)) return;
+            // A copy, so the file is not held open.
+            using (var image = Image.FromFile(source)) _picture.Image = new Bitmap(image);
+        }
     }
 
     /// <summary>
