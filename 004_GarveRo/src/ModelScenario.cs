@@ -24,7 +24,8 @@ namespace GarveRo
 
         public bool IsLoaded { get; set; }
 
-        /// <summary>The loaded results of the run; null when they are not loaded.</summary>
+        /// <summary>The loaded results of the run; null when they are not loaded. Not written with the run.</summary>
+        [System.Xml.Serialization.XmlIgnore]
         public SynoLio.Results.ScenarioResult ScenarioResult { get; set; }
 
         /// <summary>Whether the run's series are shown.</summary>
@@ -32,5 +33,8 @@ namespace GarveRo
 
         /// <summary>When the run completed; <see cref="DateTime.MinValue"/> when unknown.</summary>
         public DateTime DateRun { get; set; }
+
+        /// <summary>The run's name, as a grid shows the run.</summary>
+        public override string ToString() => Name;
     }
 }

@@ -73,6 +73,16 @@ namespace Tests.GalraTia
             typeof(global::VE_RuntimeManager.RuntimeManager).GetProperty("App", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         }
 
+        /// <summary>Waits for the main window's runs to end with this many results.</summary>
+        protected void WaitForRuns(int count)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            var abort = (DevExpress.XtraBars.BarItem)typeof(AppMainForm).GetField("abortModelToolButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(_form);
+            while ((_form.ModelDoc.ModelRunResults.Count() < count || abort.Enabled) && clock.Elapsed < TimeSpan.FromSeconds(60))
+                Application.DoEvents();
+            Application.DoEvents();
+        }
+
         protected EntityType TypeNamed(string name) => _form.ModelDoc.ModelObj.EntityTypeByName(name);
 
         protected static IEnumerable<Control> AllControls(Control c) => c.Controls.Cast<Control>().SelectMany(k => new[] { k }.Concat(AllControls(k)));

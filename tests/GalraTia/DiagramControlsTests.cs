@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -39,15 +38,6 @@ namespace Tests.GalraTia
             diagram.MyView.Refresh();
             Application.DoEvents();
             return (T)((ICustomControlNode)diagram.MyView.Document.OfType<IDiagramNode>().Single(n => n.NodeType == nodeType)).ContainedControl.CustomControl;
-        }
-
-        private void WaitForRuns(int count)
-        {
-            var clock = Stopwatch.StartNew();
-            var abort = (DevExpress.XtraBars.BarItem)typeof(global::GalraTia.AppMain.AppMainForm).GetField("abortModelToolButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_form);
-            while ((_form.ModelDoc.ModelRunResults.Count() < count || abort.Enabled) && clock.Elapsed < TimeSpan.FromSeconds(60))
-                Application.DoEvents();
-            Application.DoEvents();
         }
 
         [Fact]

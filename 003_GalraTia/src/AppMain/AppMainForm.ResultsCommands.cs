@@ -365,6 +365,23 @@ namespace GalraTia.AppMain
         public void DoShowDataStyleWizard()
         {
             var items = new BindingList<VChartDataStyleGridItem>(ModelDoc.ModelObj.DataStyleCollection.DataStyles.Select(s => new VChartDataStyleGridItem(s)).ToList());
+            var kept = new HashSet<VChartDataStyleGridItem>(items);
+            // Beside the styles, a row for each series the runs can show: each variable of each entity in each run.
+            foreach (var result in ModelDoc.ModelRunResults.Where(r => r.RanSuccessfully))
+            {
+                var run = ModelDoc.ModelObj.ScenarioRoster.ModelScenarios.Concat(items.Select(i => i.Result)).FirstOrDefault(s => s?.UniqueId == result.UniqueID || s?.Name == result.ScenarioName)
+                          ?? new ModelScenario { UniqueId = result.UniqueID, Name = result.ScenarioName, DateRun = result.CompletedAt, IsLoaded = true, Visibility = true, ScenarioResult = result };
+                foreach (var capsule in ModelDoc.ModelObj.AllEntityTypesAndCollections)
+                    foreach (var variable in capsule.AllVariables)
+                        foreach (var (entity, _) in VSeriesUtility.GetEntityValues(result, variable, capsule))
+                        {
+                            var row = new VChartDataStyleGridItem { Variable = new VChartVariable(variable), Result = run, EntityName = entity.UniqueName };
+                            if (!items.Contains(row))
+                                items.Add(row);
+                        }
+            }
+            foreach (var item in items)
+                item.PropertyChanged += (s, e) => kept.Add((VChartDataStyleGridItem)s);
             using (var dialog = new Form { Text = "Data Styles", Size = new Size(800, 400), StartPosition = FormStartPosition.CenterParent })
             {
                 var grid = new DataGridView { Dock = DockStyle.Fill, DataSource = items, AllowUserToAddRows = false };
@@ -372,6 +389,7 @@ namespace GalraTia.AppMain
                 {
                     grid.Columns[nameof(VChartDataStyleGridItem.Variable)].ReadOnly = true;
                     grid.Columns[nameof(VChartDataStyleGridItem.Result)].ReadOnly = true;
+                    grid.Columns[nameof(VChartDataStyleGridItem.EntityName)].ReadOnly = true;
                     grid.Columns[nameof(VChartDataStyleGridItem.SynchronizationContext)].Visible = false;
                 };
                 var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
@@ -382,7 +400,7 @@ namespace GalraTia.AppMain
                     return;
             }
 
-            var styles = new ModelDataStyleCollection { DataStyles = items.Select(i => new VChartDataStyle(i)).ToList() };
+            var styles = new ModelDataStyleCollection { DataStyles = items.Where(kept.Contains).Select(i => new VChartDataStyle(i)).ToList() };
             DoUndoableOperation(new ReplaceModelDataStylesOp(ModelDoc, styles));
         }
         #endregion

@@ -4,10 +4,12 @@
 // row handle, styles and custom-draws cells while the grid paints them (a track bar cell as a slider),
 // shows a cell's repository item as an editor over the cell when clicked, raises the row menu on a
 // right click, selects rows, saves and restores its column layout as XML and exports to .xlsx (through the
-// spreadsheet stand-in) and .csv. Master-detail is not shown: no detail views are made.
+// spreadsheet stand-in) and .csv. A master row expanded shows its detail rows (the relation of the grid's
+// level) in a detail view made from the level's template, a grid of its own under the row.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -28,14 +30,15 @@ namespace DevExpress.XtraGrid
     public class GridControl : DataGridView, ISupportInitialize
     {
         GridView _mainView;
+        BaseView _focusedView;
         ToolTipController _toolTips;
         /// <summary>The row handle of no row (a master view's SourceRowHandle).</summary>
         public const int InvalidRowHandle = int.MinValue;
         public GridControl() { AllowUserToAddRows = false; RowHeadersVisible = false; AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill; }
         public GridView MainView { get => _mainView; set { _mainView = value; if (value != null) { value.GridControl = this; value.Attach(this); } } }
         public GridView DefaultView => MainView;
-        /// <summary>Only the main view is shown, so it is always the focused one.</summary>
-        public BaseView FocusedView { get => MainView; set { } }
+        /// <summary>The view last clicked: the main view or one of its detail views.</summary>
+        public BaseView FocusedView { get => _focusedView ?? MainView; set => _focusedView = value; }
         public List<BaseView> ViewCollection { get; } = new List<BaseView>();
         public GridLevelNode LevelTree { get; } = new GridLevelNode();
         public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
@@ -51,6 +54,11 @@ namespace DevExpress.XtraGrid
         protected override void OnDataBindingComplete(DataGridViewBindingCompleteEventArgs e)
         {
             base.OnDataBindingComplete(e);
+            ShowColumns();
+            MainView?.ShowDetails(true);
+        }
+        internal void ShowColumns()
+        {
             if (MainView == null) return;
             if (MainView.Columns.Count == 0) foreach (DataGridViewColumn shown in Columns) MainView.Columns.AddField(shown.DataPropertyName);
             foreach (DataGridViewColumn shown in Columns)
@@ -154,19 +162,90 @@ namespace DevExpress.XtraGrid.Views.Grid
         public event RowCellCustomDrawEventHandler CustomDrawCell;
         /// <summary>Raised on a right click in the grid; the menu shows when the handlers leave items in it.</summary>
         public event PopupMenuShowingEventHandler PopupMenuShowing;
-        /// <summary>Never raised: detail rows are not shown.</summary>
+        /// <summary>Raised when a master row's detail view is made.</summary>
         public event CustomMasterRowEventHandler MasterRowExpanded;
         bool _styling;
+        readonly HashSet<int> _expanded = new HashSet<int>();
+        readonly Dictionary<int, GridView> _details = new Dictionary<int, GridView>();
 
         DataGridView Grid => GridControl;
         public object DataSource => Grid?.DataSource;
         public int RowCount => Grid?.Rows.Count ?? 0;
-        public int DataRowCount => RowCount;
-        /// <summary>The master row of a detail view; this view is never a detail view, so there is none.</summary>
-        public int SourceRowHandle => GridControl.InvalidRowHandle;
-        public object SourceRow => null;
-        public BaseView GetDetailView(int rowHandle, int relationIndex) => null;
-        public void SetMasterRowExpanded(int rowHandle, bool expand) { }
+        /// <summary>The rows of the data source, also before the grid shows them.</summary>
+        public int DataRowCount => DataSource == null ? RowCount : (ListBindingHelper.GetList(DataSource, Grid.DataMember) as System.Collections.IList)?.Count ?? RowCount;
+        /// <summary>The master row of a detail view; none for a main view.</summary>
+        public int SourceRowHandle { get; private set; } = GridControl.InvalidRowHandle;
+        public object SourceRow { get; private set; }
+        public BaseView GetDetailView(int rowHandle, int relationIndex) => _details.TryGetValue(rowHandle, out var detail) ? detail : null;
+        public void SetMasterRowExpanded(int rowHandle, bool expand)
+        {
+            if (expand) _expanded.Add(rowHandle);
+            else if (_expanded.Remove(rowHandle) && _details.TryGetValue(rowHandle, out var detail))
+            {
+                _details.Remove(rowHandle);
+                Grid.Rows[rowHandle].Height = Grid.RowTemplate.Height;
+                detail.GridControl.Dispose();
+            }
+            ShowDetails();
+        }
+
+        /// <summary>
+        /// Makes the detail view of each expanded row the grid shows: the level template's handlers over the rows the
+        /// level's relation gives, in a grid placed under the row's cells.
+        /// </summary>
+        internal void ShowDetails(bool remake = false)
+        {
+            if (remake) DropDetails();
+            var level = GridControl?.LevelTree.Nodes.FirstOrDefault();
+            if (!(level?.LevelTemplate is GridView template)) return;
+            foreach (var rowHandle in _expanded.Where(r => r < Grid.Rows.Count && !_details.ContainsKey(r)).ToList())
+            {
+                if (!(Grid.Rows[rowHandle].DataBoundItem is DataRowView master)) continue;
+                var detail = new GridView { Name = template.Name, FocusRectStyle = template.FocusRectStyle, SourceRowHandle = rowHandle, SourceRow = master };
+                detail.DoubleClick += template.DoubleClick;
+                detail.PopupMenuShowing += template.PopupMenuShowing;
+                var grid = new GridControl { ScrollBars = ScrollBars.None, ReadOnly = true };
+                grid.MainView = detail;
+                grid.MouseDown += (s, e) => GridControl.FocusedView = detail;
+                Grid.Controls.Add(grid);
+                grid.DataSource = master.CreateChildView(level.RelationName);
+                _details[rowHandle] = detail;
+                MasterRowExpanded?.Invoke(this, new CustomMasterRowEventArgs(rowHandle));
+                grid.ShowColumns();
+                grid.DataBindingComplete += (s, e) => FitDetail(rowHandle, grid);
+                FitDetail(rowHandle, grid);
+            }
+            LayoutDetails();
+        }
+
+        /// <summary>The row grows by its detail grid, which covers its lower part; the row's own cells keep to the top.</summary>
+        void FitDetail(int rowHandle, GridControl grid)
+        {
+            if (rowHandle >= Grid.Rows.Count) return;
+            Grid.Rows[rowHandle].DefaultCellStyle.Alignment = DataGridViewContentAlignment.TopLeft;
+            Grid.Rows[rowHandle].Height = Grid.RowTemplate.Height + grid.ColumnHeadersHeight + grid.Rows.Cast<DataGridViewRow>().Sum(r => r.Height) + 4;
+            LayoutDetails();
+        }
+
+        /// <summary>The rows the grid binds are new ones: the detail grids of the old rows go.</summary>
+        void DropDetails()
+        {
+            foreach (var detail in _details.Values) detail.GridControl.Dispose();
+            _details.Clear();
+        }
+
+        /// <summary>Puts each detail grid in the lower part of its master row, shown while the row is.</summary>
+        void LayoutDetails()
+        {
+            foreach (var pair in _details)
+            {
+                var row = Grid.GetRowDisplayRectangle(pair.Key, false);
+                var height = Grid.Rows[pair.Key].Height - Grid.RowTemplate.Height;
+                var bounds = new Rectangle(row.Left + 16, row.Bottom - height, Math.Max(1, Grid.DisplayRectangle.Width - 16), height);
+                if (pair.Value.GridControl.Bounds != bounds) pair.Value.GridControl.Bounds = bounds;
+                pair.Value.GridControl.Visible = row.Height > 0;
+            }
+        }
         public int FocusedRowHandle
         {
             get => Grid?.CurrentCell?.RowIndex ?? -1;
@@ -219,6 +298,11 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         internal void Attach(GridControl grid)
         {
+            grid.DataSourceChanged += (s, e) => { DropDetails(); _expanded.Clear(); };
+            grid.Scroll += (s, e) => LayoutDetails();
+            grid.SizeChanged += (s, e) => LayoutDetails();
+            grid.RowHeightChanged += (s, e) => LayoutDetails();
+            grid.MouseDown += (s, e) => grid.FocusedView = this;
             grid.CellValueChanged += (s, e) =>
             {
                 if (e.RowIndex < 0 || e.ColumnIndex < 0) return;

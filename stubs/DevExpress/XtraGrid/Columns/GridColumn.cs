@@ -10,7 +10,9 @@ namespace DevExpress.XtraGrid.Columns
         /// <summary>Name of the data field (e.g. DataTable column) the column binds to.</summary>
         public string FieldName { get; set; } = string.Empty;
         public string Name { get; set; } = string.Empty;
-        public bool Visible { get; set; }
+        /// <summary>A column hidden leaves its place (VisibleIndex -1).</summary>
+        public bool Visible { get => _visible; set { _visible = value; if (!value) VisibleIndex = -1; } }
+        bool _visible;
         /// <summary>Position among the visible columns; -1 while the column is not placed.</summary>
         public int VisibleIndex { get; set; } = -1;
         public OptionsColumn OptionsColumn { get; } = new OptionsColumn();
