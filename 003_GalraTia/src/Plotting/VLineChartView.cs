@@ -280,8 +280,6 @@ namespace GalraTia.Plotting
         /// </summary>
         public void AddPinButton(Model model)
         {
-            if (Controls.OfType<Button>().Any())
-                return;
             var pin = new Button { Text = "Pin to Diagram", Dock = DockStyle.Top };
             pin.Click += (s, e) =>
             {

@@ -179,13 +179,8 @@ namespace DevExpress.XtraGrid.Views.Grid
         public BaseView GetDetailView(int rowHandle, int relationIndex) => _details.TryGetValue(rowHandle, out var detail) ? detail : null;
         public void SetMasterRowExpanded(int rowHandle, bool expand)
         {
+            // Rows are only ever expanded here.
             if (expand) _expanded.Add(rowHandle);
-            else if (_expanded.Remove(rowHandle) && _details.TryGetValue(rowHandle, out var detail))
-            {
-                _details.Remove(rowHandle);
-                Grid.Rows[rowHandle].Height = Grid.RowTemplate.Height;
-                detail.GridControl.Dispose();
-            }
             ShowDetails();
         }
 
