@@ -190,8 +190,8 @@ namespace Tests.GalraTia
         public void AProcessListChangesTheFilteredMembersInItsSortOrderUpToItsMaximum()
         {
             NewAction("Tax", "Savings > 150 and Model.Time = 3", "refPerson●Savings", "refPerson.Savings / 2",
-                new[] { ("Type", "ProcessList"), ("Collection to process", "Person[]") },
-                new[] { ("Collection filter", "refPerson.Savings > 0"), ("Sort order", "Descending"), ("Sort by", "refPerson.Savings"), ("Maximum to select", "1") });
+                new[] { ("Type", "ProcessList"), ("Collection to process", "Person[]"), ("Collection filter", "refPerson.Savings > 0"),
+                    ("Sort order", "Descending"), ("Sort by", "refPerson.Savings"), ("Maximum to select", "1") });
 
             var savings = RunSavings();
 
@@ -218,7 +218,7 @@ namespace Tests.GalraTia
         }
 
         /// <summary>An Allocate action on Town sharing 25 among the persons at time 1, set in its allocation pane.</summary>
-        private double[] Shares(string deviation, bool wholeNumbers)
+        private void NewAllocation(string deviation, bool wholeNumbers)
         {
             var action = NewAction("Town", "Share", "Model.Time = 1", null, null, new[] { ("Type", "Allocate") });
             _form.DoEditActionAllocateConfig(action.MyTag, 0);
@@ -226,8 +226,39 @@ namespace Tests.GalraTia
             AllControls(pane).OfType<CheckBox>().Single().Checked = wholeNumbers;
             Edit(pane, ("Collection", "Person[]"), ("Quantity", "25"), ("Requested amount", "refPerson.Request"), ("Request priority", "refPerson.Priority"),
                 ("Standard deviation", deviation), ("Result variable", "refPerson.Allocated"));
-            var allocated = Values(ModelRuns.Run(_form.ModelDoc.ModelObj), "Person", "Allocated");
+        }
+
+        private static double[] Shares(ScenarioResult result)
+        {
+            var allocated = Values(result, "Person", "Allocated");
             return new[] { "Ann", "Bob", "Cy" }.Select(p => allocated[p][1]).ToArray();
+        }
+
+        private double[] Shares(string deviation, bool wholeNumbers)
+        {
+            NewAllocation(deviation, wholeNumbers);
+            return Shares(ModelRuns.Run(_form.ModelDoc.ModelObj));
+        }
+
+        /// <summary>A Market action on Town at time 1, set in its market pane: each person asks 30 - price, the firm
+        /// offers 2 x price.</summary>
+        private void NewMarket()
+        {
+            var action = NewAction("Town", "Trade", "Model.Time = 1", null, null, new[] { ("Type", "Market") });
+            _form.DoEditActionMarketConfig(action.MyTag);
+            var pane = Pane<ActionTypeMarketPane>();
+            var tables = AllControls(pane).OfType<AllocationConfigFields>().ToList();
+            Fill(tables[0], ("Collection", "Person[]"), ("Demand curve", "demPerson.Request * 3 - Parent.Price"), ("Result variable", "demPerson.Bought"));
+            Fill(tables[1], ("Collection", "Firm[]"), ("Demand curve", "2 * Parent.Price"), ("Result variable", "supFirm.Sold"));
+            Edit(pane, ("Market price", "Parent.Price"));
+        }
+
+        /// <summary>90 - 3 x price = 2 x price at 18.</summary>
+        private static void AssertCleared(ScenarioResult result)
+        {
+            Assert.Equal(18, Values(result, "Town", "Price").Values.Single()[1]);
+            Assert.All(Values(result, "Person", "Bought").Values, v => Assert.Equal(12, v[1]));
+            Assert.Equal(36, Values(result, "Firm", "Sold")["Acme"][1]);
         }
 
         [Fact]
@@ -245,20 +276,23 @@ namespace Tests.GalraTia
         [Fact]
         public void AMarketClearsAtThePriceWhereDemandMeetsSupply()
         {
-            var action = NewAction("Town", "Trade", "Model.Time = 1", null, null, new[] { ("Type", "Market") });
-            _form.DoEditActionMarketConfig(action.MyTag);
-            var pane = Pane<ActionTypeMarketPane>();
-            var tables = AllControls(pane).OfType<AllocationConfigFields>().ToList();
-            Fill(tables[0], ("Collection", "Person[]"), ("Demand curve", "demPerson.Request * 3 - Parent.Price"), ("Result variable", "demPerson.Bought"));
-            Fill(tables[1], ("Collection", "Firm[]"), ("Demand curve", "2 * Parent.Price"), ("Result variable", "supFirm.Sold"));
-            Edit(pane, ("Market price", "Parent.Price"));
+            NewMarket();
+
+            AssertCleared(ModelRuns.Run(_form.ModelDoc.ModelObj));
+        }
+
+        [Fact]
+        public void AllocateAndMarketActionsRunAlikeInTheModelSavedAndOpenedAgain()
+        {
+            NewAllocation("0", false);
+            NewMarket();
+            _form.ModelDoc.Save();
+            _form.DoOpenModelAtDirCmd(_form.ModelDoc.StorageDirPath);
 
             var result = ModelRuns.Run(_form.ModelDoc.ModelObj);
 
-            // each person asks 30 - price, the firm offers 2 x price: 90 - 3 x price = 2 x price at 18
-            Assert.Equal(18, Values(result, "Town", "Price").Values.Single()[1]);
-            Assert.All(Values(result, "Person", "Bought").Values, v => Assert.Equal(12, v[1]));
-            Assert.Equal(36, Values(result, "Firm", "Sold")["Acme"][1]);
+            Assert.Equal(new[] { 10, 10, 5.0 }, Shares(result));
+            AssertCleared(result);
         }
     }
 }

@@ -318,6 +318,7 @@ namespace GalraTia.Diagrams
             // 
             // dataGridView_Attributes
             // 
+            this.dataGridView_Attributes.AllowUserToAddRows = false;
             this.dataGridView_Attributes.AutoGenerateColumns = false;
             this.dataGridView_Attributes.BackgroundColor = System.Drawing.SystemColors.Control;
             this.dataGridView_Attributes.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
@@ -380,6 +381,7 @@ namespace GalraTia.Diagrams
             // 
             // dg_References
             // 
+            this.dg_References.AllowUserToAddRows = false;
             this.dg_References.AutoGenerateColumns = false;
             this.dg_References.BackgroundColor = System.Drawing.SystemColors.Control;
             this.dg_References.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;

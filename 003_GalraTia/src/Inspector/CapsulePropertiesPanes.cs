@@ -156,7 +156,8 @@ namespace GalraTia.Inspector
                 : label != "Market..." || type == nameof(ActionTypes.Market);
         }
 
-        protected override IEnumerable<UndoableOperation> FollowingOps()
+        /// <summary>The built-in references that what the fields show gives the action and that it lacks.</summary>
+        private List<(string Name, Capsule Target)> NewReferences()
         {
             var model = _doc.ModelObj;
             var type = ValueOf("Type");
@@ -165,8 +166,19 @@ namespace GalraTia.Inspector
                 references.Add((VReference.BI_NEW_PREFIX + ValueOf("Entity type to create"), model.EntityTypeByName(ValueOf("Entity type to create"))));
             var processed = type == nameof(ActionTypes.ProcessList) ? model.BaseTypeOfReferencedCollection(_action, ValueOf("Collection to process")) : null;
             references.Add((VReference.BI_REF_PREFIX + processed?.Name, processed));
-            return references.Where(r => r.Target != null && _action.GetReference(r.Name) == null)
-                .SelectMany(r => UndoableFactory.MakeOpsToCreateBuiltinReference(_doc, _action.MyTag, r.Name, r.Target)).ToList();
+            return references.Where(r => r.Target != null && _action.GetReference(r.Name) == null).ToList();
+        }
+
+        protected override IEnumerable<UndoableOperation> FollowingOps() =>
+            NewReferences().SelectMany(r => UndoableFactory.MakeOpsToCreateBuiltinReference(_doc, _action.MyTag, r.Name, r.Target)).ToList();
+
+        /// <summary>The filter, while condition and sort name the reference the OK makes: it is there while they are parsed.</summary>
+        protected override void WithItemsMade(Action parse)
+        {
+            var made = NewReferences().Select(r => new VReference(r.Name, r.Target)).ToList();
+            made.ForEach(_action.AddItem);
+            try { parse(); }
+            finally { made.ForEach(r => _action.RemoveReference(r.Name)); }
         }
     }
 

@@ -150,6 +150,10 @@ namespace GalraTia.ItemEditor
         /// <summary>The operations an OK makes beside the fields' changes, from what the fields show.</summary>
         protected virtual IEnumerable<UndoableOperation> FollowingOps() => Enumerable.Empty<UndoableOperation>();
 
+        /// <summary>Parses the changed expressions; a pane whose following operations make items they may name has
+        /// those items there meanwhile.</summary>
+        protected virtual void WithItemsMade(Action parse) => parse();
+
         /// <summary>
         /// What an expression field offers: the function prototypes and the names of the model's
         /// capsules and of the items of this capsule.
@@ -236,11 +240,14 @@ namespace GalraTia.ItemEditor
             var nameError = newName == _target.Name ? "" : ItemEditorUtils.ErrorTextForRenameCandidate(_target, newName);
             _errorProvider.SetError(_nameField, nameError);
             var changed = _fields.Where(f => !f.Value.Trim().EqualOrBothNOE(f.Get(_target))).ToList();
-            foreach (var field in changed.Where(f => f.Parse != null && !string.IsNullOrWhiteSpace(f.Value)))
+            WithItemsMade(() =>
             {
-                _modelDoc.ModelObj.MyModelChecker.Parse(_target, field.Label, field.Value.Trim(), field.Parse, out var errors);
-                _errorProvider.SetError(field.Box, string.Join(Environment.NewLine, errors));
-            }
+                foreach (var field in changed.Where(f => f.Parse != null && !string.IsNullOrWhiteSpace(f.Value)))
+                {
+                    _modelDoc.ModelObj.MyModelChecker.Parse(_target, field.Label, field.Value.Trim(), field.Parse, out var errors);
+                    _errorProvider.SetError(field.Box, string.Join(Environment.NewLine, errors));
+                }
+            });
             if (_fields.Any(f => _errorProvider.GetError(f.Box) != "") || nameError != "") return;
 
             var ops = new List<UndoableOperation>();

@@ -201,7 +201,13 @@ namespace GarveRo.Serial
 				// must match the slot order.
 				foreach(XElement oneCfgEl in cfgsEl.Elements(Names.ActAllocationConfig_El))
 				{
-					action.PutAllocationConfig(numAllocCfgs, MakeAllocationConfigFromElement(oneCfgEl));
+					AllocationConfig allocCfg = MakeAllocationConfigFromElement(oneCfgEl);
+					// The built-in reference name is not stored: it is the prefix of the slot
+					// (ref, or dem and sup of a Market) before the collection's base type.
+					if (!string.IsNullOrEmpty(allocCfg.CollectionBaseType))
+						allocCfg.CollectionReferenceName = (action.ActionType != ActionTypes.Market ? VReference.BI_REF_PREFIX
+							: numAllocCfgs == 0 ? VReference.BI_DEM_PREFIX : VReference.BI_SUP_PREFIX) + allocCfg.CollectionBaseType;
+					action.PutAllocationConfig(numAllocCfgs, allocCfg);
 					numAllocCfgs++;
 				}
 			}

@@ -1,7 +1,8 @@
 // Stand-in for DevExpress.XtraGrid.GridControl and Views.Grid.GridView (with its options, events,
 // hit info and export), written from this program's callers: the WinForms DataGridView shows the data
-// source; the view names the columns (made from the data when it has none) and formats their cells, reads and writes cells by
-// row handle, styles and custom-draws cells while the grid paints them (a track bar cell as a slider),
+// source; the view names the columns (made from the data when it has none, following the fields it gains or loses) and
+// formats their cells, reads and writes cells by row handle, styles and custom-draws cells while the grid paints them
+// (a track bar cell as a slider),
 // shows a cell's repository item as an editor over the cell when clicked, raises the row menu on a
 // right click, selects rows, saves and restores its column layout as XML and exports to .xlsx (through the
 // spreadsheet stand-in) and .csv. A master row expanded shows its detail rows (the relation of the grid's
@@ -32,6 +33,7 @@ namespace DevExpress.XtraGrid
         GridView _mainView;
         BaseView _focusedView;
         ToolTipController _toolTips;
+        IBindingList _boundList;
         /// <summary>The row handle of no row (a master view's SourceRowHandle).</summary>
         public const int InvalidRowHandle = int.MinValue;
         public GridControl() { AllowUserToAddRows = false; RowHeadersVisible = false; AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill; }
@@ -46,9 +48,29 @@ namespace DevExpress.XtraGrid
         /// <summary>A view with no columns gets one for each field of the new data source.</summary>
         protected override void OnDataSourceChanged(EventArgs e)
         {
+            if (_boundList != null) _boundList.ListChanged -= OnBoundListChanged;
+            _boundList = DataSource == null ? null : ListBindingHelper.GetList(DataSource, DataMember) as IBindingList;
+            if (_boundList != null) _boundList.ListChanged += OnBoundListChanged;
             if (MainView != null && MainView.Columns.Count == 0 && DataSource != null)
                 foreach (PropertyDescriptor field in ListBindingHelper.GetListItemProperties(DataSource)) MainView.Columns.AddField(field.Name);
             base.OnDataSourceChanged(e);
+        }
+        /// <summary>
+        /// A field the data source gains or loses (a table's column added or removed): the view's columns follow and
+        /// the grid binds the source anew, as Mono's grid keeps the columns it bound first.
+        /// </summary>
+        void OnBoundListChanged(object sender, ListChangedEventArgs e)
+        {
+            if (e.ListChangedType != ListChangedType.PropertyDescriptorAdded && e.ListChangedType != ListChangedType.PropertyDescriptorDeleted) return;
+            var source = DataSource;
+            var fields = ListBindingHelper.GetListItemProperties(source).Cast<PropertyDescriptor>().Select(f => f.Name).ToList();
+            if (MainView != null)
+            {
+                MainView.Columns.RemoveAll(c => !fields.Contains(c.FieldName));
+                foreach (var field in fields.Where(f => MainView.Columns[f] == null)) MainView.Columns.AddField(field);
+            }
+            DataSource = null;
+            DataSource = source;
         }
         /// <summary>Shows the view's columns (caption, order, visibility, editing) over the bound ones.</summary>
         protected override void OnDataBindingComplete(DataGridViewBindingCompleteEventArgs e)
