@@ -55,6 +55,11 @@ namespace Tests.GalraTia
             Application.DoEvents();
         }
 
+        /// <summary>Person with built-in rows Ann (Savings 100) and Bob (200), Savings earning a tenth a year.</summary>
+        protected static (EntityType, (string, (string, double)[])[]) Savers() =>
+            (NewEntityType("Person", new StockVariable("Savings") { EquationText = "100" }, new FlowVariable("Interest") { EquationText = "Savings * 0.1", ToStock = "Savings" }),
+                new[] { ("Ann", new[] { ("Savings", 100.0) }), ("Bob", new[] { ("Savings", 200.0) }) });
+
         /// <summary>A non-singular entity type with its key attribute, collection and items.</summary>
         protected static EntityType NewEntityType(string name, params IModelTreeNode[] items)
         {
@@ -144,8 +149,7 @@ namespace Tests.GalraTia
     [Collection("Model documents")]
     public class ActionTests : OpenModelTestsBase
     {
-        public ActionTests() : base((NewEntityType("Person", new StockVariable("Savings") { EquationText = "100" }, new FlowVariable("Interest") { EquationText = "Savings * 0.1", ToStock = "Savings" }),
-            new[] { ("Ann", new[] { ("Savings", 100.0) }), ("Bob", new[] { ("Savings", 200.0) }) })) { }
+        public ActionTests() : base(Savers()) { }
 
         private VAction NewAction(string name, string condition, string surrogate, string equation, params (string, string)[][] settings) =>
             NewAction("Person", name, condition, surrogate, equation, settings);

@@ -21,9 +21,7 @@ namespace Tests.GalraTia
     [Collection("Model documents")]
     public class DiagramControlsTests : OpenModelTestsBase
     {
-        public DiagramControlsTests() : base(
-            (NewEntityType("Person", new StockVariable("Savings") { EquationText = "100" }, new FlowVariable("Interest") { EquationText = "Savings * 0.1", ToStock = "Savings" }),
-                new[] { ("Ann", new[] { ("Savings", 100.0) }), ("Bob", new[] { ("Savings", 200.0) }) })) { }
+        public DiagramControlsTests() : base(Savers()) { }
 
         private DiagramForm OpenMain()
         {
