@@ -29,7 +29,10 @@ namespace SynoLio
 
             // The outer element must be named Mappings. WriteXml writes only the entries and
             // leaves that element to the calling serializer.
+            bool isEmpty = reader.IsEmptyElement;
             reader.ReadStartElement("Mappings");
+            if (isEmpty)
+                return;
             while (reader.IsStartElement("IEntityTypeMapping"))
             {
                
