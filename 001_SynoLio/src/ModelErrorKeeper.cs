@@ -106,7 +106,7 @@ namespace SynoLio
 
         public void ClearErrorsWhere(Func<VModelError, bool> condition)
         {
-            var matching = _errorList.Where(condition).ToList();
+            var matching = this.AllErrors.Where(condition).ToList();
             if (matching.Any())
             {
                 lock (_errorList)
