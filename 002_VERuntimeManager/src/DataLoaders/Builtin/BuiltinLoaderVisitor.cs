@@ -79,11 +79,11 @@ public class BuiltinDataLoader : DataLoaderBase
                             if (!bd.Enabled) { continue; }
 
                             var ekey = bd.EntityKey ?? bd.EntityTypeName;
-                            // The warning does not skip the entity; a record is still made with
-                            // the bad key text.
+                            // The warning skips the entity; no record is made with the bad key text.
                             if (ekey.StartsWith("Error in compound key")) {
                                 var message = $"Warning: The Entity Type \"{data.EntityTypeName}\" with compound key has entity in row \"{rowId}\" without values in corresponding simple keys.";
                                 AppGlobals.ConsoleWriter.AppendWithTimestamp(ConsolePaneWriter.Channel.Warning, message);
+                                continue;
                             }
               
 
@@ -91,9 +91,15 @@ public class BuiltinDataLoader : DataLoaderBase
 
                             var keyValues = new Dictionary<string, string>();
                             // Compound keys are joined by '|'; a key with fewer parts than n
-                            // throws IndexOutOfRange.
+                            // is warned about and skipped.
                             var splittedEkeys = ekey.Split('|');
                             var n = data.EntityKeyFields.Count();
+                            if (n > 1 && splittedEkeys.Length < n)
+                            {
+                                var message = $"Warning: The Entity Type \"{data.EntityTypeName}\" with compound key has entity in row \"{rowId}\" without values in corresponding simple keys.";
+                                AppGlobals.ConsoleWriter.AppendWithTimestamp(ConsolePaneWriter.Channel.Warning, message);
+                                continue;
+                            }
                             // A single key field goes under the empty name, the same as the
                             // default record.
                             if (n>1)

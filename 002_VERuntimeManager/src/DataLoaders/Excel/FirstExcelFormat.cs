@@ -190,15 +190,12 @@ namespace VE_RuntimeManager.DataLoaders.Excel
 
                                 if (isAnyKeyNull)
                                 {
-                                    // This placeholder name is used so the row still loads. It has
-                                    // three "|" parts, which the split below then reads as key
-                                    // values.
-                                    entityName =
-                                        $"Error in compound key|Simple keys have null values|{entityTypeName}";
+                                    // The row is skipped with a warning; no record is made for it.
                                     var warning =
                                         $"Warning: The Entity Type \"{entityTypeName}\" with compound key has entity in row \"{row.Index + 1}\" without values in corresponding simple keys.";
                                     AppGlobals.ConsoleWriter.AppendWithTimestamp(
                                         ConsolePaneWriter.Channel.ErrorOrWarning, warning);
+                                    continue;
                                 }
                                 else
                                 {
@@ -215,8 +212,7 @@ namespace VE_RuntimeManager.DataLoaders.Excel
                                 if (compoundKeys.Count() > 1)
                                 {
                                     // The name is split on "|" back into its key values. A key
-                                    // value that itself contains "|" shifts the parts, and too few
-                                    // parts makes the index throw.
+                                    // value that itself contains "|" shifts the parts.
                                     var simpleKeys =
                                         entityName.Split(new[] { '|' }, StringSplitOptions.None).ToList();
                                     for (int j = 0; j < compoundKeys.Count(); j++)
