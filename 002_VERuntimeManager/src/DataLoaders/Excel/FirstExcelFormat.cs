@@ -77,6 +77,8 @@ namespace VE_RuntimeManager.DataLoaders.Excel
                                     compoundKeys = entityType.AllAttributes.Where(attr => attr.IsKey)
                                         .Select(att => att.Name).ToList();
                                     dateTimeColumn = -1;
+                                    hasCompoundKey = false;
+                                    compoundKeyColumns.Clear();
                                     // Joined with "|" and lower-cased, so for a single key "Name"
                                     // this gives "name", which the header text is compared
                                     // against.
