@@ -218,7 +218,7 @@ namespace VE_RuntimeManager.ModelInput
             }
 
             //add a default
-            if(!_scenarioDataSources.OfType<DefaultDataSetFile>().Any())
+            if(!inputDataSets.OfType<DefaultModelDataSet>().Any())
                 AddData(SingleScenarioDataSource.CreateDefault());
         }
         #endregion Methods

@@ -4,6 +4,7 @@ using SynoLio;
 using SynoLio.ModelInput;
 using GarveRo.Adapter;
 using GarveRo.DataSetFiles;
+using GarveRo.TimeSeriesData;
 
 namespace VE_RuntimeManager.ModelInput
 {
@@ -110,7 +111,7 @@ namespace VE_RuntimeManager.ModelInput
                 AddData(ds);
             }
 
-            if (_scenarioDataSources.OfType<DefaultDataSetFile>().Count() == 0)
+            if (timeSeriesDataSets.OfType<DefaultTimeSeriesDataSet>().Count() == 0)
             {
                 AddData(SingleScenarioDataSource.CreateDefault());
             }
