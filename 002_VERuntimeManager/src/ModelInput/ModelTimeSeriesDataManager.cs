@@ -36,9 +36,10 @@ namespace VE_RuntimeManager.ModelInput
 
         public void AddData(SingleScenarioDataSource scenarioDataSource)
         {
-            // Drops any entry stored under the bare ID before the new source replaces the one with
-            // the same ID.
-            _modelTimeSeriesDataList.Remove(scenarioDataSource.ModelDataSetUniqueID);
+            // Drops any built entry for this ID, under every time-control hash, before the new
+            // source replaces the one with the same ID.
+            foreach (var key in _modelTimeSeriesDataList.Keys.Where(k => k.EndsWith("|" + scenarioDataSource.ModelDataSetUniqueID)).ToList())
+                _modelTimeSeriesDataList.Remove(key);
             _scenarioDataSources[scenarioDataSource.ModelDataSetUniqueID] = scenarioDataSource;
         }
 
@@ -46,7 +47,7 @@ namespace VE_RuntimeManager.ModelInput
         {
             // One cached entry per run-time setting and scenario, so the same scenario under
             // different time controls is built separately.
-            var key = FastDataManager.GetTimeControlHash(modelRunConfig) + uid;
+            var key = FastDataManager.GetTimeControlHash(modelRunConfig) + "|" + uid;
 
             if (_modelTimeSeriesDataList.ContainsKey(key))
             {
