@@ -78,6 +78,7 @@ namespace VE_RuntimeManager.VE_ModelBuilder.ModelElements
                 if (i > 0)
                 {
                     var j = m_InitialValue.IndexOf(',');
+                    if (j < 0) return string.Empty;
                     var x = m_InitialValue[j];
                     var k = m_InitialValue.IndexOf(')');
                     // Requires at least two characters between "(" and ","; the same gap is
