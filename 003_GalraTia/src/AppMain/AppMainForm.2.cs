@@ -611,15 +611,25 @@ namespace GalraTia.AppMain
                 {
                     var img = diagView.GetBitmapFromCollection(doc, rect, 1f, true);
 
+                    // The extension is matched against ImageFormat names. "jpg" and "tif" are taken
+                    // as Jpeg and Tiff; any other extension uses the format of the chosen filter,
+                    // or Png for the Emf, Wmf and Svg filters, which have no bitmap encoder.
+                    var formats = new[]
+                    {
+                        ImageFormat.Png, ImageFormat.Jpeg, ImageFormat.Bmp, ImageFormat.Gif, ImageFormat.Tiff
+                    };
+                    var iframt = formats.FirstOrDefault(t => t.ToString().Equals(ext, StringComparison.InvariantCultureIgnoreCase));
+                    if (iframt == null && ext.Equals("jpg", StringComparison.InvariantCultureIgnoreCase))
+                        iframt = ImageFormat.Jpeg;
+                    if (iframt == null && ext.Equals("tif", StringComparison.InvariantCultureIgnoreCase))
+                        iframt = ImageFormat.Tiff;
+                    if (iframt == null)
+                    {
+                        int index = exportDialog.FilterIndex - 1;
+                        iframt = index >= 0 && index < formats.Length ? formats[index] : ImageFormat.Png;
+                    }
                     using (var stream = File.Create(exportDialog.FileName))
                     {
-                        // The extension is matched against ImageFormat names. ".jpg" or ".tif"
-                        // match none of these, so First throws.
-                        var iframt = new[]
-                        {
-                            ImageFormat.Png, ImageFormat.Jpeg, ImageFormat.Bmp, ImageFormat.Gif, ImageFormat.Tiff,
-                            ImageFormat.Emf, ImageFormat.Wmf
-                        }.First(t => t.ToString().Equals(ext, StringComparison.InvariantCultureIgnoreCase));
                         img.Save(stream, iframt);
                     }
                 }
