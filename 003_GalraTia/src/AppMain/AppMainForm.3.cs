@@ -249,6 +249,7 @@ public partial class AppMainForm : System.Windows.Forms.Form, IAppCommandTarget,
         var newDataEntityType = new GarveRo.DataEntityTypes.ModelDataEntityType(entityTypeMapping.DataEntityTypeName);
         string entityTypeName = entityTypeMapping.DataEntityTypeName;
         GarveRo.EntityType newEntityType = null;
+        bool isExistingDataEntityType = false;
 
         // Four outcomes: a free name creates a new type; a name taken by a non-data entity type
         // creates "<name>Data" instead; a name taken by an existing data entity type gets only the
@@ -288,6 +289,7 @@ public partial class AppMainForm : System.Windows.Forms.Form, IAppCommandTarget,
                 ModelDoc.ModelObj.EntityTypeByName(entityTypeName).IsDataEntity)
             {
               newEntityType = ModelDoc.ModelObj.EntityTypeByName(entityTypeName);
+              isExistingDataEntityType = true;
             }
 
             // Variables are added to an existing data entity type only when its key attributes and
@@ -308,9 +310,8 @@ public partial class AppMainForm : System.Windows.Forms.Form, IAppCommandTarget,
         }
 
         // Only data entity types are registered. A type created here is expected to report
-        // IsDataEntity, and a reused type already passed that check, so a type taken over from an
-        // earlier run is added to DataEntityTypes again.
-        if (newEntityType != null && newEntityType.IsDataEntity)
+        // IsDataEntity; a data entity type that already existed is not registered again.
+        if (newEntityType != null && !isExistingDataEntityType && newEntityType.IsDataEntity)
         {
           newDataEntityType.EntityType = newEntityType;
           ModelDoc.ModelObj.DataEntityTypes.Add(newDataEntityType);
