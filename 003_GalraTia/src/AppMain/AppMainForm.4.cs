@@ -68,9 +68,10 @@ namespace GalraTia.AppMain {
 
 				// Don't allow importing your own model's capsules.
 				string importDir = new System.IO.FileInfo(dlg.FileName).DirectoryName;
-				// The check is a plain string prefix test on the path. It also blocks picking the
+				// The check compares whole folder names on the path. It also blocks picking the
 				// model's own storage folder through any subfolder of it.
-				if ( importDir.StartsWith(ModelDoc.StorageDirPath) ) {
+				string ownDir = ModelDoc.StorageDirPath.TrimEnd(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar);
+				if ( importDir == ownDir || importDir.StartsWith(ownDir + System.IO.Path.DirectorySeparatorChar) ) {
 					MessageBox.Show(this, "A model can not import its own " + capsuleTypeName + "s.", AppInfo.AppName, 
 						MessageBoxButtons.OK, MessageBoxIcon.Error);
 					return;
