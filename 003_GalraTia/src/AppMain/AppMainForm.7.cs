@@ -168,16 +168,18 @@ namespace GalraTia.AppMain
                 return;
             }
 
+            // The running model's errors and warnings are added to the counts left by the last
+            // full refresh, which stay as they are, so repeated ticks show the same totals.
+            var errorCount = _statusBarErrorCount;
+            var warningCount = _statusBarWarningCount;
             if (nextTask.Task?.Model != null)
             {
-                // These add to the counts left by the last full refresh and do not replace them,
-                // so repeated ticks during a run keep adding the same model's errors and warnings.
-                _statusBarErrorCount += nextTask.Task.Model.ModelErrors.Count();
-                _statusBarWarningCount += nextTask.Task.Model.ModelWarnings.Count();
+                errorCount += nextTask.Task.Model.ModelErrors.Count();
+                warningCount += nextTask.Task.Model.ModelWarnings.Count();
             }
 
-            errorCountStatusBarItem.Caption = $@"Errors: {_statusBarErrorCount}";
-            warningCountStatusBarItem.Caption = $@"Warnings: {_statusBarWarningCount}";
+            errorCountStatusBarItem.Caption = $@"Errors: {errorCount}";
+            warningCountStatusBarItem.Caption = $@"Warnings: {warningCount}";
 
             // Skipped when the slice count is zero, which keeps the percentage below from dividing
             // by zero.
