@@ -71,12 +71,12 @@ namespace GalraTia.AppMain
 
 						sheetExists = true;
 
-						var columnIdx = 0;
+						var columnIdx = sheet.Rows[0].Cells.Where(cell => !string.IsNullOrEmpty(cell.Text)).Select(cell => cell.ColumnIndex).DefaultIfEmpty(0).Last();
 
 						// Missing names are gathered only from the first sheet matching this
-						// entity type. Later sheets for the same type skip this block, keep
-						// columnIdx at 0 and receive the same missing names, so the new headers
-						// start at column 1.
+						// entity type. Later sheets for the same type skip this block and
+						// receive the same missing names, appended after their own last
+						// non-empty header cell.
 						if (startColumn)
 						{
 							startColumn = false;
@@ -226,8 +226,8 @@ namespace GalraTia.AppMain
 				// lands beside the original file, with a random string added before the extension.
 				newFileName = Path.Combine(ModelDoc.StorageDirPath, dir, Path.GetFileNameWithoutExtension(fullPath) + StringUtils.GetRandomString() + extension);
 				File.Move(fullPath, newFileName);
-				// The rename happens before SaveDocument. If saving returns false, no message is
-				// shown and the original content remains only under newFileName.
+				// The rename happens before SaveDocument. If saving returns false, the file it began
+				// is removed, the backup is moved back and an error message is shown.
 				if (inputReader.SaveDocument())
 				{
 					MessageBox.Show(
@@ -236,6 +236,14 @@ namespace GalraTia.AppMain
 
 					var info = $"Info: Time elapsed to update file {fileName}: {time.Elapsed}";
 					AppGlobals.ConsoleWriter.AppendWithTimestamp(ConsolePaneWriter.Channel.Always, info);
+				}
+				else
+				{
+					File.Delete(fullPath);
+					File.Move(newFileName, fullPath);
+					MessageBox.Show(
+						"Failed to update external file: " + fileName + ".\n" + inputReader.LastException?.Message,
+						fileName, MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
 			}
 			catch (Exception ex)
@@ -464,6 +472,8 @@ namespace GalraTia.AppMain
 						catch (Exception ex)
 						{
 							Console.WriteLine(ex);
+							MessageBox.Show("Failed to export the sensitivity report to " + dialog.FileName + ".\n" + ex.Message,
+								"Failure", MessageBoxButtons.OK, MessageBoxIcon.Error);
 						}
 						finally
 						{
@@ -524,6 +534,8 @@ namespace GalraTia.AppMain
 						catch (Exception ex)
 						{
 							Console.WriteLine(@"Exception " + ex.Message);
+							MessageBox.Show("Failed to export the sensitivity report to " + dlg.FileName + ".\n" + ex.Message,
+								"Failure", MessageBoxButtons.OK, MessageBoxIcon.Error);
 						}
 						finally
 						{
@@ -584,12 +596,23 @@ namespace GalraTia.AppMain
 								new Size(200, 50));
 						}
 
-						// There is no try/finally here. If the export throws, the wait window is
-						// never closed or disposed, and the exception stays inside the task.
-						OptimizationProgressControl.ExportCsvUsingParallelBuilders(
-							dlg.FileName, report);
-						wait.Close();
-						wait.Dispose();
+						// The wait window is closed and disposed even if the export fails.
+						try
+						{
+							OptimizationProgressControl.ExportCsvUsingParallelBuilders(
+								dlg.FileName, report);
+						}
+						catch (Exception ex)
+						{
+							Console.WriteLine(@"Exception " + ex.Message);
+							MessageBox.Show("Failed to export the optimization report to " + dlg.FileName + ".\n" + ex.Message,
+								"Failure", MessageBoxButtons.OK, MessageBoxIcon.Error);
+						}
+						finally
+						{
+							wait.Close();
+							wait.Dispose();
+						}
 					});
 				}
 			}
