@@ -307,7 +307,7 @@ namespace GalraTia
                         // "Order_1". Row 0 of the new sheet gets the header again on the next
                         // pass. For xlsx the first split happens after 1048575 data rows, because
                         // row 0 holds the header.
-                        if (currentRow > pageRowNumber && index < builtinEntityTypeData.Count())
+                        if (currentRow >= pageRowNumber && index < builtinEntityTypeData.Count())
                         {
                             currentRow = 1;
                             string newEntityTypeTableName = builtinEntityTypeData.EntityTypeName + "_" + worksheetCount;
