@@ -339,10 +339,11 @@ namespace GalraTia.DataVisualization.CausalTracing
 
       public bool Equals(IDockableControl panel)
       {
-         // Two panels match when their selected variables share a name and both show the same
-         // direction, causes or uses.
+         // Two panels match when their selected variables share a name and owner and both show the
+         // same direction, causes or uses.
          if (panel is CausalTracingTree ctt && _selectedVariable != null && ctt._selectedVariable != null &&
-             ctt._selectedVariable.Name.Equals(_selectedVariable.Name) && ctt._isCausalTree == _isCausalTree)
+             ctt._selectedVariable.Name.Equals(_selectedVariable.Name) && ctt._isCausalTree == _isCausalTree &&
+             string.Equals(ctt._selectedVariable.Parent?.Name, _selectedVariable.Parent?.Name))
          {
             return true;
          }
