@@ -37,6 +37,8 @@ namespace GalraTia.DataVisualization.CausalTracing.CausalTracingTreeNode
         private bool myExpanded = true;
         /// <summary>visual property</summary>
         private bool myCollapsible = true;
+        /// <summary>true while Expand or ExpandAll is running on this node</summary>
+        private bool myExpanding = false;
 
         public TreeNode()
         {
@@ -347,6 +349,7 @@ namespace GalraTia.DataVisualization.CausalTracing.CausalTracingTreeNode
             if (!Collapsible)
                 return;
             SetExpanded(true);
+            myExpanding = true;
             foreach (IGoNode n in Destinations)
             {
                 // Only direct children are shown. A child's own subtree comes back only if that
@@ -365,11 +368,12 @@ namespace GalraTia.DataVisualization.CausalTracing.CausalTracingTreeNode
                             l.GoObject.Visible = true;
                             l.GoObject.Printable = true;
                         }
-                        if (child.IsExpanded)
+                        if (child.IsExpanded && !child.myExpanding)
                             child.Expand();
                     }
                 }
             }
+            myExpanding = false;
         }
 
         public virtual void ExpandAll()
@@ -377,13 +381,15 @@ namespace GalraTia.DataVisualization.CausalTracing.CausalTracingTreeNode
             // Unlike Expand, this sets every descendant's expanded flag too, so earlier nested
             // collapses are discarded.
             Expand();
+            myExpanding = true;
             // recursively expand, too
             foreach (IGoNode n in Destinations)
             {
                 TreeNode child = n as TreeNode;
-                if (child != null)
+                if (child != null && !child.myExpanding)
                     child.ExpandAll();
             }
+            myExpanding = false;
         }
 
         public virtual void Toggle()
