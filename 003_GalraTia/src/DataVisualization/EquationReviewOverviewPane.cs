@@ -890,6 +890,7 @@ namespace GalraTia.DataVisualization
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing && _modelDoc != null) _modelDoc.ModelChanged -= _model_ModelChanged;
             if (disposing && components != null)
             {
                 components.Dispose();
