@@ -20,6 +20,7 @@ namespace GalraTia.DataVisualization
 			// Subscribed before InitializeComponent, so the handler can run only after
 			// gridControl1 exists as long as the event is not raised during construction.
 			_modelDoc.ModelOutputDataChanged += ModelDocOnModelOutputDataChanged;
+			Disposed += (s, e) => _modelDoc.ModelOutputDataChanged -= ModelDocOnModelOutputDataChanged;
 			InitializeComponent();
 		}
 

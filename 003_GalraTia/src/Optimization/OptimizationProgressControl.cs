@@ -576,6 +576,8 @@ namespace GalraTia.Optimization
 
     protected override void Dispose(bool disposing)
     {
+      if (disposing && _modelDoc != null)
+        _modelDoc.ModelOutputDataChanged -= ModelDocOnModelOutputDataChanged;
       if (disposing && components != null)
         components.Dispose();
       base.Dispose(disposing);

@@ -22,7 +22,9 @@ namespace GalraTia.ScenarioManager
             _view.OptionsBehavior.Editable = false;
             _grid.MainView = _view;
             Controls.Add(_grid);
-            _modelDoc.ModelOutputDataChanged += (s, e) => Populate();
+            System.EventHandler outputDataChanged = (s, e) => Populate();
+            _modelDoc.ModelOutputDataChanged += outputDataChanged;
+            Disposed += (s, e) => _modelDoc.ModelOutputDataChanged -= outputDataChanged;
             Populate();
         }
 

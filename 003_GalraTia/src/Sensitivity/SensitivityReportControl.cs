@@ -85,6 +85,7 @@ namespace GalraTia.Sensitivity
 
             if (modelDoc != null)
                 modelDoc.ModelOutputDataChanged += ModelDocOnModelOutputDataChanged;
+            Disposed += (s, e) => { if (modelDoc != null) modelDoc.ModelOutputDataChanged -= ModelDocOnModelOutputDataChanged; };
         }
 
         /// <summary>

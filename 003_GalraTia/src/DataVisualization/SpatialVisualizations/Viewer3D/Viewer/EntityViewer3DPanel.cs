@@ -41,7 +41,7 @@ namespace GalraTia.DataVisualization.SpatialVisualizations.Viewer3D.Viewer
 			_currenResult = selectedResult;
 
 			_modelDoc = modelDoc;
-			_modelDoc.ModelOutputDataChanged += (sender, args) => {
+			EventHandler outputDataChanged = (sender, args) => {
 				var changeType = ((ModelDataChangedEventArgs) args).ChangeType;
 				// The selection is cleared only when the current result is no longer among the
 				// model's run results.
@@ -61,6 +61,8 @@ namespace GalraTia.DataVisualization.SpatialVisualizations.Viewer3D.Viewer
 
 				SetCaption("");
 			};
+			_modelDoc.ModelOutputDataChanged += outputDataChanged;
+			Disposed += (sender, args) => _modelDoc.ModelOutputDataChanged -= outputDataChanged;
 			glControl1.SceneProperties = _sceneProperties;
 			glControl1.ModelDoc = modelDoc;
 			glControl1.EntityViewPanel = this;
