@@ -77,8 +77,7 @@ namespace GalraTia.DataVisualization.SpatialVisualizations.Viewer3D.DataViewers
 
         public PlotDialog(ICoordinates spatialData, int Index, string varname) : this()
         {
-            // Units is null unless the data is a SpatialViewer3DEntityDataWrapper with units set,
-            // and GetUnit reads it without a null check.
+            // Units is null unless the data is a SpatialViewer3DEntityDataWrapper with units set.
             Units =
                 (spatialData as SpatialViewer3DEntityDataWrapper)?.Units;
             VariableName = varname;
@@ -89,12 +88,14 @@ namespace GalraTia.DataVisualization.SpatialVisualizations.Viewer3D.DataViewers
         }
 
         /// <summary>
-        /// Series are added without clearing the ones already present, so each call adds another
-        /// set.
+        /// Replaces the series already present with a new set.
         /// </summary>
         public void UpdateSeriesData(bool showXYData = false)
         {
             var diagram = chartControl1.Diagram as XYDiagram;
+            chartControl1.Series.Clear();
+            diagram.AxisX.ConstantLines.Clear();
+            diagram.AxisY.ConstantLines.Clear();
             chartControl1.Titles.Clear();
             chartControl1.Titles.Add(new ChartTitle { Text = VariableName });
             if (showXYData)
@@ -191,8 +192,8 @@ namespace GalraTia.DataVisualization.SpatialVisualizations.Viewer3D.DataViewers
         {
             // A missing key leaves unit null, which adds no suffix; "Size" with unit "kg" gives
             // "Size(kg)".
-            string unit;
-            Units.TryGetValue(name, out unit);
+            string unit = null;
+            Units?.TryGetValue(name, out unit);
             return name +
                    (string.IsNullOrEmpty(unit)
                        ? ""
