@@ -142,7 +142,8 @@ namespace GalraTia.DataVisualization.SpatialVisualizations.Viewer3D.Viewer
 
                     var varNames = Adapter?.Result?.ModelData?.EntityTypes[entityName]?.VariableNames;
                     _riEntityVariableFieldComboBox.Items.Clear();
-                    _riEntityVariableFieldComboBox.Items.AddRange(varNames);
+                    if (varNames != null)
+                        _riEntityVariableFieldComboBox.Items.AddRange(varNames);
 
                     e.RepositoryItem = this._riEntityVariableFieldComboBox;
                 }
