@@ -216,7 +216,8 @@ namespace GalraTia.Diagrams
 
             // The icon is taken at 10 by 10 but drawn into a 20 by 20 rectangle, so it is scaled
             // up twice when drawn.
-            Bitmap glyphBitmap = new Icon(icn, 10, 10).ToBitmap();
+            using Icon glyphIcon = new Icon(icn, 10, 10);
+            using Bitmap glyphBitmap = glyphIcon.ToBitmap();
             int glyphWitdh = 20;
             int glyphHeight = 20;
 
