@@ -442,7 +442,7 @@ namespace GalraTia.Diagrams.DiagramCustomControls
                 } else //It was not found, simple. Just add the item.
                 {
                     var map = _modelDefinition.EntityTypeByName(_entityTypeName);
-                    if (!md.MapEntitiesByEntityTypeName.ContainsKey(_entityTypeName)) {
+                    if (map != null && !md.MapEntitiesByEntityTypeName.ContainsKey(_entityTypeName)) {
                         ((SynoLio.ModelInput.ModelInputData)md).AddEntityTypeToInputMap(map.Name);
                     }
                     if (map != null && map.IsSingular)
