@@ -27,7 +27,10 @@ namespace GalraTia.Diagrams.DiagramCustomControls
         /// gives -123.
         /// </summary>
         public static int InputToSliderVal(double inputVal, int precision) {
-            return (int) (inputVal * Math.Pow (10, precision));
+            double scaled = inputVal * Math.Pow (10, precision);
+            // Decimal drops the binary error (1.15 * 100 is 114.999...); NaN and values outside
+            // the int range keep the plain cast.
+            return Math.Abs (scaled) < int.MaxValue ? (int) (decimal) scaled : (int) scaled;
         }
 
         /// <summary>
