@@ -332,7 +332,7 @@ namespace GalraTia.Diagrams
             // A non-empty ReferenceName means the node shows a member reached through a reference,
             // so causes and uses are resolved against the referenced capsule's base type rather
             // than this diagram's owner. This throws if the reference name does not resolve.
-            GarveRo.Capsule owner = string.IsNullOrEmpty(bnode.ReferenceName) ? MyOwner : TheModelDoc.ModelObj.CapsuleByTag(MyOwner.GetReference(bnode.ReferenceName).BaseTypeTag);
+            GarveRo.Capsule owner = string.IsNullOrEmpty(bnode.ReferenceName) ? MyOwner : TheModelDoc.ModelObj.CapsuleByTag(GetFirstNodeReference(bnode).BaseTypeTag);
             var myMemberItem = GetItemFromNode(bnode);
             List<IModelTreeNode> usesNodes = new List<IModelTreeNode>();
             List<IModelTreeNode> causesNodes = new List<IModelTreeNode>();
