@@ -119,9 +119,7 @@ namespace GalraTia.Diagrams.ModelMaps
                     foreach (var cause in attribute.AllCauses) // loop over all causes
                     {
                         var myCausalElement = cause.MyCausalElement;
-                        // Unlike the variable loop, this dereferences MyCausalElement without a
-                        // null check.
-                        var causeMoniker = myCausalElement.Parent as Capsule; // get the parent Capsule of the element-of-expression making up this effect
+                        var causeMoniker = myCausalElement?.Parent as Capsule; // get the parent Capsule of the element-of-expression making up this effect
                         if (causeMoniker != ownerCapsule && causeMoniker != null)
                         {
                             causeCapsuleSet.Add(causeMoniker); // keep accumulating causal parent capsule references! they are definitely causes
@@ -135,7 +133,7 @@ namespace GalraTia.Diagrams.ModelMaps
                     foreach (var cause in trigger.AllCauses) // loop over all causes
                     {
                         var myCausalElement = cause.MyCausalElement;
-                        var causeMoniker = myCausalElement.Parent as Capsule; // get the parent Capsule of the element-of-expression making up this effect
+                        var causeMoniker = myCausalElement?.Parent as Capsule; // get the parent Capsule of the element-of-expression making up this effect
                         if (causeMoniker != ownerCapsule && causeMoniker != null) // exclude self references
                         {
                             causeCapsuleSet.Add(causeMoniker); // keep accumulating causal parent capsule references! they are definitely causes
@@ -155,7 +153,7 @@ namespace GalraTia.Diagrams.ModelMaps
                             var causeMoniker = myCausalElement != null ? myCausalElement.Parent as Capsule : null; // get the parent Capsule of the element-of-expression making up this effect
                             // When the cause is itself a collection or action, that capsule counts
                             // as the cause, not its parent.
-                            var myCausalElementType = ((IReadOnlyModelTreeNode)myCausalElement).TargetTreeNodeType;
+                            var myCausalElementType = ((IReadOnlyModelTreeNode)myCausalElement)?.TargetTreeNodeType;
                             if (myCausalElementType == ModelTreeNodeType.Collection || myCausalElementType == ModelTreeNodeType.Action)
                             {
                                 causeMoniker = myCausalElement as Capsule;
