@@ -192,7 +192,8 @@ namespace GalraTia.Diagrams.Palette
         {
             // Any press resets the diagram's tool first, so a drag never leaves a tool left over
             // from an earlier click.
-            DiagramView.Tool = DiagramView.DefaultTool;
+            if (DiagramView != null)
+                DiagramView.Tool = DiagramView.DefaultTool;
             if (PickObject(true, false, LastInput.DocPoint, true) is PaletteToolNode)
                 AllowDragOut = false;
             // This if/else overrides the PaletteToolNode result above, so AllowDragOut ends up
@@ -232,7 +233,7 @@ namespace GalraTia.Diagrams.Palette
 
             // The pointer is reselected after the current event finishes, so base click handling
             // cannot overwrite the selection.
-            if (DiagramView.Tool == DiagramView.DefaultTool)
+            if (DiagramView != null && DiagramView.Tool == DiagramView.DefaultTool)
                 BeginInvoke(new Action(SelectPointerNode));
         }
 
@@ -242,7 +243,8 @@ namespace GalraTia.Diagrams.Palette
             if (evt.KeyCode == Keys.Escape)
             {
                 // Escape cancels any armed tool and shows the pointer as selected again.
-                DiagramView.Tool = DiagramView.DefaultTool;
+                if (DiagramView != null)
+                    DiagramView.Tool = DiagramView.DefaultTool;
                 SelectPointerNode();
             }
         }
