@@ -183,6 +183,8 @@ namespace GalraTia.ItemEditor
         private void EntityComboIndexChanged(string Entity)
         {
             var entityName = Entity;
+            if (string.IsNullOrEmpty(_targetAttr.BoundVar))
+                return;
             var dotIndex = _targetAttr.BoundVar.LastIndexOf('.') + 1;
             var capsuleName = _targetAttr.BoundVar.Substring(0, dotIndex - 1).ToLower();
 
