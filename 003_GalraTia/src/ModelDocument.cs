@@ -457,7 +457,7 @@ public class ModelDocument
 			{
 				if (relatedRosterItem != null)
 				{
-					isr.ScenarioName = relatedRosterItem.Name;
+					scenarioName = isr.ScenarioName = relatedRosterItem.Name;
 				}
 				else
 				{
