@@ -202,7 +202,8 @@ namespace GalraTia.ModelOverview
 
 						undoableOps.Add(handler);
 
-						handler = new ChangeDataSetFileOp(_modelDoc, addFileOperation.NewDataFile, DataNodeEnabledStatus.Enable);
+						// The new file takes on the data set's state, as a built-in file does.
+						handler = new ChangeDataSetFileOp(_modelDoc, addFileOperation.NewDataFile, dataSet.IsActive ? DataNodeEnabledStatus.Enable : DataNodeEnabledStatus.Disable);
 						undoableOps.Add(handler);
 					}
 
@@ -378,7 +379,7 @@ namespace GalraTia.ModelOverview
 			}
 		}
 
-		private void UpdateFileMenuItem_Click(object sender, EventArgs e)
+		private async void UpdateFileMenuItem_Click(object sender, EventArgs e)
 		{
 			var selectedNode = modelTreeView.FocusedNode;
 			if (selectedNode?.ParentNode == GetBuiltinNode(NodeKey.DataSources) ||
@@ -402,21 +403,27 @@ namespace GalraTia.ModelOverview
 					string questionToUpdate = String.Format("The system can update only data sources with Tidy data.\nAre you sure that you want to update file \"{0}\" with the model?", Path.GetFileName(filePath));
 					if (DialogResult.Yes == MessageBox.Show(this, questionToUpdate, AppInfo.AppName, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1))
 					{
-						// The tidy-format check and the update run on a thread-pool task, so the
-						// UI stays responsive while the workbook is read. The MessageBox here is
-						// therefore shown from a non-UI thread.
-						_ = Task.Run(() =>
+						// The tidy-format check runs on a thread-pool task, so the UI stays
+						// responsive while the workbook is read. Messages and the update run
+						// back on the UI thread.
+						try
 						{
 							// The reader produced by format detection is the one handed to the
 							// update, so the file is only opened for detection once.
-							if (FormatDetector.DetectFormat(_modelDoc.ModelObj, filePath, out InputDataReader reader) != WorkSheetFormat.Tidy)
+							InputDataReader reader = null;
+							var format = await Task.Run(() => FormatDetector.DetectFormat(_modelDoc.ModelObj, filePath, out reader));
+							if (format != WorkSheetFormat.Tidy)
 							{
 								string form = String.Format("This file {0} doesn't have Tidy data.", Path.GetFileName(filePath));
 								MessageBox.Show(this, form, AppInfo.AppName, MessageBoxButtons.OK, MessageBoxIcon.Error);
 								return;
 							}
 							 _app.DoUpdateTidyExcel(reader, fileName);
-						});
+						}
+						catch (Exception ex)
+						{
+							MessageBox.Show(this, ex.Message, AppInfo.AppName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+						}
 					}
 				}
 			}
@@ -490,7 +497,7 @@ namespace GalraTia.ModelOverview
 										else
 										{
 											//the data set already holds a file with the new location
-											ls.Add(new Undoable.RemoveBuiltinDataSetFileOp(_modelDoc, nonsDataSet, existingFileInNonS));
+											ls.Add(new Undoable.RemoveBuiltinDataSetFileOp(_modelDoc, nonsDataSet, foundInNonSFile));
 										}
 									}
 								}

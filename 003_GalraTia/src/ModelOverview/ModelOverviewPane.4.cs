@@ -494,10 +494,10 @@ namespace GalraTia.ModelOverview
                                                                          addFileOperation.NewDataFile));
                         ops.Add(op);
 
-                        //Now set it to active
+                        // The new file takes on the data set's state.
                         UndoableOperation enableOp =
                             new ChangeTimeSeriesDataSetFileOp(_modelDoc, addFileOperation.NewDataFile,
-                                                   DataNodeEnabledStatus.Enable);
+                                                   dataSet.IsActive ? DataNodeEnabledStatus.Enable : DataNodeEnabledStatus.Disable);
 
                         ops.Add(enableOp);
                     }
