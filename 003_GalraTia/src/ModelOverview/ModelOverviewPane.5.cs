@@ -104,7 +104,7 @@ namespace GalraTia.ModelOverview
                                         }
                                         else
                                         {
-                                            opItems.Add(new RemoveTimeSeriesDataSetFileOp(_modelDoc, nonsystemDataSet, existingFile));
+                                            opItems.Add(new RemoveTimeSeriesDataSetFileOp(_modelDoc, nonsystemDataSet, sameModelDataFile));
                                         }
                                     }
                                 }
