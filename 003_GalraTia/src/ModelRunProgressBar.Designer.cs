@@ -97,7 +97,7 @@ namespace GalraTia
             }
             else if (_model.TimeSliceDates != null && _model.TimeSliceDates.Length > (int)index_to_use)
             {
-                status_text = status_text + " Time " + _model.TimeSliceDates[VE_PrimitiveBase.RTModel_CurrentTimeSlice].ToShortDateString();
+                status_text = status_text + " Time " + _model.TimeSliceDates[index_to_use].ToShortDateString();
             }
 
             // update control values
