@@ -39,7 +39,7 @@ namespace GalraTia.Plotting
             // AutoScrollMinSize uses pixels
             AutoScrollMinSize = new Size(0, (int)(rowHeight * MaxColors + 2 + LineWidth * MaxColors));
 
-            float y = rowHeight;
+            float y = rowHeight + AutoScrollPosition.Y;
 
             for (int colorIx = 0; colorIx < MaxColors; colorIx++)
             {
