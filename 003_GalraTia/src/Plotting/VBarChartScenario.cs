@@ -58,9 +58,9 @@ namespace GalraTia.Plotting
             var removedLoadedVariables = ChartedItems.Where((i) => !chartedItemList.Contains(i)).ToList();
             foreach (var loadedVariable in removedLoadedVariables)
             {
-                // Removed items are cast to Capsule directly, while the grouping below falls back
-                // to the entity capsule when the parent is not one.
-                var collectionType = GetTargetTypeName((Capsule)loadedVariable.Parent);
+                // Removed items fall back to the entity capsule when the parent is not one, as the
+                // grouping below does.
+                var collectionType = GetTargetTypeName((loadedVariable.Parent as Capsule) ?? ParentChart.EntityCapsule);
 
                 var removedSeriesCollection = this.FirstOrDefaultCollection(collectionType, loadedVariable);
                 // Remove with a null result is a no-op, yet a full reload is still requested.
