@@ -33,6 +33,8 @@ namespace GalraTia.Sensitivity
             // One slot per run; a run with no values for the variable keeps the value from the
             // previous time step, or zero at the first.
             double[] values = new double[_report.Records.Count];
+            if (values.Length == 0)
+                return;
 
             int timecount = _report.IsRelativeTime ? _report.SaveTimeStamps.Length : _report.SaveTimeSlices.Length;
             for (int i = 0; i < timecount; i++)
