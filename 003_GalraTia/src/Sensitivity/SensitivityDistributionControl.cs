@@ -49,20 +49,21 @@ namespace GalraTia.Sensitivity
         private void distributionTypeComboBoxEdit_SelectedIndexChanged(object sender, EventArgs e)
         {
 
-            // Assumes the cast succeeds and _distribution is set; this handler dereferences
-            // _distribution without a null check.
+            // Assumes the cast succeeds; _distribution may still be null when no EditValue
+            // has been assigned.
             SensitivityDistributionType type = (SensitivityDistributionType)distributionTypeComboBoxEdit.SelectedItem;
 
             
             // Without this check, re-selecting the current type, or the echo from the EditValue
             // setter, would replace the distribution and reset the grid.
-            if (_distribution.Type.Equals(type))
+            if (_distribution != null && _distribution.Type.Equals(type))
                 return;
 
             ISensitivityDistribution distribution = SensitivityDistributionBase.GetDistribution(type);
             // Parameters are copied positionally into the new distribution, so the value at each
             // index carries over whatever it meant under the old type.
-            distribution.Params = _distribution.Params.ToArray(); ;
+            if (_distribution != null)
+                distribution.Params = _distribution.Params.ToArray(); ;
             _distribution = distribution;
             SetPropertyGridObject();
         }
