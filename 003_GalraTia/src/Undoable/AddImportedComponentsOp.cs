@@ -45,7 +45,8 @@ namespace GalraTia.Undoable
                 VComponent exComp = ModelDoc.ModelObj.ComponentByName(comp.Name);
                 if (exComp != null)
                 {
-                    _oldComponents.Add(exComp);
+                    if (!_newComponents.Contains(exComp))
+                        _oldComponents.Add(exComp);
                     ModelDoc.ModelObj.DeleteComponent(exComp);
                 }
                 ModelDoc.ModelObj.AddComponent(comp);

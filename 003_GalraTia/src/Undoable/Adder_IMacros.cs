@@ -41,7 +41,8 @@ namespace GalraTia.Undoable
                 var nameCollision = ModelDoc.ModelObj.MacroByName(importMacro.Name);
                 if (nameCollision != null)
                 {
-                    _oldMacros.Add(nameCollision);
+                    if (!_newMacros.Contains(nameCollision))
+                        _oldMacros.Add(nameCollision);
                     ModelDoc.ModelObj.DeleteMacro(nameCollision);
                 }
                 ModelDoc.ModelObj.AddMacro(importMacro);

@@ -241,7 +241,8 @@ namespace GalraTia.Undoable
                 var existing = ModelDoc.ModelObj.EntityTypeByName(entType.Name);
                 if (existing != null)
                 {
-                    _oldEntityTypes.Add(existing);
+                    if (!_newEntityTypes.Contains(existing))
+                        _oldEntityTypes.Add(existing);
                     ModelDoc.ModelObj.DeleteEntityType(existing);
                 }
                 ModelDoc.ModelObj.AddEntityType(entType);
