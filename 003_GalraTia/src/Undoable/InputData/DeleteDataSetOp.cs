@@ -33,7 +33,7 @@ namespace GalraTia.Undoable.InputData
         protected override IEnumerable<IModelChangeDescriptor> DoOp()
         {
             // Default and global sets are never removed, yet the change event still fires.
-            if (!ToBeDeletedDataSet.IsDefaultDataSet && !ToBeDeletedDataSet.IsGlobalDataSet)
+            if (ToBeDeletedDataSet != null && !ToBeDeletedDataSet.IsDefaultDataSet && !ToBeDeletedDataSet.IsGlobalDataSet)
             {
                 ModelDoc.ModelObj.InputDataSets.Remove(ToBeDeletedDataSet);
             }
@@ -45,7 +45,7 @@ namespace GalraTia.Undoable.InputData
         {
             // Undo uses the same test as DoOp, so it only reinserts a set that DoOp actually
             // removed.
-            if (!ToBeDeletedDataSet.IsDefaultDataSet && !ToBeDeletedDataSet.IsGlobalDataSet)
+            if (ToBeDeletedDataSet != null && !ToBeDeletedDataSet.IsDefaultDataSet && !ToBeDeletedDataSet.IsGlobalDataSet)
             {
                 ModelDoc.ModelObj.InputDataSets.Insert(Index, ToBeDeletedDataSet);
             }
