@@ -37,7 +37,7 @@ namespace GalraTia.Undoable.TimeSeriesData
         protected override IEnumerable<IModelChangeDescriptor> DoOp()
         {
             // Default and global sets are never removed, yet the change event is still raised.
-            if (!ToBeDeletedDataSet.IsDefaultDataSet && !ToBeDeletedDataSet.IsGlobalDataSet)
+            if (ToBeDeletedDataSet != null && !ToBeDeletedDataSet.IsDefaultDataSet && !ToBeDeletedDataSet.IsGlobalDataSet)
             {
                 ModelDoc.ModelObj.TimeSeriesDataSets.Remove(ToBeDeletedDataSet);
             }
@@ -47,7 +47,7 @@ namespace GalraTia.Undoable.TimeSeriesData
 
         protected override IEnumerable<IModelChangeDescriptor> UndoOp()
         {
-            if (!ToBeDeletedDataSet.IsDefaultDataSet && !ToBeDeletedDataSet.IsGlobalDataSet)
+            if (ToBeDeletedDataSet != null && !ToBeDeletedDataSet.IsDefaultDataSet && !ToBeDeletedDataSet.IsGlobalDataSet)
             {
                 // Undo uses the same default/global test as DoOp, so it only reinserts a set that
                 // DoOp actually removed.
