@@ -27,9 +27,9 @@ namespace GalraTia.Undoable.TimeSeriesData
             else
             {
                 OldDataSet= ModelDoc.ModelObj.TimeSeriesDataSets.FirstOrDefault(ds => ds.Name.Equals(dataSetName));
-                // Copying the default set is refused: NewDataSet stays null, so DoOp and UndoOp do
-                // nothing.
-                if(OldDataSet.IsDefaultDataSet)
+                // Copying the default set, or a name that matches no set, is refused: NewDataSet
+                // stays null, so DoOp and UndoOp do nothing.
+                if(OldDataSet == null || OldDataSet.IsDefaultDataSet)
                 {
                     return;
                 }
