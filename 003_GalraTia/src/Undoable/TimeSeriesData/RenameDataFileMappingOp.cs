@@ -21,6 +21,7 @@ namespace GalraTia.Undoable.TimeSeriesData
 
         protected override IEnumerable<IModelChangeDescriptor> DoOp()
         {
+            _restoreNames.Clear();
             RenameDataFileMapping(_oldName, _newName);
             ModelDoc.ModelObj.RaiseTimeSeriesDatasetsChanged();
             return new[] { ModelChangeDescriptor.UNKNOWN, };
@@ -28,7 +29,8 @@ namespace GalraTia.Undoable.TimeSeriesData
 
         protected override IEnumerable<IModelChangeDescriptor> UndoOp()
         {
-            RenameDataFileMapping(_newName, _oldName);
+            foreach (var restoreName in _restoreNames)
+                restoreName();
             ModelDoc.ModelObj.RaiseTimeSeriesDatasetsChanged();
             return new[] { ModelChangeDescriptor.UNKNOWN, };
         }
@@ -41,13 +43,17 @@ namespace GalraTia.Undoable.TimeSeriesData
                 // names differ only in those respects are all renamed.
                 if (null != file.Mapping && file.Mapping.Name.Trim().Equals(fromName.Trim(), StringComparison.OrdinalIgnoreCase))
                 {
-                    // The name is stored exactly as given; undo renames back by the same loose
-                    // match.
+                    // The name is stored exactly as given; undo restores each renamed mapping's
+                    // previous name.
+                    var mapping = file.Mapping;
+                    var previousName = mapping.Name;
+                    _restoreNames.Add(() => mapping.Name = previousName);
                     file.Mapping.Name = toName;
                 }
             }
         }
 
         private readonly string _oldName, _newName, _description;
+        private readonly List<Action> _restoreNames = new List<Action>();
     }
 }
