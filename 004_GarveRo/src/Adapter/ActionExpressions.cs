@@ -200,7 +200,7 @@ namespace GarveRo.Adapter
             int startpos = input.IndexOf("{if ", 0);
             if (startpos < 0)
                 return input; // not changed
-            int retpos = input.IndexOf("return", StringComparison.CurrentCultureIgnoreCase);
+            int retpos = input.IndexOf("return", startpos, StringComparison.CurrentCultureIgnoreCase);
             if (retpos < 0)
                 return input; // not changed
             // The condition is the text between "{if " and the first "return", so "{if a>b return
@@ -214,7 +214,7 @@ namespace GarveRo.Adapter
             // the second "return" and the offsets below add 9 (3 + 6) to skip past it.
             int nextretpos = input.Substring(retpos + 3).IndexOf("return");
             startpos = input.Substring(retpos + 3).IndexOf("}");
-            if (startpos < 0 || retpos < 0)
+            if (startpos < 0 || nextretpos < 0)
                 return input; // not changed
 
             result = result + input.Substring(retpos + nextretpos + 9, startpos - nextretpos - 6);
