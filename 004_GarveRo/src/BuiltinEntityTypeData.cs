@@ -412,8 +412,8 @@ namespace GarveRo
 				return;
 			}
 
-			// keys has as many entries as the name has "|" parts; more parts than key columns
-			// makes the lookup below throw.
+			// keys has as many entries as the name has "|" parts; parts beyond the key columns
+			// are ignored.
 			var keys = entityName?.Split('|');
 			var length = keys.Length;
 
@@ -428,6 +428,7 @@ namespace GarveRo
 
 			//index keys
 			this.PopulateKeyFieldColumnNumbers();
+			length = Math.Min(length, KeyColumnIndexes.TakeWhile(k => k >= 0).Count());
 
 			if (KeyColumnIndexes[0] < 0)
 			{
