@@ -190,8 +190,8 @@ namespace GarveRo
 
         public override string ToString()
         {
-            // MyCausalElement must be set, because its Name is read without a null check.
-            return Causal_type.ToString() + "," + ReferenceName + MyCausalElement.Parent?.Name + "." + MyCausalElement.Name;
+            // When MyCausalElement is null, VariableName is shown in place of its Name.
+            return Causal_type.ToString() + "," + ReferenceName + MyCausalElement?.Parent?.Name + "." + (MyCausalElement?.Name ?? VariableName);
         }
     }
 }
