@@ -193,7 +193,7 @@ namespace GarveRo.Charting
 			unchecked
 			{
 				var hashCode = 1;
-				hashCode = (hashCode * 31) + (_variable == null ? 0 : _variable.GetHashCode());
+				hashCode = (hashCode * 31) + (_variable?.ToString()?.GetHashCode() ?? 0);
 				hashCode = (hashCode * 31) + (_result == null ? 0 : _result.GetHashCode());
 				hashCode = (hashCode * 31) + (_entityName == null ? 0 : _entityName.GetHashCode());
 				return hashCode;
