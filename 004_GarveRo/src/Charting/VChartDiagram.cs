@@ -107,14 +107,14 @@ namespace GarveRo.Charting
                 PaneDistance = PaneDistance,
                 PaneLayoutDirection = PaneLayoutDirection,
 
-                ScrollingOptions = ScrollingOptions.Copy(),
-                ZoomingOptions = ZoomingOptions.Copy(),
-                PrimaryAxisX = PrimaryAxisX.Copy(),
-                PrimaryAxisY = PrimaryAxisY.Copy(),
-                SecondaryAxesX = SecondaryAxesX.Copy(),
-                SecondaryAxesY = SecondaryAxesY.Copy(),
+                ScrollingOptions = ScrollingOptions?.Copy(),
+                ZoomingOptions = ZoomingOptions?.Copy(),
+                PrimaryAxisX = PrimaryAxisX?.Copy(),
+                PrimaryAxisY = PrimaryAxisY?.Copy(),
+                SecondaryAxesX = SecondaryAxesX?.Copy(),
+                SecondaryAxesY = SecondaryAxesY?.Copy(),
 
-                DefaultPane = DefaultPane.Copy()
+                DefaultPane = DefaultPane?.Copy()
             };
             return clone;
         }
@@ -174,21 +174,26 @@ namespace GarveRo.Charting
             if (diagram is XYDiagram xyDiagram)
             {
                 xyDiagram.Rotated = Rotated;
-                // Margins and ScrollingOptions are used without null checks here. A definition
-                // read from a SimpleDiagram has a null ScrollingOptions.
+                // Margins is used without a null check here. A definition read from a
+                // SimpleDiagram has a null ScrollingOptions, which is skipped.
                 Margins.SetDiagramMargins(xyDiagram);
                 xyDiagram.PaneDistance = PaneDistance;
                 xyDiagram.PaneLayout.Direction = PaneLayoutDirection;
-                ScrollingOptions.SetChartScrollingOptions(xyDiagram);
+                if (ScrollingOptions != null)
+                    ScrollingOptions.SetChartScrollingOptions(xyDiagram);
                 if (ZoomingOptions != null)
                     ZoomingOptions.SetChartZoomingOptions(xyDiagram);
 
                 // Axes and secondary axes are only written for XYDiagram. A definition read from
                 // XYDiagram2D has null axes.
-                PrimaryAxisX.SetChartAxis(xyDiagram.AxisX);
-                PrimaryAxisY.SetChartAxis(xyDiagram.AxisY);
-                SecondaryAxesX.SetSecondaryAxesX(xyDiagram.SecondaryAxesX);
-                SecondaryAxesY.SetSecondaryAxesY(xyDiagram.SecondaryAxesY);
+                if (PrimaryAxisX != null)
+                    PrimaryAxisX.SetChartAxis(xyDiagram.AxisX);
+                if (PrimaryAxisY != null)
+                    PrimaryAxisY.SetChartAxis(xyDiagram.AxisY);
+                if (SecondaryAxesX != null)
+                    SecondaryAxesX.SetSecondaryAxesX(xyDiagram.SecondaryAxesX);
+                if (SecondaryAxesY != null)
+                    SecondaryAxesY.SetSecondaryAxesY(xyDiagram.SecondaryAxesY);
 
                 if (DefaultPane != null)
                     DefaultPane.SetDefaultPane(xyDiagram.DefaultPane);
@@ -201,7 +206,8 @@ namespace GarveRo.Charting
                 Margins.SetDiagramMargins(xyDiagram2D);
                 xyDiagram2D.PaneDistance = PaneDistance;
                 xyDiagram2D.PaneLayout.Direction = PaneLayoutDirection;
-                ScrollingOptions.SetChartScrollingOptions(xyDiagram2D);
+                if (ScrollingOptions != null)
+                    ScrollingOptions.SetChartScrollingOptions(xyDiagram2D);
                 if (ZoomingOptions != null)
                     ZoomingOptions.SetChartZoomingOptions(xyDiagram2D);
                 if (DefaultPane != null)
