@@ -369,7 +369,9 @@ namespace GalraTia.AppMain
             // Beside the styles, a row for each series the runs can show: each variable of each entity in each run.
             foreach (var result in ModelDoc.ModelRunResults.Where(r => r.RanSuccessfully))
             {
-                var run = ModelDoc.ModelObj.ScenarioRoster.ModelScenarios.Concat(items.Select(i => i.Result)).FirstOrDefault(s => s?.UniqueId == result.UniqueID || s?.Name == result.ScenarioName)
+                // A run is found by its id first, and by its name only when no id matches.
+                var scenarios = ModelDoc.ModelObj.ScenarioRoster.ModelScenarios.Concat(items.Select(i => i.Result)).ToList();
+                var run = scenarios.FirstOrDefault(s => s?.UniqueId == result.UniqueID) ?? scenarios.FirstOrDefault(s => s?.Name == result.ScenarioName)
                           ?? new ModelScenario { UniqueId = result.UniqueID, Name = result.ScenarioName, DateRun = result.CompletedAt, IsLoaded = true, Visibility = true, ScenarioResult = result };
                 foreach (var capsule in ModelDoc.ModelObj.AllEntityTypesAndCollections)
                     foreach (var variable in capsule.AllVariables)

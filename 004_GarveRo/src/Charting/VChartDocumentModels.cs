@@ -578,10 +578,11 @@ namespace GarveRo.Charting
         {
             if (scenarioRoster?.ModelScenarios != null && this.Result != null)
             {
-                // A loaded scenario matches on either its unique id or its name, and the first
-                // match in roster order wins. This lets a saved style rebind to a result whose id
-                // changed but whose name did not.
-                ModelScenario result = scenarioRoster.ModelScenarios.FirstOrDefault(x => x.UniqueId.Equals(this.Result.UniqueId) || x.Name.Equals(this.Result.Name));
+                // A loaded scenario matches on its unique id first. Only when no id matches does
+                // the first scenario with the same name in roster order win. This lets a saved
+                // style rebind to a result whose id changed but whose name did not.
+                ModelScenario result = scenarioRoster.ModelScenarios.FirstOrDefault(x => x.UniqueId.Equals(this.Result.UniqueId))
+                    ?? scenarioRoster.ModelScenarios.FirstOrDefault(x => x.Name.Equals(this.Result.Name));
                 if (result != null)
                 {
                     this.Result = result;
