@@ -65,12 +65,13 @@ namespace GarveRo.Charting
         /// <returns></returns>
         public VChartLegend Copy()
         {
-            // Appearance and Shadow are not copied. The clone keeps the fresh defaults from the
-            // parameterless constructor for those two.
+            // Appearance and Shadow are copied through their copy constructors.
             var clone = new VChartLegend
             {
                 General = General.Copy(),
                 Text = Text.Copy(),
+                Appearance = new VLegendAppearanceOptions(Appearance),
+                Shadow = new VShadow(Shadow),
                 Border = Border.Copy(),
                 Interior = Interior.Copy(),
                 Marker = Marker.Copy()
