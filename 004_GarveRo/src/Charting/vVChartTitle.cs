@@ -75,12 +75,12 @@ namespace GarveRo.Charting {
         }
 
         /// <summary>
-        /// Captures a live title. A Default visibility or antialiasing becomes False, so the stored
-        /// value never depends on the control's own default.
+        /// Captures a live title. A Default visibility becomes True and a Default antialiasing becomes
+        /// False, so the stored value never depends on the control's own default.
         /// </summary>
         public VChartTitle(ChartTitle chartTitle) {
             this.Text = chartTitle.Text;
-            this.Visibility = (chartTitle.Visibility == DefaultBoolean.Default) ? DefaultBoolean.False : chartTitle.Visibility;
+            this.Visibility = (chartTitle.Visibility == DefaultBoolean.Default) ? DefaultBoolean.True : chartTitle.Visibility;
             this.Font = new XmlFont(chartTitle.Font);
             this.TextColor = GarveRo.Serial.SerialUtils.ColorToString(chartTitle.TextColor);
             this.EnableAntialiasing = (chartTitle.EnableAntialiasing == DefaultBoolean.Default) ? DefaultBoolean.False : chartTitle.EnableAntialiasing;
@@ -133,14 +133,14 @@ namespace GarveRo.Charting {
         }
 
         /// <summary>
-        /// Default is again mapped to False here, since values loaded from XML or set in code may
-        /// still hold Default.
+        /// Default is again mapped here, visibility to True and antialiasing to False, since values
+        /// loaded from XML or set in code may still hold Default.
         /// </summary>
         public ChartTitle ToChartTitle() {
             var chartTitle = new ChartTitle();
 
             chartTitle.Text = this.Text;
-            chartTitle.Visibility = (this.Visibility == DefaultBoolean.Default) ? DefaultBoolean.False : this.Visibility;
+            chartTitle.Visibility = (this.Visibility == DefaultBoolean.Default) ? DefaultBoolean.True : this.Visibility;
             chartTitle.Font = this.Font.ToFont();
             chartTitle.TextColor = GarveRo.Serial.SerialUtils.StringToColor(this.TextColor);
             chartTitle.EnableAntialiasing = (this.EnableAntialiasing == DefaultBoolean.Default) ? DefaultBoolean.False : this.EnableAntialiasing;
