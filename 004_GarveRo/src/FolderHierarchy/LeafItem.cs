@@ -25,7 +25,7 @@ public class LeafItem<T> : IHierarchyItem<T>, IHierarchyItem_Internal<T> {
     public string Name {
         get => _name;
         set {
-            if(Parent != null)
+            if(Parent != null && value != _name)
                 Parent.ValidateChildName(value);
 
             _name = value;
