@@ -197,9 +197,9 @@ namespace GarveRo.FunctionImports
         {
             try
             {
-                // Only methods whose parameters and return type are all double qualify. The first
-                // such overload found is used.
-                MethodInfo info = Type.GetType(typeName).GetMethods().Where(n1 => n1.Name.Equals(methodName, StringComparison.OrdinalIgnoreCase) && n1.GetParameters().ToList().TrueForAll(n2 => n2.ParameterType.Equals(typeof(double))) && n1.ReturnType.Equals(typeof(double))).FirstOrDefault();
+                // Only methods whose parameters are all double and whose return type is double or
+                // int qualify. The first such overload found is used.
+                MethodInfo info = Type.GetType(typeName).GetMethods().Where(n1 => n1.Name.Equals(methodName, StringComparison.OrdinalIgnoreCase) && n1.GetParameters().ToList().TrueForAll(n2 => n2.ParameterType.Equals(typeof(double))) && (n1.ReturnType.Equals(typeof(double)) || n1.ReturnType.Equals(typeof(int)))).FirstOrDefault();
                 if (info != null)
                 {
                     return new VentityFuncSpec(info, methodName, description, prototype, oidType, info.GetParameters().Length, info.GetParameters().Length);
@@ -317,9 +317,9 @@ namespace GarveRo.FunctionImports
 
         public double Invoke(params object[] parameters)
         {
-            // The target is null, so only static methods can be invoked. The result must be a
-            // boxed double, or the cast throws.
-            return (double)m_methodInfo.Invoke(null, parameters);
+            // The target is null, so only static methods can be invoked. The result is converted
+            // to double.
+            return Convert.ToDouble(m_methodInfo.Invoke(null, parameters));
         }
 
         public override string ToString()
