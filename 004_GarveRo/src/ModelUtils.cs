@@ -67,9 +67,9 @@ namespace GarveRo
         public static IEnumerable<IdentifierInfo> GetUnlinkedIdentifiers(this IParseResults result, IModelTreeNode editItem)
         {
             var unlinkedIdentifiers = new List<IdentifierInfo>();
-            // GetLinkableIdentifiers returns null when nothing was recognised, so this loop throws
-            // in that case.
-            foreach (IdentifierInfo identifiers in result.GetLinkableIdentifiers())
+            // GetLinkableIdentifiers returns null when nothing was recognised, which is treated
+            // as empty here.
+            foreach (IdentifierInfo identifiers in result.GetLinkableIdentifiers() ?? Enumerable.Empty<IdentifierInfo>())
             {
                 IModelTreeNode fromItem = identifiers.GetModelItem();
 
