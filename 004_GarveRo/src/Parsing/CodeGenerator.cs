@@ -546,9 +546,9 @@ namespace GarveRo.Parsing
 
                 var firstIndex = param.IndexOf("MainCollection_");
                 // "MainCollection_" is 15 characters long, so the collection name starts at
-                // firstIndex + 15 and ends at the last dot; the check makes sure that name is not
-                // empty.
-                if (lastindex > firstIndex + 14)
+                // firstIndex + 15 and ends at the last dot; the check makes sure the marker is
+                // present and that name is not empty.
+                if (firstIndex >= 0 && lastindex > firstIndex + 14)
                 {
                   var _collectionName = param.Substring(firstIndex + 15, lastindex - firstIndex - 15);
                   var _collection = model.CollectionByName(_collectionName + "[]");
