@@ -24,7 +24,7 @@ namespace GarveRo.Parsing
                               LineNumber = line, 
                               Position = charPositionInLine,
                               Message = msg,
-                              IndexStart = charPositionInLine
+                              IndexStart = offendingSymbol.StartIndex
                           });
         }
     }

@@ -90,7 +90,7 @@ namespace GarveRo.Parsing
 
         public override string ToString()
         {
-            // The indexes are the column positions given by ErrorListener.
+            // The indexes are character indexes into the whole parsed text.
             return $"From index {IndexStart} to {indexEnd}, there is an error in symbol {OffendingSymbol} : \"{Message}\".";
         }
     }
