@@ -227,9 +227,10 @@ namespace GarveRo.Parsing
                     }
                     else
                     {
-                        // Stop can be null on a rule that ended in an error, and this line would
-                        // then throw.
-                        m_stopIndex = ((ParserRuleContext)m_self.Payload).Stop.StopIndex;
+                        // Stop can be null on a rule that ended in an error; the rule is then
+                        // treated as empty, ending just before its start.
+                        var stop = ((ParserRuleContext)m_self.Payload).Stop;
+                        m_stopIndex = stop != null ? stop.StopIndex : StartIndex - 1;
                     }
 
                 }
