@@ -277,11 +277,13 @@ namespace GarveRo.Rename {
 
     private static void RenameInVariableExpressions(Model model, Variable varObj, IEnumerable<RenameDescriptor> descriptors) {
       // The built-in Count variable of a collection and table functions are skipped, so their
-      // equation text is never parsed or rewritten here.
+      // equation text is never parsed or rewritten here. Flow variables are skipped as well,
+      // because RenameInFlowExpressions rewrites their equation text.
       bool isCollectionCount = varObj is AuxiliaryVariable && varObj.Name == "Count" && varObj.Parent is VCollection;
       string newExpression;
       bool isTable = varObj is TableFunction;
-      if (!isCollectionCount && !isTable && UpdateExpression(varObj.EquationText, descriptors, model, (Capsule)varObj.Parent, ParseEngine.ParseForStatement, out newExpression)) {
+      bool isFlow = varObj is FlowVariable;
+      if (!isCollectionCount && !isTable && !isFlow && UpdateExpression(varObj.EquationText, descriptors, model, (Capsule)varObj.Parent, ParseEngine.ParseForStatement, out newExpression)) {
         varObj.EquationText = newExpression;
         // Whenever user text changes, the compiled form is cleared so that it is built again from
         // the new text. This pairing is repeated for every field that has a Compilable twin.
