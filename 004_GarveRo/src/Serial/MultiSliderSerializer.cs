@@ -1,5 +1,6 @@
 using System;
 using System.Xml.Linq;
+using System.Globalization;
 
 
 namespace GarveRo.Serial
@@ -81,14 +82,14 @@ namespace GarveRo.Serial
 			XElement globalmin = elem.Element(Names.MultiSlider_Min);
 			if (globalmin != null)
 			{
-				// The min and max are written and read with the current culture's decimal
-				// separator, so a file written under one culture may fail to parse under another.
-				multislider.GlobalMin = Convert.ToDouble(globalmin.Attribute(Names.MultiSlider_Min).Value);
+				// The min and max are written with the current culture's decimal separator and read
+				// back under any culture.
+				multislider.GlobalMin = ParseDouble(globalmin.Attribute(Names.MultiSlider_Min).Value);
 			}
 			XElement globalmax = elem.Element(Names.MultiSlider_Max);
 			if (globalmax != null)
 			{
-				multislider.GlobalMax = Convert.ToDouble(globalmax.Attribute(Names.MultiSlider_Max).Value);
+				multislider.GlobalMax = ParseDouble(globalmax.Attribute(Names.MultiSlider_Max).Value);
 			}
 			XElement ignorebase = elem.Element(Names.MultiSlider_IgnoreBase);
 			if (ignorebase != null)
@@ -101,6 +102,17 @@ namespace GarveRo.Serial
 				multislider.SliderCaption = caption.Attribute(Names.Caption_At).Value;
 			}
 			return multislider;
+		}
+
+		private static double ParseDouble(string text)
+		{
+			// Written without group separators, so a comma is always the decimal separator.
+			double value;
+			if (double.TryParse(text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+			{
+				return value;
+			}
+			return Convert.ToDouble(text);
 		}
 	}
 }
