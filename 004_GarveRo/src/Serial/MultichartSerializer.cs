@@ -18,7 +18,7 @@ namespace GarveRo.Serial
             // The tag is stored as an attribute of the same name on a child element; FromElement
             // reads it back as that element's last attribute.
             retval.Add(new XElement(Names.Multichart_Tag,
-                        new XAttribute(Names.Multichart_Tag, multichart.OwnTag.ToStorableString() ?? string.Empty)));
+                        new XAttribute(Names.Multichart_Tag, multichart.OwnTag?.ToStorableString() ?? string.Empty)));
             // One child per contained chart records only its name, so the charts themselves must
             // be stored elsewhere under those names.
             XElement contained = new XElement(Names.Multichart_ContainedControls_El);
