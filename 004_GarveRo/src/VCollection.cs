@@ -174,8 +174,12 @@ namespace GarveRo
                 // Only the first '[' and first ']' are used, so "c[a,b]" yields "a" and "b", split
                 // on commas with no trimming of spaces.
                 int ixCloseBracket = Name.IndexOf(']');
-                // With no brackets both indexes are -1, the length is 1 and Substring throws; a
-                // ']' before the '[' also throws.
+                // With no brackets both indexes are -1 and an empty sequence is returned; a
+                // ']' before the '[' throws.
+                if (ixOpenBracket < 0 && ixCloseBracket < 0)
+                {
+                    return Enumerable.Empty<string>();
+                }
                 string allIxNames = Name.Substring(ixOpenBracket + 1, ixCloseBracket - ixOpenBracket - 1);
                 if (string.IsNullOrWhiteSpace(allIxNames))
                 {
