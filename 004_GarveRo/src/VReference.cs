@@ -401,9 +401,9 @@ namespace GarveRo
 
                 if( Parent != null)
                 {
-                    // A non-capsule parent makes the cast give null, so the GetAttribute call
-                    // throws.
-                    var att = (Parent as Capsule).GetAttribute(Name);
+                    // A non-capsule parent makes the cast give null, so no attribute is
+                    // found.
+                    var att = (Parent as Capsule)?.GetAttribute(Name);
                     if(att != null)
                     {
                         if( att.IsBuiltIn)
