@@ -179,7 +179,7 @@ namespace Tests.GalraTia
                 EntityTypeIndexes = new Dictionary<string, int> { ["person"] = 0 },
                 VariableIndexesByEntityType = new Dictionary<string, Dictionary<string, int>> { ["person"] = new Dictionary<string, int> { ["auxiliary_1"] = 0 } },
             };
-            foreach (var (name, value) in new[] { ("Ann", "70"), ("Bob", "80") })
+            foreach (var (name, value) in new[] { ("Ann", "70"), ("Bob", "80"), ("Cy", "1.15") })
                 input.AssignFieldValueToFastEntity(context, input.CreateNewFastEntityRecord(context, 0, null, new Dictionary<string, string> { [""] = name }, "Person", 0), "Auxiliary 1", value);
             ((ModelInputDataManager)context.MyModelInputDataManager).MyInputDataFromGuiManager.CheckForInputDataFromGui(context, new List<IModelInputData> { input }, null, true, "");
 
@@ -187,13 +187,13 @@ namespace Tests.GalraTia
             {
                 form.Controls.Add(_view);
                 form.Show();
-                _view.AddControlNode(NodeTypes.MultiSlider, name => new VMultiSlider(name) { BoundVar = "Person.Auxiliary 1", EntityTypeName = "Person", GlobalMax = 100 }, new PointF(250, 200));
+                _view.AddControlNode(NodeTypes.MultiSlider, name => new VMultiSlider(name) { BoundVar = "Person.Auxiliary 1", EntityTypeName = "Person", GlobalMax = 100, Precision = 2 }, new PointF(250, 200));
                 var node = _view.Document.OfType<ICustomControlNode>().Single();
                 var slider = (MultiSliderControl)((GoControl)node.ContainedControl).GetControl(_view);
                 Application.DoEvents();
 
-                var rows = Enumerable.Range(0, slider.gridView.RowCount).Select(r => (slider.gridView.GetRowCellValue(r, "Entity"), slider.gridView.GetRowCellValue(r, "Value")));
-                Assert.Equal(new[] { ((object)"Ann", (object)"70"), ("Bob", "80") }, rows);
+                var rows = Enumerable.Range(0, slider.gridView.RowCount).Select(r => (slider.gridView.GetRowCellValue(r, "Entity"), slider.gridView.GetRowCellValue(r, "Value"), slider.gridView.GetRowCellValue(r, "Slider")));
+                Assert.Equal(new[] { ((object)"Ann", (object)"70", (object)7000), ("Bob", "80", 8000), ("Cy", "1.15", 115) }, rows);
             }
         }
     }

@@ -154,8 +154,9 @@ namespace Tests.GalraTia
                     new[] { ModelSerializer.LoadEntityTypeFromFile(File(ModelSerializer.ENTITY_TYPES_DIRNAME, "Firm", ModelSerializer.ENTITY_TYPE_EXT)) }));
                 form.DoUndoableOperation(new AddImportedComponentsOp(form.ModelDoc,
                     new[] { ModelSerializer.LoadComponentFromFile(File(ModelSerializer.COMPONENTS_DIRNAME, "Decay", ModelSerializer.COMPONENT_EXT)) }));
+                // two chosen files holding macros of one name: undo leaves neither
                 form.DoUndoableOperation(new AddImportedMacrosOp(form.ModelDoc,
-                    new[] { ModelSerializer.LoadMacroFromFile(File(ModelSerializer.MACROS_DIRNAME, "Half", ModelSerializer.MACRO_EXT)) }));
+                    new[] { "Half", "Half" }.Select(name => ModelSerializer.LoadMacroFromFile(File(ModelSerializer.MACROS_DIRNAME, name, ModelSerializer.MACRO_EXT))).ToArray()));
                 new VensimModel(form.ModelDoc).ImportMdlFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GalraTia", "Data", "Town.mdl"));
 
                 var model = form.ModelDoc.ModelObj;

@@ -277,14 +277,16 @@ namespace Tests.GalraTia
                 Call(form, "ResetSlidersToolButton_ItemClick");
                 Assert.Empty(gui.InputDataFromMultiSlider);
 
-                var file = Path.Combine(AppDataFolder.NewModelDir("Export"), "diagram.png");
-                ShowModal(form, "ExportdiagramMenuItem_ItemClick", dialog =>
+                foreach (var file in new[] { "diagram.png", "diagram.jpg" }.Select(name => Path.Combine(AppDataFolder.NewModelDir("Export"), name)))
                 {
-                    // The file dialog's name box is the plain combo box left empty; its file types box shows the first type.
-                    dialog.Controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.Text == "").Text = file;
-                    dialog.Controls.OfType<Button>().Single(b => b.Text == "Save").PerformClick();
-                });
-                Assert.True(new FileInfo(file).Length > 0);
+                    ShowModal(form, "ExportdiagramMenuItem_ItemClick", dialog =>
+                    {
+                        // The file dialog's name box is the plain combo box left empty; its file types box shows the first type.
+                        dialog.Controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.Text == "").Text = file;
+                        dialog.Controls.OfType<Button>().Single(b => b.Text == "Save").PerformClick();
+                    });
+                    Assert.True(new FileInfo(file).Length > 0);
+                }
 
                 Call(form, "PresentationViewMenuItem_ItemClick");
                 Assert.Empty(Open(form, typeof(ConsolePane)));

@@ -124,6 +124,21 @@ namespace Tests.GarveRo
         }
 
         [Fact]
+        public void RenamingTwoVariablesAtOnceChangesAFlowsEquationOnce()
+        {
+            var interest = new FlowVariable("Interest") { EquationText = "Savings * Growth Rate" };
+            _person.AddItem(interest);
+
+            RenamingEngine.RenameModelItems(_model, new[]
+            {
+                new RenameDescriptor(_person.MyTag, ModelTreeNodeType.Stock, "Savings", "Wealth"),
+                new RenameDescriptor(_person.MyTag, ModelTreeNodeType.Auxiliary, "Growth Rate", "Savings"),
+            });
+
+            Assert.Equal("Wealth * Savings", interest.EquationText);
+        }
+
+        [Fact]
         public void RenamingAnEntityTypeChangesReferencesAndMaps()
         {
             var map = new ModelMap("Overview");

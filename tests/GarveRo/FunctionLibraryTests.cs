@@ -25,6 +25,7 @@ namespace Tests.GarveRo
                 Assert.Equal("System.Math.Sqrt", functions.GetVentityMethod("Sqrt").CompilableName);
                 Assert.Equal("VentityRuntimeFunctions.TimeFunctions.Step", functions.GetVentityMethod("Step").CompilableName);
                 Assert.Equal(3.0, functions.GetVentityMethod("Step").Invoke(12.0, 3.0, 10.0));
+                Assert.Equal(-1.0, functions.GetVentityMethod("Sign").Invoke(-3.0));
                 Assert.Equal(ObjectIdentifierType.KeywordRandom, functions.GetVentityMethod("Random_Normal").ObjectIdentifierType);
                 Assert.Contains(functions.FunctionAutoComplete, p => p.StartsWith("Max("));
                 Assert.Contains("Double It(x)?" + (int)ObjectIdentifierType.KeywordMacro, functions.FunctionAutoComplete);

@@ -23,6 +23,15 @@ namespace Tests.GarveRo
         }
 
         [Fact]
+        public void AMultichartWithoutItsTagIsSaved()
+        {
+            var read = MultichartSerializer.FromElement(MultichartSerializer.ToElement(new VMultiChart("Charts")));
+
+            Assert.Equal("Charts", read.Name);
+            Assert.Null(read.OwnTag);
+        }
+
+        [Fact]
         public void DiagramRoundTrips()
         {
             var person = new EntityType("Person");
@@ -66,9 +75,10 @@ namespace Tests.GarveRo
         }
 
         [Fact]
-        public void LookupTableKeepsItsPointsInACommaDecimalCulture()
+        public void LookupTableAndMultiSliderKeepTheirNumbersInACommaDecimalCulture()
         {
             var culture = Thread.CurrentThread.CurrentCulture;
+            System.Xml.Linq.XElement slider;
             Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
             try
             {
@@ -79,11 +89,17 @@ namespace Tests.GarveRo
                 Assert.Equal(2, copy.YAxisMax);
                 Assert.Equal(new[] { 0.5, 1 }, copy.DataPoints.Select(p => p.X));
                 Assert.Equal(0.25, copy.DataPoints.First().Y);
+                slider = MultiSliderSerializer.ToElement(new VMultiSlider("Prices") { GlobalMin = 2.5, GlobalMax = 7.5 });
             }
             finally
             {
                 Thread.CurrentThread.CurrentCulture = culture;
             }
+
+            // a multi-slider saved there opens with its limits in any culture
+            var read = MultiSliderSerializer.FromElement(slider);
+            Assert.Equal(2.5, read.GlobalMin);
+            Assert.Equal(7.5, read.GlobalMax);
         }
     }
 }

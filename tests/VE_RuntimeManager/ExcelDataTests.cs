@@ -137,6 +137,23 @@ namespace Tests.VE_RuntimeManager
         }
 
         [Fact]
+        public void EachBlockOfACompoundKeyTypeLoads()
+        {
+            var deal = new EntityType("Deal");
+            _model.AddEntityType(deal);
+            deal.AddItem(new VAttribute("Region", isKey: true));
+            deal.AddItem(new VAttribute("Year", isKey: true));
+            deal.AddItem(new StockVariable("Amount") { EquationText = "0" });
+            var block = new object[] { "Entity Type", "Deal" };
+            var header = new object[] { "DateTime", "Region", "Year", "Amount" };
+            var path = WriteFile(".xlsx", new[] { block, header, new object[] { 0, "North", "2020", 5 }, block, header, new object[] { 0, "South", "2021", 7 } }, "Deal");
+
+            var input = Load(path);
+
+            Assert.Equal(2, input.MapEntitiesByEntityTypeName["deal"].Entities.Count);
+        }
+
+        [Fact]
         public void UnchangedTidyDataComesBackFromItsCache()
         {
             var path = WriteFile(".xlsx", new[]

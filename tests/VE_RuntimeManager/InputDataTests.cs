@@ -66,6 +66,30 @@ namespace Tests.VE_RuntimeManager
         }
 
         [Fact]
+        public void ARowOfACompoundKeyTypeWithoutItsKeysIsLeftOut()
+        {
+            var deal = new EntityType("Deal");
+            _model.AddEntityType(deal);
+            deal.AddItem(new VAttribute("Region", isKey: true));
+            deal.AddItem(new VAttribute("Year", isKey: true));
+            var file = BuiltinDataSetFile.makeNew(_model);
+            file.IsActive = true;
+            var table = file.Data["Deal"];
+            var row = table.AddInputData(null);
+            row["Region"] = "North";
+            row["Year"] = "2020";
+            row.Enabled = true;
+            table.AddInputData(null).Enabled = true;
+            _model.GlobalDataSet.Files.Add(file);
+            var manager = new ModelInputDataManager(_model);
+
+            manager.InitData(_context, new IModelDataNode[] { _model.GlobalDataSet }, "");
+            var input = (ModelInputData)manager.GetModelInputData(_context, _model.GlobalDataSet.UniqueID, Adapter);
+
+            Assert.Single(input.MapEntitiesByEntityTypeName["deal"].Entities);
+        }
+
+        [Fact]
         public void TheDefaultDataSetGivesOneEntityPerType()
         {
             var manager = new ModelInputDataManager(_model);
