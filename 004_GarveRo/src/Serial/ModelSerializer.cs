@@ -554,7 +554,7 @@ namespace GarveRo.Serial
 					// set is active.
 					if (file.IsActive)
 					{
-						// Fixes Issue #389. Select the proper file and dataset(s) from the specified settings.
+						// Select the proper file and dataset(s) from the specified settings.
 						model.GlobalDataSet.Files.Find(fileTmp => fileTmp.UniqueID.Equals(file.UniqueID)).IsActive = true;
 						model.GlobalDataSet.IsActive = true;
 						model.ActiveDataSet = model.GlobalDataSet;
@@ -695,7 +695,7 @@ namespace GarveRo.Serial
 
 						if (file.IsActive)
 						{
-							// Fixes Issue #389. Select the proper file and dataset(s) from the specified settings.
+							// Select the proper file and dataset(s) from the specified settings.
 							model.GlobalTimeSeriesDataSet.Files.Find(fileTmp => fileTmp.UniqueID.Equals(file.UniqueID)).IsActive = true;
 							model.GlobalTimeSeriesDataSet.IsActive = true;
 							model.ActiveTimeSeriesDataSet = model.GlobalTimeSeriesDataSet;
