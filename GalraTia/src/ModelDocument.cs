@@ -101,16 +101,16 @@ public class ModelDocument
 			return result;
 		}
 
-		var V = modelRead.EntityTypeByName("Model");
+		var modelEntityType = modelRead.EntityTypeByName("Model");
 		// Older models name this variable "Start Time". It is renamed through the undoable rename
 		// op only when "Initial Time" is absent and "Start Time" exists.
-		if (V?.GetVariable("Initial Time") == null && V!=null) 
+		if (modelEntityType?.GetVariable("Initial Time") == null && modelEntityType!=null) 
 		{
-			var vvv = V.GetVariable("Start Time");
-			if (vvv != null)
+			var startTimeVariable = modelEntityType.GetVariable("Start Time");
+			if (startTimeVariable != null)
 			{
-				var be = new RenameModelItemOp(result, vvv, "Initial Time");
-				be.Do();
+				var renameOp = new RenameModelItemOp(result, startTimeVariable, "Initial Time");
+				renameOp.Do();
 				// The automatic rename must not make a freshly loaded model look edited, so the
 				// modified flag is reset.
 				result.IsModified = false;
@@ -628,12 +628,12 @@ public class ModelDocument
 			{
 				// Replacement matches on the final name, including the counter suffix. The batch
 				// suffix below is applied only when not overwriting.
-				var iii = _runResults.FindIndex(item => item.ScenarioName.Equals(runName));
-				if (iii > -1)
+				var existingIndex = _runResults.FindIndex(item => item.ScenarioName.Equals(runName));
+				if (existingIndex > -1)
 				{
 					// if already exist a result with this name, delete the previous one                
-					_runResults.RemoveAt(iii);
-					_runResults.Insert(iii, isr);
+					_runResults.RemoveAt(existingIndex);
+					_runResults.Insert(existingIndex, isr);
 					System.GC.Collect(); // test for memory leak
 				}
 				else

@@ -86,7 +86,7 @@ namespace GarveRo
             // Deferred query: the columns are added only when LookupTableFields is first
             // enumerated, and again on each later enumeration.
             this.LookupTableFields = from v in et.AllVariables
-                         select this.ex(v) into c
+                         select this.AddColumnAndGetLookupColumn(v) into c
                          where c != null
                          select c;
 
@@ -146,7 +146,7 @@ namespace GarveRo
             private set;
         }
 
-        DataColumn ex(Variable v) 
+        DataColumn AddColumnAndGetLookupColumn(Variable v) 
         {
             DataColumn ignore, newCol;
             this.AddColumnForItem(v, out ignore, out newCol);

@@ -1309,11 +1309,11 @@ namespace GarveRo
 			// its members rather than warning.
 			var seqSet = new List<Variable>();
 			int tries = 0;
-			bool circularity = false;
-			while (!circularity)
+			bool allPlaced = false;
+			while (!allPlaced)
 				{
 				var found = false;
-				circularity = true;
+				allPlaced = true;
 				var stillToSequence = new HashSet<Variable>();
 
 				// A guard against endless rounds; with a shrinking set it only matters if the set
@@ -1322,28 +1322,28 @@ namespace GarveRo
 					return seqSet;
 				foreach (var variable in variablesToSequence)
 					{
-					bool bingo = true;
+					bool causesPlaced = true;
 					foreach (var causVar in variable.AllCausesVariables)
 						{
 						if (variablesToSequence.Contains(causVar))
 							{
-							bingo = false;
+							causesPlaced = false;
 							}
 						}
-					if (bingo)
+					if (causesPlaced)
 						{
 						found = true;
 						seqSet.Add(variable);
 						}
 					else
 						{
-						circularity = false;
+						allPlaced = false;
 						stillToSequence.Add(variable);
 						}
 					}
-				// If every remaining variable was placed (circularity stays true) the list is
+				// If every remaining variable was placed (allPlaced stays true) the list is
 				// complete; if none was placed the rest form a cycle. Either way, return.
-				if (circularity || !found)
+				if (allPlaced || !found)
 					{
 					return seqSet;
 					}

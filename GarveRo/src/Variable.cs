@@ -319,13 +319,13 @@ namespace GarveRo
 			// refer to the appropriate _CURRENT symbol rather than the _ICV symbol.
 			get
             {
-                string cAET = this.m_compilableEquationText;
+                string text = this.m_compilableEquationText;
                 foreach (Variable referencedVariable in ReferencedVariables)
                 {
-                    cAET = cAET.Replace("."+referencedVariable.RuntimeName + "_CURRENT", "." + referencedVariable.RuntimeName + "_ICV()");
+                    text = text.Replace("."+referencedVariable.RuntimeName + "_CURRENT", "." + referencedVariable.RuntimeName + "_ICV()");
                 }
-				cAET = ConvertFromSurrogateSeparator(cAET);
-				return cAET;
+				text = ConvertFromSurrogateSeparator(text);
+				return text;
             }
         }
 
@@ -337,9 +337,9 @@ namespace GarveRo
                 // text.
                 if (TargetTreeNodeType == ModelTreeNodeType.AggregateAttribute)
                 {
-                    var thingie1 = this as AggregateVariable;
-                    if (thingie1 != null)
-                        return thingie1.AggregateMethodName+"_SAFE()";
+                    var aggregate = this as AggregateVariable;
+                    if (aggregate != null)
+                        return aggregate.AggregateMethodName+"_SAFE()";
                 }
 
                 string onDemandEquation = m_compilableEquationText;
@@ -416,9 +416,9 @@ namespace GarveRo
 
                 if (TargetTreeNodeType == ModelTreeNodeType.AggregateAttribute)
                 {
-                    var thingie1 = this as AggregateVariable;
-                    if (thingie1 != null)
-                        return thingie1.AggregateMethodName+"_SAFE()";
+                    var aggregate = this as AggregateVariable;
+                    if (aggregate != null)
+                        return aggregate.AggregateMethodName+"_SAFE()";
                     else
                         return result;
                 }

@@ -1220,14 +1220,14 @@ namespace VE_RuntimeManager
                     if (ActiveSensitivity.Settings.SamplingType == SensitivitySamplingType.LHS || ActiveSensitivity.Settings.SamplingType == SensitivitySamplingType.Stratified)
                     {
                         // Draws per output sample, at most 100. maxParamSize is capped at 100000,
-                        // so shuffleInfo can hold MaxSamples * twinkle values. Example: MaxSamples
-                        // 50 gives maxParamSize 5000 and twinkle 100, so 5000 draws.
-                        var twinkle = Math.Min(maxParamSize / ActiveSensitivity.Settings.MaxSamples, 100); //highVariation
+                        // so shuffleInfo can hold MaxSamples * drawsPerSample values. Example: MaxSamples
+                        // 50 gives maxParamSize 5000 and drawsPerSample 100, so 5000 draws.
+                        var drawsPerSample = Math.Min(maxParamSize / ActiveSensitivity.Settings.MaxSamples, 100); //highVariation
 
                         p.Samples = new double[ActiveSensitivity.Settings.MaxSamples];
 
                         //Add a number of elements to the shuffleInfo
-                        for (int i = 0; i < ActiveSensitivity.Settings.MaxSamples * twinkle; i++)
+                        for (int i = 0; i < ActiveSensitivity.Settings.MaxSamples * drawsPerSample; i++)
                         {
                             double d = p.Distribution.GetValue(sensitivityRandomServer);
 
@@ -1258,17 +1258,17 @@ namespace VE_RuntimeManager
 
                         // So you only shuffle and get values from certain subspaces
                         int j = 0, index2 = 0;
-                        // The sorted draws are cut into MaxSamples consecutive bands of twinkle
+                        // The sorted draws are cut into MaxSamples consecutive bands of drawsPerSample
                         // values each, and one value is picked at random from each band. This
                         // approximates drawing once per quantile band of the distribution.
                         while (j < ActiveSensitivity.Settings.MaxSamples)
                         {
-                            var newI = sensitivityRandomServer.NextInt(index2, index2 + twinkle);
+                            var newI = sensitivityRandomServer.NextInt(index2, index2 + drawsPerSample);
 
                             p.Samples[j] = shuffleInfo[newI];
 
                             j++;
-                            index2 += twinkle;
+                            index2 += drawsPerSample;
                         }
 
                         if (ActiveSensitivity.Settings.SamplingType == SensitivitySamplingType.LHS)

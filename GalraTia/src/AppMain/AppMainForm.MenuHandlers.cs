@@ -618,19 +618,19 @@ namespace GalraTia.AppMain
                     {
                         ImageFormat.Png, ImageFormat.Jpeg, ImageFormat.Bmp, ImageFormat.Gif, ImageFormat.Tiff
                     };
-                    var iframt = formats.FirstOrDefault(t => t.ToString().Equals(ext, StringComparison.InvariantCultureIgnoreCase));
-                    if (iframt == null && ext.Equals("jpg", StringComparison.InvariantCultureIgnoreCase))
-                        iframt = ImageFormat.Jpeg;
-                    if (iframt == null && ext.Equals("tif", StringComparison.InvariantCultureIgnoreCase))
-                        iframt = ImageFormat.Tiff;
-                    if (iframt == null)
+                    var imageFormat = formats.FirstOrDefault(t => t.ToString().Equals(ext, StringComparison.InvariantCultureIgnoreCase));
+                    if (imageFormat == null && ext.Equals("jpg", StringComparison.InvariantCultureIgnoreCase))
+                        imageFormat = ImageFormat.Jpeg;
+                    if (imageFormat == null && ext.Equals("tif", StringComparison.InvariantCultureIgnoreCase))
+                        imageFormat = ImageFormat.Tiff;
+                    if (imageFormat == null)
                     {
                         int index = exportDialog.FilterIndex - 1;
-                        iframt = index >= 0 && index < formats.Length ? formats[index] : ImageFormat.Png;
+                        imageFormat = index >= 0 && index < formats.Length ? formats[index] : ImageFormat.Png;
                     }
                     using (var stream = File.Create(exportDialog.FileName))
                     {
-                        img.Save(stream, iframt);
+                        img.Save(stream, imageFormat);
                     }
                 }
             }

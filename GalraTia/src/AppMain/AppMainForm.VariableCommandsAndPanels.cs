@@ -256,10 +256,10 @@ namespace GalraTia.AppMain
                     break;
                 case ModelTreeNodeType.Reference:
                     Debug.Assert(modelItem is GarveRo.VReference);
-                    GarveRo.VReference vREference = (GarveRo.VReference)modelItem;
-                    Debug.Assert(vREference.Parent is GarveRo.Capsule);
-                    GarveRo.Capsule owner4 = (GarveRo.Capsule)vREference.Parent;
-                    DoEditReferenceCmd(owner4.MyTag, vREference.Name);
+                    GarveRo.VReference reference = (GarveRo.VReference)modelItem;
+                    Debug.Assert(reference.Parent is GarveRo.Capsule);
+                    GarveRo.Capsule owner4 = (GarveRo.Capsule)reference.Parent;
+                    DoEditReferenceCmd(owner4.MyTag, reference.Name);
                     break;
                 case ModelTreeNodeType.Trigger:
                     Debug.Assert(modelItem is Trigger);

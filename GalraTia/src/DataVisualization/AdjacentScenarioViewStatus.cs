@@ -71,11 +71,11 @@ namespace GalraTia.DataVisualization
             {
                 // Positive when this scenario starts after the adjacent timeline. The gap is
                 // turned into a count of steps, e.g. a 3-unit gap at step 0.5 gives an offset of 6.
-                double fallof = scenarioResult.RelativeStartTime - myParentControl.Adjacent_StartTime;
+                double startOffsetSteps = scenarioResult.RelativeStartTime - myParentControl.Adjacent_StartTime;
                 if (myParentControl.Adjacent_TimeStep > 0)
-                    fallof = fallof / myParentControl.Adjacent_TimeStep;                
+                    startOffsetSteps = startOffsetSteps / myParentControl.Adjacent_TimeStep;                
                 // Truncated toward zero, so a fractional remainder of a step is dropped.
-                StartTimeOffset = (int)fallof;
+                StartTimeOffset = (int)startOffsetSteps;
                 LastSlice = (int)Math.Round((myParentControl.Adjacent_EndTime - myParentControl.Adjacent_StartTime) / myParentControl.Adjacent_TimeStep);
             }
             // get key attributes (if they exist)

@@ -39,11 +39,11 @@ namespace GalraTia.Diagrams
             // A null trigger means the node names a trigger that does not exist yet. In that case
             // only "Create Trigger" is offered, and the edit, rename, delete and copy items are
             // hidden or disabled.
-            Trigger tric = MyOwner.GetTrigger(bnode.MemberName);
-            bool enTrig = tric != null;
-            if (enTrig)
+            Trigger trigger = MyOwner.GetTrigger(bnode.MemberName);
+            bool triggerExists = trigger != null;
+            if (triggerExists)
             {
-                var action = tric.GetInvokedAction();
+                var action = trigger.GetInvokedAction();
                 editInvokedActionMenuItem.Enabled = action != null;
                 editInvokedActionMenuItem.Text = (action != null) ? string.Format("Inspect Action \"{0}\"", ((Capsule)action).Name) : "Inspect Invoked Action";
             }
@@ -53,14 +53,14 @@ namespace GalraTia.Diagrams
                 editInvokedActionMenuItem.Text = "Inspect Invoked Action";
 
             }
-            createTriggerMenuItem.Visible = !enTrig;
+            createTriggerMenuItem.Visible = !triggerExists;
             createTriggerMenuItem.Text = "Create Trigger \"" + bnode.MemberName + "\"";
-            editTriggerMenuItem.Visible = enTrig;
-            renameTriggerMenuItem.Enabled = enTrig;
-            deleteTriggerFromModelMenuItem.Enabled = enTrig;
-            copyTriggerMenuItem.Enabled = enTrig;
-            // tric may be null here when no trigger exists.
-            MenuBuilder.AddCausalTreeMenuItems(App, tric, contextMenu_TriggerNode);
+            editTriggerMenuItem.Visible = triggerExists;
+            renameTriggerMenuItem.Enabled = triggerExists;
+            deleteTriggerFromModelMenuItem.Enabled = triggerExists;
+            copyTriggerMenuItem.Enabled = triggerExists;
+            // trigger may be null here when no trigger exists.
+            MenuBuilder.AddCausalTreeMenuItems(App, trigger, contextMenu_TriggerNode);
         }
         public void EditTriggerNode(IDiagramNode bnode)
         {

@@ -890,19 +890,19 @@ namespace GarveRo.Parsing
                     
                 if (resultNode != null)
                   {
-                      var foundemptoken = childToken.Payload as VToken;
+                      var identifierToken = childToken.Payload as VToken;
                   switch (resultNode.TargetTreeNodeType)
                   {
                       case ModelTreeNodeType.Immutable:
                           localCapsule = resultNode;
                           context.IdentifierType = ObjectIdentifierType.OCURRENCE;
-                          foundemptoken.ObjectIdentifierType = ObjectIdentifierType.OCURRENCE;
+                          identifierToken.ObjectIdentifierType = ObjectIdentifierType.OCURRENCE;
                           resultString.AppendFormat("{0}.", textOfToken);
                           break;
                       case ModelTreeNodeType.Action:
                           localCapsule = resultNode;
                           context.IdentifierType = ObjectIdentifierType.ACTION;
-                          foundemptoken.ObjectIdentifierType = ObjectIdentifierType.ACTION;
+                          identifierToken.ObjectIdentifierType = ObjectIdentifierType.ACTION;
                           resultString.AppendFormat("{0}.", textOfToken);
                           // Actions append both a member name and an invocation, so the generated
                           // text reads "name.name().".
@@ -911,7 +911,7 @@ namespace GarveRo.Parsing
                       case ModelTreeNodeType.BehaviorMember:
                           localCapsule = resultNode;
                           context.IdentifierType = ObjectIdentifierType.BEHAVIOR;
-                          foundemptoken.ObjectIdentifierType = ObjectIdentifierType.BEHAVIOR;
+                          identifierToken.ObjectIdentifierType = ObjectIdentifierType.BEHAVIOR;
                           resultString.AppendFormat("{0}.", textOfToken);
                           break;
                       case ModelTreeNodeType.Reference:
@@ -920,27 +920,27 @@ namespace GarveRo.Parsing
                           {
                               var r = resultNode as VReference;
                               context.ReferenceIdentifierType = r.ReferedIdentifierType;
-                              foundemptoken.ReferenceIdentifierType = r.ReferedIdentifierType;
+                              identifierToken.ReferenceIdentifierType = r.ReferedIdentifierType;
                           }
                           context.IdentifierType = ObjectIdentifierType.REFERENCE;
-                          foundemptoken.ObjectIdentifierType = ObjectIdentifierType.REFERENCE;
+                          identifierToken.ObjectIdentifierType = ObjectIdentifierType.REFERENCE;
 
-                          var thisasCaspsule = localCapsule as Capsule;
+                          var contextCapsule = localCapsule as Capsule;
                           // References to singular capsules go straight to the global singleton or
                           // main collection instead of dereferencing the reference.
-                          if (thisasCaspsule != null && thisasCaspsule.IsSingularCapsule)
+                          if (contextCapsule != null && contextCapsule.IsSingularCapsule)
                           {
-                              if (thisasCaspsule.IsMainCollection)
+                              if (contextCapsule.IsMainCollection)
                           {
-                              var c = thisasCaspsule as VCollection;
+                              var c = contextCapsule as VCollection;
                                   resultString.Append("MyRuntimeModelGC.MainCollection_" + VarNameNormalizer.FromUserInputForm(c?.BaseType, false) + ".");
                           }
                           else
                           {
-                              resultString.Append("MyRuntimeModelGC.Singleton_" + thisasCaspsule.RuntimeName + ".");
+                              resultString.Append("MyRuntimeModelGC.Singleton_" + contextCapsule.RuntimeName + ".");
                           }
                           }
-                          else if (thisasCaspsule != null && thisasCaspsule.IsCollection)
+                          else if (contextCapsule != null && contextCapsule.IsCollection)
                           {
                               // The SUBCOLL marker tells the SBReplace helpers to add a null
                               // fallback; it is removed from the final string.
@@ -954,7 +954,7 @@ namespace GarveRo.Parsing
                       case ModelTreeNodeType.StockVariable:
                           resultString.AppendFormat("{0}{1}", textOfToken, STOCKVARIABLE_SUFFIX);
                           context.IdentifierType = ObjectIdentifierType.VARIABLE;
-                          foundemptoken.ObjectIdentifierType = ObjectIdentifierType.VARIABLE;
+                          identifierToken.ObjectIdentifierType = ObjectIdentifierType.VARIABLE;
                             resultString = SBReplace(resultString);
 
                       break;
@@ -1022,12 +1022,12 @@ namespace GarveRo.Parsing
                           }
                           resultString = SBReplace(resultString, v);
                         context.IdentifierType = ObjectIdentifierType.VARIABLE;
-                          foundemptoken.ObjectIdentifierType = ObjectIdentifierType.VARIABLE;
+                          identifierToken.ObjectIdentifierType = ObjectIdentifierType.VARIABLE;
                             break;
                       case ModelTreeNodeType.DataVariable:
                       resultString.AppendFormat("{0}{1}", textOfToken, DATAVARIABLE_SUFFIX);
                       context.IdentifierType = ObjectIdentifierType.VARIABLE;
-                      foundemptoken.ObjectIdentifierType = ObjectIdentifierType.VARIABLE;
+                      identifierToken.ObjectIdentifierType = ObjectIdentifierType.VARIABLE;
                         resultString = SBReplace(resultString);
 
                         break;
@@ -1036,18 +1036,18 @@ namespace GarveRo.Parsing
                       // entity's method that looks the argument up.
                       resultString.Append(textOfToken);
                       context.IdentifierType = ObjectIdentifierType.LookupTable;
-                      foundemptoken.ObjectIdentifierType = ObjectIdentifierType.LookupTable;
+                      identifierToken.ObjectIdentifierType = ObjectIdentifierType.LookupTable;
                       resultString = SBReplace(resultString);
                       break;
                     case ModelTreeNodeType.EnumeratedConstant:
                       localCapsule = resultNode;
                       context.IdentifierType = ObjectIdentifierType.ENUM;
-                      foundemptoken.ObjectIdentifierType = ObjectIdentifierType.ENUM;
+                      identifierToken.ObjectIdentifierType = ObjectIdentifierType.ENUM;
                       break;
                       case ModelTreeNodeType.LocalVariable:
                           var localVariable = resultNode as Variable;
                           context.IdentifierType = ObjectIdentifierType.LOCALVARIABLE;
-                          foundemptoken.ObjectIdentifierType = ObjectIdentifierType.LOCALVARIABLE;
+                          identifierToken.ObjectIdentifierType = ObjectIdentifierType.LOCALVARIABLE;
                           resultString.Append(textOfToken);
                           resultString = SBReplace(resultString, localVariable);
                           break;
@@ -1065,18 +1065,18 @@ namespace GarveRo.Parsing
                       }
 
                       context.IdentifierType = ObjectIdentifierType.ATTRIBUTE;
-                      foundemptoken.ObjectIdentifierType = ObjectIdentifierType.ATTRIBUTE;
-                      foundemptoken.IsRecognized = true;
+                      identifierToken.ObjectIdentifierType = ObjectIdentifierType.ATTRIBUTE;
+                      identifierToken.IsRecognized = true;
                       break;
                       case ModelTreeNodeType.Trigger:
-                          foundemptoken.IsRecognized = true;
+                          identifierToken.IsRecognized = true;
                       context.IdentifierType = ObjectIdentifierType.TRIGGER;
-                          foundemptoken.ObjectIdentifierType = ObjectIdentifierType.TRIGGER;
+                          identifierToken.ObjectIdentifierType = ObjectIdentifierType.TRIGGER;
                           resultString.Append(textOfToken);
                           break;
                       case ModelTreeNodeType.View:
                           context.IdentifierType = ObjectIdentifierType.FILE;
-                          foundemptoken.ObjectIdentifierType = ObjectIdentifierType.FILE;
+                          identifierToken.ObjectIdentifierType = ObjectIdentifierType.FILE;
                           return resultString.ToString();
 
                       case ModelTreeNodeType.Model:
@@ -1091,7 +1091,7 @@ namespace GarveRo.Parsing
                       case ModelTreeNodeType.Endpoint:
                           context.IsRecognized = false;
                             context.IdentifierType = ObjectIdentifierType.NoType;
-                            foundemptoken.ObjectIdentifierType = ObjectIdentifierType.NoType;
+                            identifierToken.ObjectIdentifierType = ObjectIdentifierType.NoType;
 
                             return resultString.ToString();
                       default:
@@ -1106,9 +1106,9 @@ namespace GarveRo.Parsing
               {
                   if (CodeGenerator.BOOLEANS.Contains(textOfToken))
                   {
-                      var foundemptoken = childToken.Payload as VToken;
+                      var identifierToken = childToken.Payload as VToken;
                       context.IdentifierType = ObjectIdentifierType.BOOL;
-                      foundemptoken.ObjectIdentifierType = ObjectIdentifierType.BOOL;
+                      identifierToken.ObjectIdentifierType = ObjectIdentifierType.BOOL;
                       }
 
                   resultString.Append(textOfToken);
@@ -1148,40 +1148,40 @@ namespace GarveRo.Parsing
         if (stringbuilder.Contains("referredtoentity."))
         {
             var tempString = stringbuilder.Replace("parent.referredtoentity", "_myParent");
-            var temppString = tempString.Replace("invoker.referredtoentity", "_invoker");
-            if (temppString.Contains("SUBCOLL"))
+            var rewritten = tempString.Replace("invoker.referredtoentity", "_invoker");
+            if (rewritten.Contains("SUBCOLL"))
             {
-                tempString = temppString.Replace("SUBCOLL", "");
+                tempString = rewritten.Replace("SUBCOLL", "");
 
                 tempString += " " + "?? Double.NaN";
 
                 sb = new StringBuilder("(" + tempString + ")");
             }
             else
-            if (temppString.Contains("referredtoentity"))
+            if (rewritten.Contains("referredtoentity"))
             {
                 if (variable != null)
                 {
                     if (variable.IsCountVariable)
                     {
-                        sb = new StringBuilder(temppString);
+                        sb = new StringBuilder(rewritten);
                     }
                     else
                     {
-                        temppString += " " + "?? Double.NaN";
-                        sb = new StringBuilder("(" + temppString + ")");
+                        rewritten += " " + "?? Double.NaN";
+                        sb = new StringBuilder("(" + rewritten + ")");
                     }
 
                 }
                 else
                 {
-                    temppString += " " + "?? Double.NaN";
-                    sb = new StringBuilder("(" + temppString + ")");
+                    rewritten += " " + "?? Double.NaN";
+                    sb = new StringBuilder("(" + rewritten + ")");
                 }
             }
             else
             {
-                sb = new StringBuilder(temppString);
+                sb = new StringBuilder(rewritten);
             }
         }
 
@@ -1197,21 +1197,21 @@ namespace GarveRo.Parsing
         if (stringbuilder.Contains("referredtoentity."))
         {
             var tempString = stringbuilder.Replace("parent.referredtoentity", "_myParent");
-            var temppString = tempString.Replace("invoker.referredtoentity", "_invoker");
-            if (temppString.Contains("SUBCOLL"))
+            var rewritten = tempString.Replace("invoker.referredtoentity", "_invoker");
+            if (rewritten.Contains("SUBCOLL"))
             {
-                tempString = temppString.Replace("SUBCOLL", "");
+                tempString = rewritten.Replace("SUBCOLL", "");
                 tempString += " " + "?? (-1)";
                 sb = new StringBuilder("(" + tempString + ")");
             }
-            else if (temppString.Contains("referredtoentity") && !stringbuilder.StartsWith("new") && !stringbuilder.StartsWith("ref"))
+            else if (rewritten.Contains("referredtoentity") && !stringbuilder.StartsWith("new") && !stringbuilder.StartsWith("ref"))
             {
-                temppString +=  " " + "?? (-1)";
-                sb = new StringBuilder("(" + temppString + ")");
+                rewritten +=  " " + "?? (-1)";
+                sb = new StringBuilder("(" + rewritten + ")");
             }
             else
             {
-                sb = new StringBuilder(temppString);
+                sb = new StringBuilder(rewritten);
             }
         }
 

@@ -50,88 +50,88 @@ namespace GarveRo.Parsing
                 ipr = ParseForStatement(text, modelnode, context);
             }
 
-            var psgen = ipr.GeneratedCode;
-            var pstas = ipr.TokenArray;
-            // The search starts two tokens before the end, skipping EOF, so psidx+1 is always
+            var generatedCode = ipr.GeneratedCode;
+            var tokens = ipr.TokenArray;
+            // The search starts two tokens before the end, skipping EOF, so powIndex+1 is always
             // inside the array.
-            var psmax = pstas.Length - 2;
+            var lastScanIndex = tokens.Length - 2;
 
             newText = text;
 
             // The loop walks right to left, so earlier tokens keep their index while later power
-            // operations are bracketed. Each rewrite shifts character offsets, though, so pstas is
+            // operations are bracketed. Each rewrite shifts character offsets, though, so tokens are
             // refreshed after every insertion.
-            for (var psidx = psmax; psidx > 0; psidx--)///find characters
+            for (var powIndex = lastScanIndex; powIndex > 0; powIndex--)///find characters
             {
-                if (pstas[psidx].TokenType == VentityLexer.POW)
+                if (tokens[powIndex].TokenType == VentityLexer.POW)
                 {
-                    var psidz = psidx;
+                    var savedPowIndex = powIndex;
 
                     var startIndex = -1;
 
-                    var psp1 = -1;
+                    var exponentEnd = -1;
 
-                    var ikst = 0;
-                    var iklx = pstas.Length;
+                    var openParenDepth = 0;
+                    var tokenCount = tokens.Length;
 
                     // A bare exponent, as in a^b or a^f(x), runs to the end of the exponent name,
                     // through any dotted parts or a following call, and stops early at a closing
                     // parenthesis that belongs outside.
-                    if (pstas[psidx + 1].TokenType != VentityLexer.OPENPAREN)///if no parenthesis, find formula sides
+                    if (tokens[powIndex + 1].TokenType != VentityLexer.OPENPAREN)///if no parenthesis, find formula sides
                     {
-                        psp1 = pstas[psidx + 1].StopIndex;///exponent stop index is initial value of end of formula
+                        exponentEnd = tokens[powIndex + 1].StopIndex;///exponent stop index is initial value of end of formula
 
-                        var ikic = psidx + 1;
+                        var cursor = powIndex + 1;
 
-                        while (ikic < iklx - 2)
+                        while (cursor < tokenCount - 2)
                         {
-                            if (pstas[ikic + 1].TokenType == VentityLexer.CLOSEPAREN)
+                            if (tokens[cursor + 1].TokenType == VentityLexer.CLOSEPAREN)
                             {
-                                psp1 = pstas[ikic + 1].StopIndex;///closing parenthesis encountered; this end index becomes final end index
+                                exponentEnd = tokens[cursor + 1].StopIndex;///closing parenthesis encountered; this end index becomes final end index
 
-                                if (ikst == 0)///if no open parenthesis, exit
+                                if (openParenDepth == 0)///if no open parenthesis, exit
                                 {
                                     break;
                                 }
 
-                                ikic++;
+                                cursor++;
 
                                 continue;
                             }
 
-                            if (pstas[ikic + 1].TokenType == VentityLexer.DOT)///if dot encountered, local end is after the dotted name, but continue
+                            if (tokens[cursor + 1].TokenType == VentityLexer.DOT)///if dot encountered, local end is after the dotted name, but continue
                             {
-                                psp1 = pstas[ikic + 2].StopIndex;
-                                ikic += 2;
+                                exponentEnd = tokens[cursor + 2].StopIndex;
+                                cursor += 2;
                                 continue;
                             }
 
-                            if (ikic < iklx - 2 && pstas[ikic + 1].TokenType == VentityLexer.OPENPAREN)///if new parenthesis encountered
+                            if (cursor < tokenCount - 2 && tokens[cursor + 1].TokenType == VentityLexer.OPENPAREN)///if new parenthesis encountered
                             {
                                 // startIndex is set here for a function-call exponent, but the
                                 // left-side search below always overwrites it.
-                                startIndex = pstas[ikic].StartIndex;
+                                startIndex = tokens[cursor].StartIndex;
 
-                                ikst = 1;
+                                openParenDepth = 1;
 
-                                psidx = ikic + 1;///set index back to this new opening parenthesis
+                                powIndex = cursor + 1;///set index back to this new opening parenthesis
 
-                                ikic += 2;///start searching at next token
+                                cursor += 2;///start searching at next token
 
-                                for (; ikic < iklx; ikic++)///look for end of block
+                                for (; cursor < tokenCount; cursor++)///look for end of block
                                 {
-                                    if (pstas[ikic].TokenType == VentityLexer.OPENPAREN)///if start found, increment stack count
+                                    if (tokens[cursor].TokenType == VentityLexer.OPENPAREN)///if start found, increment stack count
                                     {
-                                        ikst++;
+                                        openParenDepth++;
                                     }
 
-                                    if (pstas[ikic].TokenType == VentityLexer.CLOSEPAREN)///if end parenthesis found, decrement stack count
+                                    if (tokens[cursor].TokenType == VentityLexer.CLOSEPAREN)///if end parenthesis found, decrement stack count
                                     {
-                                        ikst--;
+                                        openParenDepth--;
 
-                                        if (ikst == 0)///if at zero, this is final end
+                                        if (openParenDepth == 0)///if at zero, this is final end
                                         {
-                                            psp1 = pstas[ikic].StopIndex;
+                                            exponentEnd = tokens[cursor].StopIndex;
                                             break;
                                         }
 
@@ -149,22 +149,22 @@ namespace GarveRo.Parsing
                     {
                         // For a bracketed exponent, as in a^(b+c), the end is the matching closing
                         // parenthesis, found by a depth counter.
-                        var ikss = 0;
+                        var parenDepth = 0;
 
-                        for (var ikic = psidx + 1; ikic < iklx; ikic++)
+                        for (var cursor = powIndex + 1; cursor < tokenCount; cursor++)
                         {
-                            if (pstas[ikic].TokenType == VentityLexer.OPENPAREN)///if start found, increment stack count
+                            if (tokens[cursor].TokenType == VentityLexer.OPENPAREN)///if start found, increment stack count
                             {
-                                ikss++;
+                                parenDepth++;
                             }
 
-                            if (pstas[ikic].TokenType == VentityLexer.CLOSEPAREN)///if end parenthesis found, decrement stack count
+                            if (tokens[cursor].TokenType == VentityLexer.CLOSEPAREN)///if end parenthesis found, decrement stack count
                             {
-                                ikss--;
+                                parenDepth--;
 
-                                if (ikss == 0)///if at zero, this is final end
+                                if (parenDepth == 0)///if at zero, this is final end
                                 {
-                                    psp1 = pstas[ikic].StopIndex;
+                                    exponentEnd = tokens[cursor].StopIndex;
                                     break;
                                 }
                                 ///else, continue searching
@@ -172,51 +172,51 @@ namespace GarveRo.Parsing
                         }
                     }
 
-                    // psidx may have moved to an inner parenthesis while the exponent was scanned,
+                    // powIndex may have moved to an inner parenthesis while the exponent was scanned,
                     // so it is restored to the power token before the base is searched.
-                    psidx = psidz;
-                    if (pstas[psidx - 1].TokenType != VentityLexer.CLOSEPAREN)///top level formula; find end token
+                    powIndex = savedPowIndex;
+                    if (tokens[powIndex - 1].TokenType != VentityLexer.CLOSEPAREN)///top level formula; find end token
                     {
-                        startIndex = pstas[psidx - 1].StartIndex;
+                        startIndex = tokens[powIndex - 1].StartIndex;
 
                         // This walks left two tokens at a time across name.name chains, so a.b^2
                         // brackets the whole a.b.
-                        for (var ikic = psidx - 1; ikic > 1; ikic -= 2)
+                        for (var cursor = powIndex - 1; cursor > 1; cursor -= 2)
                         {
-                            if (pstas[ikic - 1].TokenType != VentityLexer.DOT)///dot encountered?
+                            if (tokens[cursor - 1].TokenType != VentityLexer.DOT)///dot encountered?
                             {
                                 break;///no, stop search
                             }
 
-                            startIndex = pstas[ikic - 2].StartIndex;
+                            startIndex = tokens[cursor - 2].StartIndex;
                         }
                     }
                     else ///nested formula, find left parenthesis and get function name if possible
                     {
-                        var ikss = 1;
+                        var parenDepth = 1;
 
-                        for (var ikic = psidx - 2; ikic >= 0; ikic--)
+                        for (var cursor = powIndex - 2; cursor >= 0; cursor--)
                         {
-                            if (pstas[ikic].TokenType == VentityLexer.CLOSEPAREN)///if end parenthesis found, increment stack count
+                            if (tokens[cursor].TokenType == VentityLexer.CLOSEPAREN)///if end parenthesis found, increment stack count
                             {
-                                ikss++;
+                                parenDepth++;
                             }
 
-                            if (pstas[ikic].TokenType == VentityLexer.OPENPAREN)///if left parenthesis found, decrement stack count
+                            if (tokens[cursor].TokenType == VentityLexer.OPENPAREN)///if left parenthesis found, decrement stack count
                             {
-                                ikss--;
+                                parenDepth--;
 
-                                if (ikss == 0)///if at zero, this is final start
+                                if (parenDepth == 0)///if at zero, this is final start
                                 {
                                     // If a function name sits just before the bracket, it becomes
                                     // the base, so f(x)^2 gives (f(x)^2) and not f((x)^2).
-                                    if (ikic > 0 && pstas[ikic - 1].ObjectIdentifierType.ToCategory() == ObjectIdentifierCategory.IsFunctionName)
+                                    if (cursor > 0 && tokens[cursor - 1].ObjectIdentifierType.ToCategory() == ObjectIdentifierCategory.IsFunctionName)
                                     {
-                                        startIndex = pstas[ikic - 1].StartIndex;///found nested function, exit here
+                                        startIndex = tokens[cursor - 1].StartIndex;///found nested function, exit here
                                     }
                                     else
                                     {
-                                        startIndex = pstas[ikic].StartIndex;///found parenthesized calcualtion, exit here
+                                        startIndex = tokens[cursor].StartIndex;///found parenthesized calcualtion, exit here
                                     }
 
                                     break;
@@ -225,35 +225,35 @@ namespace GarveRo.Parsing
                         }
                     }
 
-                    if (startIndex >= 0 && psp1 >= 0)
+                    if (startIndex >= 0 && exponentEnd >= 0)
                     {
                         if (startIndex > 0)
                         {
-                            // For example, text "1+a^2", startIndex 2 and psp1 4 give "1+(a^2)".
-                            newText = text.Substring(0, startIndex) + "(" + text.Substring(startIndex, psp1 - startIndex + 1) + ")";
+                            // For example, text "1+a^2", startIndex 2 and exponentEnd 4 give "1+(a^2)".
+                            newText = text.Substring(0, startIndex) + "(" + text.Substring(startIndex, exponentEnd - startIndex + 1) + ")";
                         }
                         else
                         {
-                            newText = "(" + text.Substring(startIndex, psp1 - startIndex + 1) + ")";
+                            newText = "(" + text.Substring(startIndex, exponentEnd - startIndex + 1) + ")";
                         }
 
-                        if (psp1 < text.Length - 1)
+                        if (exponentEnd < text.Length - 1)
                         {
-                            newText = newText + text.Substring(psp1 + 1);
+                            newText = newText + text.Substring(exponentEnd + 1);
                         }
 
                         text = newText;///RE-SET the returned text so that changes are cumulative
 
                         // The text is reparsed as a statement whatever the target passed in, and
                         // the target parameter is never read.
-                        var ipx = new ParseResults(text, modelnode, context, true, ParseTarget.Statement);
-                        pstas = ipx.TokenArray;
-                        psgen = ipx.GeneratedCode;
+                        var reparsed = new ParseResults(text, modelnode, context, true, ParseTarget.Statement);
+                        tokens = reparsed.TokenArray;
+                        generatedCode = reparsed.GeneratedCode;
                     }
                 }
             }
 
-            return psgen;
+            return generatedCode;
         }
 
         public static IParseResults ParseForNumericExpression(string text, IModelTreeNode model = null, IModelTreeNode localCapsuleOrNamingContext = null)

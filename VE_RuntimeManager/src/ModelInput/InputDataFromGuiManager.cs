@@ -48,14 +48,14 @@ namespace VE_RuntimeManager.ModelInput
                 var tSlider = _modelObj.CapsuleByTag(dr.Tag).GetSlider(dr.SliderKey);
                 // The field name is the text after the last dot of BoundVar, lowercased. For
                 // example, "Agent.Speed" gives "speed".
-                var pp = tSlider.BoundVar.LastIndexOf(".")+1;
-                var hh = tSlider.BoundVar.Substring(pp, tSlider.BoundVar.Length - pp).ToLower();
+                var nameStart = tSlider.BoundVar.LastIndexOf(".")+1;
+                var fieldName = tSlider.BoundVar.Substring(nameStart, tSlider.BoundVar.Length - nameStart).ToLower();
                 // Time 0 with no calendar time, so a single slider value applies from the start of
                 // the run.
                 var fastInputEntity = myModelInputData.CreateNewFastEntityRecord( myRuntimeContext, 0,null, new Dictionary<string, string> { { "", dr.EntityName}}, dr.EntityType, 0);
                 myModelInputData.AssignFieldValueToFastEntity(myRuntimeContext, fastInputEntity, dr.EntityType, dr.EntityName);
 
-                myModelInputData.AssignFieldValueToFastEntity(myRuntimeContext, fastInputEntity, hh, dr.Value);
+                myModelInputData.AssignFieldValueToFastEntity(myRuntimeContext, fastInputEntity, fieldName, dr.Value);
                 
             }
             foreach (var dr in InputDataFromMultiSlider)
@@ -64,15 +64,15 @@ namespace VE_RuntimeManager.ModelInput
                 if (!dr.IgnoreBaseRun || !IsBaseRun)
                 {
                     var tSlider = _modelObj.CapsuleByTag(dr.Tag);
-                    var pp = dr.SliderKey.IndexOf(".")+1;
+                    var nameStart = dr.SliderKey.IndexOf(".")+1;
                     // The field name lies between the first dot and the last "_tBar_", lowercased.
                     // For example, "Agent.Speed_tBar_3" gives "speed". The key must contain
                     // "_tBar_" after the dot.
-                    var hh = dr.SliderKey.Substring(pp, dr.SliderKey.LastIndexOf("_tBar_", StringComparison.Ordinal)-pp).ToLower();
+                    var fieldName = dr.SliderKey.Substring(nameStart, dr.SliderKey.LastIndexOf("_tBar_", StringComparison.Ordinal)-nameStart).ToLower();
                     var fastInputEntity = myModelInputData.CreateNewFastEntityRecord(myRuntimeContext, dr.Time, dr.CalendarTime,
                         new Dictionary<string, string> { { "", dr.EntityName } }, dr.EntityType, 0);
                     myModelInputData.AssignFieldValueToFastEntity(myRuntimeContext, fastInputEntity, dr.EntityType, dr.EntityName);
-                    myModelInputData.AssignFieldValueToFastEntity(myRuntimeContext, fastInputEntity, hh, dr.Value);
+                    myModelInputData.AssignFieldValueToFastEntity(myRuntimeContext, fastInputEntity, fieldName, dr.Value);
                     
                     
                     double z;
@@ -82,7 +82,7 @@ namespace VE_RuntimeManager.ModelInput
                     firstTime = true;
 
                   
-                    myDataSet.AddGuiInputItem(ctag.TargetName, dr.EntityName, hh, z);
+                    myDataSet.AddGuiInputItem(ctag.TargetName, dr.EntityName, fieldName, z);
                 }
             }
 
@@ -247,8 +247,8 @@ namespace VE_RuntimeManager.ModelInput
                 }
                 else
                 {
-                    var pp = dr.SliderKey.IndexOf(".", StringComparison.Ordinal) + 1;
-                    var varname = dr.SliderKey.Substring(pp, dr.SliderKey.LastIndexOf("_tBar_", StringComparison.Ordinal) - pp).ToLower();
+                    var nameStart = dr.SliderKey.IndexOf(".", StringComparison.Ordinal) + 1;
+                    var varname = dr.SliderKey.Substring(nameStart, dr.SliderKey.LastIndexOf("_tBar_", StringComparison.Ordinal) - nameStart).ToLower();
                     var fastInputEntity = myModelInputData.CreateNewFastEntityRecord(runtimeContext, dr.Time, dr.CalendarTime,
                         new Dictionary<string, string> { { "", dr.EntityName } }, dr.EntityType, 0);
                     myModelInputData.AssignFieldValueToFastEntity(runtimeContext, fastInputEntity, dr.EntityType, dr.EntityName);
