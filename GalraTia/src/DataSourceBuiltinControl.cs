@@ -388,7 +388,7 @@ namespace GalraTia
         {
             // keeps track of whether any entity type has data;
             //  if there is none, shrinking becomes impossible
-            bool count_allready_previous_tabs = false;
+            bool anyEntityTypeHasRows = false;
 
             foreach (BuiltinEntityTypeData? entityTypeData in Data)
             {
@@ -413,7 +413,7 @@ namespace GalraTia
                         if (entityTypeData.Rows.Count > 0)
                         {
                             hasData = true;
-                            count_allready_previous_tabs = true;
+                            anyEntityTypeHasRows = true;
 
                             if (entityTypeData.SortColumnsThatHaveContent())
                             {
@@ -480,7 +480,7 @@ namespace GalraTia
             // empty. The method then runs again with shrink off and ticks the checkbox so the
             // panel shows every type. The checkbox change fires its own handler, which refreshes
             // once more without shrinking.
-            if (!count_allready_previous_tabs & shrink)
+            if (!anyEntityTypeHasRows & shrink)
             {
                 RefreshTabs(shrink: false);
                 checkboxShowAllTypes.Checked = true;

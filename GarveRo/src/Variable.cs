@@ -267,7 +267,7 @@ namespace GarveRo
         {
 			get
             {
-				return RuntimeName + "_CURRENT = " + ConvertFromSurrogateSeparator(CompilableActionEquationTest);
+				return RuntimeName + "_CURRENT = " + ConvertFromSurrogateSeparator(CompilableActionEquationText);
             }
         }
 
@@ -312,7 +312,7 @@ namespace GarveRo
         /// For example, "x.Foo_CURRENT" becomes "x.Foo_ICV()" for each referenced variable. Only
         /// occurrences preceded by a dot are rewritten.
         /// </summary>
-        public string CompilableActionEquationTest
+        public string CompilableActionEquationText
         {
 			// In actions, all precedent references are generated one "level"/generation higher.
 			// When an action equation is translated for usage, we need to revert the level down and

@@ -165,12 +165,8 @@ namespace VE_RuntimeManager
             get { return (bool)this["enableOptimization"]; }
             set { this["enableOptimization"] = value; }
         }
-        /// <summary>
-        /// The name differs from the XML key: the property is ShowGuidProgress, but it reads
-        /// "showGuiProgress".
-        /// </summary>
         [ConfigurationProperty("showGuiProgress", DefaultValue = true, IsRequired = false)]
-        public bool ShowGuidProgress
+        public bool ShowGuiProgress
         {
             get { return (bool)this["showGuiProgress"]; }
             set { this["showGuiProgress"] = value; }

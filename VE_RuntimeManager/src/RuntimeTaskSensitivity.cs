@@ -867,7 +867,7 @@ namespace VE_RuntimeManager
                 // time is used when the run uses calendar time, otherwise model time. A missing
                 // time, MinValue, or a model time of zero or less passes the check against
                 // InitialTime.
-                Func<double?, DateTime?, bool> assert = (time, calendarTime) => 
+                Func<double?, DateTime?, bool> isInRunWindow = (time, calendarTime) => 
                 {
                     if (ActiveRunConfig.UsingCalendarTime)
                     {
@@ -925,7 +925,7 @@ namespace VE_RuntimeManager
                         {
                             foreach (var b in ed.Entities.Keys)
                             {
-                                if (!assert(b.Time, b.CalendarTime)) continue;
+                                if (!isInRunWindow(b.Time, b.CalendarTime)) continue;
 
                                 added = true;
                                 var key = param.NormalizedEntityType + "_" + b.Name + "_" + param.Variable;

@@ -49,7 +49,7 @@ namespace GalraTia.AppMain
                 Invoke(new Action(() => TaskProgressKeeper.Instance.RaiseRuntimeTaskCreated(task as RuntimeTaskBase)));
             }
 
-            if (!VE_RuntimeManager.RuntimeSettings.Settings.OptimizationSettings.ShowGuidProgress)
+            if (!VE_RuntimeManager.RuntimeSettings.Settings.OptimizationSettings.ShowGuiProgress)
             {
                 return;
             }

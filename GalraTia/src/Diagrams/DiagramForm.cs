@@ -575,7 +575,7 @@ namespace GalraTia.Diagrams
         private void ImageMenuItem_Click(object sender, EventArgs e)
         {
             var initialDir = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-            using (var FBD = new OpenFileDialog
+            using (var imageFileDialog = new OpenFileDialog
             {
                 InitialDirectory = initialDir,
                 Filter = string.Format(@"Image Files(*.BMP;*.JPG;*.GIF;*.PNG)|*.BMP;*.JPG;*.GIF;*.PNG|All files (*.*)|*.*"),
@@ -583,13 +583,13 @@ namespace GalraTia.Diagrams
                 Multiselect = false
             })
             {
-                if (FBD.ShowDialog(this) == DialogResult.OK)
+                if (imageFileDialog.ShowDialog(this) == DialogResult.OK)
                 {
                     try
                     {
                         var node = diagramGoView1.Selection.Primary as IDiagramNode;
                         if (node != null)
-                            EditImageNode(node, FBD.FileName);
+                            EditImageNode(node, imageFileDialog.FileName);
                         // Any exception from loading the file is reported as a non-image file. The
                         // dialog then closes without changing the node.
                         return;

@@ -1144,10 +1144,10 @@ namespace GarveRo.Parsing
     /// </summary>
     public StringBuilder SBReplace(StringBuilder sb, Variable variable = null)
     {
-        var stringbuilder = sb.ToString();
-        if (stringbuilder.Contains("referredtoentity."))
+        var text = sb.ToString();
+        if (text.Contains("referredtoentity."))
         {
-            var tempString = stringbuilder.Replace("parent.referredtoentity", "_myParent");
+            var tempString = text.Replace("parent.referredtoentity", "_myParent");
             var rewritten = tempString.Replace("invoker.referredtoentity", "_invoker");
             if (rewritten.Contains("SUBCOLL"))
             {
@@ -1193,10 +1193,10 @@ namespace GarveRo.Parsing
     /// </summary>
     public StringBuilder SBReplaceAttribute(StringBuilder sb)
     {
-        var stringbuilder = sb.ToString();
-        if (stringbuilder.Contains("referredtoentity."))
+        var text = sb.ToString();
+        if (text.Contains("referredtoentity."))
         {
-            var tempString = stringbuilder.Replace("parent.referredtoentity", "_myParent");
+            var tempString = text.Replace("parent.referredtoentity", "_myParent");
             var rewritten = tempString.Replace("invoker.referredtoentity", "_invoker");
             if (rewritten.Contains("SUBCOLL"))
             {
@@ -1204,7 +1204,7 @@ namespace GarveRo.Parsing
                 tempString += " " + "?? (-1)";
                 sb = new StringBuilder("(" + tempString + ")");
             }
-            else if (rewritten.Contains("referredtoentity") && !stringbuilder.StartsWith("new") && !stringbuilder.StartsWith("ref"))
+            else if (rewritten.Contains("referredtoentity") && !text.StartsWith("new") && !text.StartsWith("ref"))
             {
                 rewritten +=  " " + "?? (-1)";
                 sb = new StringBuilder("(" + rewritten + ")");

@@ -1824,33 +1824,33 @@ namespace GarveRo.Serial
 
 		private static void SaveMacros(Model model, string modelDirPath, bool isEncrypted)
 		{
-			var componentsDirPath = Path.Combine(modelDirPath, MACROS_DIRNAME);
+			var macrosDirPath = Path.Combine(modelDirPath, MACROS_DIRNAME);
 
 			// The same rule as components: the Macros directory is created only when needed, and
 			// stale macro files are deleted below.
-			if (!(Directory.Exists(componentsDirPath)) && (!model.Macros.Any()))
+			if (!(Directory.Exists(macrosDirPath)) && (!model.Macros.Any()))
 			{
 				return;
 			}
 
-			Directory.CreateDirectory(componentsDirPath);
-			// Get filenames for components
-			var compFileNameMap = new Dictionary<VUserMacro, string>();
-			foreach (VUserMacro comp in model.Macros)
+			Directory.CreateDirectory(macrosDirPath);
+			// Get filenames for macros
+			var macroFileNameMap = new Dictionary<VUserMacro, string>();
+			foreach (VUserMacro macro in model.Macros)
 			{
-				var filename = StringToValidFileName(comp.Name);
-				if (compFileNameMap.ContainsValue(filename))
+				var filename = StringToValidFileName(macro.Name);
+				if (macroFileNameMap.ContainsValue(filename))
 				{
 					filename = StringUtils.CreateUniqueName(filename + "_",
-						s => !compFileNameMap.ContainsValue(s));
+						s => !macroFileNameMap.ContainsValue(s));
 				}
-				compFileNameMap[comp] = filename + "." + MACRO_EXT;
+				macroFileNameMap[macro] = filename + "." + MACRO_EXT;
 			}
 
-			// Write components to disk
+			// Write macros to disk
 			foreach (var macro in model.Macros)
 			{
-				var path = Path.Combine(componentsDirPath, compFileNameMap[macro]);
+				var path = Path.Combine(macrosDirPath, macroFileNameMap[macro]);
 				var element = MacroSerializer.MacroToElement(macro);
 				if (!isEncrypted)
 				{
@@ -1860,10 +1860,10 @@ namespace GarveRo.Serial
 
 			// delete all other files in the macros directory that
 			// are not associated with macros for this model
-			var compsDI = new DirectoryInfo(componentsDirPath);
-			foreach (var fileInfo in compsDI.GetFiles("*."+MACRO_EXT))
+			var macrosDir = new DirectoryInfo(macrosDirPath);
+			foreach (var fileInfo in macrosDir.GetFiles("*."+MACRO_EXT))
 			{
-				if (!compFileNameMap.ContainsValue(fileInfo.Name))
+				if (!macroFileNameMap.ContainsValue(fileInfo.Name))
 				{
 					fileInfo.Delete();
 				}

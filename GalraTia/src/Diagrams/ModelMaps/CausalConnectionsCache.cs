@@ -103,12 +103,12 @@ namespace GalraTia.Diagrams.ModelMaps
                     foreach (var cause in variable.AllCauses) // loop over all causes
                     {
                         var myCausalElement = cause.MyCausalElement;
-                        var causeMoniker = myCausalElement?.Parent as Capsule; // get the parent Capsule of the causal element
+                        var causeCapsule = myCausalElement?.Parent as Capsule; // get the parent Capsule of the causal element
                         // Self-references, elements with no parent capsule, and built-in variables
                         // are not counted as causes.
-                        if (causeMoniker != ownerCapsule && causeMoniker != null && !(myCausalElement is Variable builtInVar && builtInVar.IsBuiltIn))
+                        if (causeCapsule != ownerCapsule && causeCapsule != null && !(myCausalElement is Variable builtInVar && builtInVar.IsBuiltIn))
                         {
-                            causeCapsuleSet.Add(causeMoniker); // keep accumulating causal parent capsule references! they are definitely causes
+                            causeCapsuleSet.Add(causeCapsule); // keep accumulating causal parent capsule references! they are definitely causes
                             causalItemSet.Add(myCausalElement);
                         }
                     }
@@ -119,10 +119,10 @@ namespace GalraTia.Diagrams.ModelMaps
                     foreach (var cause in attribute.AllCauses) // loop over all causes
                     {
                         var myCausalElement = cause.MyCausalElement;
-                        var causeMoniker = myCausalElement?.Parent as Capsule; // get the parent Capsule of the element-of-expression making up this effect
-                        if (causeMoniker != ownerCapsule && causeMoniker != null)
+                        var causeCapsule = myCausalElement?.Parent as Capsule; // get the parent Capsule of the element-of-expression making up this effect
+                        if (causeCapsule != ownerCapsule && causeCapsule != null)
                         {
-                            causeCapsuleSet.Add(causeMoniker); // keep accumulating causal parent capsule references! they are definitely causes
+                            causeCapsuleSet.Add(causeCapsule); // keep accumulating causal parent capsule references! they are definitely causes
                             causalItemSet.Add(myCausalElement);
                         }
                     }
@@ -133,10 +133,10 @@ namespace GalraTia.Diagrams.ModelMaps
                     foreach (var cause in trigger.AllCauses) // loop over all causes
                     {
                         var myCausalElement = cause.MyCausalElement;
-                        var causeMoniker = myCausalElement?.Parent as Capsule; // get the parent Capsule of the element-of-expression making up this effect
-                        if (causeMoniker != ownerCapsule && causeMoniker != null) // exclude self references
+                        var causeCapsule = myCausalElement?.Parent as Capsule; // get the parent Capsule of the element-of-expression making up this effect
+                        if (causeCapsule != ownerCapsule && causeCapsule != null) // exclude self references
                         {
-                            causeCapsuleSet.Add(causeMoniker); // keep accumulating causal parent capsule references! they are definitely causes
+                            causeCapsuleSet.Add(causeCapsule); // keep accumulating causal parent capsule references! they are definitely causes
                             causalItemSet.Add(myCausalElement);
                         }
                     }
@@ -150,19 +150,19 @@ namespace GalraTia.Diagrams.ModelMaps
                         foreach (var cause in actionCausalNode.AllCauses) // loop over all causes for this ActionCausalNode
                         {
                             var myCausalElement = cause.MyCausalElement;
-                            var causeMoniker = myCausalElement != null ? myCausalElement.Parent as Capsule : null; // get the parent Capsule of the element-of-expression making up this effect
+                            var causeCapsule = myCausalElement != null ? myCausalElement.Parent as Capsule : null; // get the parent Capsule of the element-of-expression making up this effect
                             // When the cause is itself a collection or action, that capsule counts
                             // as the cause, not its parent.
                             var myCausalElementType = ((IReadOnlyModelTreeNode)myCausalElement)?.TargetTreeNodeType;
                             if (myCausalElementType == ModelTreeNodeType.Collection || myCausalElementType == ModelTreeNodeType.Action)
                             {
-                                causeMoniker = myCausalElement as Capsule;
+                                causeCapsule = myCausalElement as Capsule;
                             }
-                            if (causeMoniker != action && causeMoniker != null)
+                            if (causeCapsule != action && causeCapsule != null)
                             {
                                 if (!(myCausalElement is Variable myCausalVariable && myCausalVariable.IsBuiltIn))
                                 {
-                                    causeCapsuleSet.Add(causeMoniker); // keep accumulating causal parent capsule references! they are definitely causes
+                                    causeCapsuleSet.Add(causeCapsule); // keep accumulating causal parent capsule references! they are definitely causes
                                     causalItemSet.Add(myCausalElement);
                                 }
                             }
@@ -177,8 +177,8 @@ namespace GalraTia.Diagrams.ModelMaps
                         {
                             // Action-trigger causes get no self or null filtering, so the action's
                             // own capsule or a null entry can be added.
-                            var causeMoniker = (trigger.Parent as Capsule);
-                            causeCapsuleSet.Add(causeMoniker); // keep accumulating causal parent capsule references! they are definitely causes
+                            var causeCapsule = (trigger.Parent as Capsule);
+                            causeCapsuleSet.Add(causeCapsule); // keep accumulating causal parent capsule references! they are definitely causes
                             causalItemSet.Add(trigger);
                         }
                     }

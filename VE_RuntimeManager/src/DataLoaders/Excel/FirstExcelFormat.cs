@@ -46,9 +46,9 @@ namespace VE_RuntimeManager.DataLoaders.Excel
                 Row headerRow = null;
                 string entityTypeName = null;
                 string entityNameKeys = null;
-                // Holds the column of the entity name, despite its name. -1 means there is no name
+                // Holds the column of the entity name. -1 means there is no name
                 // column, so names are generated; 0 marks the compound key case.
-                var dateTimeColumn = -1;
+                var entityNameColumn = -1;
                 List<string> compoundKeys = null;
                 var hasCompoundKey = false;
                 var compoundKeyColumns =
@@ -76,7 +76,7 @@ namespace VE_RuntimeManager.DataLoaders.Excel
                                     // compound name built below keeps that order.
                                     compoundKeys = entityType.AllAttributes.Where(attr => attr.IsKey)
                                         .Select(att => att.Name).ToList();
-                                    dateTimeColumn = -1;
+                                    entityNameColumn = -1;
                                     hasCompoundKey = false;
                                     compoundKeyColumns.Clear();
                                     // Joined with "|" and lower-cased, so for a single key "Name"
@@ -93,7 +93,7 @@ namespace VE_RuntimeManager.DataLoaders.Excel
                                 if (compoundKeys.Count() > 1)
                                 {
                                     hasCompoundKey = true;
-                                    dateTimeColumn = 0;
+                                    entityNameColumn = 0;
                                 }
 
                                 foreach (var cell in headerRow.Cells)
@@ -109,7 +109,7 @@ namespace VE_RuntimeManager.DataLoaders.Excel
                                             continue;
                                         }
 
-                                        dateTimeColumn = cell.ColumnIndex;
+                                        entityNameColumn = cell.ColumnIndex;
                                         break;
                                     }
 
@@ -130,13 +130,13 @@ namespace VE_RuntimeManager.DataLoaders.Excel
                                 }
 
                                 //In an error case, the column has "name" ignore case will be chosen for names.
-                                if (dateTimeColumn < 0)
+                                if (entityNameColumn < 0)
                                 {
                                     foreach (var cell in headerRow.Cells)
                                     {
                                         if ("name" == cell.Text.ToLower())
                                         {
-                                            dateTimeColumn = cell.ColumnIndex;
+                                            entityNameColumn = cell.ColumnIndex;
                                             break;
                                         }
                                     }
@@ -153,7 +153,7 @@ namespace VE_RuntimeManager.DataLoaders.Excel
                             var timeColumn = dateTimeCell.ColumnIndex;
 
                             string entityName = null;
-                            if (dateTimeColumn == -1)
+                            if (entityNameColumn == -1)
                             {
                                 // With no name column, each row gets a generated unique name from
                                 // the shared counter.
@@ -162,7 +162,7 @@ namespace VE_RuntimeManager.DataLoaders.Excel
                             }
                             else if (hasCompoundKey.Equals(false))
                             {
-                                entityName = row[dateTimeColumn].Text;
+                                entityName = row[entityNameColumn].Text;
                             }
                             else if (hasCompoundKey.Equals(true))
                             {
@@ -262,7 +262,7 @@ namespace VE_RuntimeManager.DataLoaders.Excel
                                         // columns are left out, because they are already used as
                                         // the entity's time and key.
                                         if (!value.IsEmpty && cell.ColumnIndex != timeColumn &&
-                                            cell.ColumnIndex != dateTimeColumn &&
+                                            cell.ColumnIndex != entityNameColumn &&
                                             cell.ColumnIndex >= headerRow.Cells.First().ColumnIndex &&
                                             cell.ColumnIndex <= headerRow.Cells.Last().ColumnIndex &&
                                             !string.IsNullOrEmpty(headerRow[cell.ColumnIndex].Text))

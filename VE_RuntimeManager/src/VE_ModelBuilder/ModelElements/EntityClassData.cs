@@ -208,7 +208,7 @@ namespace VE_RuntimeManager.VE_ModelBuilder.ModelElements
                 // to "0".
                 if (IsAction)
                 {
-                    it = sv?.CompilableActionEquationTest;
+                    it = sv?.CompilableActionEquationText;
                 }
                 else
                 {
