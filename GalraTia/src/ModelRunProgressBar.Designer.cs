@@ -95,7 +95,7 @@ namespace GalraTia
             {
                 status_text = status_text + " Time (relative) " + VE_PrimitiveBase.RTModel_CurrentTimeStamp;
             }
-            else if (_model.TimeSliceDates != null && _model.TimeSliceDates.Length > (int)index_to_use)
+            else if (_model.TimeSliceDates != null && _model.TimeSliceDates.Length > index_to_use)
             {
                 status_text = status_text + " Time " + _model.TimeSliceDates[index_to_use].ToShortDateString();
             }

@@ -247,7 +247,7 @@ namespace GarveRo
                         if (lookup != null)
                         {
                             // This replaces the whole lookup list with only the new column.
-                            this.LookupTableFields = new DataColumn[]{ lookup } as IEnumerable<DataColumn>;
+                            this.LookupTableFields = new DataColumn[]{ lookup };
                         }
                         var newArgs = new DataColumnChangeEventArgs(null, dc, dc);
                         this.OnColumnChanged(newArgs);
@@ -286,7 +286,7 @@ namespace GarveRo
                     this.AddColumnForItem(v, out dc, out lookup);
                     if (lookup != null)
                     {
-                        this.LookupTableFields = new DataColumn[] { lookup } as IEnumerable<DataColumn>;
+                        this.LookupTableFields = new DataColumn[] { lookup };
                     }
                     // dc may be null here when no column was added.
                     var newArgs = new DataColumnChangeEventArgs(null, dc, dc);
@@ -330,7 +330,7 @@ namespace GarveRo
                 this.AddColumnForItem(v, out dc, out lookup);
                 if (lookup != null)
                 {
-                    this.LookupTableFields = new DataColumn[] { lookup } as IEnumerable<DataColumn>;
+                    this.LookupTableFields = new DataColumn[] { lookup };
                 }
                 var newArgs = new DataColumnChangeEventArgs(null, dc, dc);
                 this.OnColumnChanged(newArgs);

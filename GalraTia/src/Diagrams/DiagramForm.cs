@@ -578,7 +578,7 @@ namespace GalraTia.Diagrams
             using (var imageFileDialog = new OpenFileDialog
             {
                 InitialDirectory = initialDir,
-                Filter = string.Format(@"Image Files(*.BMP;*.JPG;*.GIF;*.PNG)|*.BMP;*.JPG;*.GIF;*.PNG|All files (*.*)|*.*"),
+                Filter = @"Image Files(*.BMP;*.JPG;*.GIF;*.PNG)|*.BMP;*.JPG;*.GIF;*.PNG|All files (*.*)|*.*",
                 FilterIndex = 1,
                 Multiselect = false
             })

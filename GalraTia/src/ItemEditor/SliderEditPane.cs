@@ -180,9 +180,8 @@ namespace GalraTia.ItemEditor
             _app.DoUndoableOperation(new CompoundUndoableOp("Edit " + newname, cmdlist));
         }
 
-        private void EntityComboIndexChanged(string Entity)
+        private void EntityComboIndexChanged(string entityName)
         {
-            var entityName = Entity;
             if (string.IsNullOrEmpty(_targetAttr.BoundVar))
                 return;
             var dotIndex = _targetAttr.BoundVar.LastIndexOf('.') + 1;

@@ -63,7 +63,7 @@ namespace GalraTia.Sensitivity
             // Parameters are copied positionally into the new distribution, so the value at each
             // index carries over whatever it meant under the old type.
             if (_distribution != null)
-                distribution.Params = _distribution.Params.ToArray(); ;
+                distribution.Params = _distribution.Params.ToArray();
             _distribution = distribution;
             SetPropertyGridObject();
         }

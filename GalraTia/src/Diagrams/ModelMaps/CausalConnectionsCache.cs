@@ -150,10 +150,10 @@ namespace GalraTia.Diagrams.ModelMaps
                         foreach (var cause in actionCausalNode.AllCauses) // loop over all causes for this ActionCausalNode
                         {
                             var myCausalElement = cause.MyCausalElement;
-                            var causeCapsule = myCausalElement != null ? myCausalElement.Parent as Capsule : null; // get the parent Capsule of the element-of-expression making up this effect
+                            var causeCapsule = myCausalElement?.Parent as Capsule; // get the parent Capsule of the element-of-expression making up this effect
                             // When the cause is itself a collection or action, that capsule counts
                             // as the cause, not its parent.
-                            var myCausalElementType = ((IReadOnlyModelTreeNode)myCausalElement)?.TargetTreeNodeType;
+                            var myCausalElementType = myCausalElement?.TargetTreeNodeType;
                             if (myCausalElementType == ModelTreeNodeType.Collection || myCausalElementType == ModelTreeNodeType.Action)
                             {
                                 causeCapsule = myCausalElement as Capsule;

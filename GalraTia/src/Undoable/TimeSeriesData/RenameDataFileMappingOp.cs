@@ -48,7 +48,7 @@ namespace GalraTia.Undoable.TimeSeriesData
                     var mapping = file.Mapping;
                     var previousName = mapping.Name;
                     _restoreNames.Add(() => mapping.Name = previousName);
-                    file.Mapping.Name = toName;
+                    mapping.Name = toName;
                 }
             }
         }
