@@ -547,7 +547,7 @@ namespace GalraTia.AppMain {
       // editMenu
       // 
       this.editMenu.Caption = "Edit";
-      this.editMenu.Id = TBI_MODEL_CHECK_ON;
+      this.editMenu.Id = 11;
       this.editMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
             new DevExpress.XtraBars.LinkPersistInfo(this.undoMenuItem),
             new DevExpress.XtraBars.LinkPersistInfo(this.redoMenuItem),
@@ -609,7 +609,7 @@ namespace GalraTia.AppMain {
       // viewMenu
       // 
       this.viewMenu.Caption = "View";
-      this.viewMenu.Id = TBI_MODEL_CHECK_OFF;
+      this.viewMenu.Id = 12;
       this.viewMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
             new DevExpress.XtraBars.LinkPersistInfo(this.modelOverviewMenuItem),
             new DevExpress.XtraBars.LinkPersistInfo(this.scenarioEntityOverviewPaneMenuItem),
