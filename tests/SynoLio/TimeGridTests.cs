@@ -25,6 +25,13 @@ namespace Tests.SynoLio
             Assert.Equal(new double[] { 0, 2, 4, 6, 8, 10 }, tc.SaveTimeStamps);
             Assert.Equal(3.0, tc.TimeStamps[3]);
             Assert.Equal(new[] { 1, 0, 1, 0, 1 }, tc.HasSaveTimes.Take(5).ToArray());
+
+            // a tenth added up ten times is not exactly 1
+            var tenths = Config("Day", 0.1, 0.5);
+            tenths.FinalTime = 3;
+            tenths.FinalSaveTime = 3;
+            var fine = new RuntimeContext().GetActiveTimeControl(tenths);
+            Assert.Equal(fine.NumberOfSaveTimeSlices, fine.HasSaveTimes.Sum());
         }
 
         [Fact]

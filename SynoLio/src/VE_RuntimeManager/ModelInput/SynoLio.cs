@@ -202,10 +202,10 @@ namespace SynoLio {
 					slicedates[i] = tempCurrentDateTime;
 
 					if (newTimeControl.IsRelativeTime) {
-						// Exact double equality: the save times and slice times are built by
-						// adding steps one at a time, so a slice can miss its save time when
-						// rounding errors differ, for example with a step of 0.1.
-						if(newTimeControl.SaveTimeStamps.Contains(tempRunningTime)) {
+						// The save times and slice times are built by adding steps one at a time,
+						// so they are matched within a millionth of a step, as rounding errors
+						// differ, for example with a step of 0.1.
+						if(newTimeControl.SaveTimeStamps.Any(saveTime => Math.Abs(saveTime - tempRunningTime) <= newTimeControl.RelativeTimeStep * 1e-6)) {
 							hasSaveTimes[i] = 1;
 						}
 						else {
@@ -555,9 +555,9 @@ namespace SynoLio {
 				slicedates[i] = tempCurrentDateTime;
 
 				if (IsRelativeTime) {
-					// Exact double match of accumulated sums, so drift can skip a save point, as
-					// in GetActiveTimeControl.
-					if (SaveTimeStamps.Contains(tempRunningTime)) {
+					// Matched within a millionth of a step, as the accumulated sums drift, as in
+					// GetActiveTimeControl.
+					if (SaveTimeStamps.Any(saveTime => Math.Abs(saveTime - tempRunningTime) <= RelativeTimeStep * 1e-6)) {
 						hasSaveTimes[i] = 1;
 					} else {
 						hasSaveTimes[i] = 0;
