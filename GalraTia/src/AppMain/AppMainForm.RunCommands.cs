@@ -188,7 +188,7 @@ namespace GalraTia.AppMain
                         // The clipboard copy has to happen here, on the UI thread, because the
                         // Windows clipboard requires an STA thread and the worker task runs on an
                         // MTA thread-pool thread.
-                        copiedToClipboard = rta.LastMemTabularResults.CopyDataToClipbord();
+                        copiedToClipboard = rta.LastMemTabularResults?.CopyDataToClipbord() ?? false;
 				} else {
 					// There are three failure paths. A thrown exception is logged to the console,
 					// an unpartitioned run space becomes a config error, and anything else becomes
