@@ -130,6 +130,7 @@ namespace Tests.GalraTia
             Assert.True(_doc.DataVisibilityCriteria.AreDataTracked(tag.EntityTypeName, "City Name", "Oslo"));
             Assert.False(_doc.DataVisibilityCriteria.IsScenarioTracked(result.ScenarioName));
             Assert.Equal(new object[] { picker, picker }, raisedBy);
+            Assert.Equal(Cursors.Default, picker.Cursor);
             Assert.Equal(result.ScenarioName, Assert.IsType<Scenario_VisibilityCriteriaChangedEventArgs>(criteriaChanges.Last()).ScenarioName);
         }
 

@@ -155,11 +155,11 @@ namespace GalraTia.DataVisualization
 
     void RaiseCriteriaChanged()
     {
-      // Read before raising, so the cursor choice reflects the handlers that were bound when the
-      // event fired.
+      // Set before raising, so the wait cursor shows while the handlers work; this pane's own
+      // handler puts the default cursor back.
       bool handlersBound = App.GetEntityCriteriaSelectorManager().HasCriteriaChangedHandlers;
-      App.GetEntityCriteriaSelectorManager().RaiseOnCriteriaChanged(this);
       this.Cursor = handlersBound ? Cursors.WaitCursor : Cursors.Default;
+      App.GetEntityCriteriaSelectorManager().RaiseOnCriteriaChanged(this);
     }
 
     void mTreeList_PopupMenuShowing(object sender, PopupMenuShowingEventArgs e)
