@@ -21,7 +21,7 @@ namespace Tests.GalraTia
 
         /// <summary>
         /// Town.mdl: Population (Births in, Deaths out, the larger of two values at the start), Total Born fed by
-        /// Births too, a crowding table, units, Shops by Region, and the years passed on the model's clock.
+        /// Births too, a crowding table, units, Shops and the Opening Year by Region, and the years passed on the model's clock.
         /// </summary>
         [Fact]
         public void AnMdlModelImportsWithItsStocksFlowsTablesAndUnitsAndRuns()
@@ -45,6 +45,7 @@ namespace Tests.GalraTia
             var region = model.EntityTypeByName("Region");
             Assert.NotNull(region.GetAttribute("Region"));
             Assert.Equal("Floor Space/ 100", region.GetVariable("Shops").EquationText);
+            Assert.Equal("Model.Time + Town.Lifetime", region.GetVariable("Opening Year").EquationText);
             Assert.All(new[] { "Person", "Shop", "m" }, u => Assert.NotNull(model.GetUnit(u)));
 
             model.MyModelChecker.CheckWholeModel();

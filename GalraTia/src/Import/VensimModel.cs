@@ -529,11 +529,12 @@ namespace GalraTia.Import
             else if (entTypeName != _modelDoc.ModelObj.Name && !string.IsNullOrWhiteSpace(tokParts[i]))
             {
                // In a non-model entity type, a bare identifier that is not followed by '(' and is
-               // not a built-in gets qualified with the model name.
-               if (char.IsLetter(tokParts[i][0]) || tokParts[i][0] == '_')
+               // not a built-in gets qualified with the model name. The spaces around it stay.
+               var ident = tokParts[i].Trim();
+               if (char.IsLetter(ident[0]) || ident[0] == '_')
                   if (i >= tokParts.Length - 1 || tokParts[i + 1][0] != '(')  // not a function call
-                     if (!_builtInIdents.Contains(tokParts[i], StringComparer.OrdinalIgnoreCase))
-                        tokParts[i] = _modelDoc.ModelObj.Name + "." + tokParts[i];
+                     if (!_builtInIdents.Contains(ident, StringComparer.OrdinalIgnoreCase))
+                        tokParts[i] = tokParts[i].Replace(ident, _modelDoc.ModelObj.Name + "." + ident);
             }
          }
 
