@@ -116,6 +116,27 @@ namespace Tests.GalraTia
         }
 
         [Fact]
+        public void AFileThatIsOffRemovedFromTheActiveSetComesBackOffOnUndo()
+        {
+            var dataSet = _doc.ModelObj.InputDataSets.Last();
+            _undo.Do(new AddBuiltinFileToDataSetOp(_doc, dataSet.Name));
+            var file = dataSet.Files.Single();
+            file.IsActive = false;
+            _pane.RepopulateView();
+            Tree.ExpandAll();
+            var node = ((TreeView)Tree).Nodes.Cast<TreeNode>().SelectMany(AllShown).Single(n => ((TreeListNode)n.Tag).Tag == file).Bounds;
+            typeof(ModelOverviewPane).GetMethod("ModelTreeView_MouseUp", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(_pane, new object[] { Tree, new MouseEventArgs(MouseButtons.Right, 1, node.Left + 2, node.Top + 2, 0) });
+
+            ((ToolStripMenuItem)typeof(ModelOverviewPane).GetField("removeDataFileMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_pane)).PerformClick();
+            Assert.Empty(dataSet.Files);
+            _undo.Undo();
+
+            Assert.Same(file, dataSet.Files.Single());
+            Assert.False(file.IsActive);
+        }
+
+        [Fact]
         public void AnEntityTypesMenuMakesItSingular()
         {
             _pane.RepopulateView();

@@ -134,6 +134,8 @@ namespace GalraTia.Undoable
         /// </summary>
         private DataNodeEnabledStatus NewSelectedStatus;
 
+        // The file's state before Do, which Undo puts back.
+        private bool WasActive;
 
         public ChangeDataSetFileOp(ModelDocument modelDoc, IModelDataSetFile file, DataNodeEnabledStatus enabled = DataNodeEnabledStatus.Preserve)
             : base(modelDoc)
@@ -146,6 +148,7 @@ namespace GalraTia.Undoable
 
         protected override IEnumerable<IModelChangeDescriptor> DoOp()
         {
+            WasActive = File.IsActive;
             if (NewSelectedStatus != DataNodeEnabledStatus.Preserve)
             { File.IsActive = NewSelectedStatus == DataNodeEnabledStatus.Enable; }
 
@@ -154,10 +157,8 @@ namespace GalraTia.Undoable
 
         protected override IEnumerable<IModelChangeDescriptor> UndoOp()
         {
-            // Undo writes the opposite of the requested state instead of a saved one. If the file
-            // already had the requested state, Undo flips it away from where it started.
             if (NewSelectedStatus != DataNodeEnabledStatus.Preserve)
-            { File.IsActive = NewSelectedStatus != DataNodeEnabledStatus.Enable; }
+            { File.IsActive = WasActive; }
 
             return new[] {ModelChangeDescriptor.UNKNOWN};
         }

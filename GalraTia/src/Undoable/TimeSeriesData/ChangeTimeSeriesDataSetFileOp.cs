@@ -12,6 +12,8 @@ namespace GalraTia.Undoable.TimeSeriesData
     {
         IModelDataSetFile File;
         DataNodeEnabledStatus NewSelectedStatus;
+        // The file's state before Do, which Undo puts back.
+        bool WasActive;
 
         public ChangeTimeSeriesDataSetFileOp(ModelDocument modelDoc, IModelDataSetFile file, DataNodeEnabledStatus enabled = DataNodeEnabledStatus.Preserve) : base(modelDoc)
         {
@@ -23,6 +25,7 @@ namespace GalraTia.Undoable.TimeSeriesData
 
         protected override IEnumerable<IModelChangeDescriptor> DoOp()
         {
+            WasActive = File.IsActive;
             if ( NewSelectedStatus != DataNodeEnabledStatus.Preserve )
             {
                 File.IsActive = NewSelectedStatus == DataNodeEnabledStatus.Enable;
@@ -30,15 +33,11 @@ namespace GalraTia.Undoable.TimeSeriesData
             return new[] { ModelChangeDescriptor.UNKNOWN };
         }
 
-        /// <summary>
-        /// Undo sets the opposite of the requested state instead of restoring a saved one. So it
-        /// matches the earlier state only if the file was in the other state before the operation.
-        /// </summary>
         protected override IEnumerable<IModelChangeDescriptor> UndoOp()
         {
             if ( NewSelectedStatus != DataNodeEnabledStatus.Preserve )
             {
-                File.IsActive = NewSelectedStatus != DataNodeEnabledStatus.Enable;
+                File.IsActive = WasActive;
             }
             return new[] { ModelChangeDescriptor.UNKNOWN };
         }
