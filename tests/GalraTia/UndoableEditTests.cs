@@ -113,10 +113,15 @@ namespace Tests.GalraTia
         [Fact]
         public void AComponentInclusionIsRemovedWithItsItemsAndComesBack()
         {
+            var growth = _doc.ModelObj.ComponentByName("Growth");
+            growth.AddItem(new VAttribute("Size"));
+            growth.GetDiagram(Diagram.BI_MAIN_NAME).AddNode(new Node { PartID = 1, NodeType = NodeTypes.Attribute, OwnerTag = growth.MyTag, MemberName = "Size" });
+            growth.GetDiagram(Diagram.BI_MAIN_NAME).AddNode(new Node { PartID = 2, NodeType = NodeTypes.Auxiliary, OwnerTag = growth.MyTag, MemberName = "Rate" });
             var undoManager = new UndoManager();
             undoManager.Do(UndoableFactory.MakeOpToIncludeComponent(_doc, _personTag, "Growth", "My"));
             var included = Fingerprint();
             Assert.Equal("My Rate * 2", _person.GetVariable("My Double Rate").EquationText);
+            Assert.Equal(new[] { "My Size", "My Rate" }, _person.GetDiagram("My Main").AllNodes.Select(n => n.MemberName));
             var inclusionId = _person.AllComponentInclusions.Single().Id;
 
             undoManager.Do(UndoableFactory.MakeOpToUnincludeComponentWithDelete(_doc, _personTag, inclusionId));

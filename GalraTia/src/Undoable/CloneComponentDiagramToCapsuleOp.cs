@@ -39,9 +39,8 @@ namespace GalraTia.Undoable
             // Save new diagram name if not previously set
             if (_newDiagramName == null)
             {
-                // The diagram name is looked up as a modal variable type, which the rename map
-                // stores with diagram names; a missing mapping makes the lookup throw.
-                _newDiagramName = _renamingMap.NewNameFor(_diagName, ModelTreeNodeType.TYPE_MODAL_VARIABLE);
+                // A missing mapping makes the lookup throw.
+                _newDiagramName = _renamingMap.NewNameFor(_diagName, ModelTreeNodeType.Diagram);
             }
 
 

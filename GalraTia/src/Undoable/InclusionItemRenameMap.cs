@@ -38,11 +38,11 @@ namespace GalraTia.Undoable
         /// </summary>
         private Dictionary<string, string> DictForType(ModelTreeNodeType itemType)
         {
-            if (itemType == ModelTreeNodeType.TYPE_ATTRIBUTE || itemType.IsAVariableType())
+            if (itemType == ModelTreeNodeType.TYPE_ATTRIBUTE || itemType == ModelTreeNodeType.Attribute || itemType.IsAVariableType())
             {
                 return _attrVarNameDict;
             }
-            if (itemType == ModelTreeNodeType.TYPE_MODAL_VARIABLE)
+            if (itemType == ModelTreeNodeType.TYPE_MODAL_VARIABLE || itemType == ModelTreeNodeType.Diagram)
             {
                 return _diagramNameDict; // Both true diagrams and modal variables become diagrams in the destination capsule
             }

@@ -112,7 +112,7 @@ namespace GalraTia.Undoable
             {
                 var capsule = modelDoc.ModelObj.CapsuleByTag(capsuleTag);
                 renamingMap.Add(diag.Name, VenUtils.StringUtils.CreateUniqueName(NewName(diag.Name), n => capsule.GetDiagram(n) == null, true, 2, " "),
-                    ModelTreeNodeType.TYPE_MODAL_VARIABLE);
+                    ModelTreeNodeType.Diagram);
                 ops.Add(new CloneComponentDiagramToCapsuleOp(modelDoc, comp.MyTag, diag.Name, inclId, capsuleTag, renamingMap));
             }
             return new CompoundUndoableOp("Include " + compName, ops, true);
