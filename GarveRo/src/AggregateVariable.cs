@@ -18,9 +18,15 @@ public class AggregateVariable : Variable
             set
             {
                   // Only a real change re-adds the cause, so assigning the same name twice adds no
-                  // duplicate cause for that name.
+                  // duplicate cause for that name. The old target's cause and use go first.
                   if (_TargetVariableName != value)
                   {
+                        if (TargetVariable is Variable oldTarget)
+                        {
+                              PrimaryEquationCauses.Remove(new Cause(CausalType.Information, "", oldTarget));
+                              foreach (var key in oldTarget.Uses.Where(u => u.Value.MyCausalElement == this).Select(u => u.Key).ToList())
+                                    oldTarget.RemoveUse(key);
+                        }
                         _TargetVariableName = value;
                         AddCauseFromBase();
                   }
@@ -91,7 +97,6 @@ public class AggregateVariable : Variable
 
 		// Aggregate needs a cause from its target variable
         TargetVariable.AddUse(CausalType.InformationSource, ParentCapsule.Name, Name,ParentCapsule.MyTag);
-        // Each call appends another cause; the list is not cleared of an earlier target.
         PrimaryEquationCauses.Add(new Cause(CausalType.Information, "", TargetVariable));
     }
     public override void SetupInitialCauses() { InitialCauses = PrimaryEquationCauses.ToList(); }

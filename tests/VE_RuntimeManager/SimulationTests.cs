@@ -120,7 +120,11 @@ namespace Tests.VE_RuntimeManager
             people.AddItem(new AuxiliaryVariable("Count"));
             var total = new AggregateVariable("Total Savings") { AggregateFunction = "Sum" };
             people.AddItem(total);
+            total.TargetVariableName = "Interest";
             total.TargetVariableName = "Savings";
+            // the first target is a cause no more
+            Assert.Empty(person.GetVariable("Interest").AllUses);
+            Assert.Single(total.PrimaryEquationCauses);
             var byCity = new VCollection("Person[City Name]", person.MyTag) { BaseType = "Person" };
             person.AddItem(byCity);
             byCity.AddItem(new VAttribute("City Name", null, true, false, null, null));
