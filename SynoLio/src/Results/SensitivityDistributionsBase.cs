@@ -134,13 +134,13 @@ namespace SynoLio.Results
         var min = p[0];
         var max = p[1];
         // For example, with min 0, Increment 0.5 and max 1, successive calls return 0, 0.5, 1 and
-        // then 0 again.
+        // then 0, 0.5 again.
         var ret = min + Increment * _currIndex++;
         if (ret > max)
         {
-          // Once a step passes max, it returns min and the counter restarts at zero.
+          // Once a step passes max, it returns min and the counter goes on from the step after it.
           ret = min;
-          _currIndex = 0;
+          _currIndex = 1;
         }
         return ret;
       }
