@@ -90,9 +90,9 @@ namespace Tests.SynoLio
             factorial.Max = 1;
             factorial.Increment = 0.5;
 
-            var values = Enumerable.Range(0, 4).Select(i => factorial.GetValue(null)).ToArray();
+            var values = Enumerable.Range(0, 5).Select(i => factorial.GetValue(null)).ToArray();
 
-            Assert.Equal(new[] { 0, 0.5, 1, 0 }, values);
+            Assert.Equal(new[] { 0, 0.5, 1, 0, 0.5 }, values);
             Assert.Equal(factorial, factorial.Clone());
             Assert.IsType<SensitivityDistributionFactorial>(factorial.Clone());
         }
@@ -109,6 +109,14 @@ namespace Tests.SynoLio
             var clone = (SensitivityParameters)list.Clone();
 
             Assert.Equal(list, same);
+            // the items' hash codes add up past the largest int
+            foreach (var name in new[] { "Size", "Rate", "Growth" })
+            {
+                var other = new SensitivityParameter { EntityType = "Person", Variable = name, EntityID = "1", Distribution = null };
+                list.Items.Add(other);
+                same.Items.Add(other);
+            }
+            Assert.Equal(list.GetHashCode(), same.GetHashCode());
             Assert.NotSame(parameter, clone.Items[0]);
             Assert.Equal(parameter.NormalizedEntityType, ((SensitivityParameter)clone.Items[0]).NormalizedEntityType);
             Assert.Equal(parameter.Distribution, clone.Items[0].Distribution);

@@ -64,7 +64,7 @@ namespace SynoLio.Results
     }
 
     /// <inheritdoc />
-    public override int GetHashCode() { return Items?.ToArray()?.Sum(item => item.GetHashCode()) ?? 0; }
+    public override int GetHashCode() { return Items?.ToArray()?.Aggregate(0, (sum, item) => unchecked(sum + item.GetHashCode())) ?? 0; }
   }
   /// <summary>
   /// One model variable on one entity whose value is drawn from Distribution on each sensitivity
