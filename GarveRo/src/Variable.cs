@@ -460,14 +460,14 @@ namespace GarveRo
         {
             get
             {
-				// The getter rewrites CompiledActiveInitialText in place. Reading it again is
-				// harmless, because the replacements no longer match after the first pass.
+				// The getter rewrites a copy of CompiledActiveInitialText, so every read gives the
+				// same code.
 				if (IsActiveInitial)
                 {
                     if (CompiledActiveInitialText.Contains("??"))
                     {
                         var result2 = this.CompiledActiveInitialText.Replace(".referredtoentity", "_REF");
-                        CompiledActiveInitialText = ApplyNullPropToREF(result2);
+                        return ApplyNullPropToREF(result2);
                     }
                     return CompiledActiveInitialText;
                 }
