@@ -1,4 +1,7 @@
 using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 using GarveRo;
 using GarveRo.Adapter;
 using SynoLio;
@@ -9,9 +12,35 @@ using VE_RuntimeManager.ModelInput;
 // The tests run one after another: Mono's runtime can crash when several threads load assembly
 // references at once, as parallel test classes and the in-memory model assemblies do.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+[assembly: Tests.TestThreadIsTheWindowThread]
 
 namespace Tests
 {
+    /// <summary>
+    /// Under Mono, a control gives the thread that makes it a Windows Forms synchronization context,
+    /// and every such context sends its work to the thread that made the first of them. The tests
+    /// run on whichever pool thread is free, so before each test its thread becomes the one the
+    /// contexts send to, as the program's window thread is (else an await in a view waits for a
+    /// thread that pumps nothing); after it, the context its controls gave the thread is taken off,
+    /// so that a later test on that thread that makes no controls has none.
+    /// </summary>
+    internal sealed class TestThreadIsTheWindowThreadAttribute : Xunit.Sdk.BeforeAfterTestAttribute
+    {
+        private static readonly FieldInfo InvokeControl =
+            typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static);
+
+        public override void Before(MethodInfo methodUnderTest)
+        {
+            var context = SynchronizationContext.Current;
+            var control = new Control();
+            control.CreateControl();
+            InvokeControl.SetValue(null, control);
+            SynchronizationContext.SetSynchronizationContext(context);
+        }
+
+        public override void After(MethodInfo methodUnderTest) => SynchronizationContext.SetSynchronizationContext(null);
+    }
+
     /// <summary>
     /// Runs a model the way the program does: the model is checked and sequenced, then its first
     /// run configuration runs. The tests that run models share one collection, because the run
