@@ -1728,9 +1728,9 @@ namespace GarveRo
                     // value instance-dependent.
                     if (!string.IsNullOrEmpty(causeFromDrop.ReferenceName))
                     {
-                        // Safe is set only if the state was already changed from None by an
-                        // earlier cause, so a single safe reference leaves the state at None.
-                        if (variable.CausalReferenceState != CausalReferencesStatus.None)
+                        // Safe is set only while no earlier cause has set a state, so a later
+                        // safe reference does not hide an Unsafe one.
+                        if (variable.CausalReferenceState == CausalReferencesStatus.None)
                         {
                             variable.CausalReferenceState = CausalReferencesStatus.Safe;
                         }
@@ -2766,12 +2766,12 @@ namespace GarveRo
                     {
                         if ((!cause.IsSatisfiedInitial) && (!cause.IsSatisfiedInitialOnDemand))
                         {
-                            // The break after the first on-demand cause leaves later causes of
-                            // this variable unchecked in this pass.
+                            // An on-demand cause is marked satisfied, and the later causes of this
+                            // variable are still checked.
                             if (cause.MyVariable.IsInitializedOnDemand)
                             {
                                 cause.IsSatisfiedInitialOnDemand = true;
-                                break;
+                                continue;
                             }
                             else
                             {

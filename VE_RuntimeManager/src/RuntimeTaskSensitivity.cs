@@ -495,15 +495,15 @@ namespace VE_RuntimeManager
             string summary;
             TimeSpan duration;
 
-            // When construction reports errors, null is returned and nothing is simulated. The
-            // summary and duration set here are not used.
+            // When construction reports errors, nothing is simulated. A sample gives null, and the
+            // final run gives a result that holds the errors.
             if (Model.ModelErrors.Any())
             {
                 duration = TimeSpan.Zero;
 
                 summary = "Model had errors and was not simulated.";
 
-                return null;
+                return sensitivityRun ? null : new ScenarioResult(Model) { Summary = summary, RunDuration = duration, ScenarioName = Name };
             }
             else
             {

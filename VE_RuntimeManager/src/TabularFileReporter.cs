@@ -193,7 +193,7 @@ public class TabularFileReporter
                                     {
                                         foreach (string uni in uniqueNameList)
                                         {
-                                            if (attrVals1[aV].Equals(uni))
+                                            if (uni.Equals(attrVals1[aV]))
                                             {
                                                 w.SetSheetCells(sheetName, row, columnNumber, eTypeDataForCurrentType.AttributeNames[aV]);
                                                 checkedOutAttrs.Add(eTypeDataForCurrentType.AttributeNames[aV]);
@@ -430,7 +430,7 @@ public class TabularFileReporter
                                     {
                                         foreach (string uni in uniqueNameList)
                                         {
-                                            if (attrVals1[aV].Equals(uni))
+                                            if (uni.Equals(attrVals1[aV]))
                                             {
                                                 w.SetSheetCells(sheetName, row, columnNumber, eTypeDataForCurrentType.AttributeNames[aV]);
                                                 checkedOutAttrs.Add(eTypeDataForCurrentType.AttributeNames[aV]);

@@ -69,6 +69,18 @@ namespace Tests.GalraTia
                 Assert.NotNull(form.ModelDoc.ModelObj.EntityTypeByName("Person"));
                 Assert.False(Field<Control>(form, "startPage").Visible);
             }
+            // given the model file's bare name, from its folder
+            var cwd = System.Environment.CurrentDirectory;
+            System.Environment.CurrentDirectory = dir;
+            try
+            {
+                using (var form = Show(new AppMainForm("Shop.vmdl")))
+                    Assert.Equal("Shop", form.ModelDoc.ModelName);
+            }
+            finally
+            {
+                System.Environment.CurrentDirectory = cwd;
+            }
         }
 
         [Fact]

@@ -66,6 +66,9 @@ namespace Tests.GalraTia
             Assert.Contains("Tide", Under("Macros"));
             Assert.Contains(_doc.ModelObj.InputDataSets.Last().Name, All(Tree.Nodes).Select(n => n.GetDisplayText(0)));
             Assert.Contains("Run Control", Tree.Nodes.Cast<TreeListNode>().Select(n => n.GetDisplayText(0)));
+            var images = (List<ImageKeeper.ImageID>)typeof(ModelOverviewPane).GetField("_imageIds", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var viewers = ((TreeView)Tree).Nodes.Cast<TreeNode>().SelectMany(AllShown).First(n => ((TreeListNode)n.Tag).Tag is global::GalraTia.DataVisualization.VisualizationManager.DataVisualizationsAdapterFactory);
+            Assert.Same(ImageKeeper.DS16_VISUALIZATION, images[viewers.StateImageIndex]);
         }
 
         [Fact]

@@ -83,6 +83,8 @@ namespace Tests.GalraTia
                 () => Assert.Null(_doc.ModelObj.EntityTypeByName("City").GetAction("Found"))),
             ["built-in data file"] = (() => new AddBuiltinFileToDataSetOp(_doc, _doc.ModelObj.InputDataSets.Last().Name),
                 () => Assert.Single(_doc.ModelObj.InputDataSets.Last().Files)),
+            ["built-in data file in a new data set"] = (() => new AddFileToDataSetOp(_doc, "", null),
+                () => Assert.Single(_doc.ModelObj.InputDataSets.Last().Files)),
         };
 
         public static IEnumerable<object[]> EditNames => new UndoableEditTests().Edits().Keys.Select(k => new object[] { k });

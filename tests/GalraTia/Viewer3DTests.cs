@@ -118,9 +118,23 @@ namespace Tests.GalraTia
             }
         }
 
-        private Form ShowPanel(out EntityViewer3DPanel panel, out EntityGLControl gl)
+        [Fact]
+        public void APanelOpenedWithoutAResultPlaysTheResultPickedInItsMenu()
         {
-            panel = (EntityViewer3DPanel)_factory.CreateNewVisualizationPanel(_result, _doc, _viewer);
+            using (var form = ShowPanel(out var panel, out var gl, withResult: false))
+            {
+                Assert.False(BarItems(panel)["playButtonItem"].Enabled);
+                var items = (List<BarItem>)typeof(EntityViewer3DPanel).GetField("_resultCheckItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel);
+                ((BarCheckItem)items.Single()).Checked = true;
+
+                Assert.Same(_result, panel.ModelAdapter.Result);
+                Assert.True(BarItems(panel)["playButtonItem"].Enabled);
+            }
+        }
+
+        private Form ShowPanel(out EntityViewer3DPanel panel, out EntityGLControl gl, bool withResult = true)
+        {
+            panel = (EntityViewer3DPanel)_factory.CreateNewVisualizationPanel(withResult ? _result : null, _doc, _viewer);
             var form = new Form { ClientSize = new Size(500, 400) };
             panel.Dock = DockStyle.Fill;
             form.Controls.Add(panel);

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using GarveRo;
@@ -62,9 +64,25 @@ namespace Tests.GarveRo
         [Fact]
         public void ModelFolderSavesAndLoads()
         {
-            ModelSerializer.SaveModel(TownModel(), _dir, false);
+            var town = TownModel();
+            // two names with the same file name, and a step that a comma-decimal locale reads otherwise
+            town.AddEntityType(new EntityType("Port?"));
+            town.AddEntityType(new EntityType("Port*"));
+            town.RunConfigs.Single().Timestep = 0.25;
+            ModelSerializer.SaveModel(town, _dir, false);
 
-            var loaded = ModelSerializer.LoadModel(Path.Combine(_dir, "Town.vmdl"), out var missing);
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            Model loaded;
+            List<string> missing;
+            try
+            {
+                loaded = ModelSerializer.LoadModel(Path.Combine(_dir, "Town.vmdl"), out missing);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
 
             Assert.Empty(missing);
             Assert.Equal("Town", loaded.Name);
@@ -78,13 +96,16 @@ namespace Tests.GarveRo
             Assert.Equal("Person", loaded.EntityTypeByName("City").GetCollection("People").BaseType);
             Assert.Equal(2, person.AllDiagrams.Single().AllNodes.Count());
             Assert.Equal(50, loaded.RunConfigs.Single().FinalTime);
+            Assert.Equal(0.25, loaded.RunConfigs.Single().Timestep);
+            Assert.NotNull(loaded.EntityTypeByName("Port?"));
+            Assert.NotNull(loaded.EntityTypeByName("Port*"));
             Assert.Equal(2, loaded.SaveLists.Single().SaveStep);
             Assert.Equal("Savings", loaded.SaveLists.Single().Items.Single().FieldName);
             var payoff = loaded.Optimizations.Single().Payoff.Items.Single();
             Assert.Equal((PayoffTransform)1, payoff.Transform);
             Assert.Equal((PayoffDistribution)2, payoff.Distribution);
             Assert.Single(person.AllDiagrams.Single().AllLinks);
-            Assert.Equal(new[] { "City.vent", "Person.vent" }, Directory.GetFiles(Path.Combine(_dir, "EntityTypes")).Select(Path.GetFileName).OrderBy(n => n));
+            Assert.Equal(new[] { "City.vent", "Person.vent", "Port_.vent", "Port__1.vent" }, Directory.GetFiles(Path.Combine(_dir, "EntityTypes")).Select(Path.GetFileName).OrderBy(n => n));
             Assert.Single(Directory.GetFiles(_dir, "*.vmdl"));
         }
 

@@ -79,6 +79,8 @@ namespace Tests.SynoLio
             Assert.All(Enumerable.Range(0, 20).Select(i => beta.GetValue(server)), x => Assert.InRange(x, 0, 1));
             Assert.True(negativeBinomial.GetValue(server) >= 0);
             Assert.InRange(normal.GetValue(server), 9, 11);
+            // bounds passed in, not the distribution's own
+            Assert.InRange(normal.GetValue(new double[] { 0, 1, 10, 5 }, server), 0, 1);
             Assert.Equal("Negative Binomial (0, 0, 0.4, 5)", negativeBinomial.ToString());
         }
 
@@ -100,7 +102,8 @@ namespace Tests.SynoLio
         [Fact]
         public void ParameterListsCloneAndCompareByItems()
         {
-            var parameter = new SensitivityParameter { EntityType = "Person", Variable = "Age", EntityID = "1" };
+            var parameter = new SensitivityParameter { EntityType = "Person", Variable = "Age", EntityID = "1",
+                Distribution = SensitivityDistributionBase.GetDistribution(SensitivityDistributionType.Uniform) };
             var list = new SensitivityParameters();
             list.Items.Add(parameter);
             var same = new SensitivityParameters();
@@ -109,6 +112,7 @@ namespace Tests.SynoLio
             var clone = (SensitivityParameters)list.Clone();
 
             Assert.Equal(list, same);
+            Assert.Equal(list, clone);
             // the items' hash codes add up past the largest int
             foreach (var name in new[] { "Size", "Rate", "Growth" })
             {

@@ -75,6 +75,16 @@ namespace Tests.SynoLio
 
             Assert.Equal(10, tc.NumberOfTimeSlices);
             Assert.Equal(7, tc.NumberOfSaveTimeSlices);
+
+            // the next run of the same model saves every second day
+            var days = Config("Day", 1, 1);
+            days.UsingCalendarTime = true;
+            days.InitialCalendarTime = days.InitialSaveCalendarTime = new DateTime(2021, 1, 1);
+            days.FinalCalendarTime = days.FinalSaveCalendarTime = new DateTime(2021, 1, 5);
+            var context = new RuntimeContext();
+            Assert.Equal(5, context.GetActiveTimeControl(days).NumberOfSaveTimeSlices);
+            days.SaveTimeStep = 2;
+            Assert.Equal(new[] { 1, 3, 5 }, context.GetActiveTimeControl(days).SaveTimeSliceDates.Select(d => d.Day));
         }
     }
 }

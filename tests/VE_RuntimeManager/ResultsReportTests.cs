@@ -30,10 +30,11 @@ namespace Tests.VE_RuntimeManager
 
         /// <summary>
         /// A town whose population starts at initialPopulation and grows by a tenth a year, from
-        /// time 0 to 10 in steps of timestep; the save list keeps Population. With withFarm, a farm
+        /// time 0 to 10 in steps of timestep; the save list keeps Population. With named, the town
+        /// has a Name attribute that holds "Town" and a Mayor without a value. With withFarm, a farm
         /// with a herd of 10 that grows by 5 a year comes along.
         /// </summary>
-        private static ScenarioResult RunTown(string runName, double initialPopulation, bool withFarm = false, double timestep = 1)
+        private static ScenarioResult RunTown(string runName, double initialPopulation, bool withFarm = false, double timestep = 1, bool named = false)
         {
             var model = new Model { Name = "Town" };
             model.AddSingularModelEntityType();
@@ -41,6 +42,11 @@ namespace Tests.VE_RuntimeManager
             model.AddEntityType(town);
             town.AddItem(new StockVariable("Population") { EquationText = initialPopulation.ToString(CultureInfo.InvariantCulture) });
             town.AddItem(new FlowVariable("Births") { EquationText = "Population * 0.1", ToStock = "Population" });
+            if (named)
+            {
+                town.AddItem(new VAttribute("Name", expression: "\"Town\""));
+                town.AddItem(new VAttribute("Mayor"));
+            }
             var saveList = new ModelSaveList();
             saveList.Items.Add(new ModelSaveListItem(saveList) { EntityName = "Town", FieldName = "Population", Enabled = true });
             if (withFarm)
@@ -129,6 +135,10 @@ namespace Tests.VE_RuntimeManager
                 AssertVertical(Report(result, format, ReportingStyle.Vertical), t => Population(100, t));
                 AssertHorizontal(Report(result, format, ReportingStyle.Horizontal), t => Population(100, t));
             }
+            // the town's name heads its rows, and the mayor, who has no value, stays blank
+            var cells = Report(RunTown("Base", 100, named: true), "csv", ReportingStyle.Vertical);
+            Assert.Contains(cells, r => r.SequenceEqual(new[] { "Name", "Town", "Town" }));
+            Assert.Contains(cells, r => r.SequenceEqual(new[] { "0", "", "100" }));
         }
 
         [Fact]

@@ -549,9 +549,9 @@ namespace GalraTia.AppMain
             // (If we don't call DE's open dialog, which would handle this for us).
             string modelPath = null;
             // Only the directory of the given path is used: the first model file found there is
-            // opened, which need not be the named file itself. Path.GetDirectoryName on a bare
-            // file name returns an empty string.
-            var thisDir = new DirectoryInfo(Path.GetDirectoryName(_modelPathFromCommandLine));
+            // opened, which need not be the named file itself. A bare file name is taken from the
+            // current directory.
+            var thisDir = new DirectoryInfo(Path.GetDirectoryName(Path.GetFullPath(_modelPathFromCommandLine)));
             var modelFiles = thisDir.GetFiles("*." + ModelSerializer.MODEL_EXT);
             // GetFiles order is not defined, so with several model files in the folder the one
             // chosen is whichever comes first.

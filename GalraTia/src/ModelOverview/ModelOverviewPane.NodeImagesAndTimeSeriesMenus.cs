@@ -95,19 +95,15 @@ namespace GalraTia.ModelOverview
                         int mappingsFolderImageIndex = _imageIds.IndexOf(ImageKeeper.DS16_MAPPINGS);
                         e.NodeImageIndex = mappingsFolderImageIndex;
                     }
-                    // This is a separate if, not an else-if, so a node inside the mappings folder
-                    // ends up with the mapping icon even when an earlier branch already set an
-                    // image.
-                    if (e.Node.ParentNode.IsLabeled(VISUALIZATION_MAPPINGS_NODENAME,
-                                                    StringComparison.InvariantCultureIgnoreCase))
+                    else if (e.Node.ParentNode.IsLabeled(VISUALIZATION_MAPPINGS_NODENAME,
+                                                         StringComparison.InvariantCultureIgnoreCase))
                     {
                         int mappingImageIndex = _imageIds.IndexOf(ImageKeeper.DS16_MAPPING);
                         e.NodeImageIndex = mappingImageIndex;
                     }
-                    // Also checked on its own: a node two levels below the viewers folder always
-                    // ends up with the mapping icon, and only when that is false are the viewers
-                    // folder and viewer checks below tried.
-                    if (e.Node.ParentNode.ParentNode
+                    // A node two levels below the viewers folder gets the mapping icon, and only
+                    // when that is false are the viewers folder and viewer checks below tried.
+                    else if (e.Node.ParentNode.ParentNode
                           .IsLabeled(VISUALIZATION_VIEWERS_NODENAME, StringComparison.InvariantCultureIgnoreCase))
                     {
                         int visualizationViewerFolderImageIndex = _imageIds.IndexOf(ImageKeeper.DS16_MAPPING);

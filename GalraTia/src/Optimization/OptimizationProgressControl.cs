@@ -216,13 +216,14 @@ namespace GalraTia.Optimization
       // pending lists are cleared, so records arriving later wait for the next tick instead of
       // being lost. The chart and grid are still changed only inside Invoke, back on the UI
       // thread.
+      // While this is set, UpdateGui returns at once, so two timer ticks cannot queue
+      // overlapping refreshes of the same chart and table. It is set before the task is queued,
+      // so a TaskCompleted that runs right after this leaves the close to the update.
+      _updating = true;
       Task.Run(
         () =>
         {
           if (chartControl1.IsDisposed) return;
-          // While this is set, UpdateGui returns at once, so two timer ticks cannot queue
-          // overlapping refreshes of the same chart and table.
-          _updating = true;
 
           chartControl1.Invoke(new Action(() =>
             {

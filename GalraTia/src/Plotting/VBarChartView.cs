@@ -352,6 +352,15 @@ namespace GalraTia.Plotting
 
         private void bw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            // A failed pass is reported and the chart is left as it was, so a later change can
+            // draw it again.
+            if (e.Error != null)
+            {
+                _isRepopulating = false;
+                VentityGlobals.AppGlobals.ConsoleWriter.AppendWithTimestamp(VentityGlobals.ConsolePaneWriter.Channel.Error,
+                    "Error: The bar chart could not be drawn: " + e.Error.Message);
+                return;
+            }
             // When the scenario manager reports that no full redraw is needed, only the diagram
             // properties and the series-limit annotation are refreshed and the existing series are
             // kept.

@@ -23,6 +23,11 @@ namespace GalraTia.Undoable
         /// </summary>
         private int? Index;
 
+        /// <summary>
+        /// True when the op made its own data set, which Do adds to the model and Undo removes.
+        /// </summary>
+        private bool IsNewDataSet;
+
         public AddFileToDataSetOp(ModelDocument modelDoc, string dataSetName, IModelDataSetFile file, int idx)
             : this(modelDoc, dataSetName, file)
         {
@@ -33,8 +38,8 @@ namespace GalraTia.Undoable
         public AddFileToDataSetOp(ModelDocument modelDoc, string dataSetName, IModelDataSetFile file)
             : base(modelDoc)
         {
-            // With no data set name, a fresh empty data set and builtin file are made here. The
-            // file is put into that set's Files at once, and DoOp adds it a second time.
+            // With no data set name, a fresh empty data set and builtin file are made here, and
+            // DoOp adds the set to the model's input data sets.
             if (!string.IsNullOrEmpty(dataSetName))
             {
                 // DataSet stays null when no input data set has this exact, case-sensitive name,
@@ -48,7 +53,7 @@ namespace GalraTia.Undoable
 
                 NewDataFile = BuiltinDataSetFile.makeNew(ModelDoc.ModelObj);
 
-                DataSet.Files.Add(NewDataFile);
+                IsNewDataSet = true;
             }
         }
 
@@ -60,6 +65,10 @@ namespace GalraTia.Undoable
 
         protected override IEnumerable<IModelChangeDescriptor> DoOp()
         {
+            if (IsNewDataSet)
+            {
+                ModelDoc.ModelObj.InputDataSets.Add(DataSet);
+            }
             if (Index.HasValue)
             {
                 DataSet.Files.Insert(Index.Value, NewDataFile);
@@ -75,9 +84,11 @@ namespace GalraTia.Undoable
 
         protected override IEnumerable<IModelChangeDescriptor> UndoOp()
         {
-            // Removes the first matching entry, so Undo leaves one entry behind where the file was
-            // added twice.
             DataSet.Files.Remove(NewDataFile);
+            if (IsNewDataSet)
+            {
+                ModelDoc.ModelObj.InputDataSets.Remove(DataSet);
+            }
 
             ModelDoc.ModelObj.RaiseInputDatasetsChanged();
             return new[] {ModelChangeDescriptor.UNKNOWN};

@@ -195,8 +195,8 @@ namespace GarveRo.Adapter
         private static string ChangeIF(string input)
         {
             string result = $"";
-            // Only the first "{if " block is converted. Anything after the closing brace of that
-            // block is not copied into the result.
+            // Only the first "{if " block is converted. The text before it and after its closing
+            // brace is kept as it is.
             int startpos = input.IndexOf("{if ", 0);
             if (startpos < 0)
                 return input; // not changed
@@ -205,7 +205,7 @@ namespace GarveRo.Adapter
                 return input; // not changed
             // The condition is the text between "{if " and the first "return", so "{if a>b return
             // x; return y;}" becomes "a>b ?  x :  y".
-            result = input.Substring(startpos + 4, retpos - startpos - 4) + " ? ";
+            result = input.Substring(0, startpos) + input.Substring(startpos + 4, retpos - startpos - 4) + " ? ";
             startpos = input.Substring(retpos + 6).IndexOf(";");
             if (startpos < 0)
                 return input; // not changed
@@ -217,7 +217,7 @@ namespace GarveRo.Adapter
             if (startpos < 0 || nextretpos < 0)
                 return input; // not changed
 
-            result = result + input.Substring(retpos + nextretpos + 9, startpos - nextretpos - 6);
+            result = result + input.Substring(retpos + nextretpos + 9, startpos - nextretpos - 6) + input.Substring(retpos + 3 + startpos + 1);
             return result;
         }
 

@@ -1139,15 +1139,15 @@ namespace GarveRo.Serial
 					}
 					if (configEl.Attribute("initialTime") != null)
 					{
-						config.InitialTime = Double.Parse(configEl.Attribute("initialTime").Value);
+						config.InitialTime = Double.Parse(configEl.Attribute("initialTime").Value, CultureInfo.InvariantCulture);
 					}
 					if (configEl.Attribute("finalTime") != null)
 					{
-						config.FinalTime = Double.Parse(configEl.Attribute("finalTime").Value);
+						config.FinalTime = Double.Parse(configEl.Attribute("finalTime").Value, CultureInfo.InvariantCulture);
 					}
 					if (configEl.Attribute("timestep") != null)
 					{
-						config.Timestep = Double.Parse(configEl.Attribute("timestep").Value);
+						config.Timestep = Double.Parse(configEl.Attribute("timestep").Value, CultureInfo.InvariantCulture);
 					}
 					if (configEl.Attribute("unitOfTime") != null)
 					{
@@ -1184,11 +1184,11 @@ namespace GarveRo.Serial
 
 					if (configEl.Attribute("initialSaveTime") != null)
 					{
-						config.InitialSaveTime = double.Parse(configEl.Attribute("initialSaveTime").Value);
+						config.InitialSaveTime = double.Parse(configEl.Attribute("initialSaveTime").Value, CultureInfo.InvariantCulture);
 					}
 					if (configEl.Attribute("finalSaveTime") != null)
 					{
-						config.FinalSaveTime = double.Parse(configEl.Attribute("finalSaveTime").Value);
+						config.FinalSaveTime = double.Parse(configEl.Attribute("finalSaveTime").Value, CultureInfo.InvariantCulture);
 					}
 					if (configEl.Attribute("initialSaveCalendarTime") != null)
 					{
@@ -1200,7 +1200,7 @@ namespace GarveRo.Serial
 					}
 					if (configEl.Attribute("saveTimeStep") != null)
 					{
-						config.SaveTimeStep = double.Parse(configEl.Attribute("saveTimeStep").Value);
+						config.SaveTimeStep = double.Parse(configEl.Attribute("saveTimeStep").Value, CultureInfo.InvariantCulture);
 					}
 
 					// External results configuration
@@ -1730,10 +1730,10 @@ namespace GarveRo.Serial
 			foreach (var entityType in model.EntityTypes)
 			{
 				var filename = StringToValidFileName(entityType.Name);
-				if (enttypeFilenameMap.ContainsValue(filename))
+				if (enttypeFilenameMap.ContainsValue(filename + "." + ENTITY_TYPE_EXT))
 				{
 					filename = StringUtils.CreateUniqueName(filename + "_",
-						s => !enttypeFilenameMap.ContainsValue(s));
+						s => !enttypeFilenameMap.ContainsValue(s + "." + ENTITY_TYPE_EXT));
 				}
 				enttypeFilenameMap[entityType] = filename + "." + ENTITY_TYPE_EXT;
 			}
@@ -1790,10 +1790,10 @@ namespace GarveRo.Serial
 			foreach (VComponent comp in model.Components)
 			{
 				var filename = StringToValidFileName(comp.Name);
-				if (compFileNameMap.ContainsValue(filename))
+				if (compFileNameMap.ContainsValue(filename + "." + COMPONENT_EXT))
 				{
 					filename = StringUtils.CreateUniqueName(filename + "_",
-						s => !compFileNameMap.ContainsValue(s));
+						s => !compFileNameMap.ContainsValue(s + "." + COMPONENT_EXT));
 				}
 				compFileNameMap[comp] = filename + "." + COMPONENT_EXT;
 			}
@@ -1839,10 +1839,10 @@ namespace GarveRo.Serial
 			foreach (VUserMacro macro in model.Macros)
 			{
 				var filename = StringToValidFileName(macro.Name);
-				if (macroFileNameMap.ContainsValue(filename))
+				if (macroFileNameMap.ContainsValue(filename + "." + MACRO_EXT))
 				{
 					filename = StringUtils.CreateUniqueName(filename + "_",
-						s => !macroFileNameMap.ContainsValue(s));
+						s => !macroFileNameMap.ContainsValue(s + "." + MACRO_EXT));
 				}
 				macroFileNameMap[macro] = filename + "." + MACRO_EXT;
 			}

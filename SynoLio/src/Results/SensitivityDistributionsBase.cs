@@ -535,9 +535,7 @@ namespace SynoLio.Results
         for (var j = 0; j < 2000; j++)
         {
           double y = sensitivityRandomServer.Random_Normal(mean, stdev);
-          // The bound test reads the Min and Max properties, that is, this instance's Params,
-          // rather than p.
-          if (y >= Min && y <= Max)
+          if (y >= min && y <= max)
           { return y; }
         }
 

@@ -499,7 +499,8 @@ namespace GalraTia.Diagrams.DiagramCustomControls
             {
                 ConstructBuiltInData();
             }
-            catch (Exception) { }
+            // Rows that could not be built leave the control unset, so a later call builds them.
+            catch (Exception) { return; }
 
             if (_dataToUse != null && !String.IsNullOrEmpty(BoundVar))
             {

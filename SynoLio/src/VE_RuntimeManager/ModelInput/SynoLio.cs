@@ -153,12 +153,12 @@ namespace SynoLio {
 
 		public TimeControl GetActiveTimeControl(IModelRunConfig runConfig) {
 			TimeControl testTimeControl = ActiveTimeControl;
-			// The cached control is reused only when the run settings compared here all match. The
-			// save period is not compared, so two configs that differ only in save settings share
-			// the first one built. IsRelativeTime is the inverse of UsingCalendarTime, so equality
-			// here means the two disagree.
+			// The cached control is reused only when the run and save settings compared here all
+			// match. IsRelativeTime is the inverse of UsingCalendarTime, so equality here means the
+			// two disagree.
 			if(testTimeControl == null || testTimeControl.CalendarStartTime != runConfig.InitialCalendarTime || testTimeControl.CalendarEndTime != runConfig.FinalCalendarTime
-				|| testTimeControl.UnitOfTime != runConfig.UnitOfTime || testTimeControl.IsRelativeTime == runConfig.UsingCalendarTime || testTimeControl.RelativeTimeStep != runConfig.Timestep) {
+				|| testTimeControl.UnitOfTime != runConfig.UnitOfTime || testTimeControl.IsRelativeTime == runConfig.UsingCalendarTime || testTimeControl.RelativeTimeStep != runConfig.Timestep
+				|| testTimeControl.CalendarSaveStartTime != runConfig.InitialSaveCalendarTime || testTimeControl.CalendarSaveEndTime != runConfig.FinalSaveCalendarTime || testTimeControl.RelativeSaveTimeStep != runConfig.SaveTimeStep) {
 				// create a new one--caching would need to account for different saveper
 				TimeControl newTimeControl = new TimeControl(runConfig);
 

@@ -140,13 +140,16 @@ namespace GalraTia.DataVisualization.SpatialVisualizations.Viewer3D.Viewer
 				cbItem.Tag = result;
 				cbItem.Id = counter++;
 				// All result items share one GroupIndex, which makes them a single-choice group.
-				// The handler runs on every CheckedChanged.
+				// The handler runs on every CheckedChanged; only the item that becomes checked
+				// picks its result, and playback is enabled once a result is picked.
 				cbItem.GroupIndex = 345552;
 				var item = cbItem;
 				item.CheckedChanged += (sender, args) =>
 				{
+					if (!item.Checked) return;
 					_currenResult = (ScenarioResult)item.Tag;
 					CreateModelAdapter(_currenResult);
+					playButtonItem.Enabled = stopButtonItem.Enabled = loopBarCheckItem.Enabled = speedSpinEditItem.Enabled = true;
 				};
 				_resultCheckItems.Add(item);
 				resultsBarSubItem.AddItem(item);
@@ -187,7 +190,7 @@ namespace GalraTia.DataVisualization.SpatialVisualizations.Viewer3D.Viewer
 			return ((panel as EntityViewer3DPanel)?.ModelAdapter == ModelAdapter);
 		}
 
-		private static RectangleF LogicalBounds { get; set; }
+		private RectangleF LogicalBounds { get; set; }
 
 
 		internal SpatialViewer3DModelAdapter ModelAdapter
