@@ -201,6 +201,9 @@ public class TabularFileReporter
                                             }
                                         }
                                     }
+                                    // The time labels start after every unique-name row, also one
+                                    // that no attribute's value labels.
+                                    row = 1 + numUniqueNameCols;
                                 }
                                 //currently not handling multiple Unique Names
                                 else if (!string.IsNullOrEmpty(uniqueName) && eTypeDataForCurrentType.AttributeNames.Length == 1)
@@ -328,9 +331,9 @@ public class TabularFileReporter
                                                         }
                                                     }
                                                     // Values start below row 0 and the unique-name rows.
-                                                    // For example, with two checked-out attributes,
-                                                    // slice j = 0 goes to row 3.
-                                                    w.SetSheetCells(sheetName, j + 1 + checkedOutAttrs.Count, column++, attrVals[data]);
+                                                    // For example, with two unique-name parts, slice
+                                                    // j = 0 goes to row 3.
+                                                    w.SetSheetCells(sheetName, j + 1 + numUniqueNameCols, column++, attrVals[data]);
                                                 }
                                             }
                                         }
@@ -438,6 +441,9 @@ public class TabularFileReporter
                                             }
                                         }
                                     }
+                                    // The time labels start after every unique-name row, also one
+                                    // that no attribute's value labels.
+                                    columnNumber = 1 + numUniqueNameCols;
                                 }
                                 //currently not handling multiple Unique Names
                                 else if (!string.IsNullOrEmpty(uniqueName) && eTypeDataForCurrentType.AttributeNames.Length == 1)
@@ -551,9 +557,9 @@ public class TabularFileReporter
                                                         }
                                                     }
                                                     // The value for slice j goes to column j + 1 +
-                                                    // checkedOutAttrs.Count. For example, with one
-                                                    // checked-out attribute, slice 0 lands in column 2.
-                                                    w.SetSheetCells(sheetName, attributeRow++, j + 1 + checkedOutAttrs.Count, attrVals[data]);
+                                                    // numUniqueNameCols. For example, with one
+                                                    // unique-name part, slice 0 lands in column 2.
+                                                    w.SetSheetCells(sheetName, attributeRow++, j + 1 + numUniqueNameCols, attrVals[data]);
                                                 }
                                             }
                                         }

@@ -31,7 +31,7 @@ namespace Tests.VE_RuntimeManager
         /// <summary>
         /// A town whose population starts at initialPopulation and grows by a tenth a year, from
         /// time 0 to 10 in steps of timestep; the save list keeps Population. With named, the town
-        /// has a Name attribute that holds "Town" and a Mayor without a value. With withFarm, a farm
+        /// has a Mayor without a value and a Motto "Grow". With withFarm, a farm
         /// with a herd of 10 that grows by 5 a year comes along.
         /// </summary>
         private static ScenarioResult RunTown(string runName, double initialPopulation, bool withFarm = false, double timestep = 1, bool named = false)
@@ -44,8 +44,8 @@ namespace Tests.VE_RuntimeManager
             town.AddItem(new FlowVariable("Births") { EquationText = "Population * 0.1", ToStock = "Population" });
             if (named)
             {
-                town.AddItem(new VAttribute("Name", expression: "\"Town\""));
                 town.AddItem(new VAttribute("Mayor"));
+                town.AddItem(new VAttribute("Motto", expression: "\"Grow\""));
             }
             var saveList = new ModelSaveList();
             saveList.Items.Add(new ModelSaveListItem(saveList) { EntityName = "Town", FieldName = "Population", Enabled = true });
@@ -135,10 +135,15 @@ namespace Tests.VE_RuntimeManager
                 AssertVertical(Report(result, format, ReportingStyle.Vertical), t => Population(100, t));
                 AssertHorizontal(Report(result, format, ReportingStyle.Horizontal), t => Population(100, t));
             }
-            // the town's name heads its rows, and the mayor, who has no value, stays blank
-            var cells = Report(RunTown("Base", 100, named: true), "csv", ReportingStyle.Vertical);
-            Assert.Contains(cells, r => r.SequenceEqual(new[] { "Name", "Town", "Town" }));
-            Assert.Contains(cells, r => r.SequenceEqual(new[] { "0", "", "100" }));
+            // the town's name heads its values, which stay beside their times; the mayor has no value
+            var named = RunTown("Base", 100, named: true);
+            var cells = Report(named, "csv", ReportingStyle.Vertical);
+            Assert.Contains(cells, r => r.SequenceEqual(new[] { "", "Town", "Town", "Town" }));
+            Assert.Contains(cells, r => r.SequenceEqual(new[] { "0", "", "Grow", "100" }));
+            cells = Report(named, "csv", ReportingStyle.Horizontal);
+            var population = Array.FindIndex(cells, r => r[0] == "Population");
+            var times = cells[Array.FindLastIndex(cells, population, r => r[0] == "VarName")];
+            Assert.Equal("100", cells[population][Array.IndexOf(times, "0")]);
         }
 
         [Fact]
