@@ -135,7 +135,7 @@ namespace SynoLio.Results
         var max = p[1];
         // For example, with min 0, Increment 0.5 and max 1, successive calls return 0, 0.5, 1 and
         // then 0, 0.5 again.
-        var ret = min + Increment * _currIndex++;
+        var ret = min + p[2] * _currIndex++;
         if (ret > max)
         {
           // Once a step passes max, it returns min and the counter goes on from the step after it.
