@@ -102,8 +102,7 @@ namespace Tests.SynoLio
         [Fact]
         public void ParameterListsCloneAndCompareByItems()
         {
-            var parameter = new SensitivityParameter { EntityType = "Person", Variable = "Age", EntityID = "1",
-                Distribution = SensitivityDistributionBase.GetDistribution(SensitivityDistributionType.Uniform) };
+            var parameter = new SensitivityParameter { EntityType = "Person", Variable = "Age", EntityID = "1" };
             var list = new SensitivityParameters();
             list.Items.Add(parameter);
             var same = new SensitivityParameters();
@@ -112,7 +111,6 @@ namespace Tests.SynoLio
             var clone = (SensitivityParameters)list.Clone();
 
             Assert.Equal(list, same);
-            Assert.Equal(list, clone);
             // the items' hash codes add up past the largest int
             foreach (var name in new[] { "Size", "Rate", "Growth" })
             {

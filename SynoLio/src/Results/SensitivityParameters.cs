@@ -108,9 +108,6 @@ namespace SynoLio.Results
       };
     }
 
-    /// <inheritdoc />
-    public override bool Equals(object obj) { return obj is SensitivityParameter other && Equals(other); }
-
     /// <summary>
     /// Distribution is dereferenced without a null check, so a parameter with a null Distribution
     /// throws here.

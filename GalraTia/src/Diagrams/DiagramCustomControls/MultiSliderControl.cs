@@ -499,8 +499,7 @@ namespace GalraTia.Diagrams.DiagramCustomControls
             {
                 ConstructBuiltInData();
             }
-            // Rows that could not be built leave the control unset, so a later call builds them.
-            catch (Exception) { return; }
+            catch (Exception) { }
 
             if (_dataToUse != null && !String.IsNullOrEmpty(BoundVar))
             {
