@@ -75,14 +75,14 @@ namespace Tests.GalraTia
                 Assert.Equal(0, node.Point.X);
                 ((BarEditItem)BarItems(panel)["speedSpinEditItem"]).EditValue = 50m;
                 var shown = new List<string>();
+                var caption = (BarEditItem)BarItems(panel)["runProgressBarEditItem"];
+                // Each step moves the bar on before it shows its slice, so the caption then is the one before; ticks
+                // that come faster than the test looks are each seen.
+                caption.EditValueChanged += (s, e) => shown.Add(caption.Caption);
                 BarItems(panel)["playButtonItem"].PerformClick();
-                var caption = BarItems(panel)["runProgressBarEditItem"];
                 for (var start = DateTime.Now; DateTime.Now - start < TimeSpan.FromSeconds(10) && node.Point.X < 4;)
-                {
                     Application.DoEvents();
-                    if (shown.LastOrDefault() != caption.Caption)
-                        shown.Add(caption.Caption);
-                }
+                shown.Add(caption.Caption);
 
                 Assert.Equal(new[] { "0", "1", "2", "3", "4" }, shown);
                 Assert.Equal(8, node.Point.Z);
