@@ -142,8 +142,8 @@ public class TabularFileReporter
                                 w.SetSheetCells(sheetName, row++, columnNumber, "VarName");
                                 var checkedOutAttrs = new List<string>();
                                 // The first entity stands in for the whole type when the header
-                                // rows are decided, so it has to exist.
-                                string uniqueName = eTypeDataForCurrentType.Entities[0].UniqueName;
+                                // rows are decided. A type without entities gets no such rows.
+                                string uniqueName = eTypeDataForCurrentType.Entities.FirstOrDefault()?.UniqueName;
                                 //only move the cursor accordignly if uniquename exists and the entity has attributes that are not the unique name
                                 if (!string.IsNullOrEmpty(uniqueName) && eTypeDataForCurrentType.AttributeNames.Length > 1)
                                 {
@@ -345,7 +345,7 @@ public class TabularFileReporter
                                             return;
                                         string currentVar = eTypeDataForCurrentType.VariableNames[v];
                                         //Multi Line supported
-                                        if (!uniqueNameWrite.Contains("|"))
+                                        if (string.IsNullOrEmpty(uniqueNameWrite) || !uniqueNameWrite.Contains("|"))
                                         {
                                             w.SetSheetCells(sheetName, 1, attributeOffset, uniqueNameWrite);
                                         }
@@ -388,7 +388,7 @@ public class TabularFileReporter
                                 int numUniqueNameCols = 0;
                                 w.SetSheetCells(sheetName, row, columnNumber++, "VarName");
                                 var checkedOutAttrs = new List<string>();
-                                string uniqueName = eTypeDataForCurrentType.Entities[0].UniqueName;
+                                string uniqueName = eTypeDataForCurrentType.Entities.FirstOrDefault()?.UniqueName;
                                 //only move the cursor accordignly if uniquename exists and the entity has attributes that are not the unique name
                                 if (!string.IsNullOrEmpty(uniqueName) && eTypeDataForCurrentType.AttributeNames.Length > 1)
                                 {
@@ -571,10 +571,8 @@ public class TabularFileReporter
                                             return;
                                         string currentVar = eTypeDataForCurrentType.VariableNames[v];
                                         //Multi Line supported
-                                        if (!uniqueNameWrite.Contains("|"))
+                                        if (string.IsNullOrEmpty(uniqueNameWrite) || !uniqueNameWrite.Contains("|"))
                                         {
-                                            // Here too the unique name is split without an empty
-                                            // check, so it must not be null.
                                             w.SetSheetCells(sheetName, currentColumn, 1, uniqueNameWrite);
                                         }
                                         else

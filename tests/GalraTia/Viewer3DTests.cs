@@ -86,6 +86,18 @@ namespace Tests.GalraTia
 
                 Assert.Equal(new[] { "0", "1", "2", "3", "4" }, shown);
                 Assert.Equal(8, node.Point.Z);
+
+                // Played again in a loop and closed while it plays, the panel steps no more.
+                ((BarCheckItem)BarItems(panel)["loopBarCheckItem"]).Checked = true;
+                BarItems(panel)["stopButtonItem"].PerformClick();
+                BarItems(panel)["playButtonItem"].PerformClick();
+                for (var start = DateTime.Now; DateTime.Now - start < TimeSpan.FromSeconds(10) && shown.Count < 7;)
+                    Application.DoEvents();
+                form.Dispose();
+                var steps = shown.Count;
+                for (var start = DateTime.Now; DateTime.Now - start < TimeSpan.FromMilliseconds(300);)
+                    Application.DoEvents();
+                Assert.Equal(steps, shown.Count);
             }
         }
 

@@ -31,8 +31,9 @@ namespace Tests.VE_RuntimeManager
         /// <summary>
         /// A town whose population starts at initialPopulation and grows by a tenth a year, from
         /// time 0 to 10 in steps of timestep; the save list keeps Population. With named, the town
-        /// has a Mayor without a value and a Motto "Grow". With withFarm, a farm
-        /// with a herd of 10 that grows by 5 a year comes along.
+        /// has a Mayor without a value and a Motto "Grow", and the visitors come from a data table
+        /// that holds none. With withFarm, a farm with a herd of 10 that grows by 5 a year comes
+        /// along.
         /// </summary>
         private static ScenarioResult RunTown(string runName, double initialPopulation, bool withFarm = false, double timestep = 1, bool named = false)
         {
@@ -46,6 +47,13 @@ namespace Tests.VE_RuntimeManager
             {
                 town.AddItem(new VAttribute("Mayor"));
                 town.AddItem(new VAttribute("Motto", expression: "\"Grow\""));
+                var visitor = new EntityType("Visitor");
+                model.AddEntityType(visitor);
+                visitor.AddItem(new StockVariable("Money") { EquationText = "5" });
+                var table = BuiltinDataSetFile.makeNew(model);
+                table.IsActive = true;
+                model.GlobalDataSet.Files.Add(table);
+                model.ActiveDataSet = model.GlobalDataSet;
             }
             var saveList = new ModelSaveList();
             saveList.Items.Add(new ModelSaveListItem(saveList) { EntityName = "Town", FieldName = "Population", Enabled = true });
@@ -135,8 +143,13 @@ namespace Tests.VE_RuntimeManager
                 AssertVertical(Report(result, format, ReportingStyle.Vertical), t => Population(100, t));
                 AssertHorizontal(Report(result, format, ReportingStyle.Horizontal), t => Population(100, t));
             }
+            // a town without a name keeps its values
+            result.ModelData.GetEntityTypeData("Town").Entities[0].UniqueName = null;
+            AssertVertical(Report(result, "csv", ReportingStyle.Vertical), t => Population(100, t));
+            AssertHorizontal(Report(result, "csv", ReportingStyle.Horizontal), t => Population(100, t));
             // the town's name heads its values, which stay beside their times; the mayor has no value
             var named = RunTown("Base", 100, named: true);
+            Assert.Empty(named.ModelData.GetEntityTypeData("Visitor").Entities);
             var cells = Report(named, "csv", ReportingStyle.Vertical);
             Assert.Contains(cells, r => r.SequenceEqual(new[] { "", "Town", "Town", "Town" }));
             Assert.Contains(cells, r => r.SequenceEqual(new[] { "0", "", "Grow", "100" }));

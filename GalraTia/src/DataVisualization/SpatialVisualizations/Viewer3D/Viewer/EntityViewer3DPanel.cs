@@ -63,6 +63,7 @@ namespace GalraTia.DataVisualization.SpatialVisualizations.Viewer3D.Viewer
 			};
 			_modelDoc.ModelOutputDataChanged += outputDataChanged;
 			Disposed += (sender, args) => _modelDoc.ModelOutputDataChanged -= outputDataChanged;
+			Disposed += (sender, args) => _timer?.Dispose();
 			glControl1.SceneProperties = _sceneProperties;
 			glControl1.ModelDoc = modelDoc;
 			glControl1.EntityViewPanel = this;
@@ -414,8 +415,9 @@ namespace GalraTia.DataVisualization.SpatialVisualizations.Viewer3D.Viewer
 		{
 			playButtonItem.Visibility = BarItemVisibility.Never;
 			stopButtonItem.Visibility = BarItemVisibility.Always;
-			// Each press replaces _timer with a new one, so Stop and speed changes act on the
-			// latest timer. Speed 1 gives a 1000 ms interval and speed 4 gives 250 ms.
+			// Each press disposes the old _timer and makes a new one, so Stop and speed changes act
+			// on the latest timer. Speed 1 gives a 1000 ms interval and speed 4 gives 250 ms.
+			_timer?.Dispose();
 			_timer = new System.Windows.Forms.Timer() {Interval = (int) (1000 / (decimal) speedSpinEditItem.EditValue)};
 			_timer.Tick += ((o, args) =>
 			{
